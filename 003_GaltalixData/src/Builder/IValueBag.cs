@@ -1,0 +1,5 @@
+namespace Galtalix.Data.Builder {
+	public interface IValueBag {
+		IValueBag Add(string columnName, object value);
+	}
+}

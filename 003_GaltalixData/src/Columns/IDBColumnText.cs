@@ -1,0 +1,9 @@
+using System;
+
+namespace Galtalix.Data.Columns
+{
+    public interface IDBColumnText
+    {
+        String Text { get; }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Data.Common;
+using Galtalix.Common.Utils;
+using Galtalix.Common.Core.Assets;
+using Galtalix.Data.Columns;
+namespace Galtalix.Data.Core.Clauses
+{
+    /// <summary>
+    /// IsNull句を表すクラスです。
+    /// </summary>
+    internal class NullClause : ConditionalClause
+    {
+        #region @ Constructors
+
+        public NullClause(DBColumn column)
+            : base(column)
+        {
+        }
+
+        #endregion
+
+        #region @ Methods
+
+        /// <summary>
+        /// Renders "col IS NULL" with no parameter, since NULL cannot be matched with "=".
+        /// </summary>
+        protected override StringBuilder CreateText(StringBuilder query)
+        {
+            return query
+                .Append(this.ColumnText)
+                .Append(" ")
+                .Append("IS NULL");
+        }
+
+        /// <summary>
+        /// Only the column is copied; this clause holds no values.
+        /// </summary>
+        protected override object Clone()
+        {
+            return new NullClause((this.Column as ICloneable).Clone() as DBColumn);
+        }
+
+        #endregion
+    }
+}

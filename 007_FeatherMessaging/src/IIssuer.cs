@@ -1,0 +1,9 @@
+using System;
+
+namespace Feather.Messaging
+{
+    public interface IIssuer
+    {
+        string Issue(Object obj);
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Xml.Serialization;
+using Galtalix.Core.Data;
+using Galtalix.Core.Data.Providers;
+using Galtalix.Core.Data.Resolvers;
+using Galtalix.Core.Object;
+using Galtalix.Data;
+using Galtalix.Data.Collections;
+using Galtalix.Data.Considerations;
+using Galtalix.Data.Definitions;
+using Galtalix.Data.Expressions;
+using Galtalix.Data.Security;
+using Galtalix.Data.Serialization;
+using Galtalix.Data.Serialization.Call;
+using SF = Galtalix.Data.StringFormatter;
+using Fea = Feather.Core.Data;
+using Feather.Core.Data;
+
+namespace Catalog.External.Domain
+{
+    /// <summary>
+    /// [SA020T] [Domain Class] [업체 별 할인 계수]
+    /// </summary>
+    [TableMapper("SA020T", MapTo = typeof(CustDiscount))]
+    [XmlType("discount",Namespace= "http://catalog.example/2017/05/domain")]
+    [Serializable]
+    public sealed class CustDiscount : Fea.NotifierObject
+    {
+        /// <summary>
+        /// Parameterless constructor used by serialization and table mapping.
+        /// </summary>
+        public CustDiscount() : base() { }
+        internal CustDiscount(CustDiscount o) : base(o) { }
+
+        /// <summary>
+        /// ORGDIV
+        /// 회사코드
+        /// </summary>
+        [ColumnDefinition("ORGDIV", PrimaryKey = true, Ordinal = 1)]
+        public string OrgDiv
+        {
+            get { return Storage.Get<string>("ORGDIV", string.Empty); }
+            set { this.SetValue((o) => o.OrgDiv, value, "ORGDIV"); }
+        }
+
+        /// <summary>
+        /// CUSTCD
+        /// 거래처
+        /// </summary>
+        [ColumnDefinition("CUSTCD", PrimaryKey = true, Ordinal = 2)]
+        public string CustCode
+        {
+            // Together with OrgDiv this forms the key, so the same customer code may appear once
+            // per company.
+            get { return Storage.Get<string>("CUSTCD", string.Empty); }
+            set { this.SetValue((o) => o.CustCode, value, "CUSTCD"); }
+        }
+
+        /// <summary>
+        /// CUSTNM
+        /// </summary>
+        [ColumnDefinition("CUSTNM", Optional = false, Ordinal = 3)]
+        public string Name
+        {
+            get { return Storage.Get<string>("CUSTNM", string.Empty); }
+            set { this.SetValue((o) => o.Name, value, "CUSTNM"); }
+        }
+
+        /// <summary>
+        /// AVCS
+        /// 거래계수(수량)
+        /// </summary>
+        [ColumnDefinition("AVCS", Optional = false, Ordinal = 4)]
+        public decimal AVCS
+        {
+            // Unset factors read as zero, so a caller multiplying by them gets zero rather than an
+            // unchanged amount.
+            get { return Storage.Get<decimal>("AVCS", 0.0M); }
+            set { this.SetValue((o) => o.AVCS, value, "AVCS"); }
+        }
+        /// <summary>
+        /// ARCS
+        /// 거래계수(금액) 
+        /// </summary>
+        [ColumnDefinition("ARCS", Optional = false, Ordinal = 5)]
+        public decimal ARCS
+        {
+            get { return Storage.Get<decimal>("ARCS", 0.0M); }
+            set { this.SetValue((o) => o.ARCS, value, "ARCS"); }
+        }
+        /// <summary>
+        /// ADP
+        /// 수출D/C
+        /// </summary>
+        [ColumnDefinition("ADP", Optional = false, Ordinal = 6)]
+        public decimal ADP
+        {
+            get { return Storage.Get<decimal>("ADP", 0.0M); }
+            set { this.SetValue((o) => o.ADP, value, "ADP"); }
+        }
+        /// <summary>
+        /// ECDIS
+        /// 수출차감
+        /// </summary>
+        [ColumnDefinition("ECDIS", Optional = false, Ordinal = 7)]
+        public decimal ECIDS
+        {
+            get { return Storage.Get<decimal>("ECDIS", 0.0M); }
+            set { this.SetValue((o) => o.ECIDS, value, "ECDIS"); }
+        }
+        /// <summary>
+        /// USEYN
+        /// 사용유무
+        /// </summary>
+        [ColumnDefinition("USEYN", Ordinal = 8)]
+        public string UseYN
+        {
+            // Reads as an empty string when unset.
+            get { return Storage.Get<string>("USEYN", string.Empty); }
+            set { this.SetValue((o) => o.UseYN, value, "USEYN"); }
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using System;
+using System.Xml.Serialization;
+using Galtalix.Core.Data;
+using Galtalix.Core.Data.Providers;
+using Galtalix.Core.Data.Resolvers;
+using Galtalix.Core.Object;
+using Galtalix.Data;
+using Galtalix.Data.Collections;
+using Galtalix.Data.Considerations;
+using Galtalix.Data.Definitions;
+using Galtalix.Data.Expressions;
+using Galtalix.Data.Security;
+using Galtalix.Data.Serialization;
+using Galtalix.Data.Serialization.Call;
+using SF = Galtalix.Data.StringFormatter;
+using Fea = Feather.Core.Data;
+using Feather.Core.Data;
+
+namespace Catalog.External.Domain
+{
+    /// <summary>
+    /// [BA011T] [Domain Class] [환율 테이블]
+    /// </summary>
+    [TableMapper("BA011T", MapTo = typeof(ExchangeRate))]
+    [XmlType("exchange-rate", Namespace= "http://catalog.example/2017/05/domain")]
+    [Serializable]
+    public sealed class ExchangeRate : Fea.NotifierObject
+    {
+        public ExchangeRate() : base() { }
+        internal ExchangeRate(ExchangeRate o) : base(o) { }
+
+        /// <summary>
+        /// MAINCD
+        /// </summary>
+        [ColumnDefinition("MAINCD", PrimaryKey = true, Ordinal = 1)]
+        public string MainCode
+        {
+            // MainCode and SubCode together form the key for one rate row.
+            get { return Storage.Get<string>("MAINCD", string.Empty); }
+            set { this.SetValue((o) => o.MainCode, value, "MAINCD"); }
+        }
+
+        /// <summary>
+        /// SUBCD
+        /// </summary>
+        [ColumnDefinition("SUBCD", PrimaryKey = true, Ordinal = 2)]
+        public string SubCode
+        {
+            get { return Storage.Get<string>("SUBCD", string.Empty); }
+            set { this.SetValue((o) => o.SubCode, value, "SUBCD"); }
+        }
+
+        /// <summary>
+        /// SUBNM
+        /// </summary>
+        [ColumnDefinition("SUBNM", Ordinal = 3)]
+        public string UnitName
+        {
+            get { return Storage.Get<string>("SUBNM", string.Empty); }
+            set { this.SetValue((o) => o.UnitName, value, "SUBNM"); }
+        }
+
+        /// <summary>
+        /// NUMREF3
+        /// </summary>
+        [ColumnDefinition("NUMREF3", Ordinal = 4)]
+        public decimal Buy
+        {
+            // Unset rates read as zero, so divide by them only after checking they are non-zero.
+            get { return Storage.Get<decimal>("NUMREF3", 0.0M); }
+            set { this.SetValue((o) => o.Buy, value, "NUMREF3"); }
+        }
+
+        /// <summary>
+        /// NUMREF1
+        /// </summary>
+        [ColumnDefinition("NUMREF1", Ordinal = 5)]
+        public decimal Sales
+        {
+            get { return Storage.Get<decimal>("NUMREF1", 0.0M); }
+            set { this.SetValue((o) => o.Sales, value, "NUMREF1"); }
+        }
+
+        /// <summary>
+        /// NUMREF2
+        /// </summary>
+        [ColumnDefinition("NUMREF2", Ordinal = 6)]
+        public decimal Rate
+        {
+            get { return Storage.Get<decimal>("NUMREF2", 0.0M); }
+            set { this.SetValue((o) => o.Rate, value, "NUMREF2"); }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using Catalog.External.Domain;
+using Galtalix.Data.Query.Operator;
+using Feather;
+using Feather.Data;
+using Feather.Data.Query.Operator;
+
+namespace Catalog.External
+{
+    /// <summary>
+    /// Customer discount rates; the single-code overload returns one record rather than a sequence.
+    /// </summary>
+    public interface IDiscountRateService : IDisposable
+    {
+        CustDiscountRate GetDiscount(string custcd);
+        IEnumerable<CustDiscountRate> GetDiscount(DiscountRateCriteria criteria);
+    }
+}

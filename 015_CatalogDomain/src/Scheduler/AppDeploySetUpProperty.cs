@@ -1,0 +1,93 @@
+using System;
+using System.Xml.Serialization;
+using Galtalix.Data.Definitions;
+using Feather.Core.Data;
+
+namespace Catalog.Domain.Scheduler {
+    /// <summary>
+    /// App배포 대상 속성 Setup 
+    /// </summary>
+    [Serializable]
+    [TableMapper("TB_CFG_APP_DEPLOY_SETUP_PROPERTY", Schema = "SCH", MapTo = typeof(AppDeploySetUpProperty))]
+    public sealed class AppDeploySetUpProperty : NotifierObject {
+        /// <summary>
+        /// Parameterless constructor used when property rows are created or mapped.
+        /// </summary>
+        public AppDeploySetUpProperty() { }
+        /// <summary>
+        /// Builds a property record from an existing core object through the base constructor.
+        /// </summary>
+        internal AppDeploySetUpProperty(CoreObject obj) : base(obj) { }
+
+        /// <summary>
+        /// 속성명
+        /// </summary>
+        [ColumnDefinition("PROP_NM", PrimaryKey = true, Ordinal = 1, MaxSize = 20)]
+        public string Name
+        {
+            // Name is the primary key and allows at most 20 characters.
+            get { return Storage.SetWhenNull("PROP_NM", string.Empty).Get<string>("PROP_NM"); }
+            set { SetValue(o => o.Name, value); }
+        }
+
+        /// <summary>
+        /// 속성 값
+        /// </summary>
+        [ColumnDefinition("PROP_VAL", Ordinal = 2)]
+        public string Value
+        {
+            // Value is kept as a string whatever the Type; callers convert it themselves.
+            get { return Storage.SetWhenNull("PROP_VAL", string.Empty).Get<string>("PROP_VAL"); }
+            set { SetValue(o => o.Value, value); }
+        }
+
+        /// <summary>
+        /// 속성 형식
+        /// 1-App,2-확장자,3-응용프로그램 종료대기시간
+        /// </summary>
+        [ColumnDefinition("PROP_TYPE", Ordinal = 3)]
+        public int Type
+        {
+            // 0 is returned when no type has been stored; the documented kinds are 1, 2 and 3.
+            get { return Storage.SetWhenNull("TYPE", 0).Get<int>("TYPE"); }
+            set { SetValue(o => o.Type, value); }
+        }
+
+        /// <summary>
+        /// 등록자 ID
+        /// </summary>
+        [ColumnDefinition("REG_ID", Ordinal = 4, Optional = false)]
+        public string RegId
+        {
+            // The column is not Optional, so a value must be set before saving.
+            get { return Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
+            set { SetValue(o => o.RegId, value); }
+        }
+
+        /// <summary>
+        /// 등록자 IP
+        /// </summary>
+        [ColumnDefinition("REG_IP", Ordinal = 5, Optional = false)]
+        public string RegIP
+        {
+            get { return Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
+            set { SetValue(o => o.RegIP, value); }
+        }
+
+        /// <summary>
+        /// 등록일자
+        /// </summary>
+        [ColumnDefinition("REG_DATE", Ordinal = 6, Optional = true)]
+        public DateTime? RegDate
+        {
+            // Null until a date is stored.
+            get { return Storage.SetWhenNull("REG_DATE", (DateTime?)null).Get<DateTime?>("REG_DATE"); }
+            set { SetValue(o => o.RegDate, value); }
+        }
+
+        public override string ToString()
+        {
+            return base.ToString();
+        }
+    }
+}
