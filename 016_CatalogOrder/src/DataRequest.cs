@@ -66,7 +66,7 @@ namespace Catalog.Order
 		public string Code
 		{
 			get { return Storage.Get <string> (Key.Property.Code); }
-			set { SetValue (Key.Property.Code, value, o => o.Code); }
+			set { SetValue<DataRequest>(Key.Property.Code, value, o => o.Code); }
 		}
 
 		[XmlAttribute (AttributeName = Key.Property.Version)]
@@ -74,7 +74,7 @@ namespace Catalog.Order
 		{
 			// Missing versions read as 0.
 			get { return Storage.Get (Key.Property.Version, 0); }
-			set { SetValue (Key.Property.Version, value, o => o.Version); }
+			set { SetValue<DataRequest>(Key.Property.Version, value, o => o.Version); }
 		}
 		#endregion
 	}

@@ -42,35 +42,35 @@ namespace Catalog.Order
 		public int ItemNo
 		{
 			get { return Storage.Get <int> (Key.Property.ItemNo); }
-			set { SetValue (Key.Property.ItemNo, value, o => o.ItemNo); }
+			set { SetValue<OrderItem>(Key.Property.ItemNo, value, o => o.ItemNo); }
 		}
 		
 		[XmlElement (ElementName = Key.Property.Type, Order = 1)]
 		public string Type
 		{
 			get { return Storage.Get <string> (Key.Property.Type); }
-			set { SetValue (Key.Property.Type, value, o => o.Type);	}
+			set { SetValue<OrderItem>(Key.Property.Type, value, o => o.Type);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.Number, Order = 2)]
 		public string Number
 		{
 			get { return Storage.Get <string> (Key.Property.Number, string.Empty); }
-			set { SetValue (Key.Property.Number, value, o => o.Number);	}
+			set { SetValue<OrderItem>(Key.Property.Number, value, o => o.Number);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.Title, Order = 3)]
 		public Galtalix.Core.CData Title
 		{
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.Title, string.Empty); }
-			set { SetValue (Key.Property.Title, value, o => o.Title); }
+			set { SetValue<OrderItem>(Key.Property.Title, value, o => o.Title); }
 		}
 		
 		[XmlElement (ElementName = Key.Property.Scale, Order = 4)]
 		public string Scale
 		{
 			get { return Storage.Get <string> (Key.Property.Scale, string.Empty); }
-			set { SetValue (Key.Property.Scale, value, o => o.Scale);	}
+			set { SetValue<OrderItem>(Key.Property.Scale, value, o => o.Scale);	}
 		}
 		
 		/// <summary>
@@ -80,7 +80,7 @@ namespace Catalog.Order
 		public int License
 		{
 			get { return Storage.Get (Key.Property.License, 0); }
-			set { SetValue (Key.Property.License, value, o => o.License); }
+			set { SetValue<OrderItem>(Key.Property.License, value, o => o.License); }
 		}
 		#endregion
 	}

@@ -39,35 +39,35 @@ namespace Catalog.Order
 		{
 			// Without a default value these may return null when nothing has been stored.
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.ShipName); }
-			set { SetValue (Key.Property.ShipName, value, o => o.ShipName);	}
+			set { SetValue<ShipRegistration>(Key.Property.ShipName, value, o => o.ShipName);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.CustomerName, Order = 2)]
 		public Galtalix.Core.CData CustName
 		{
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.CustomerName); }
-			set { SetValue (Key.Property.CustomerName, value, o => o.CustName);	}
+			set { SetValue<ShipRegistration>(Key.Property.CustomerName, value, o => o.CustName);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.Email, Order = 3)]
 		public Galtalix.Core.CData EmailAddr
 		{
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.Email); }
-			set { SetValue (Key.Property.Email, value, o => o.EmailAddr);	}
+			set { SetValue<ShipRegistration>(Key.Property.Email, value, o => o.EmailAddr);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.FromDisplayName, Order = 4)]
 		public Galtalix.Core.CData EmailDisplayName
 		{
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.FromDisplayName); }
-			set { SetValue (Key.Property.FromDisplayName, value, o => o.EmailDisplayName);	}
+			set { SetValue<ShipRegistration>(Key.Property.FromDisplayName, value, o => o.EmailDisplayName);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.IMO, Order = 5)]
 		public string IMO
 		{
 			get { return Storage.Get <string> (Key.Property.IMO); }
-			set { SetValue (Key.Property.IMO, value, o => o.IMO);	}
+			set { SetValue<ShipRegistration>(Key.Property.IMO, value, o => o.IMO);	}
 		}
 		
 		/// <summary>

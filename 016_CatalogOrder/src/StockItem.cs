@@ -30,28 +30,28 @@ namespace Catalog.Order
 		{
 			// Code reads as an empty string when unset, while the editions may read as null.
 			get { return Storage.Get <string> (Key.Property.Code, string.Empty); }
-			set { SetValue (Key.Property.Code, value, o => o.Code); }
+			set { SetValue<StockItem>(Key.Property.Code, value, o => o.Code); }
 		}
 		
 		[XmlAttribute (AttributeName = Key.Property.OnboardEdition)]
 		public string OnboardEdition
 		{
 			get { return Storage.Get <string> (Key.Property.OnboardEdition); }
-			set { SetValue (Key.Property.OnboardEdition, value, o => o.OnboardEdition);	}
+			set { SetValue<StockItem>(Key.Property.OnboardEdition, value, o => o.OnboardEdition);	}
 		}
 		
 		[XmlAttribute (AttributeName = Key.Property.NewEdition)]
 		public string NewEdition
 		{
 			get { return Storage.Get <string> (Key.Property.NewEdition); }
-			set { SetValue (Key.Property.NewEdition, value, o => o.NewEdition);	}
+			set { SetValue<StockItem>(Key.Property.NewEdition, value, o => o.NewEdition);	}
 		}
 		
 		[XmlElement (ElementName = Key.Property.Title, Order = 1)]
 		public Galtalix.Core.CData Title
 		{
 			get { return Storage.Get <Galtalix.Core.CData> (Key.Property.Title, string.Empty); }
-			set { SetValue (Key.Property.Title, value, o => o.Title); }
+			set { SetValue<StockItem>(Key.Property.Title, value, o => o.Title); }
 		}
 		#endregion
 	}

@@ -188,14 +188,14 @@ namespace Catalog.App.Component.Mail
         {
             // An absent element reads back as an empty CData instead of null.
             get { return (Storage.Get<CData>(Key.Subject, string.Empty)); }
-            set { SetValue(Key.Subject, value, o => o.Subject); }
+            set { SetValue<MailTemplateText>(Key.Subject, value, o => o.Subject); }
         }
 
         [XmlElement(Key.Body, Order = 2)]
         public CData Body
         {
             get { return (Storage.Get<CData>(Key.Body, string.Empty)); }
-            set { SetValue(Key.Body, value, o => o.Body); }
+            set { SetValue<MailTemplateText>(Key.Body, value, o => o.Body); }
         }
 
         #endregion Properties

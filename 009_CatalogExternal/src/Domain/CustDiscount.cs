@@ -40,7 +40,7 @@ namespace Catalog.External.Domain
         public string OrgDiv
         {
             get { return Storage.Get<string>("ORGDIV", string.Empty); }
-            set { this.SetValue((o) => o.OrgDiv, value, "ORGDIV"); }
+            set { this.SetValue<CustDiscount>("ORGDIV", value, (o) => o.OrgDiv); }
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Catalog.External.Domain
             // Together with OrgDiv this forms the key, so the same customer code may appear once
             // per company.
             get { return Storage.Get<string>("CUSTCD", string.Empty); }
-            set { this.SetValue((o) => o.CustCode, value, "CUSTCD"); }
+            set { this.SetValue<CustDiscount>("CUSTCD", value, (o) => o.CustCode); }
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Catalog.External.Domain
         public string Name
         {
             get { return Storage.Get<string>("CUSTNM", string.Empty); }
-            set { this.SetValue((o) => o.Name, value, "CUSTNM"); }
+            set { this.SetValue<CustDiscount>("CUSTNM", value, (o) => o.Name); }
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Catalog.External.Domain
             // Unset factors read as zero, so a caller multiplying by them gets zero rather than an
             // unchanged amount.
             get { return Storage.Get<decimal>("AVCS", 0.0M); }
-            set { this.SetValue((o) => o.AVCS, value, "AVCS"); }
+            set { this.SetValue<CustDiscount>("AVCS", value, (o) => o.AVCS); }
         }
         /// <summary>
         /// ARCS
@@ -86,7 +86,7 @@ namespace Catalog.External.Domain
         public decimal ARCS
         {
             get { return Storage.Get<decimal>("ARCS", 0.0M); }
-            set { this.SetValue((o) => o.ARCS, value, "ARCS"); }
+            set { this.SetValue<CustDiscount>("ARCS", value, (o) => o.ARCS); }
         }
         /// <summary>
         /// ADP
@@ -96,7 +96,7 @@ namespace Catalog.External.Domain
         public decimal ADP
         {
             get { return Storage.Get<decimal>("ADP", 0.0M); }
-            set { this.SetValue((o) => o.ADP, value, "ADP"); }
+            set { this.SetValue<CustDiscount>("ADP", value, (o) => o.ADP); }
         }
         /// <summary>
         /// ECDIS
@@ -106,7 +106,7 @@ namespace Catalog.External.Domain
         public decimal ECIDS
         {
             get { return Storage.Get<decimal>("ECDIS", 0.0M); }
-            set { this.SetValue((o) => o.ECIDS, value, "ECDIS"); }
+            set { this.SetValue<CustDiscount>("ECDIS", value, (o) => o.ECIDS); }
         }
         /// <summary>
         /// USEYN
@@ -117,7 +117,7 @@ namespace Catalog.External.Domain
         {
             // Reads as an empty string when unset.
             get { return Storage.Get<string>("USEYN", string.Empty); }
-            set { this.SetValue((o) => o.UseYN, value, "USEYN"); }
+            set { this.SetValue<CustDiscount>("USEYN", value, (o) => o.UseYN); }
         }
     }
 }

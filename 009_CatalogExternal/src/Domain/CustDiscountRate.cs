@@ -117,25 +117,25 @@ namespace Catalog.External.Domain
         /// 提携先（顧客）コードを取得または設定する。
         /// </summary>
         [XmlElement("code", Order = 1)]
-        public string Code { get { return this.Storage.Get<string>("code", string.Empty); } set { this.SetValue("code", value, o => o.Code); } }
+        public string Code { get { return this.Storage.Get<string>("code", string.Empty); } set { this.SetValue<CustDiscountRate>("code", value, o => o.Code); } }
 
         /// <summary>
         /// 提携先（顧客）名を取得または設定する。
         /// </summary>
         [XmlElement("name", Order = 2)]
-        public string Name { get { return this.Storage.Get<string>("name", string.Empty); } set { this.SetValue("name", value, o => o.Name); } }
+        public string Name { get { return this.Storage.Get<string>("name", string.Empty); } set { this.SetValue<CustDiscountRate>("name", value, o => o.Name); } }
 
         /// <summary>
         /// 製品タイプディスカウント率リストのコレクションを返却する。
         /// </summary>
         [XmlArray("items", Order = 3), XmlArrayItem(ElementName = "item")]
-        public ICollection<UnitDiscountRate> Items { get { return this.Storage.SetWhenNull("items", new List<UnitDiscountRate>()).Get<ICollection<UnitDiscountRate>>("items"); } set { this.SetValue("items", value, o => o.Items); } }
+        public ICollection<UnitDiscountRate> Items { get { return this.Storage.SetWhenNull("items", new List<UnitDiscountRate>()).Get<ICollection<UnitDiscountRate>>("items"); } set { this.SetValue<CustDiscountRate>("items", value, o => o.Items); } }
 
         /// <summary>
         /// この情報にディスカウント率を使用するかどうかを表す値を取得または
         /// 設定する。
         /// </summary>
         [XmlElement("use", Order = 4)]
-        public bool UseDiscount { get { return this.Storage.Get<bool>("use", false); } set { this.SetValue("use", value, o => o.UseDiscount); } }
+        public bool UseDiscount { get { return this.Storage.Get<bool>("use", false); } set { this.SetValue<CustDiscountRate>("use", value, o => o.UseDiscount); } }
     }
 }

@@ -28,7 +28,7 @@ namespace Catalog.External.Domain
         public string OrgDiv
         {
             get { return Storage.Get<string>("ORGDIV", string.Empty); }
-            set { this.SetValue((o) => o.OrgDiv, value, "ORGDIV" ); }
+            set { this.SetValue<CustPersonInCharge>("ORGDIV", value, (o) => o.OrgDiv); }
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace Catalog.External.Domain
         {
             // Second key part; with OrgDiv and SeqNo it identifies one contact row.
             get { return Storage.Get<string>("CUSTCD", string.Empty); }
-            set { this.SetValue((o) => o.CustCode, value, "CUSTCD"); }
+            set { this.SetValue<CustPersonInCharge>("CUSTCD", value, (o) => o.CustCode); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Catalog.External.Domain
         {
             // Unset sequence reads as zero.
             get { return Storage.Get<decimal>("SEQ1", 0.0M); }
-            set { this.SetValue((o) => o.SeqNo, value, "SEQ1"); }
+            set { this.SetValue<CustPersonInCharge>("SEQ1", value, (o) => o.SeqNo); }
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Catalog.External.Domain
         public string Name
         {
             get { return Storage.Get<string>("PRSNNM", string.Empty); }
-            set { this.SetValue((o) => o.Name, value, "PRSNNM"); }
+            set { this.SetValue<CustPersonInCharge>("PRSNNM", value, (o) => o.Name); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Catalog.External.Domain
         public string DeptName
         {
             get { return Storage.Get<string>("DPTNM", string.Empty); }
-            set { this.SetValue((o) => o.DeptName, value, "DPTNM"); }
+            set { this.SetValue<CustPersonInCharge>("DPTNM", value, (o) => o.DeptName); }
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Catalog.External.Domain
         public string Telephone
         {
             get { return Storage.Get<string>("TELNO", string.Empty); }
-            set { this.SetValue((o) => o.Telephone, value, "TELNO"); }
+            set { this.SetValue<CustPersonInCharge>("TELNO", value, (o) => o.Telephone); }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Catalog.External.Domain
         public string Email
         {
             get { return Storage.Get<string>("EMAIL", string.Empty); }
-            set { this.SetValue((o) => o.Email, value, "EMAIL"); }
+            set { this.SetValue<CustPersonInCharge>("EMAIL", value, (o) => o.Email); }
         }
     }
 }

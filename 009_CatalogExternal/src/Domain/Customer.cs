@@ -49,7 +49,7 @@ namespace Catalog.External.Domain
             // An unset key reads as an empty string, never null, so an empty code means no key has
             // been assigned yet.
             get { return Storage.Get<string>("CUSTCD", string.Empty); }
-            set { this.SetValue((model) => model.CustCode, value, "CUSTCD" ); }
+            set { this.SetValue<Customer>("CUSTCD", value, (model) => model.CustCode); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Catalog.External.Domain
         {
             // Reads an unset name as an empty string rather than null.
             get { return Storage.Get<string>("CUSTNM", string.Empty); }
-            set { this.SetValue((model) => model.Name, value, "CUSTNM" ); }
+            set { this.SetValue<Customer>("CUSTNM", value, (model) => model.Name); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Catalog.External.Domain
         public string Telephone
         {
             get { return Storage.Get<string>("PHONENUM", string.Empty); }
-            set { this.SetValue((model) => model.Telephone, value, "PHONENUM" ); }
+            set { this.SetValue<Customer>("PHONENUM", value, (model) => model.Telephone); }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Catalog.External.Domain
         public string Fax
         {
             get { return Storage.Get<string>("FAXNUM", string.Empty); }
-            set { this.SetValue((model) => model.Fax, value, "FAXNUM" ); }
+            set { this.SetValue<Customer>("FAXNUM", value, (model) => model.Fax); }
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Catalog.External.Domain
         {
             // Email has no Optional flag, unlike the name, phone and fax columns above.
             get { return Storage.Get<string>("EMAILADDR", string.Empty); }
-            set { this.SetValue((model) => model.Email, value, "EMAILADDR" ); }
+            set { this.SetValue<Customer>("EMAILADDR", value, (model) => model.Email); }
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace Catalog.External.Domain
         public string CustAttn
         {
             get { return Storage.Get<string>("CUSTATTN", string.Empty); }
-            set { this.SetValue((model) => model.CustAttn, value, "CUSTATTN" ); }
+            set { this.SetValue<Customer>("CUSTATTN", value, (model) => model.CustAttn); }
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Catalog.External.Domain
             // Holds a single character; reads as an empty string when unset, so compare against an
             // explicit value rather than testing for null.
             get { return Storage.Get<string>("USEYN", string.Empty); }
-            set { this.SetValue((model) => model.UseYN, value, "USEYN" ); }
+            set { this.SetValue<Customer>("USEYN", value, (model) => model.UseYN); }
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Catalog.External.Domain
         {
             // MainCode and SubCode together form the key for one rate row.
             get { return Storage.Get<string>("MAINCD", string.Empty); }
-            set { this.SetValue((o) => o.MainCode, value, "MAINCD"); }
+            set { this.SetValue<ExchangeRate>("MAINCD", value, (o) => o.MainCode); }
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Catalog.External.Domain
         public string SubCode
         {
             get { return Storage.Get<string>("SUBCD", string.Empty); }
-            set { this.SetValue((o) => o.SubCode, value, "SUBCD"); }
+            set { this.SetValue<ExchangeRate>("SUBCD", value, (o) => o.SubCode); }
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Catalog.External.Domain
         public string UnitName
         {
             get { return Storage.Get<string>("SUBNM", string.Empty); }
-            set { this.SetValue((o) => o.UnitName, value, "SUBNM"); }
+            set { this.SetValue<ExchangeRate>("SUBNM", value, (o) => o.UnitName); }
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Catalog.External.Domain
         {
             // Unset rates read as zero, so divide by them only after checking they are non-zero.
             get { return Storage.Get<decimal>("NUMREF3", 0.0M); }
-            set { this.SetValue((o) => o.Buy, value, "NUMREF3"); }
+            set { this.SetValue<ExchangeRate>("NUMREF3", value, (o) => o.Buy); }
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Catalog.External.Domain
         public decimal Sales
         {
             get { return Storage.Get<decimal>("NUMREF1", 0.0M); }
-            set { this.SetValue((o) => o.Sales, value, "NUMREF1"); }
+            set { this.SetValue<ExchangeRate>("NUMREF1", value, (o) => o.Sales); }
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Catalog.External.Domain
         public decimal Rate
         {
             get { return Storage.Get<decimal>("NUMREF2", 0.0M); }
-            set { this.SetValue((o) => o.Rate, value, "NUMREF2"); }
+            set { this.SetValue<ExchangeRate>("NUMREF2", value, (o) => o.Rate); }
         }
     }
 }

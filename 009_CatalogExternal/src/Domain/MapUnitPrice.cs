@@ -32,7 +32,7 @@ namespace Catalog.External.Domain
         public string ItemCode
         {
             get { return Storage.Get<string>("item-code", string.Empty); }
-            set { this.SetValue((o) => o.ItemCode, value, "item-code"); }
+            set { this.SetValue<MapUnitPrice>("item-code", value, (o) => o.ItemCode); }
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Catalog.External.Domain
         public string ItemName
         {
             get { return Storage.Get<string>("item-name", string.Empty); }
-            set { this.SetValue((o) => o.ItemName, value, "item-name"); }
+            set { this.SetValue<MapUnitPrice>("item-name", value, (o) => o.ItemName); }
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace Catalog.External.Domain
             // Creates and stores an empty group on first read, so Buy is never null and changes to
             // the returned group are kept.
             get { return Storage.SetWhenNull("buy", new MonthUnitPriceGroup()).Get<MonthUnitPriceGroup>("buy"); }
-            set { this.SetValue((o) => o.Buy, value, "buy"); }
+            set { this.SetValue<MapUnitPrice>("buy", value, (o) => o.Buy); }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Catalog.External.Domain
         {
             // Same lazy creation as Buy, so Sales is never null.
             get { return Storage.SetWhenNull("sales", new MonthUnitPriceGroup()).Get<MonthUnitPriceGroup>("sales"); }
-            set { this.SetValue((o) => o.Sales, value, "sales"); }
+            set { this.SetValue<MapUnitPrice>("sales", value, (o) => o.Sales); }
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Catalog.External.Domain
         public int Month
         {
             get { return Storage.Get<int>("month", 0); }
-            set { this.SetValue((o) => o.Month, value, "month"); }
+            set { this.SetValue<MonthUnitPrice>("month", value, (o) => o.Month); }
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Catalog.External.Domain
         public decimal Value
         {
             get { return Storage.Get<decimal>("value", Decimal.Zero); }
-            set { this.SetValue((o) => o.Value, value, "value"); }
+            set { this.SetValue<MonthUnitPrice>("value", value, (o) => o.Value); }
         }
 
         /// <summary>

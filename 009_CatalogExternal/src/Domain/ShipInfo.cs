@@ -47,7 +47,7 @@ namespace Catalog.External.Domain
             get { return this.Storage.Get(Key.Column.OrgDiv, Key.Default.OrgDiv); }
             // SetValue takes the property expression so change notification reports this
             // property's name.
-            set { SetValue(Key.Column.OrgDiv, value, o => o.OrgDiv); }            
+            set { SetValue<ShipInfo>(Key.Column.OrgDiv, value, o => o.OrgDiv); }            
         }
 
         [ColumnDefinition(Key.Column.CustCode, PrimaryKey = true, Ordinal=2)]
@@ -55,7 +55,7 @@ namespace Catalog.External.Domain
         public string CustCode
         {
             get { return this.Storage.Get<string>(Key.Column.CustCode, string.Empty); }
-            set { SetValue(Key.Column.CustCode, value, o => o.CustCode); }
+            set { SetValue<ShipInfo>(Key.Column.CustCode, value, o => o.CustCode); }
         }
 
         [ColumnDefinition(Key.Column.CustName, Ordinal = 3, MaxSize = 100)]
@@ -63,7 +63,7 @@ namespace Catalog.External.Domain
         public string CustName
         {
             get { return this.Storage.Get<string>(Key.Column.CustName, string.Empty); }
-            set { SetValue(Key.Column.CustName, value, o => o.CustName); }
+            set { SetValue<ShipInfo>(Key.Column.CustName, value, o => o.CustName); }
         }
 
         [ColumnDefinition(Key.Column.OwnerCode, Ordinal = 4, MaxSize = 40)]
@@ -71,7 +71,7 @@ namespace Catalog.External.Domain
         public string OwnerCode
         {
             get { return this.Storage.Get(Key.Column.OwnerCode, string.Empty); }
-            set { SetValue(Key.Column.OwnerCode, value, o => o.OwnerCode); }
+            set { SetValue<ShipInfo>(Key.Column.OwnerCode, value, o => o.OwnerCode); }
         }
 
         [ColumnDefinition(Key.Column.OwnerName, Ordinal = 5, MaxSize = 100)]
@@ -79,7 +79,7 @@ namespace Catalog.External.Domain
         public string OwnerName
         {
             get { return this.Storage.Get(Key.Column.OwnerName, string.Empty); }
-            set { SetValue(Key.Column.OwnerName, value, o => o.OwnerName); }
+            set { SetValue<ShipInfo>(Key.Column.OwnerName, value, o => o.OwnerName); }
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Catalog.External.Domain
         public string Code
         {
             get { return this.Storage.Get(Key.Column.ShipCode, string.Empty); }
-            set { SetValue(Key.Column.ShipCode, value, o => o.Code); }
+            set { SetValue<ShipInfo>(Key.Column.ShipCode, value, o => o.Code); }
         }
 
         [ColumnDefinition(Key.Column.ShipName, Ordinal=7, MaxSize=100)]
@@ -99,7 +99,7 @@ namespace Catalog.External.Domain
         public string Name
         {
             get { return this.Storage.Get(Key.Column.ShipName, string.Empty); }
-            set { SetValue(Key.Column.ShipName, value, o => o.Name); }
+            set { SetValue<ShipInfo>(Key.Column.ShipName, value, o => o.Name); }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Catalog.External.Domain
         public string IMO
         {
             get { return this.Storage.Get(Key.Column.IMO, string.Empty); }
-            set { SetValue(Key.Column.IMO, value, o => o.IMO); }
+            set { SetValue<ShipInfo>(Key.Column.IMO, value, o => o.IMO); }
         }
 
         [ColumnDefinition(Key.Column.PaymentMethod, Ordinal = 9, MaxSize = 20)]
@@ -118,7 +118,7 @@ namespace Catalog.External.Domain
         public string PaymentMethod
         {
             get { return this.Storage.Get(Key.Column.PaymentMethod, string.Empty); }
-            set { SetValue(Key.Column.PaymentMethod, value, o => o.PaymentMethod); }
+            set { SetValue<ShipInfo>(Key.Column.PaymentMethod, value, o => o.PaymentMethod); }
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Catalog.External.Domain
         public string Email
         {
             get { return this.Storage.Get(Key.Column.Email1, string.Empty); }
-            set { SetValue(Key.Column.Email1, value, o => o.Email); }
+            set { SetValue<ShipInfo>(Key.Column.Email1, value, o => o.Email); }
         }
 
         [ColumnDefinition(Key.Column.Email2, Ordinal = 11)]
@@ -138,7 +138,7 @@ namespace Catalog.External.Domain
         public string Email2
         {
             get { return this.Storage.Get(Key.Column.Email2, string.Empty); }
-            set { SetValue(Key.Column.Email2, value, o => o.Email2); }
+            set { SetValue<ShipInfo>(Key.Column.Email2, value, o => o.Email2); }
         }
 
         [ColumnDefinition(Key.Column.Email3, Ordinal = 12)]
@@ -146,7 +146,7 @@ namespace Catalog.External.Domain
         public string Email3
         {
             get { return this.Storage.Get(Key.Column.Email3, string.Empty); }
-            set { SetValue(Key.Column.Email3, value, o => o.Email3); }
+            set { SetValue<ShipInfo>(Key.Column.Email3, value, o => o.Email3); }
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Catalog.External.Domain
         public string MonetrayUnit
         {
             get { return this.Storage.Get(Key.Column.MonetrayUnit, string.Empty); }
-            set { SetValue(Key.Column.MonetrayUnit, value, o => o.MonetrayUnit); }
+            set { SetValue<ShipInfo>(Key.Column.MonetrayUnit, value, o => o.MonetrayUnit); }
         }
 
         [ColumnDefinition(Key.Column.UKHO, Ordinal = 14)]
@@ -167,7 +167,7 @@ namespace Catalog.External.Domain
         {
             // Unset UKHO reads as "0" rather than empty, unlike the other string columns.
             get { return this.Storage.Get(Key.Column.UKHO, "0"); }
-            set { SetValue(Key.Column.UKHO, value, o => o.UKHO); }
+            set { SetValue<ShipInfo>(Key.Column.UKHO, value, o => o.UKHO); }
         }
 
         [ColumnDefinition(Key.Column.Limit, Ordinal = 15)]
@@ -175,7 +175,7 @@ namespace Catalog.External.Domain
         public string Limit
         {
             get { return this.Storage.Get(Key.Column.Limit, string.Empty); }
-            set { SetValue(Key.Column.Limit, value, o => o.Limit); }
+            set { SetValue<ShipInfo>(Key.Column.Limit, value, o => o.Limit); }
         }
         /// <summary>
         /// UseYN and UseAOS hold flag strings but default to empty here, not to Key.Default.No.
@@ -185,7 +185,7 @@ namespace Catalog.External.Domain
         public string UseYN
         {
             get { return this.Storage.Get(Key.Column.UseYN, string.Empty); }
-            set { SetValue(Key.Column.UseYN, value, o => o.UseYN); }
+            set { SetValue<ShipInfo>(Key.Column.UseYN, value, o => o.UseYN); }
         }
 
         [ColumnDefinition(Key.Column.UseAOS, Ordinal = 17)]
@@ -193,7 +193,7 @@ namespace Catalog.External.Domain
         public string UseAOS
         {
             get { return this.Storage.Get(Key.Column.UseAOS, string.Empty); }
-            set { SetValue(Key.Column.UseAOS, value, o => o.UseAOS); }
+            set { SetValue<ShipInfo>(Key.Column.UseAOS, value, o => o.UseAOS); }
         }
     }
 }

@@ -38,14 +38,14 @@ namespace Catalog.External.Domain
         public string Type
         {
             get { return Storage.Get<string>("type", string.Empty); }
-            set { this.SetValue((o) => o.Type, value, "type"); }
+            set { this.SetValue<UnitDiscountRate>("type", value, (o) => o.Type); }
         }
 
         [XmlAttribute("value")]
         public decimal Percent
         {
             get { return Storage.Get<decimal>("value", Decimal.Zero); }
-            set { this.SetValue((o) => o.Percent, value, "value"); }
+            set { this.SetValue<UnitDiscountRate>("value", value, (o) => o.Percent); }
         }
 
         [XmlIgnore]

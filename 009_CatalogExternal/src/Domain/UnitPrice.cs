@@ -44,7 +44,7 @@ namespace Catalog.External.Domain
         public string OrgDiv
         {
             get { return Storage.Get<string>("ORGDIV", string.Empty); }
-            set { this.SetValue((o) => o.OrgDiv, value, "ORGDIV"); }
+            set { this.SetValue<UnitPrice>("ORGDIV", value, (o) => o.OrgDiv); }
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Catalog.External.Domain
             // Together with OrgDiv this forms the key, so one price row exists per item per
             // company.
             get { return Storage.Get<string>("ITEMCD", string.Empty); }
-            set { this.SetValue((o) => o.ItemCode, value, "ITEMCD"); }
+            set { this.SetValue<UnitPrice>("ITEMCD", value, (o) => o.ItemCode); }
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Catalog.External.Domain
         public string ItemName
         {
             get { return Storage.Get<string>("ITEMNM", string.Empty); }
-            set { this.SetValue((o) => o.ItemName, value, "ITEMNM"); }
+            set { this.SetValue<UnitPrice>("ITEMNM", value, (o) => o.ItemName); }
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Catalog.External.Domain
         public string BuyPriceFor12Month
         {
             get { return Storage.Get<string>("MON12", string.Empty); }
-            set { this.SetValue((o) => o.BuyPriceFor12Month, value, "MON12"); }
+            set { this.SetValue<UnitPrice>("MON12", value, (o) => o.BuyPriceFor12Month); }
         }
         /// <summary>
         /// MON9
@@ -87,7 +87,7 @@ namespace Catalog.External.Domain
         public string BuyPriceFor09Month
         {
             get { return Storage.Get<string>("MON9", string.Empty); }
-            set { this.SetValue((o) => o.BuyPriceFor09Month, value, "MON9"); }
+            set { this.SetValue<UnitPrice>("MON9", value, (o) => o.BuyPriceFor09Month); }
         }
         /// <summary>
         /// MON6
@@ -97,7 +97,7 @@ namespace Catalog.External.Domain
         public string BuyPriceFor06Month
         {
             get { return Storage.Get<string>("MON6", string.Empty); }
-            set { this.SetValue((o) => o.BuyPriceFor06Month, value, "MON6"); }
+            set { this.SetValue<UnitPrice>("MON6", value, (o) => o.BuyPriceFor06Month); }
         }
         /// <summary>
         /// MON3
@@ -107,7 +107,7 @@ namespace Catalog.External.Domain
         public string BuyPriceFor03Month
         {
             get { return Storage.Get<string>("MON3", string.Empty); }
-            set { this.SetValue((o) => o.BuyPriceFor03Month, value, "MON3"); }
+            set { this.SetValue<UnitPrice>("MON3", value, (o) => o.BuyPriceFor03Month); }
         }
         /// <summary>
         /// AMT12
@@ -119,7 +119,7 @@ namespace Catalog.External.Domain
             // Unset sales prices read as zero, and MonthUnitPrice.HasValue treats zero as no
             // price.
             get { return Storage.Get<decimal>("AMT12", 0.0M); }
-            set { this.SetValue((o) => o.SalesPriceFor12Month, value, "AMT12"); }
+            set { this.SetValue<UnitPrice>("AMT12", value, (o) => o.SalesPriceFor12Month); }
         }
         /// <summary>
         /// AMT9
@@ -129,7 +129,7 @@ namespace Catalog.External.Domain
         public decimal SalesPriceFor09Month
         {
             get { return Storage.Get<decimal>("AMT9", 0.0M); }
-            set { this.SetValue((o) => o.SalesPriceFor09Month, value, "AMT9"); }
+            set { this.SetValue<UnitPrice>("AMT9", value, (o) => o.SalesPriceFor09Month); }
         }
         /// <summary>
         /// AMT6
@@ -139,7 +139,7 @@ namespace Catalog.External.Domain
         public decimal SalesPriceFor06Month
         {
             get { return Storage.Get<decimal>("AMT6", 0.0M); }
-            set { this.SetValue((o) => o.SalesPriceFor06Month, value, "AMT6"); }
+            set { this.SetValue<UnitPrice>("AMT6", value, (o) => o.SalesPriceFor06Month); }
         }
         /// <summary>
         /// AMT3
@@ -149,7 +149,7 @@ namespace Catalog.External.Domain
         public decimal SalesPriceFor03Month
         {
             get { return Storage.Get<decimal>("AMT3", 0.0M); }
-            set { this.SetValue((o) => o.SalesPriceFor03Month, value, "AMT3"); }
+            set { this.SetValue<UnitPrice>("AMT3", value, (o) => o.SalesPriceFor03Month); }
         }
     }
 }

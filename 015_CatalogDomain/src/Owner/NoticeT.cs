@@ -31,7 +31,7 @@ namespace Catalog.Domain.Owner
         public int Idx
         {
             get { return Storage.Get("IDX", -1); }
-            set { SetValue(nameof(Idx), value, o => o.Idx); }
+            set { SetValue<NoticeT>("IDX", value, o => o.Idx); }
         }
 
         [ColumnDefinition("OWN_CD")]
@@ -39,7 +39,7 @@ namespace Catalog.Domain.Owner
         public string Owner
         {
             get { return Storage.Get("OWN_CD", string.Empty); }
-            set { SetValue(nameof(Owner), value, o => o.Owner); }
+            set { SetValue<NoticeT>("OWN_CD", value, o => o.Owner); }
         }
 
         [ColumnDefinition("SUBJECT")]
@@ -47,7 +47,7 @@ namespace Catalog.Domain.Owner
         public string Subject
         {
             get { return Storage.Get("SUBJECT", string.Empty); }
-            set { SetValue(nameof(Subject), value, o => o.Subject); }
+            set { SetValue<NoticeT>("SUBJECT", value, o => o.Subject); }
         }
 
         [ColumnDefinition("BODY")]
@@ -55,7 +55,7 @@ namespace Catalog.Domain.Owner
         public string Body
         {
             get { return Storage.Get("BODY", string.Empty); }
-            set { SetValue(nameof(Body), value, o => o.Body); }
+            set { SetValue<NoticeT>("BODY", value, o => o.Body); }
         }
 
         [ColumnDefinition("REG_ID")]
@@ -63,7 +63,7 @@ namespace Catalog.Domain.Owner
         public string RegId
         {
             get { return Storage.Get("REG_ID", string.Empty); }
-            set { SetValue(nameof(RegId), value, o => o.RegId); }
+            set { SetValue<NoticeT>("REG_ID", value, o => o.RegId); }
         }
 
         [ColumnDefinition("REG_IP")]
@@ -71,7 +71,7 @@ namespace Catalog.Domain.Owner
         public string RegIP
         {
             get { return Storage.Get("REG_IP", string.Empty); }
-            set { SetValue(nameof(RegIP), value, o => o.RegIP); }
+            set { SetValue<NoticeT>("REG_IP", value, o => o.RegIP); }
         }
 
         [ColumnDefinition("REG_DATE")]
@@ -79,7 +79,7 @@ namespace Catalog.Domain.Owner
         public DateTime? RegDate
         {
             get { return Storage.Get<DateTime?>("REG_DATE"); }
-            set { SetValue(nameof(RegDate), value, o => o.RegDate); }
+            set { SetValue<NoticeT>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

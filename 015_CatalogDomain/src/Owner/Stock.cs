@@ -20,14 +20,14 @@ namespace Catalog.Domain.Owner
 		public int Idx
 		{
 			get { return Storage.Get("IDX", -1); }
-			set { SetValue(nameof(Idx), value, o => o.Idx); }
+			set { SetValue<Stock>("IDX", value, o => o.Idx); }
 		}
 
         [ColumnDefinition("PIDX", Ordinal = 2)]
         public int PIdx
         {
             get { return Storage.Get("PIDX", -1); }
-            set { SetValue(nameof(PIdx), value, o => o.PIdx); }
+            set { SetValue<Stock>("PIDX", value, o => o.PIdx); }
         }
 
         [ColumnDefinition("STATUS", Ordinal = 3)]
@@ -35,7 +35,7 @@ namespace Catalog.Domain.Owner
         {
             // No default given, so an unset status reads null.
             get { return Storage.Get<string>("STATUS"); }
-            set { SetValue(nameof(Status), value, o => o.Status); }
+            set { SetValue<Stock>("STATUS", value, o => o.Status); }
         }
 
 		[ColumnDefinition("REG_DATE", Ordinal = 4)]
@@ -44,7 +44,7 @@ namespace Catalog.Domain.Owner
 			// SetWhenNull with null stores a null entry on first read, so the value read stays
 			// null until set.
 			get { return Storage.SetWhenNull("REG_DATE", null).Get<DateTime?>("REG_DATE"); }
-			set { SetValue(nameof(RegDate), value, o => o.RegDate); }
+			set { SetValue<Stock>("REG_DATE", value, o => o.RegDate); }
 		}
     }
 }

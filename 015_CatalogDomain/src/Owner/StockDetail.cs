@@ -24,14 +24,14 @@ namespace Catalog.Domain.Owner
         public int Idx
         {
             get { return Storage.Get("IDX", -1); }
-            set { SetValue(nameof(Idx), value, o => o.Idx); }
+            set { SetValue<StockDetail>("IDX", value, o => o.Idx); }
         }
 
         [ColumnDefinition("PIDX", Ordinal = 2)]
         public int PIdx
         {
             get { return Storage.Get("PIDX", -1); }
-            set { SetValue(nameof(PIdx), value, o => o.PIdx); }
+            set { SetValue<StockDetail>("PIDX", value, o => o.PIdx); }
         }
 
         /// <summary>
@@ -41,21 +41,21 @@ namespace Catalog.Domain.Owner
         public int SeqNo
         {
             get { return Storage.Get("SEQ_NO", 0); }
-            set { SetValue(nameof(SeqNo), value, o => o.SeqNo); }
+            set { SetValue<StockDetail>("SEQ_NO", value, o => o.SeqNo); }
         }
 
         [ColumnDefinition("CODE", Ordinal = 4)]
         public string Code
         {
             get { return Storage.Get<string>("CODE", string.Empty); }
-            set { SetValue(nameof(Code), value, o => o.Code); }
+            set { SetValue<StockDetail>("CODE", value, o => o.Code); }
         }
 
         [ColumnDefinition("PRODUCT_TITLE", Ordinal = 5)]
         public string Title
         {
             get { return Storage.Get<string>("PRODUCT_TITLE", string.Empty); }
-            set { SetValue(nameof(Title), value, o => o.Title); }
+            set { SetValue<StockDetail>("PRODUCT_TITLE", value, o => o.Title); }
         }
 
         /// <summary>
@@ -66,14 +66,14 @@ namespace Catalog.Domain.Owner
         public string OnboardEdition
         {
             get { return Storage.Get<string>("O_EDTN", string.Empty); }
-            set { SetValue(nameof(OnboardEdition), value, o => o.OnboardEdition); }
+            set { SetValue<StockDetail>("O_EDTN", value, o => o.OnboardEdition); }
         }
 
         [ColumnDefinition("N_EDTN", Ordinal = 7)]
         public string NewEdition
         {
             get { return Storage.Get<string>("N_EDTN", string.Empty); }
-            set { SetValue(nameof(NewEdition), value, o => o.NewEdition); }
+            set { SetValue<StockDetail>("N_EDTN", value, o => o.NewEdition); }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Catalog.Domain.Owner
         public DateTime? RegDate
         {
             get { return Storage.Get<DateTime?>("REG_DATE"); }
-            set { SetValue(nameof(RegDate), value, o => o.RegDate); }
+            set { SetValue<StockDetail>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

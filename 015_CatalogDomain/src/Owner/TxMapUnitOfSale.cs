@@ -22,56 +22,56 @@ namespace Catalog.Domain.Owner
             // SetWhenNull writes the empty default into storage on first read, so reading a key
             // alone adds it to storage.
             get { return this.Storage.SetWhenNull("CAT_CD", String.Empty).Get<string>("CAT_CD"); }
-            set { SetValue(nameof(CategoryCode), value, o => o.CategoryCode);  }
+            set { SetValue<TxMapUnitOfSale>("CAT_CD", value, o => o.CategoryCode);  }
         }
 
         [ColumnDefinition("TYPE", PrimaryKey = true, MaxSize = 7, Ordinal = 2)]
         public string TypeCode
         {
             get { return this.Storage.SetWhenNull("TYPE", String.Empty).Get<string>("TYPE"); }
-            set { SetValue(nameof(TypeCode), value, o => o.TypeCode);  }
+            set { SetValue<TxMapUnitOfSale>("TYPE", value, o => o.TypeCode);  }
         }
 
         [ColumnDefinition("V_MAP", PrimaryKey = true)]
         public int SysMapVersion
         {
             get { return this.Storage.SetWhenNull("V_MAP", 0).Get<int>("V_MAP"); }
-            set { SetValue(nameof(SysMapVersion), value, o => o.SysMapVersion);  }
+            set { SetValue<TxMapUnitOfSale>("V_MAP", value, o => o.SysMapVersion);  }
         }
 
         [ColumnDefinition("ID", PrimaryKey = true)]
         public string Id
         {
             get { return this.Storage.SetWhenNull("ID", String.Empty).Get<string>("ID"); }
-            set { SetValue(nameof(Id), value, o => o.Id);  }
+            set { SetValue<TxMapUnitOfSale>("ID", value, o => o.Id);  }
         }
 
         [ColumnDefinition("CAT_NO")]
         public string CatalogueNumber
         {
             get { return this.Storage.SetWhenNull("CAT_NO", String.Empty).Get<string>("CAT_NO"); }
-            set { SetValue(nameof(CatalogueNumber), value, o => o.CatalogueNumber);  }
+            set { SetValue<TxMapUnitOfSale>("CAT_NO", value, o => o.CatalogueNumber);  }
         }		
 
         [ColumnDefinition("TITLE")]
         public string Title
         {
             get { return this.Storage.SetWhenNull("TITLE", String.Empty).Get<string>("TITLE"); }
-            set { SetValue(nameof(Title), value, o => o.Title); }
+            set { SetValue<TxMapUnitOfSale>("TITLE", value, o => o.Title); }
         }		
 
         [ColumnDefinition("USAGE")]
         public string Usage
         {
             get { return this.Storage.SetWhenNull("USAGE", String.Empty).Get<string>("USAGE"); }
-            set { SetValue(nameof(Usage), value, o => o.Usage); }
+            set { SetValue<TxMapUnitOfSale>("USAGE", value, o => o.Usage); }
         }		
 
         [ColumnDefinition("U_TYPE")]
         public string UnitType
         {
             get { return this.Storage.SetWhenNull("U_TYPE", String.Empty).Get<string>("U_TYPE"); }
-            set { SetValue(nameof(UnitType), value, o => o.UnitType); }
+            set { SetValue<TxMapUnitOfSale>("U_TYPE", value, o => o.UnitType); }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Catalog.Domain.Owner
         public string State
         {
             get { return this.Storage.Get<string>("STATE", "U"); }
-            set { SetValue(nameof(State), value, o => o.State); }
+            set { SetValue<TxMapUnitOfSale>("STATE", value, o => o.State); }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // Name is the primary key and allows at most 20 characters.
             get { return Storage.SetWhenNull("PROP_NM", string.Empty).Get<string>("PROP_NM"); }
-            set { SetValue(o => o.Name, value); }
+            set { SetValue<AppDeploySetUpProperty>("PROP_NM", value, o => o.Name); }
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // Value is kept as a string whatever the Type; callers convert it themselves.
             get { return Storage.SetWhenNull("PROP_VAL", string.Empty).Get<string>("PROP_VAL"); }
-            set { SetValue(o => o.Value, value); }
+            set { SetValue<AppDeploySetUpProperty>("PROP_VAL", value, o => o.Value); }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // 0 is returned when no type has been stored; the documented kinds are 1, 2 and 3.
             get { return Storage.SetWhenNull("TYPE", 0).Get<int>("TYPE"); }
-            set { SetValue(o => o.Type, value); }
+            set { SetValue<AppDeploySetUpProperty>("TYPE", value, o => o.Type); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // The column is not Optional, so a value must be set before saving.
             get { return Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { SetValue(o => o.RegId, value); }
+            set { SetValue<AppDeploySetUpProperty>("REG_ID", value, o => o.RegId); }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegIP
         {
             get { return Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { SetValue(o => o.RegIP, value); }
+            set { SetValue<AppDeploySetUpProperty>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // Null until a date is stored.
             get { return Storage.SetWhenNull("REG_DATE", (DateTime?)null).Get<DateTime?>("REG_DATE"); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<AppDeploySetUpProperty>("REG_DATE", value, o => o.RegDate); }
         }
 
         public override string ToString()

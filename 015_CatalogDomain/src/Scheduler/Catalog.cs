@@ -32,7 +32,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // -1 until the insert returns the identity value.
             get { return Storage.Get("IDX", -1); }
-            set { SetValue(o => o.Idx, value); }
+            set { SetValue<CatalogDir>("IDX", value, o => o.Idx); }
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Catalog.Domain.Scheduler {
         public string CategoryCode
         {
             get { return Storage.Get("CAT_CD", string.Empty); }
-            set { SetValue(o => o.CategoryCode, value); }
+            set { SetValue<CatalogDir>("CAT_CD", value, o => o.CategoryCode); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Scheduler {
         public string Dir
         {
             get { return Storage.Get("DIR", string.Empty); }
-            set { SetValue(o => o.Dir, value); }
+            set { SetValue<CatalogDir>("DIR", value, o => o.Dir); }
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Catalog.Domain.Scheduler {
             // -1 stands for a database NULL, meaning no version was granted. 0 means no version
             // was assigned; 1 and up are real versions.
             get { return Storage.Get("VERSION", -1); }
-            set { SetValue(o => o.Version, value); }
+            set { SetValue<CatalogDir>("VERSION", value, o => o.Version); }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Catalog.Domain.Scheduler {
             // Holds one of the CatalogDirStatus codes as text; an empty string means no status
             // yet.
             get { return Storage.Get("STATUS", string.Empty); }
-            set { SetValue(o => o.Status, value); }
+            set { SetValue<CatalogDir>("STATUS", value, o => o.Status); }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Catalog.Domain.Scheduler {
         public DateTime? ProcDate
         {
             get { return Storage.Get<DateTime?>("PROC_DATE", (DateTime?)null); }
-            set { SetValue(o => o.ProcDate, value); }
+            set { SetValue<CatalogDir>("PROC_DATE", value, o => o.ProcDate); }
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegId
         {
             get { return Storage.Get("REG_ID", string.Empty); }
-            set { SetValue(o => o.RegId, value); }
+            set { SetValue<CatalogDir>("REG_ID", value, o => o.RegId); }
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegIP
         {
             get { return Storage.Get("REG_IP", string.Empty); }
-            set { SetValue(o => o.RegIP, value); }
+            set { SetValue<CatalogDir>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Catalog.Domain.Scheduler {
         public DateTime? RegDate
         {
             get { return Storage.Get<DateTime?>("REG_DATE", (DateTime?)null); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<CatalogDir>("REG_DATE", value, o => o.RegDate); }
         }
 
         /// <summary>

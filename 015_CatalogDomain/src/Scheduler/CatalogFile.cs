@@ -29,7 +29,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // -1 until the insert returns the identity value.
             get { return Storage.Get("IDX", -1); }
-            set { SetValue(o => o.Idx, value); }
+            set { SetValue<CatalogFile>("IDX", value, o => o.Idx); }
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Catalog.Domain.Scheduler {
         public string CategoryCode
         {
             get { return Storage.Get("CAT_CD", string.Empty); }
-            set { SetValue(o => o.CategoryCode, value); }
+            set { SetValue<CatalogFile>("CAT_CD", value, o => o.CategoryCode); }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // A missing file name reads as an empty string, not null.
             get { return Storage.Get("FILE_NM", string.Empty); }
-            set { SetValue(o => o.FileName, value); }
+            set { SetValue<CatalogFile>("FILE_NM", value, o => o.FileName); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Catalog.Domain.Scheduler {
         {
             // Holds a Y/N flag as text; an empty string means no flag has been set.
             get { return Storage.Get("USE_YN", string.Empty); }
-            set { SetValue(o => o.UseYN, value); }
+            set { SetValue<CatalogFile>("USE_YN", value, o => o.UseYN); }
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegId
         {
             get { return Storage.Get("REG_ID", string.Empty); }
-            set { SetValue(o => o.RegId, value); }
+            set { SetValue<CatalogFile>("REG_ID", value, o => o.RegId); }
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegIP
         {
             get { return Storage.Get("REG_IP", string.Empty); }
-            set { SetValue(o => o.RegIP, value); }
+            set { SetValue<CatalogFile>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Catalog.Domain.Scheduler {
         public DateTime? RegDate
         {
             get { return Storage.Get<DateTime?>("REG_DATE", (DateTime?)null); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<CatalogFile>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Catalog.Domain.Scheduler {
             // Type, Subtype and CustCode together form the primary key, so one version row exists
             // per combination.
             get { return Storage.SetWhenNull("TYPE", string.Empty).Get<string>("TYPE"); }
-            set { SetValue(o => o.Type, value); }
+            set { SetValue<CatalogVersion>("TYPE", value, o => o.Type); }
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace Catalog.Domain.Scheduler {
         public string Subtype
         {
             get { return Storage.SetWhenNull("S_TYPE", string.Empty).Get<string>("S_TYPE"); }
-            set { SetValue(o => o.Subtype, value); }
+            set { SetValue<CatalogVersion>("S_TYPE", value, o => o.Subtype); }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Catalog.Domain.Scheduler {
         public string CustCode
         {
             get { return Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
-            set { SetValue(o => o.CustCode, value); }
+            set { SetValue<CatalogVersion>("CUST_CD", value, o => o.CustCode); }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Catalog.Domain.Scheduler {
             // 0 is returned when no version is stored. Per the comment above, counting starts at 1
             // or at 1000 depending on the subtype.
             get { return Storage.SetWhenNull("VERSION", 0).Get<int>("VERSION"); }
-            set { SetValue(o => o.Version, value); }
+            set { SetValue<CatalogVersion>("VERSION", value, o => o.Version); }
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegId
         {
             get { return Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { SetValue(o => o.RegId, value); }
+            set { SetValue<CatalogVersion>("REG_ID", value, o => o.RegId); }
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace Catalog.Domain.Scheduler {
         public string RegIP
         {
             get { return Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { SetValue(o => o.RegIP, value); }
+            set { SetValue<CatalogVersion>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace Catalog.Domain.Scheduler {
         public DateTime? RegDate
         {
             get { return Storage.SetWhenNull("REG_DATE", (DateTime?)null).Get<DateTime?>("REG_DATE"); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<CatalogVersion>("REG_DATE", value, o => o.RegDate); }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Catalog.Domain.Scheduler
     public int VslIdx
     {
       get { return this.Storage.SetWhenNull("VSL_IDX", -1).Get<int>("VSL_IDX"); }
-      set { this.SetValue(o => o.VslIdx, value); }
+      set { this.SetValue<SendRequestShip>("VSL_IDX", value, o => o.VslIdx); }
     }
     /// <summary>
     /// 발송 요청ID 
@@ -40,7 +40,7 @@ namespace Catalog.Domain.Scheduler
     public int SendRequestId
     {
       get { return this.Storage.SetWhenNull("SND_REQ_ID", -1).Get<int>("SND_REQ_ID"); }
-      set { this.SetValue(o => o.SendRequestId, value); }
+      set { this.SetValue<SendRequestShip>("SND_REQ_ID", value, o => o.SendRequestId); }
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace Catalog.Domain.Scheduler
     public string CustCode
     {
       get { return this.Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
-      set { this.SetValue(o => o.CustCode, value); }
+      set { this.SetValue<SendRequestShip>("CUST_CD", value, o => o.CustCode); }
     }
     /// <summary>
     /// 선박코드
@@ -59,7 +59,7 @@ namespace Catalog.Domain.Scheduler
     public string IMO
     {
       get { return this.Storage.SetWhenNull("IMO", string.Empty).Get<string>("IMO"); }
-      set { this.SetValue(o => o.IMO, value); }
+      set { this.SetValue<SendRequestShip>("IMO", value, o => o.IMO); }
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ namespace Catalog.Domain.Scheduler
     public string EmailAddr
     {
       get { return this.Storage.SetWhenNull("EMAIL_ADDR", string.Empty).Get<string>("EMAIL_ADDR"); }
-      set { this.SetValue(o => o.EmailAddr, value); }
+      set { this.SetValue<SendRequestShip>("EMAIL_ADDR", value, o => o.EmailAddr); }
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ namespace Catalog.Domain.Scheduler
     public string Status
     {
       get { return this.Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-      set { this.SetValue(o => o.Status, value); }
+      set { this.SetValue<SendRequestShip>("STATUS", value, o => o.Status); }
     }
     /// <summary>
     /// 참조Id-TB_LOG_TOKEN_REQ_INFO.IDX
@@ -88,7 +88,7 @@ namespace Catalog.Domain.Scheduler
     public int RefId
     {
       get { return this.Storage.SetWhenNull("REF_ID", -1).Get<int>("REF_ID"); }
-      set { this.SetValue(o => o.RefId, value); }
+      set { this.SetValue<SendRequestShip>("REF_ID", value, o => o.RefId); }
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ namespace Catalog.Domain.Scheduler
     public string RegId
     {
       get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-      set { this.SetValue(o => o.RegId, value); }
+      set { this.SetValue<SendRequestShip>("REG_ID", value, o => o.RegId); }
     }
     /// <summary>
     /// 등록IP
@@ -107,7 +107,7 @@ namespace Catalog.Domain.Scheduler
     public string RegIP
     {
       get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-      set { this.SetValue(o => o.RegIP, value); }
+      set { this.SetValue<SendRequestShip>("REG_IP", value, o => o.RegIP); }
     }
     /// <summary>
     /// 등록일
@@ -116,7 +116,7 @@ namespace Catalog.Domain.Scheduler
     public DateTime? RegDate
     {
       get { return this.Storage.SetWhenNull("REG_DATE", default(DateTime?)).Get<DateTime?>("REG_DATE"); }
-      set { this.SetValue(o => o.RegDate, value); }
+      set { this.SetValue<SendRequestShip>("REG_DATE", value, o => o.RegDate); }
     }
 
   }

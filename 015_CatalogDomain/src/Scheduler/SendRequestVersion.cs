@@ -30,7 +30,7 @@ namespace Catalog.Domain.Scheduler
     public int Idx
     {
       get { return this.Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-      set { this.SetValue(o => o.Idx, value); }
+      set { this.SetValue<SendRequestVersion>("IDX", value, o => o.Idx); }
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace Catalog.Domain.Scheduler
     public int SendRequestId
     {
       get { return this.Storage.SetWhenNull("SND_REQ_ID", -1).Get<int>("SND_REQ_ID"); }
-      set { this.SetValue(o => o.SendRequestId, value); }
+      set { this.SetValue<SendRequestVersion>("SND_REQ_ID", value, o => o.SendRequestId); }
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace Catalog.Domain.Scheduler
     public string Type
     {
       get { return this.Storage.SetWhenNull("TYPE", string.Empty).Get<string>("TYPE"); }
-      set { this.SetValue(o => o.Type, value); }
+      set { this.SetValue<SendRequestVersion>("TYPE", value, o => o.Type); }
     }
 
     /// <summary>
@@ -60,7 +60,7 @@ namespace Catalog.Domain.Scheduler
     public string Subtype
     {
       get { return this.Storage.SetWhenNull("S_TYPE", string.Empty).Get<string>("S_TYPE"); }
-      set { this.SetValue(o => o.Subtype, value); }
+      set { this.SetValue<SendRequestVersion>("S_TYPE", value, o => o.Subtype); }
     }
 
     /// <summary>
@@ -70,7 +70,7 @@ namespace Catalog.Domain.Scheduler
     public string CustCode
     {
       get { return this.Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
-      set { this.SetValue(o => o.CustCode, value); }
+      set { this.SetValue<SendRequestVersion>("CUST_CD", value, o => o.CustCode); }
     }
 
     /// <summary>
@@ -80,7 +80,7 @@ namespace Catalog.Domain.Scheduler
     public int Version
     {
       get { return this.Storage.SetWhenNull("VERSION", 0).Get<int>("VERSION"); }
-      set { this.SetValue(o => o.Version, value); }
+      set { this.SetValue<SendRequestVersion>("VERSION", value, o => o.Version); }
     }
 
 
@@ -91,7 +91,7 @@ namespace Catalog.Domain.Scheduler
     public int Version2
     {
       get { return this.Storage.SetWhenNull("VERSION_2", -1).Get<int>("VERSION_2"); }
-      set { this.SetValue(o => o.Version2, value); }
+      set { this.SetValue<SendRequestVersion>("VERSION_2", value, o => o.Version2); }
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ namespace Catalog.Domain.Scheduler
     public string RegId
     {
       get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-      set { this.SetValue(o => o.RegId, value); }
+      set { this.SetValue<SendRequestVersion>("REG_ID", value, o => o.RegId); }
     }
     /// <summary>
     /// 등록IP
@@ -110,7 +110,7 @@ namespace Catalog.Domain.Scheduler
     public string RegIP
     {
       get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-      set { this.SetValue(o => o.RegIP, value); }
+      set { this.SetValue<SendRequestVersion>("REG_IP", value, o => o.RegIP); }
     }
     /// <summary>
     /// 등록일
@@ -119,7 +119,7 @@ namespace Catalog.Domain.Scheduler
     public DateTime? RegDate
     {
       get { return this.Storage.SetWhenNull("REG_DATE", default(DateTime?)).Get<DateTime?>("REG_DATE"); }
-      set { this.SetValue(o => o.RegDate, value); }
+      set { this.SetValue<SendRequestVersion>("REG_DATE", value, o => o.RegDate); }
     }
 
   }

@@ -28,7 +28,7 @@ namespace Catalog.Domain.Scheduler
     public string Type
     {
       get { return this.Storage.SetWhenNull("TYPE", string.Empty).Get<string>("TYPE"); }
-      set { this.SetValue(o => o.Type, value); }
+      set { this.SetValue<SentVersion>("TYPE", value, o => o.Type); }
     }
     /// <summary>
     /// S_TYPE
@@ -38,7 +38,7 @@ namespace Catalog.Domain.Scheduler
     public string Subtype
     {
       get { return this.Storage.SetWhenNull("S_TYPE", string.Empty).Get<string>("S_TYPE"); }
-      set { this.SetValue(o => o.Subtype, value); }
+      set { this.SetValue<SentVersion>("S_TYPE", value, o => o.Subtype); }
     }
 
     /// <summary>
@@ -48,7 +48,7 @@ namespace Catalog.Domain.Scheduler
     public string CustCode
     {
       get { return this.Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
-      set { this.SetValue(o => o.CustCode, value); }
+      set { this.SetValue<SentVersion>("CUST_CD", value, o => o.CustCode); }
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ namespace Catalog.Domain.Scheduler
     public int Version
     {
       get { return this.Storage.SetWhenNull("VERSION", 0).Get<int>("VERSION"); }
-      set { this.SetValue(o => o.Version, value); }
+      set { this.SetValue<SentVersion>("VERSION", value, o => o.Version); }
     }
 
 
@@ -71,7 +71,7 @@ namespace Catalog.Domain.Scheduler
     public DateTime? ProcTime
     {
       get { return this.Storage.SetWhenNull("PROC_TIME", default(DateTime?)).Get<DateTime?>("PROC_TIME"); }
-      set { this.SetValue(o => o.ProcTime, value); }
+      set { this.SetValue<SentVersion>("PROC_TIME", value, o => o.ProcTime); }
     }
 
     /// <summary>
@@ -81,7 +81,7 @@ namespace Catalog.Domain.Scheduler
     public string RegId
     {
       get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-      set { this.SetValue(o => o.RegId, value); }
+      set { this.SetValue<SentVersion>("REG_ID", value, o => o.RegId); }
     }
     /// <summary>
     /// 등록IP
@@ -90,7 +90,7 @@ namespace Catalog.Domain.Scheduler
     public string RegIP
     {
       get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-      set { this.SetValue(o => o.RegIP, value); }
+      set { this.SetValue<SentVersion>("REG_IP", value, o => o.RegIP); }
     }
     /// <summary>
     /// 등록일
@@ -99,7 +99,7 @@ namespace Catalog.Domain.Scheduler
     public DateTime? RegDate
     {
       get { return this.Storage.SetWhenNull("REG_DATE", default(DateTime?)).Get<DateTime?>("REG_DATE"); }
-      set { this.SetValue(o => o.RegDate, value); }
+      set { this.SetValue<SentVersion>("REG_DATE", value, o => o.RegDate); }
     }
 
   }

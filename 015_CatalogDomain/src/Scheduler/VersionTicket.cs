@@ -26,7 +26,7 @@ namespace Catalog.Domain.Scheduler
     public int Idx
     {
       get { return this.Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-      set { this.SetValue(o => o.Idx, value); }
+      set { this.SetValue<VersionTicket>("IDX", value, o => o.Idx); }
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ namespace Catalog.Domain.Scheduler
     public string Type
     {
       get { return this.Storage.Get("TYPE", string.Empty); }
-      set { this.SetValue(o => o.Type, value); }
+      set { this.SetValue<VersionTicket>("TYPE", value, o => o.Type); }
     }
     /// <summary>
     /// S_Type
@@ -46,7 +46,7 @@ namespace Catalog.Domain.Scheduler
     public string Subtype
     {
       get { return this.Storage.Get("S_TYPE", string.Empty); }
-      set { this.SetValue(o => o.Subtype, value); }
+      set { this.SetValue<VersionTicket>("S_TYPE", value, o => o.Subtype); }
     }
 
     /// <summary>
@@ -56,7 +56,7 @@ namespace Catalog.Domain.Scheduler
     public string CustCode
     {
       get { return this.Storage.Get("CUST_CD", string.Empty); }
-      set { this.SetValue(o => o.CustCode, value); }
+      set { this.SetValue<VersionTicket>("CUST_CD", value, o => o.CustCode); }
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace Catalog.Domain.Scheduler
     public int Version
     {
       get { return this.Storage.Get("VERSION", -1); }
-      set { this.SetValue(o => o.Version, value); }
+      set { this.SetValue<VersionTicket>("VERSION", value, o => o.Version); }
     }
 
 
@@ -77,7 +77,7 @@ namespace Catalog.Domain.Scheduler
     public string RegId
     {
       get { return this.Storage.Get("REG_ID", string.Empty); }
-      set { this.SetValue(o => o.RegId, value); }
+      set { this.SetValue<VersionTicket>("REG_ID", value, o => o.RegId); }
     }
     /// <summary>
     /// 등록IP
@@ -86,7 +86,7 @@ namespace Catalog.Domain.Scheduler
     public string RegIP
     {
       get { return this.Storage.Get("REG_IP", string.Empty); }
-      set { this.SetValue(o => o.RegIP, value); }
+      set { this.SetValue<VersionTicket>("REG_IP", value, o => o.RegIP); }
     }
     /// <summary>
     /// 등록일
@@ -95,7 +95,7 @@ namespace Catalog.Domain.Scheduler
     public DateTime? RegDate
     {
       get { return this.Storage.Get("REG_DATE", default(DateTime?)); }
-      set { this.SetValue(o => o.RegDate, value); }
+      set { this.SetValue<VersionTicket>("REG_DATE", value, o => o.RegDate); }
     }
 
   }

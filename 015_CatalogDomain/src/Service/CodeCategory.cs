@@ -35,7 +35,7 @@ namespace Catalog.Domain.Service
         public string CategoryCode
         {
             get { return Storage.SetWhenNull("CAT_CD", string.Empty).Get<string>("CAT_CD"); }
-            set { SetValue(o => o.CategoryCode, value); }
+            set { SetValue<CodeCategory>("CAT_CD", value, o => o.CategoryCode); }
         }
 
 
@@ -46,7 +46,7 @@ namespace Catalog.Domain.Service
         public string Name
         {
             get { return Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); }
-            set { SetValue(o => o.Name, value); }
+            set { SetValue<CodeCategory>("NAME", value, o => o.Name); }
         }
 
 
@@ -57,7 +57,7 @@ namespace Catalog.Domain.Service
         public string Description
         {
             get { return Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { SetValue(o => o.Description, value); }
+            set { SetValue<CodeCategory>("DESCRIPTION", value, o => o.Description); }
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Catalog.Domain.Service
             // Defaults to "dbo" when no schema name is stored, and reading it writes that default
             // into storage.
             get { return Storage.SetWhenNull("SCHEMA_NAME", "dbo").Get<string>("SCHEMA_NAME"); }
-            set { SetValue(o => o.SchemaName, value); }
+            set { SetValue<CodeCategory>("SCHEMA_NAME", value, o => o.SchemaName); }
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace Catalog.Domain.Service
         public string TableName
         {
             get { return Storage.SetWhenNull("TABLE_NAME", string.Empty).Get<string>("TABLE_NAME"); }
-            set { SetValue(o => o.TableName, value); }
+            set { SetValue<CodeCategory>("TABLE_NAME", value, o => o.TableName); }
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Catalog.Domain.Service
         public int Ordinal
         {
             get { return Storage.SetWhenNull("ORDINAL", 0).Get<int>("ORDINAL"); }
-            set { SetValue(o => o.Ordinal, value); }
+            set { SetValue<CodeCategory>("ORDINAL", value, o => o.Ordinal); }
         }
 
 
@@ -109,7 +109,7 @@ namespace Catalog.Domain.Service
                 // y" passes the check but is saved with its space and lowercase letter.
                 var uv = value.ToUpper().Trim();
                 if ("Y".Equals(uv) || "N".Equals(uv))
-                    SetValue(o => o.InUse, value); 
+                    SetValue<CodeCategory>("IN_USE", value, o => o.InUse); 
             }
         }
 
@@ -126,7 +126,7 @@ namespace Catalog.Domain.Service
                 // Unlike InUse, this setter does not trim, so " Y" fails the check and is ignored.
                 var v = value.ToUpperInvariant();
                 if ("Y".Equals(v) || "N".Equals(v))
-                    SetValue(o => o.Visible, value); 
+                    SetValue<CodeCategory>("IS_VISIBLE", value, o => o.Visible); 
             }
         }
 
@@ -146,7 +146,7 @@ namespace Catalog.Domain.Service
                 // The check trims and ignores case, but the raw value is stored, as with InUse.
                 var uv = value.ToUpper().Trim();
                 if ("Y".Equals(uv) || "N".Equals(uv))
-                    SetValue(o => o.Immutable, value);
+                    SetValue<CodeCategory>("IS_IMMUTABLE", value, o => o.Immutable);
             }
         }
 
@@ -164,7 +164,7 @@ namespace Catalog.Domain.Service
                 var uv = value.ToUpper().Trim();
                 // Anything other than Y or N after trimming is dropped silently.
                 if ("Y".Equals(uv) || "N".Equals(uv))
-                    SetValue(o => o.IsDeleted, value); 
+                    SetValue<CodeCategory>("IS_DELETED", value, o => o.IsDeleted); 
             }
         }
 
@@ -177,7 +177,7 @@ namespace Catalog.Domain.Service
         {
             // An unset timestamp reads as an empty byte array, not null.
             get { return Storage.SetWhenNull("TIMESTAMP", new byte[] { }).Get<byte[]>("TIMESTAMP"); }
-            set { SetValue(o => o.TimeStamp, value); }
+            set { SetValue<CodeCategory>("TIMESTAMP", value, o => o.TimeStamp); }
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Catalog.Domain.Service
         public string RegId
         {
             get { return Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { SetValue(o => o.RegId, value); }
+            set { SetValue<CodeCategory>("REG_ID", value, o => o.RegId); }
         }
 
 
@@ -198,7 +198,7 @@ namespace Catalog.Domain.Service
         public string RegIP
         {
             get { return Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { SetValue(o => o.RegIP, value); }
+            set { SetValue<CodeCategory>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace Catalog.Domain.Service
         {
             // Defaults to null when no registration time is stored.
             get { return Storage.SetWhenNull("REG_DATE", null as DateTime?).Get<DateTime?>("REG_DATE");  }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<CodeCategory>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

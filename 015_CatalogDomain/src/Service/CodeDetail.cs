@@ -36,7 +36,7 @@ namespace Catalog.Domain.Service
             // Reading an unset column writes an empty string into storage first, so the getter
             // never returns null for a key part.
             get { return this.Storage.SetWhenNull("CODE", string.Empty).Get<string>("CODE"); }
-            set { this.SetValue("CODE", value, o => o.Code); }
+            set { this.SetValue<CodeDetail>("CODE", value, o => o.Code); }
         }
 
 
@@ -44,7 +44,7 @@ namespace Catalog.Domain.Service
         public string CategoryCode
         {
             get { return this.Storage.SetWhenNull("CAT_CD", string.Empty).Get<string>("CAT_CD"); }
-            set { this.SetValue("CAT_CD", value, o => o.CategoryCode); }
+            set { this.SetValue<CodeDetail>("CAT_CD", value, o => o.CategoryCode); }
         }
 
 
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Service
         public string Name
         {
             get { return this.Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); }
-            set { this.SetValue("NAME", value, o => o.Name); }
+            set { this.SetValue<CodeDetail>("NAME", value, o => o.Name); }
         }
 
 
@@ -60,7 +60,7 @@ namespace Catalog.Domain.Service
         public string Description
         {
             get { return this.Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { this.SetValue("DESCRIPTION", value, o => o.Description); }
+            set { this.SetValue<CodeDetail>("DESCRIPTION", value, o => o.Description); }
         }
 
 
@@ -70,7 +70,7 @@ namespace Catalog.Domain.Service
             // An unset column reads back as a zero-length array, not null; callers test Length
             // rather than null.
             get { return this.Storage.SetWhenNull("DATA", new byte[] {}).Get<byte[]>("DATA"); }
-            set { this.SetValue("DATA", value, o => o.Data); }
+            set { this.SetValue<CodeDetail>("DATA", value, o => o.Data); }
         }
 
 
@@ -78,7 +78,7 @@ namespace Catalog.Domain.Service
         public string Value
         {
             get { return this.Storage.SetWhenNull("VALUE", string.Empty).Get<string>("VALUE"); }
-            set { this.SetValue("VALUE", value, o => o.Value); }
+            set { this.SetValue<CodeDetail>("VALUE", value, o => o.Value); }
         }
 
 
@@ -86,7 +86,7 @@ namespace Catalog.Domain.Service
         public string Acronym
         {
             get { return this.Storage.SetWhenNull("ACRONYM", string.Empty).Get<string>("ACRONYM"); }
-            set { this.SetValue("ACRONYM", value, o => o.Acronym); }
+            set { this.SetValue<CodeDetail>("ACRONYM", value, o => o.Acronym); }
         }
 
 
@@ -96,7 +96,7 @@ namespace Catalog.Domain.Service
             // Unlike the other getters, this passes the default to Get and does not call
             // SetWhenNull, so reading Tag leaves nothing stored for TAG.
             get { return this.Storage.Get<string>("TAG", string.Empty); }
-            set { this.SetValue("TAG", value, o => o.Tag); }
+            set { this.SetValue<CodeDetail>("TAG", value, o => o.Tag); }
         }
 
 
@@ -104,7 +104,7 @@ namespace Catalog.Domain.Service
         public int Ordinal
         {
             get { return this.Storage.SetWhenNull("ORDINAL", 0).Get<int>("ORDINAL"); }
-            set { this.SetValue("ORDINAL", value, o => o.Ordinal); }
+            set { this.SetValue<CodeDetail>("ORDINAL", value, o => o.Ordinal); }
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Catalog.Domain.Service
                 // value, not newValue, is what gets stored.
                 var newValue = value.ToUpper().Trim();
                 if ("Y".Equals(newValue) || "N".Equals(newValue)) {
-                    this.SetValue("IN_USE", value, o => o.InUse);
+                    this.SetValue<CodeDetail>("IN_USE", value, o => o.InUse);
                 }
             }
         }
@@ -141,7 +141,7 @@ namespace Catalog.Domain.Service
                 // accepts it.
                 var newValue = value.ToUpperInvariant();
                 if ("Y".Equals(newValue) || "N".Equals(newValue)) {
-                    this.SetValue("IS_VISIBLE", value, o => o.Visible);
+                    this.SetValue<CodeDetail>("IS_VISIBLE", value, o => o.Visible);
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace Catalog.Domain.Service
 
                 var newValue = value.ToUpper().Trim();
                 if ("Y".Equals(newValue) || "N".Equals(newValue)) {
-                    this.SetValue("IS_IMMUTABLE", value, o => o.Immutable);
+                    this.SetValue<CodeDetail>("IS_IMMUTABLE", value, o => o.Immutable);
                 }
             }
         }
@@ -173,7 +173,7 @@ namespace Catalog.Domain.Service
 
                 var newValue = value.ToUpper().Trim();
                 if ("Y".Equals(newValue) || "N".Equals(newValue)) {
-                    this.SetValue("IS_DELETED", value, o => o.IsDeleted);
+                    this.SetValue<CodeDetail>("IS_DELETED", value, o => o.IsDeleted);
                 }
             }
         }
@@ -182,21 +182,21 @@ namespace Catalog.Domain.Service
         public byte[] TimeStamp
         {
             get { return this.Storage.SetWhenNull("TIMESTAMP", new byte[] { }).Get<byte[]>("TIMESTAMP"); }
-            set { this.SetValue("TIMESTAMP", value, o => o.TimeStamp); }
+            set { this.SetValue<CodeDetail>("TIMESTAMP", value, o => o.TimeStamp); }
         }
 
         [ColumnDefinition("REG_ID", Ordinal = 15, Optional = false)]
         public string RegId
         {
             get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { this.SetValue("REG_ID", value, o => o.RegId); }
+            set { this.SetValue<CodeDetail>("REG_ID", value, o => o.RegId); }
         }
 
         [ColumnDefinition("REG_IP", Ordinal = 16, Optional = false)]
         public string RegIP
         {
             get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { this.SetValue("REG_IP", value, o => o.RegIP); }
+            set { this.SetValue<CodeDetail>("REG_IP", value, o => o.RegIP); }
         }
 
         [ColumnDefinition("REG_DATE", Ordinal = 17, Optional = true)]
@@ -204,7 +204,7 @@ namespace Catalog.Domain.Service
         {
             // An unset date stays null; no current time is filled in here.
             get { return this.Storage.SetWhenNull("REG_DATE", null as DateTime?).Get<DateTime?>("REG_DATE"); }
-            set { this.SetValue("REG_DATE", value, o => o.RegDate); }
+            set { this.SetValue<CodeDetail>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

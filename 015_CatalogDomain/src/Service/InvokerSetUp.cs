@@ -35,7 +35,7 @@ namespace Catalog.Domain.Service
         {
             // Reads as -1 until set, which keeps an unset key apart from a real zero.
             get { return this.Storage.SetWhenNull("SIN", -1).Get<int>("SIN"); }
-            set { this.SetValue("SIN", value, o => o.SIN); }
+            set { this.SetValue<InvokerSetUp>("SIN", value, o => o.SIN); }
         }
 
 
@@ -43,7 +43,7 @@ namespace Catalog.Domain.Service
         public int MIN
         {
             get { return this.Storage.SetWhenNull("MIN", -1).Get<int>("MIN"); }
-            set { this.SetValue("MIN", value, o => o.MIN); }
+            set { this.SetValue<InvokerSetUp>("MIN", value, o => o.MIN); }
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Catalog.Domain.Service
         public string InvokerType
         {
             get { return this.Storage.SetWhenNull("TYPE", string.Empty).Get<string>("TYPE"); }
-            set { this.SetValue("TYPE", value, o => o.InvokerType); }
+            set { this.SetValue<InvokerSetUp>("TYPE", value, o => o.InvokerType); }
         }
 
 
@@ -63,7 +63,7 @@ namespace Catalog.Domain.Service
             // Reads as Guid.Empty when unset, so an unset TypeId is distinguished from a real one
             // by that comparison rather than by null.
             get { return this.Storage.SetWhenNull("TYPE_ID", Guid.Empty).Get<Guid>("TYPE_ID"); }
-            set { this.SetValue("TYPE_ID", value, o => o.TypeId); }
+            set { this.SetValue<InvokerSetUp>("TYPE_ID", value, o => o.TypeId); }
         }
 
 
@@ -74,7 +74,7 @@ namespace Catalog.Domain.Service
         public string CustCode
         {
             get { return this.Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
-            set { this.SetValue("CUST_CD", value, o => o.CustCode); }
+            set { this.SetValue<InvokerSetUp>("CUST_CD", value, o => o.CustCode); }
         }
 
 
@@ -82,7 +82,7 @@ namespace Catalog.Domain.Service
         public string Name
         {
             get { return this.Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); }
-            set { this.SetValue("NAME", value, o => o.Name); }
+            set { this.SetValue<InvokerSetUp>("NAME", value, o => o.Name); }
         }
 
 
@@ -90,7 +90,7 @@ namespace Catalog.Domain.Service
         public string Description
         {
             get { return this.Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { this.SetValue("DESCRIPTION", value, o => o.Description); }
+            set { this.SetValue<InvokerSetUp>("DESCRIPTION", value, o => o.Description); }
         }
 
 
@@ -98,7 +98,7 @@ namespace Catalog.Domain.Service
         public string ProbingPath
         {
             get { return this.Storage.SetWhenNull("PROBING_PATH", string.Empty).Get<string>("PROBING_PATH"); }
-            set { this.SetValue("PROBING_PATH", value, o => o.ProbingPath); }
+            set { this.SetValue<InvokerSetUp>("PROBING_PATH", value, o => o.ProbingPath); }
         }
 
 
@@ -110,7 +110,7 @@ namespace Catalog.Domain.Service
         public string AssemblyName
         {
             get { return this.Storage.SetWhenNull("ASSEMBLY_NM", string.Empty).Get<string>("ASSEMBLY_NM"); }
-            set { this.SetValue("ASSEMBLY_NM", value, o => o.AssemblyName); }
+            set { this.SetValue<InvokerSetUp>("ASSEMBLY_NM", value, o => o.AssemblyName); }
         }
 
 
@@ -118,28 +118,28 @@ namespace Catalog.Domain.Service
         public string TypeName
         {
             get { return this.Storage.SetWhenNull("TYPE_NM", string.Empty).Get<string>("TYPE_NM"); }
-            set { this.SetValue("TYPE_NM", value, o => o.TypeName); }
+            set { this.SetValue<InvokerSetUp>("TYPE_NM", value, o => o.TypeName); }
         }
 
         [ColumnDefinition("REG_ID", Ordinal = 11, Optional = false)]
         public string RegId
         {
             get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { this.SetValue("REG_ID", value, o => o.RegId); }
+            set { this.SetValue<InvokerSetUp>("REG_ID", value, o => o.RegId); }
         }
 
         [ColumnDefinition("REG_IP", Ordinal = 12, Optional = false)]
         public string RegIP
         {
             get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { this.SetValue("REG_IP", value, o => o.RegIP); }
+            set { this.SetValue<InvokerSetUp>("REG_IP", value, o => o.RegIP); }
         }
 
         [ColumnDefinition("REG_DATE", Ordinal = 13, Optional = true)]
         public DateTime? RegDate
         {
             get { return this.Storage.SetWhenNull("REG_DATE", null as DateTime?).Get<DateTime?>("REG_DATE"); }
-            set { this.SetValue("REG_DATE", value, o => o.RegDate); }
+            set { this.SetValue<InvokerSetUp>("REG_DATE", value, o => o.RegDate); }
         }
 
         #endregion

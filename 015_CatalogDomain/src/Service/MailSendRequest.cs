@@ -40,7 +40,7 @@ namespace Catalog.Domain.Service
             // Auto-incremented by the database; reads as -1 until a saved row supplies the real
             // value.
             get { return this.Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-            set { this.SetValue("IDX", value, o => o.Idx); }
+            set { this.SetValue<MailSendRequest>("IDX", value, o => o.Idx); }
         }
 
 
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Service
         public string MailType
         {
             get { return this.Storage.SetWhenNull("MAIL_TYPE", string.Empty).Get<string>("MAIL_TYPE"); }
-            set { this.SetValue("MAIL_TYPE", value, o => o.MailType); }
+            set { this.SetValue<MailSendRequest>("MAIL_TYPE", value, o => o.MailType); }
         }
 
 
@@ -63,7 +63,7 @@ namespace Catalog.Domain.Service
         public string RefId
         {
             get { return this.Storage.SetWhenNull("REF_ID", string.Empty).Get<string>("REF_ID"); }
-            set { this.SetValue("REF_ID", value, o => o.RefId); }
+            set { this.SetValue<MailSendRequest>("REF_ID", value, o => o.RefId); }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Catalog.Domain.Service
         public string RefData
         {
             get { return this.Storage.SetWhenNull("REF_DATA", string.Empty).Get<string>("REF_DATA"); }
-            set { this.SetValue("REF_DATA", value, o => o.RefData); }
+            set { this.SetValue<MailSendRequest>("REF_DATA", value, o => o.RefData); }
         }
 
 
@@ -88,7 +88,7 @@ namespace Catalog.Domain.Service
             // characters, so the whole joined string must fit, e.g. five 20-character addresses
             // plus 4 separators is 104 and too long.
             get { return this.Storage.SetWhenNull("EMAIL_ADDR", string.Empty).Get<string>("EMAIL_ADDR"); }
-            set { this.SetValue("EMAIL_ADDR", value, o => o.EmailAddrString); }
+            set { this.SetValue<MailSendRequest>("EMAIL_ADDR", value, o => o.EmailAddrString); }
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Catalog.Domain.Service
         {
             // Limited to 7 characters; unset reads as an empty string.
             get { return this.Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-            set { this.SetValue("STATUS", value, o => o.Status); }
+            set { this.SetValue<MailSendRequest>("STATUS", value, o => o.Status); }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Catalog.Domain.Service
         {
             // Shares Ordinal 6 with Status; the value stays null until set.
             get { return this.Storage.SetWhenNull("SENT_DATE", null as DateTime?).Get<DateTime?>("SENT_DATE"); }
-            set { this.SetValue("SENT_DATE", value, o => o.SentDate); }
+            set { this.SetValue<MailSendRequest>("SENT_DATE", value, o => o.SentDate); }
         }
 
 
@@ -121,14 +121,14 @@ namespace Catalog.Domain.Service
         public string RegId
         {
             get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
-            set { this.SetValue("REG_ID", value, o => o.RegId); }
+            set { this.SetValue<MailSendRequest>("REG_ID", value, o => o.RegId); }
         }
 
         [ColumnDefinition("REG_IP", Ordinal = 15, Optional = false)]
         public string RegIP
         {
             get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
-            set { this.SetValue("REG_IP", value, o => o.RegIP); }
+            set { this.SetValue<MailSendRequest>("REG_IP", value, o => o.RegIP); }
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Catalog.Domain.Service
         public DateTime? RegDate
         {
             get { return this.Storage.SetWhenNull("REG_DATE", null as DateTime?).Get<DateTime?>("REG_DATE"); }
-            set { this.SetValue("REG_DATE", value, o => o.RegDate); }
+            set { this.SetValue<MailSendRequest>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

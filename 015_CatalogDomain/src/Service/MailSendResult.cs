@@ -40,7 +40,7 @@ namespace Catalog.Domain.Service
         {
             // Assigned by the database on insert; -1 means not yet saved.
             get { return this.Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-            set { this.SetValue("IDX", value, o => o.Idx); }
+            set { this.SetValue<MailSendResult>("IDX", value, o => o.Idx); }
         }
 
 
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Service
         {
             // Idx of the related MailSendRequest; -1 until set.
             get { return this.Storage.SetWhenNull("SND_REQ_ID", -1).Get<int>("SND_REQ_ID"); }
-            set { this.SetValue("SND_REQ_ID", value, o => o.SendRequestId); }
+            set { this.SetValue<MailSendResult>("SND_REQ_ID", value, o => o.SendRequestId); }
         }
 
 
@@ -63,7 +63,7 @@ namespace Catalog.Domain.Service
         public string Status
         {
             get { return this.Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-            set { this.SetValue("STATUS", value, o => o.Status); }
+            set { this.SetValue<MailSendResult>("STATUS", value, o => o.Status); }
         }
 
 
@@ -75,7 +75,7 @@ namespace Catalog.Domain.Service
         public string Description
         {
             get { return this.Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { this.SetValue("DESCRIPTION", value, o => o.Description); }
+            set { this.SetValue<MailSendResult>("DESCRIPTION", value, o => o.Description); }
         }
 
 
@@ -87,7 +87,7 @@ namespace Catalog.Domain.Service
         {
             // Stays null until the time of processing is recorded.
             get { return this.Storage.SetWhenNull("PROC_DATE", null as DateTime?).Get<DateTime?>("PROC_DATE"); }
-            set { this.SetValue("PROC_DATE", value, o => o.ProcessTime); }
+            set { this.SetValue<MailSendResult>("PROC_DATE", value, o => o.ProcessTime); }
         }
     }
 }

@@ -32,14 +32,14 @@ namespace Catalog.Domain.Service
         public int Idx
         {
             get { return this.Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-            set { this.SetValue("IDX", value, o => o.Idx); }
+            set { this.SetValue<MailTemplateConfig>("IDX", value, o => o.Idx); }
         }
 
         [ColumnDefinition("MAIL_TYPE", Ordinal = 2, MaxSize=7)]
         public string Type
         {
             get { return this.Storage.SetWhenNull("MAIL_TYPE", string.Empty).Get<string>("MAIL_TYPE"); }
-            set { this.SetValue("MAIL_TYPE", value, o => o.Type); }
+            set { this.SetValue<MailTemplateConfig>("MAIL_TYPE", value, o => o.Type); }
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Catalog.Domain.Service
         public string TemplateName
         {
             get { return this.Storage.SetWhenNull("TEMPLATE_NM", string.Empty).Get<string>("TEMPLATE_NM"); }
-            set { this.SetValue("TEMPLATE_NM", value, o => o.TemplateName); }
+            set { this.SetValue<MailTemplateConfig>("TEMPLATE_NM", value, o => o.TemplateName); }
         }
 
         [ColumnDefinition("IN_USE", Ordinal = 8, MaxSize = 1)]
@@ -65,7 +65,7 @@ namespace Catalog.Domain.Service
                 // the one stored.
                 var newValue = value.Trim().ToUpperInvariant();
                 if ("Y".Equals(newValue) || "N".Equals(newValue)) {
-                    this.SetValue("IN_USE", value, o => o.InUse);
+                    this.SetValue<MailTemplateConfig>("IN_USE", value, o => o.InUse);
                 }
             }
         }
@@ -74,7 +74,7 @@ namespace Catalog.Domain.Service
         public DateTime? RegDate
         {
             get { return this.Storage.SetWhenNull("REG_DATE", null as DateTime?).Get<DateTime?>("REG_DATE"); }
-            set { this.SetValue("REG_DATE", value, o => o.RegDate); }
+            set { this.SetValue<MailTemplateConfig>("REG_DATE", value, o => o.RegDate); }
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Catalog.Domain.Service
             // A missing NAME reads as an empty string, so Equals and GetHashCode never see null
             // here.
             get { return Storage.Get("NAME", string.Empty); }
-            set { SetValue(o => o.Name, value); }
+            set { SetValue<SelectorT>("NAME", value, o => o.Name); }
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace Catalog.Domain.Service
         public string Type
         {
             get { return Storage.Get("TYPE", string.Empty); }
-            set { SetValue(o => o.Type, value); }
+            set { SetValue<SelectorT>("TYPE", value, o => o.Type); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Service
         {
             // When the row has no provider name, SQL Server's client provider is assumed.
             get { return Storage.Get("PRVD_NM", "System.Data.SqlClient"); }
-            set { SetValue(o => o.InvariantProviderName, value); }
+            set { SetValue<SelectorT>("PRVD_NM", value, o => o.InvariantProviderName); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Catalog.Domain.Service
         public string ConnectionString
         {
             get { return Storage.Get("CONN_STR", string.Empty); }
-            set { SetValue(o => o.ConnectionString, value); }
+            set { SetValue<SelectorT>("CONN_STR", value, o => o.ConnectionString); }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Catalog.Domain.Service
         public string UseYN
         {
             get { return Storage.Get("USE_YN", string.Empty); }
-            set { SetValue(o => o.UseYN, value); }
+            set { SetValue<SelectorT>("USE_YN", value, o => o.UseYN); }
         }
 
         /// <summary>

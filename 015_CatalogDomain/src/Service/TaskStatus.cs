@@ -28,7 +28,7 @@ namespace Catalog.Domain.Service {
             // -1 means the row has not been inserted yet. The identity column assigns the real
             // value.
             get { return Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-            set { SetValue(o => o.Idx, value); }
+            set { SetValue<TaskStatus>("IDX", value, o => o.Idx); }
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Catalog.Domain.Service {
             // A missing name reads as an empty string, so callers can compare it without a null
             // check.
             get { return Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); }
-            set { SetValue(o => o.Name, value); }
+            set { SetValue<TaskStatus>("NAME", value, o => o.Name); }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Catalog.Domain.Service {
         public string ServerName
         {
             get { return Storage.SetWhenNull("PARENT_NM", string.Empty).Get<string>("PARENT_NM"); }
-            set { SetValue(o => o.ServerName, value); }
+            set { SetValue<TaskStatus>("PARENT_NM", value, o => o.ServerName); }
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Catalog.Domain.Service {
         public string Description
         {
             get { return Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { SetValue(o => o.Description, value); }
+            set { SetValue<TaskStatus>("DESCRIPTION", value, o => o.Description); }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Catalog.Domain.Service {
         {
             // The column holds at most 7 characters; the SVC and SCH codes fit.
             get { return Storage.SetWhenNull("TYPE", string.Empty).Get<string>("TYPE"); }
-            set { SetValue(o => o.Type, value); }
+            set { SetValue<TaskStatus>("TYPE", value, o => o.Type); }
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Catalog.Domain.Service {
         {
             // The column allows 7 characters, exactly the length of "Running" and "Stopped".
             get { return Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-            set { SetValue(o => o.Status, value); }
+            set { SetValue<TaskStatus>("STATUS", value, o => o.Status); }
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Catalog.Domain.Service {
             // Stays null until a task reports that it has processed work; callers must handle
             // null.
             get { return Storage.SetWhenNull("LAST_DATE", (DateTime?)null).Get<DateTime?>("LAST_DATE"); }
-            set { SetValue(o => o.LastDate, value); }
+            set { SetValue<TaskStatus>("LAST_DATE", value, o => o.LastDate); }
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Catalog.Domain.Service {
         public DateTime? RegDate
         {
             get { return Storage.SetWhenNull("REG_DATE", (DateTime?)null).Get<DateTime?>("REG_DATE"); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<TaskStatus>("REG_DATE", value, o => o.RegDate); }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Catalog.Domain.Service {
         {
             // -1 until the insert returns the identity value; 0 or more means the row exists.
             get { return Storage.SetWhenNull("IDX", -1).Get<int>("IDX"); }
-            set { SetValue(o => o.Idx, value); }
+            set { SetValue<TaskStatusLog>("IDX", value, o => o.Idx); }
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Catalog.Domain.Service {
         public string Name
         {
             get { return Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); }
-            set { SetValue(o => o.Name, value); }
+            set { SetValue<TaskStatusLog>("NAME", value, o => o.Name); }
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Catalog.Domain.Service {
         {
             // The column allows 7 characters, like the Status column of TaskStatus.
             get { return Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-            set { SetValue(o => o.Status, value); }
+            set { SetValue<TaskStatusLog>("STATUS", value, o => o.Status); }
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Catalog.Domain.Service {
         {
             // The column is Optional, so a missing value reads as an empty string, never null.
             get { return Storage.SetWhenNull("DESCRIPTION", string.Empty).Get<string>("DESCRIPTION"); }
-            set { SetValue(o => o.Description, value); }
+            set { SetValue<TaskStatusLog>("DESCRIPTION", value, o => o.Description); }
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Catalog.Domain.Service {
         {
             // The column is Optional; null means no processing time was recorded.
             get { return Storage.SetWhenNull("PROC_DATE", (DateTime?)null).Get<DateTime?>("PROC_DATE"); }
-            set { SetValue(o => o.ProcessTime, value); }
+            set { SetValue<TaskStatusLog>("PROC_DATE", value, o => o.ProcessTime); }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Catalog.Domain.Service {
         public DateTime? RegDate
         {
             get { return Storage.SetWhenNull("REG_DATE", (DateTime?)null).Get<DateTime?>("REG_DATE"); }
-            set { SetValue(o => o.RegDate, value); }
+            set { SetValue<TaskStatusLog>("REG_DATE", value, o => o.RegDate); }
         }
 
         /// <summary>

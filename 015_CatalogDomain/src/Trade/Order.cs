@@ -65,7 +65,7 @@ namespace Catalog.Domain.Trade
             get { return this.Storage.Get<OrderInfo>(Key.Info); }
             // SetValue receives the property selector, presumably so change notification can name
             // this property.
-            set { this.SetValue(Key.Info, value, o => o.Info); }
+            set { this.SetValue<Order>(Key.Info, value, o => o.Info); }
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace Catalog.Domain.Trade
             // Adding to the returned collection therefore changes the order without any setter
             // call.
             get { return this.Storage.SetWhenNull(Key.Items, new List<OrderItem>()).Get<ICollection<OrderItem>>(Key.Items); }
-            set { this.SetValue(Key.Items, value, o => o.Items); }
+            set { this.SetValue<Order>(Key.Items, value, o => o.Items); }
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace Catalog.Domain.Trade
             // with its default, then read back, so the storage key always matches the
             // ColumnDefinition name.
             get { return this.Storage.SetWhenNull("ORD_NUM", string.Empty).Get<string>("ORD_NUM"); }
-            set { this.SetValue("ORD_NUM", value, o => o.OrderNo); }
+            set { this.SetValue<OrderInfo>("ORD_NUM", value, o => o.OrderNo); }
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace Catalog.Domain.Trade
         {
             // SeqNo defaults to 0 and is the four-digit suffix in Order.ToString.
             get { return this.Storage.SetWhenNull("ORD_SEQ1", 0).Get<int>("ORD_SEQ1"); }
-            set { this.SetValue("ORD_SEQ1", value, o => o.SeqNo); }
+            set { this.SetValue<OrderInfo>("ORD_SEQ1", value, o => o.SeqNo); }
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Catalog.Domain.Trade
             // PIdx defaults to -1, not 0, so an unset value stays distinct from any index counted
             // from zero.
             get { return this.Storage.SetWhenNull("PIDX", -1).Get<int>("PIDX"); }
-            set { this.SetValue("PIDX", value, o => o.PIdx); }
+            set { this.SetValue<OrderInfo>("PIDX", value, o => o.PIdx); }
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Catalog.Domain.Trade
         public string CustName
         {
             get { return this.Storage.SetWhenNull("CUST_NM", string.Empty).Get<string>("CUST_NM"); }
-            set { this.SetValue("CUST_NM", value, o => o.CustName); }
+            set { this.SetValue<OrderInfo>("CUST_NM", value, o => o.CustName); }
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Catalog.Domain.Trade
         public string ShipName
         {
             get { return this.Storage.SetWhenNull("SHIP_NM", string.Empty).Get<string>("SHIP_NM"); }
-            set { this.SetValue("SHIP_NM", value, o => o.ShipName); }
+            set { this.SetValue<OrderInfo>("SHIP_NM", value, o => o.ShipName); }
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Catalog.Domain.Trade
         public string ShipCode
         {
             get { return this.Storage.SetWhenNull("SHIP_CD", string.Empty).Get<string>("SHIP_CD"); }
-            set { this.SetValue("SHIP_CD", value, o => o.ShipCode); }
+            set { this.SetValue<OrderInfo>("SHIP_CD", value, o => o.ShipCode); }
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace Catalog.Domain.Trade
         public string IMO
         {
             get { return this.Storage.SetWhenNull("IMO", string.Empty).Get<string>("IMO"); }
-            set { this.SetValue("IMO", value, o => o.IMO); }
+            set { this.SetValue<OrderInfo>("IMO", value, o => o.IMO); }
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Catalog.Domain.Trade
         public string EmailAddr
         {
             get { return this.Storage.SetWhenNull("EMAIL_ADDR", string.Empty).Get<string>("EMAIL_ADDR"); }
-            set { this.SetValue("EMAIL_ADDR", value, o => o.EmailAddr); }
+            set { this.SetValue<OrderInfo>("EMAIL_ADDR", value, o => o.EmailAddr); }
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace Catalog.Domain.Trade
         public string EmailDisplayName
         {
             get { return this.Storage.SetWhenNull("EMAIL_NM", string.Empty).Get<string>("EMAIL_NM"); }
-            set { this.SetValue("EMAIL_NM", value, o => o.EmailDisplayName); }
+            set { this.SetValue<OrderInfo>("EMAIL_NM", value, o => o.EmailDisplayName); }
         }
 
         /// <summary>
@@ -211,7 +211,7 @@ namespace Catalog.Domain.Trade
         public string VoyageNo
         {
             get { return this.Storage.SetWhenNull("VOY_NO", string.Empty).Get<string>("VOY_NO"); }
-            set { this.SetValue("VOY_NO", value, o => o.VoyageNo); }
+            set { this.SetValue<OrderInfo>("VOY_NO", value, o => o.VoyageNo); }
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace Catalog.Domain.Trade
         public string DeparturePort
         {
             get { return this.Storage.SetWhenNull("DEPARTURE_PORT", string.Empty).Get<string>("DEPARTURE_PORT"); }
-            set { this.SetValue("DEPARTURE_PORT", value, o => o.DeparturePort); }
+            set { this.SetValue<OrderInfo>("DEPARTURE_PORT", value, o => o.DeparturePort); }
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Catalog.Domain.Trade
             // Positions are kept as text of up to 50 characters. Nothing here parses or
             // range-checks them.
             get { return this.Storage.SetWhenNull("DEPARTURE_LATITUDE", string.Empty).Get<string>("DEPARTURE_LATITUDE"); }
-            set { this.SetValue("DEPARTURE_LATITUDE", value, o => o.DepartureLatitude); }
+            set { this.SetValue<OrderInfo>("DEPARTURE_LATITUDE", value, o => o.DepartureLatitude); }
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace Catalog.Domain.Trade
         public string DepartureLongitude
         {
             get { return this.Storage.SetWhenNull("DEPARTURE_LONGITUDE", string.Empty).Get<string>("DEPARTURE_LONGITUDE"); }
-            set { this.SetValue("DEPARTURE_LONGITUDE", value, o => o.DepartureLongitude); }
+            set { this.SetValue<OrderInfo>("DEPARTURE_LONGITUDE", value, o => o.DepartureLongitude); }
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace Catalog.Domain.Trade
         {
             // ETD is a string column, so no date format or time zone is enforced at this layer.
             get { return this.Storage.SetWhenNull("ETD_DT", string.Empty).Get<string>("ETD_DT"); }
-            set { this.SetValue("ETD_DT", value, o => o.ETD); }
+            set { this.SetValue<OrderInfo>("ETD_DT", value, o => o.ETD); }
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Catalog.Domain.Trade
         public string ArrivalPort
         {
             get { return this.Storage.SetWhenNull("ARRIVAL_PORT", string.Empty).Get<string>("ARRIVAL_PORT"); }
-            set { this.SetValue("ARRIVAL_PORT", value, o => o.ArrivalPort); }
+            set { this.SetValue<OrderInfo>("ARRIVAL_PORT", value, o => o.ArrivalPort); }
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Catalog.Domain.Trade
         public string ArrivalLatitude
         {
             get { return this.Storage.SetWhenNull("ARRIVAL_LATITUDE", string.Empty).Get<string>("ARRIVAL_LATITUDE"); }
-            set { this.SetValue("ARRIVAL_LATITUDE", value, o => o.ArrivalLatitude); }
+            set { this.SetValue<OrderInfo>("ARRIVAL_LATITUDE", value, o => o.ArrivalLatitude); }
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Catalog.Domain.Trade
         public string ArrivalLongitude
         {
             get { return this.Storage.SetWhenNull("ARRIVAL_LONGITUDE", string.Empty).Get<string>("ARRIVAL_LONGITUDE"); }
-            set { this.SetValue("ARRIVAL_LONGITUDE", value, o => o.ArrivalLongitude); }
+            set { this.SetValue<OrderInfo>("ARRIVAL_LONGITUDE", value, o => o.ArrivalLongitude); }
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Catalog.Domain.Trade
             // ETA uses the same text representation as ETD. Any comparison between them must parse
             // both first.
             get { return this.Storage.SetWhenNull("ETA_DT", string.Empty).Get<string>("ETA_DT"); }
-            set { this.SetValue("ETA_DT", value, o => o.ETA); }
+            set { this.SetValue<OrderInfo>("ETA_DT", value, o => o.ETA); }
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace Catalog.Domain.Trade
             // The header period is stored as given and may be negative. OrderItem.LicensePeriod is
             // the one that clamps to zero.
             get { return this.Storage.SetWhenNull("LIC_PERIOD", 0).Get<int>("LIC_PERIOD"); }
-            set { this.SetValue("LIC_PERIOD", value, o => o.LicensePeriod); }
+            set { this.SetValue<OrderInfo>("LIC_PERIOD", value, o => o.LicensePeriod); }
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace Catalog.Domain.Trade
         public string Status
         {
             get { return this.Storage.SetWhenNull("STATUS", string.Empty).Get<string>("STATUS"); }
-            set { this.SetValue("STATUS", value, o => o.Status); }
+            set { this.SetValue<OrderInfo>("STATUS", value, o => o.Status); }
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace Catalog.Domain.Trade
         public string OrderNo
         {
             get { return this.Storage.SetWhenNull("ORD_NUM", string.Empty).Get<string>("ORD_NUM"); }
-            set { this.SetValue("ORD_NUM", value, o => o.OrderNo); }
+            set { this.SetValue<OrderItem>("ORD_NUM", value, o => o.OrderNo); }
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Catalog.Domain.Trade
             // OrderSeqNo reuses the ORD_SEQ1 column name of OrderInfo.SeqNo, which ties a line to
             // its header.
             get { return this.Storage.SetWhenNull("ORD_SEQ1", 0).Get<int>("ORD_SEQ1"); }
-            set { this.SetValue("ORD_SEQ1", value, o => o.OrderSeqNo); }
+            set { this.SetValue<OrderItem>("ORD_SEQ1", value, o => o.OrderSeqNo); }
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Catalog.Domain.Trade
         {
             // ItemNo is stored in ORD_SEQ2, the numbering of lines within one OrderSeqNo.
             get { return this.Storage.SetWhenNull("ORD_SEQ2", 0).Get<int>("ORD_SEQ2"); }
-            set { this.SetValue("ORD_SEQ2", value, o => o.ItemNo); }
+            set { this.SetValue<OrderItem>("ORD_SEQ2", value, o => o.ItemNo); }
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace Catalog.Domain.Trade
             // The 20-character MaxSize comes from the mapping attribute only. The setter itself
             // does not truncate.
             get { return this.Storage.SetWhenNull("ITEM_CD", string.Empty).Get<string>("ITEM_CD"); }
-            set { this.SetValue("ITEM_CD", value, o => o.ItemCode); }
+            set { this.SetValue<OrderItem>("ITEM_CD", value, o => o.ItemCode); }
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace Catalog.Domain.Trade
         public string ProductType
         {
             get { return this.Storage.SetWhenNull("PRODUCT_TYPE", string.Empty).Get<string>("PRODUCT_TYPE"); }
-            set { this.SetValue("PRODUCT_TYPE", value, o => o.ProductType); }
+            set { this.SetValue<OrderItem>("PRODUCT_TYPE", value, o => o.ProductType); }
         }
 
         /// <summary>
@@ -424,7 +424,7 @@ namespace Catalog.Domain.Trade
         public string ProductNumber
         {
             get { return this.Storage.SetWhenNull("PRODUCT_NUMBER", string.Empty).Get<string>("PRODUCT_NUMBER"); }
-            set { this.SetValue("PRODUCT_NUMBER", value, o => o.ProductNumber); }
+            set { this.SetValue<OrderItem>("PRODUCT_NUMBER", value, o => o.ProductNumber); }
         }
 
         /// <summary>
@@ -434,7 +434,7 @@ namespace Catalog.Domain.Trade
         public string ProductTitle
         {
             get { return this.Storage.SetWhenNull("PRODUCT_TITLE", string.Empty).Get<string>("PRODUCT_TITLE"); }
-            set { this.SetValue("PRODUCT_TITLE", value, o => o.ProductTitle); }
+            set { this.SetValue<OrderItem>("PRODUCT_TITLE", value, o => o.ProductTitle); }
         }
 
         /// <summary>
@@ -444,7 +444,7 @@ namespace Catalog.Domain.Trade
         public string Scale
         {
             get { return this.Storage.SetWhenNull("SCALE", string.Empty).Get<string>("SCALE"); }
-            set { this.SetValue("SCALE", value, o => o.Scale); }
+            set { this.SetValue<OrderItem>("SCALE", value, o => o.Scale); }
         }
 
         /// <summary>
@@ -456,7 +456,7 @@ namespace Catalog.Domain.Trade
             get { return this.Storage.SetWhenNull("LIC_PERIOD", 0).Get<int>("LIC_PERIOD"); }
             // Negative periods are stored as 0. For example, setting -3 reads back 0, while 12
             // stays 12.
-            set { this.SetValue("LIC_PERIOD", Math.Max(0, value), o => o.LicensePeriod); }
+            set { this.SetValue<OrderItem>("LIC_PERIOD", Math.Max(0, value), o => o.LicensePeriod); }
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Catalog.Domain.Trade
         {
             // This is not defaulted, so it returns whatever Storage.Get yields for an unset key.
             get { return this.Storage.Get<QuotationInfo>(Key.Info); }
-            set { this.SetValue(Key.Info, value, o => o.Info); }
+            set { this.SetValue<Quotation>(Key.Info, value, o => o.Info); }
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Catalog.Domain.Trade
             // The first read stores and returns one shared list, so edits made through it persist
             // on this quotation.
             get { return this.Storage.SetWhenNull(Key.Items, new List<QuotationItem>()).Get<ICollection<QuotationItem>>(Key.Items); }
-            set { this.SetValue(Key.Items, value, o => o.Items); }
+            set { this.SetValue<Quotation>(Key.Items, value, o => o.Items); }
         }
 
         /// <summary>

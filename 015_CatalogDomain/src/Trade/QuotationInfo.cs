@@ -43,7 +43,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.OrgDiv, value);
+                SetValue<QuotationInfo>("ORG_DIV", value, f => f.OrgDiv);
             }
         }
 
@@ -61,7 +61,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.OrderNo, value);
+                SetValue<QuotationInfo>("ORD_NUM", value, f => f.OrderNo);
             }
         }
 
@@ -80,7 +80,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.OrderSeqNo, value);
+                SetValue<QuotationInfo>("ORD_SEQ1", value, f => f.OrderSeqNo);
             }
         }
 
@@ -96,7 +96,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.Location, value);
+                SetValue<QuotationInfo>("LOC", value, f => f.Location);
             }
         }
 
@@ -112,7 +112,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.OrderType, value);
+                SetValue<QuotationInfo>("ORD_TYPE", value, f => f.OrderType);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.OrderStatus, value);
+                SetValue<QuotationInfo>("ORD_STS", value, f => f.OrderStatus);
             }
         }
 
@@ -157,7 +157,7 @@ namespace Catalog.Domain.Trade
                 // Any value other than Y or N is dropped silently with no exception, so the caller
                 // gets no sign that the assignment was refused.
                 if ("Y".Equals(v) || "N".Equals(v))
-                    SetValue(f => f.OrderUse, value);
+                    SetValue<QuotationInfo>("ORD_USE", value, f => f.OrderUse);
             }
         }
 
@@ -173,7 +173,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(f => f.TaxDiv, value);
+                SetValue<QuotationInfo>("TAX_DIV", value, f => f.TaxDiv);
             }
         }
 
@@ -204,7 +204,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.PersonName, value);
+                SetValue<QuotationInfo>("PERSON_NM", value, o => o.PersonName);
             }
         }
 
@@ -218,7 +218,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.OrderPersonName, value);
+                SetValue<QuotationInfo>("ORD_PERSON_NM", value, o => o.OrderPersonName);
             }
         }
 
@@ -231,7 +231,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue (o => o.OrderTelNo, value);
+                SetValue<QuotationInfo>("ORD_TEL", value, o => o.OrderTelNo);
             }
         }
 
@@ -244,7 +244,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.CustCode, value);
+                SetValue<QuotationInfo>("CUST_CD", value, o => o.CustCode);
             }
         }
 
@@ -257,7 +257,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.CustName, value);
+                SetValue<QuotationInfo>("CUST_NM", value, o => o.CustName);
             }
         }
 
@@ -273,7 +273,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.RecvCustCode, value);
+                SetValue<QuotationInfo>("RCV_CUST_CD", value, o => o.RecvCustCode);
             }
         }
 
@@ -289,7 +289,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.RecvCustName, value);
+                SetValue<QuotationInfo>("RCV_CUST_NM", value, o => o.RecvCustName);
             }
 
         }
@@ -306,7 +306,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.CustAttn, value);
+                SetValue<QuotationInfo>("CUST_ATTN", value, o => o.CustAttn);
             }
         }
 
@@ -319,7 +319,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ErpProcess, value);
+                SetValue<QuotationInfo>("ERP_PROC", value, o => o.ErpProcess);
             }
         }
 
@@ -338,7 +338,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.DiscountRate, value);
+                SetValue<QuotationInfo>("DISCOUNT_RATE", value, o => o.DiscountRate);
             }
         }
 
@@ -355,7 +355,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ClassGubun, value);
+                SetValue<QuotationInfo>("CLASS_GB", value, o => o.ClassGubun);
             }
         }
 
@@ -371,7 +371,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ShipName, value);
+                SetValue<QuotationInfo>("SHIP_NM", value, o => o.ShipName);
             }
         }
 
@@ -387,7 +387,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ShipCode, value);
+                SetValue<QuotationInfo>("SHIP_CD", value, o => o.ShipCode);
             }
         }
 
@@ -403,7 +403,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ShipEmailAddr, value);
+                SetValue<QuotationInfo>("SHIP_EMAIL", value, o => o.ShipEmailAddr);
             }
         }
 
@@ -419,7 +419,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.IMO, value);
+                SetValue<QuotationInfo>("IMO", value, o => o.IMO);
             }
         }
 
@@ -432,7 +432,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.PayMethod1, value);
+                SetValue<QuotationInfo>("PAYMETH1", value, o => o.PayMethod1);
             }
         }
 
@@ -445,7 +445,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.PayMethod2, value);
+                SetValue<QuotationInfo>("PAYMETH2", value, o => o.PayMethod2);
             }
         }
 
@@ -458,7 +458,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.PayDays1, value);
+                SetValue<QuotationInfo>("PAYDAYS1", value, o => o.PayDays1);
             }
         }
 
@@ -471,7 +471,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.PayDays2, value);
+                SetValue<QuotationInfo>("PAYDAYS2", value, o => o.PayDays2);
             }
         }
 
@@ -484,7 +484,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.AmountUnit, value);
+                SetValue<QuotationInfo>("AMT_UNIT", value, o => o.AmountUnit);
             }
         }
 
@@ -501,7 +501,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.UnitPrice, value);
+                SetValue<QuotationInfo>("UNP", value, o => o.UnitPrice);
             }
         }
 
@@ -519,7 +519,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ChangeRateKRW, value);
+                SetValue<QuotationInfo>("WON_CHG_RAT", value, o => o.ChangeRateKRW);
             }
         }
 
@@ -535,7 +535,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.VoyageNo, value);
+                SetValue<QuotationInfo>("TEMP_NUM1", value, o => o.VoyageNo);
             }
         }
 
@@ -552,7 +552,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ProgramDiv, value);
+                SetValue<QuotationInfo>("PGM_DIV", value, o => o.ProgramDiv);
             }
         }
 
@@ -568,7 +568,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.ChangeRateKRW1, value);
+                SetValue<QuotationInfo>("WON_CHG_RAT1", value, o => o.ChangeRateKRW1);
             }
         }
         
@@ -587,7 +587,7 @@ namespace Catalog.Domain.Trade
             }
             set
             {
-                SetValue(o => o.RegDate, value);
+                SetValue<QuotationInfo>("REG_DATE", value, o => o.RegDate);
             }
         }
     }
