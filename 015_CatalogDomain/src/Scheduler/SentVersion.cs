@@ -9,7 +9,7 @@ namespace Catalog.Domain.Scheduler
   [Serializable]
   [System.Xml.Serialization.XmlType(Namespace = "http://catalog.example/2017/05/domain")]
 #endif
-  [Galtalix.Data.Definitions.TableMapper(Table = "TB_INFO_SENT_VERSION", Schema = "SCH", MapTo = typeof(SentVersion))]
+  [Galtalix.Data.Definitions.TableMapper("TB_INFO_SENT_VERSION", Schema = "SCH", MapTo = typeof(SentVersion))]
   public sealed class SentVersion : NotifierObject, IVersionData, ICloneable
   {
     public SentVersion()
@@ -23,7 +23,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// TYPE
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "TYPE", PrimaryKey = true, Ordinal = 2, MaxSize = 7)]
+    [Galtalix.Data.Definitions.ColumnDefinition("TYPE", PrimaryKey = true, Ordinal = 2, MaxSize = 7)]
 
     public string Type
     {
@@ -33,7 +33,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// S_TYPE
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "S_TYPE", PrimaryKey = true, Ordinal = 3, MaxSize = 7)]
+    [Galtalix.Data.Definitions.ColumnDefinition("S_TYPE", PrimaryKey = true, Ordinal = 3, MaxSize = 7)]
 
     public string Subtype
     {
@@ -44,7 +44,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// Customer Code
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "CUST_CD", PrimaryKey = true, MaxSize = 15)]
+    [Galtalix.Data.Definitions.ColumnDefinition("CUST_CD", PrimaryKey = true, MaxSize = 15)]
     public string CustCode
     {
       get { return this.Storage.SetWhenNull("CUST_CD", string.Empty).Get<string>("CUST_CD"); }
@@ -54,7 +54,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// Version
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "VERSION", Ordinal = 5)]
+    [Galtalix.Data.Definitions.ColumnDefinition("VERSION", Ordinal = 5)]
     public int Version
     {
       get { return this.Storage.SetWhenNull("VERSION", 0).Get<int>("VERSION"); }
@@ -67,7 +67,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// 처리시간 
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "PROC_TIME", Ordinal = 6)]
+    [Galtalix.Data.Definitions.ColumnDefinition("PROC_TIME", Ordinal = 6)]
     public DateTime? ProcTime
     {
       get { return this.Storage.SetWhenNull("PROC_TIME", default(DateTime?)).Get<DateTime?>("PROC_TIME"); }
@@ -77,7 +77,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// 등록자
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "REG_ID", Ordinal = 7, Optional = false)]
+    [Galtalix.Data.Definitions.ColumnDefinition("REG_ID", Ordinal = 7, Optional = false)]
     public string RegId
     {
       get { return this.Storage.SetWhenNull("REG_ID", string.Empty).Get<string>("REG_ID"); }
@@ -86,7 +86,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// 등록IP
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "REG_IP", Ordinal = 8, Optional = false)]
+    [Galtalix.Data.Definitions.ColumnDefinition("REG_IP", Ordinal = 8, Optional = false)]
     public string RegIP
     {
       get { return this.Storage.SetWhenNull("REG_IP", string.Empty).Get<string>("REG_IP"); }
@@ -95,7 +95,7 @@ namespace Catalog.Domain.Scheduler
     /// <summary>
     /// 등록일
     /// </summary>
-    [Galtalix.Data.Definitions.ColumnDefinition(Column = "REG_DATE", Ordinal = 9, Optional = true)]
+    [Galtalix.Data.Definitions.ColumnDefinition("REG_DATE", Ordinal = 9, Optional = true)]
     public DateTime? RegDate
     {
       get { return this.Storage.SetWhenNull("REG_DATE", default(DateTime?)).Get<DateTime?>("REG_DATE"); }
