@@ -4,8 +4,6 @@ using System.Linq;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Columns;
-using Galtalix.Data.Connections;
-using Galtalix.Data.Core.Orders;
 using Feather.Core.Data;
 
 using Feather.Core;
@@ -32,12 +30,12 @@ namespace Catalog.Code
             if (HasCategory)
             {
                 // The category filter is an exact match, while the name filter below is a
-                // prefix-style LIKE.
+                // LIKE that matches anywhere.
                 builder.Where.AddClause(q => q.Equals(b => b.Column<CodeCategory>(c => c.CategoryCode), Category));
             }
             if (HasName)
             {
-                builder.Where.AddClause(q => q.Like(b => b.Column<CodeCategory>(c => c.Name), Name, Suffix.Any));
+                builder.Where.AddClause(q => q.Like(b => b.Column<CodeCategory>(c => c.Name), Name, Suffix.Both));
             }
             // The deleted flag is read from the CodeDetail table even though the other filters
             // here use CodeCategory, so the query must join both.
@@ -105,7 +103,7 @@ namespace Catalog.Code
             }
             if (HasName)
             {
-                builder.Where.AddClause(q => q.Like(b => b.Column<CodeDetail>(c => c.Name), Name, Suffix.Any));
+                builder.Where.AddClause(q => q.Like(b => b.Column<CodeDetail>(c => c.Name), Name, Suffix.Both));
             }
             if (HasValue)
             {

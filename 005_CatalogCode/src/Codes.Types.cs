@@ -17,9 +17,9 @@ namespace Catalog.Code
         static DataStateTypes()
         {
             __indexes = new Dictionary<string, DataState>();
-            __indexes.Add("U", DataState.None);
+            __indexes.Add("U", DataState.Unchanged);
             __indexes.Add("A", DataState.Added);
-            __indexes.Add("D", DataState.Deleted);
+            __indexes.Add("D", DataState.Removed);
             __indexes.Add("M", DataState.Modified);
         }
 
@@ -33,10 +33,10 @@ namespace Catalog.Code
         public DataState State(CodeInfo info)
         {
             // The lookup uses the code's Value, not its Code, so the C901 rows must store "U",
-            // "A", "D" or "M" in that column; any other value maps to None.
+            // "A", "D" or "M" in that column; any other value maps to Unchanged.
             if (info == null || !__indexes.ContainsKey(info.Value))
             {
-                return DataState.None;
+                return DataState.Unchanged;
             }
 
             return __indexes[info.Value];
@@ -51,7 +51,7 @@ namespace Catalog.Code
         {
             if (String.IsNullOrEmpty(code))
             {
-                return DataState.None;
+                return DataState.Unchanged;
             }
 
             return State(ByCode(code));

@@ -3,13 +3,9 @@
 using System;
 using System.Xml.XPath;
 using Galtalix.Core;
-using Galtalix.Core.Logging;
-using Galtalix.Core.Reflection;
 using Galtalix.Data;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Reflection;
 using Feather.Core.Data;
-using Feather.Core.FileSystem;
 
 namespace Catalog.Domain
 {

@@ -2,7 +2,6 @@ using System;
 
 using Feather.Core.Data;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Expressive;
 
 namespace Catalog.Domain.Cat
 {

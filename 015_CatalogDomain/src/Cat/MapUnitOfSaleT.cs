@@ -1,6 +1,5 @@
 using System;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Reflection;
 using Feather.Core.Data;
 
 namespace Catalog.Domain.Cat

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using Galtalix.Data.Definitions;
 using Feather.Core.Data;
-using Feather.Core.Extensions;
 
 namespace Catalog.Domain.Owner
 {

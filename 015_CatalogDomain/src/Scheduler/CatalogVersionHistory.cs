@@ -1,7 +1,6 @@
 using System;
 using Feather.Core.Data;
 using Galtalix.Data.Definitions;
-using Catalog.Core.Database;
 
 namespace Catalog.Domain.Scheduler
 {

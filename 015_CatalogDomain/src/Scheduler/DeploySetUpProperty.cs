@@ -1,8 +1,6 @@
 using Feather.Core.Data;
 using Galtalix.Data.Definitions;
 using System;
-using Catalog.Core.Database;
-using Catalog.Core.Utils;
 
 namespace Catalog.Domain.Scheduler
 {

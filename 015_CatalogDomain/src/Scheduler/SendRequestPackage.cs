@@ -1,8 +1,6 @@
 using System;
 using Feather.Core.Data;
 using Galtalix.Data.Definitions;
-using Catalog.Core.Database;
-using Catalog.Core.Utils;
 
 namespace Catalog.Domain.Scheduler
 {

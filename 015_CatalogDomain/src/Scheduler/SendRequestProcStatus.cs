@@ -1,8 +1,6 @@
 using System;
 using Feather.Core.Data;
 using Galtalix.Data.Definitions;
-using Catalog.Core.Utils;
-using Catalog.Core.Database;
 
 namespace Catalog.Domain.Scheduler
 {

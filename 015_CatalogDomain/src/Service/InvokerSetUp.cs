@@ -1,7 +1,6 @@
 using System;
 using Galtalix.Data.Definitions;
 using Feather.Core.Data;
-using Catalog.Core.ExtensionHelper;
 
 namespace Catalog.Domain.Service
 {
