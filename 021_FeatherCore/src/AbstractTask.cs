@@ -169,7 +169,7 @@ namespace Feather.Core {
                 // no polling period is registered.
                 return PollingPeriod.New("__d__", 1000.0, Interval.MilliSeconds, false);
             }
-            return context.GetVariable<PollingPeriod>(pc.Id != null ? (Object) pc.Id : null);
+            return context.GetVariable<PollingPeriod>(pc.Id);
         }
 
         /// <summary>Releases the resources of this instance.</summary>

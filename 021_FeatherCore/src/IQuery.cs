@@ -1,4 +1,3 @@
-using Feather.Core.Data.Entity;
 using System;
 using System.Collections.Generic;
 

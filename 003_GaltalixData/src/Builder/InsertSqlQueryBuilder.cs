@@ -6,7 +6,6 @@ using Galtalix.Data.Columns;
 using System.Linq;
 using System.Text;
 using Galtalix.Data.Definitions.Helper;
-using Galtalix.Data.Expressions;
 using System.Data.SqlClient;
 using System.Data;
 using Galtalix.Data.Definitions;

@@ -212,7 +212,7 @@ namespace Galtalix.Data.Builder
         /// </summary>
         public void ChangeHavingRoot(WhereRoot havingRoot)
         {
-            __having = (havingRoot == WhereRoot.And) ? Querier.And() : Querier.Or();
+            __having = (havingRoot == WhereRoot.AND) ? Querier.And() : Querier.Or();
         }
 
         public bool UseDistinct

@@ -463,7 +463,7 @@ namespace Galtalix.Data.Builder {
         public void ChangeWhereRoot(WhereRoot whereRoot) {
             var previous = __rootClause;
             // A new root is always created, even when the requested kind matches the current one.
-            __rootClause = (whereRoot == WhereRoot.And) ? Querier.And() : Querier.Or();
+            __rootClause = (whereRoot == WhereRoot.AND) ? Querier.And() : Querier.Or();
             if (previous != null) {
                 foreach (ConditionalClause clause in previous.Clauses) {
                     ICloneable cloneable = clause;

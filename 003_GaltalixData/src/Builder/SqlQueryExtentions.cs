@@ -508,7 +508,7 @@ namespace Galtalix.Data.Builder
 		
 		public static SqlQueryBuilder AddLike<T, V>(this SqlQueryBuilder builder, Func<T, V> callback, V value) where T : class
 		{
-			// Suffix.Both matches the value anywhere; Start and End below choose the other
+			// Suffix.Both matches the value anywhere; Postfix (value%) and Prefix (%value) below choose the other
 			// wildcard placements.
 			builder.Where.AddClause(qr => qr.Like(col => col.Column<T>(c=>callback(c)), value, Suffix.Both));
 			return builder;
@@ -516,13 +516,13 @@ namespace Galtalix.Data.Builder
 		
 		public static SqlQueryBuilder AddPrefixLike<T, V>(this SqlQueryBuilder builder, Func<T, V> callback, V value) where T : class
 		{
-			builder.Where.AddClause(qr => qr.Like(col => col.Column<T>(c=>callback(c)), value, Suffix.Start));
+			builder.Where.AddClause(qr => qr.Like(col => col.Column<T>(c=>callback(c)), value, Suffix.Postfix));
 			return builder;
 		}
 		
 		public static SqlQueryBuilder AddPostfixLike<T, V>(this SqlQueryBuilder builder, Func<T, V> callback, V value) where T : class
 		{
-			builder.Where.AddClause(qr => qr.Like(col => col.Column<T>(c=>callback(c)), value, Suffix.End));
+			builder.Where.AddClause(qr => qr.Like(col => col.Column<T>(c=>callback(c)), value, Suffix.Prefix));
 			return builder;
 		}
 

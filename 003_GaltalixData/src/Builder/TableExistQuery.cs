@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using System.Linq;
-using Galtalix.Data.Expressions;
 
 #endregion
 

@@ -8,7 +8,6 @@ using Galtalix.Data.Core;
 using System.Text;
 using System.Data.SqlClient;
 using System.Linq;
-using Galtalix.Data.Expressions;
 using Galtalix.Data.Definitions.Helper;
 using System.Linq.Expressions;
 using Galtalix.Data.Columns.Common;

@@ -3,9 +3,9 @@
 using Galtalix.Data.Definitions;
 using System.Collections.Generic;
 using Galtalix.Data.Columns;
+using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using System.Linq;
-using Galtalix.Data.Expressions;
 using System.Text;
 
 #endregion

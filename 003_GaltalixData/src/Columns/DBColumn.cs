@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Galtalix.Data.Definitions;
-using Galtalix.Common.Core.Extensions;
 
 namespace Galtalix.Data.Columns
 {

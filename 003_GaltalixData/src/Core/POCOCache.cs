@@ -18,7 +18,7 @@ namespace Galtalix.Data.Core
         /// definitions that live as long as the process.
         /// </summary>
         private ICache<ColumnDefinitionProperty> __columnDefinitionCache
-            = Galtalix.Common.Cache.Cache.CreateManager<ColumnDefinitionProperty>(-1, -1, CacheExpansion.AutomaticExpansion);
+            = Galtalix.Common.Cache.Cache.CreateManager<ColumnDefinitionProperty>(-1, -1, CacheExpansion.Renew);
 
         /// <summary>
         /// コンストラクタ

@@ -18,7 +18,7 @@ namespace Galtalix.Data.Core
         {
             // Built with 60 and 60 and automatic expansion, unlike the -1 settings of the
             // column-definition cache.
-            __cache = Galtalix.Common.Cache.Cache.CreateManager<TableSchema>(60, 60, CacheExpansion.AutomaticExpansion);
+            __cache = Galtalix.Common.Cache.Cache.CreateManager<TableSchema>(60, 60, CacheExpansion.Renew);
             // Inner cache events are raised again with this wrapper as the sender.
             __cache.Action += (s, e) => EventUtils.Notify(Action, this, e);
         }

@@ -3,12 +3,8 @@ using System.Configuration;
 using System.Data;
 using System.Data.Common;
 using Galtalix.Core;
-using Galtalix.Core.Advanced;
-using Galtalix.Core.Configuration;
-using Galtalix.Core.Extensions;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Core;
-using Galtalix.Data.Core.Configuration;
 using Galtalix.Data.Definitions;
 
 namespace Galtalix.Data.Repository
@@ -32,7 +28,7 @@ namespace Galtalix.Data.Repository
             if (null == settings)
             {
                 // A missing setting is reported as ArgumentNullException on connStrName.
-                throw new ArgumentNullException("connStrName", Assets.Words.CONN_STR_MUST_BE_SET);
+                throw new ArgumentNullException("connStrName", Galtalix.Data.Core.Assets.Words.CONN_STR_MUST_BE_SET);
             }
 
             DbConnection conn = null;

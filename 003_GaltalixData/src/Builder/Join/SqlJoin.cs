@@ -1,6 +1,5 @@
 using Galtalix.Data.Columns;
 using Galtalix.Data.Core;
-using Galtalix.Data.Core.Helper;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Definitions.Helper;
 using System.Linq;

@@ -2,7 +2,6 @@ using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using Galtalix.Data.Core.Assets;
-using Galtalix.Data.Core.Helper;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Definitions.Helper;
 using System;

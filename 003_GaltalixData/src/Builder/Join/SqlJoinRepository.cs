@@ -1,5 +1,4 @@
 using Galtalix.Data.Core;
-using Galtalix.Data.Core.Helper;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Definitions.Helper;
 using System;

@@ -35,7 +35,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new LTrimDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new LTrimDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

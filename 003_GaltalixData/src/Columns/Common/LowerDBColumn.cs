@@ -36,7 +36,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new LowerDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new LowerDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new RTrimDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new RTrimDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new SumDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new SumDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

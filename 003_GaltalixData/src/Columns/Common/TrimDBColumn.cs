@@ -20,7 +20,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new TrimDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new TrimDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace Galtalix.Data.Columns.Common
         /// </summary>
         protected override object Clone()
         {
-            return new UpperDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new UpperDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

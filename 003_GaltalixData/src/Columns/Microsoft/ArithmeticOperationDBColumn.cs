@@ -69,7 +69,7 @@ namespace Galtalix.Data.Columns.Microsoft
         protected override object Clone()
         {
             // Both operands are cloned, so neither may be null here.
-            return new ArithmeticOperationDBColumn(__column1.Clone() as DBColumn, __column2.Clone() as DBColumn, __operator, ColumnAliasName);
+            return new ArithmeticOperationDBColumn(((System.ICloneable)__column1).Clone() as DBColumn, ((System.ICloneable)__column2).Clone() as DBColumn, __operator, ColumnAliasName);
         }
     }
 }

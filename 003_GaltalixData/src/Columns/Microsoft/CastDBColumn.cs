@@ -49,7 +49,7 @@ namespace Galtalix.Data.Columns.Microsoft
 
         protected override object Clone()
         {
-            return new CastDBColumn(InnerColumn.Clone() as DBColumn, __dbType, __size, ColumnAliasName);
+            return new CastDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, __dbType, __size, ColumnAliasName);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new LengthDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new LengthDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new MonthDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new MonthDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

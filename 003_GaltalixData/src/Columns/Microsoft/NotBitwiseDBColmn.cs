@@ -35,7 +35,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new NotBitwiseDBColmn(InnerColumn.Clone() as DBColumn, Operand, ColumnAliasName);
+            return new NotBitwiseDBColmn(((System.ICloneable)InnerColumn).Clone() as DBColumn, Operand, ColumnAliasName);
         }
 
         public override BitwiseOperator Operator

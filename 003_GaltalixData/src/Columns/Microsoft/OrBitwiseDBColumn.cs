@@ -50,7 +50,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new OrBitwiseDBColumn(InnerColumn.Clone() as DBColumn, Operand, ColumnAliasName);
+            return new OrBitwiseDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, Operand, ColumnAliasName);
         }
 
         public override BitwiseOperator Operator

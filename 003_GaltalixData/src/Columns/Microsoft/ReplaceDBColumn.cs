@@ -47,7 +47,7 @@ namespace Galtalix.Data.Columns.Microsoft
         protected override object Clone()
         {
             // The texts are immutable strings, so only the inner column needs cloning.
-            return new ReplaceDBColumn(InnerColumn.Clone() as DBColumn, __sourceText, __targetText, ColumnAliasName);
+            return new ReplaceDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, __sourceText, __targetText, ColumnAliasName);
         }
     }
 }

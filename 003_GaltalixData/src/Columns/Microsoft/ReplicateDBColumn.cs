@@ -41,7 +41,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new ReplicateDBColumn(InnerColumn.Clone() as DBColumn, __count, ColumnAliasName);
+            return new ReplicateDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, __count, ColumnAliasName);
         }
     }
 }

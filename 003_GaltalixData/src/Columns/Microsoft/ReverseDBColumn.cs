@@ -36,7 +36,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new ReverseDBColumn(InnerColumn.Clone() as DBColumn, ColumnAliasName);
+            return new ReverseDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, ColumnAliasName);
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone(SqlQueryBuilder container)
         {
-            return new RowNumberDBColumn(__column.Clone() as SortDBColumn, container, ColumnAliasName);
+            return new RowNumberDBColumn(((System.ICloneable)__column).Clone() as SortDBColumn, container, ColumnAliasName);
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Galtalix.Data.Columns.Microsoft
         /// </summary>
         protected override object Clone()
         {
-            return new SubstringDBColumn(InnerColumn.Clone() as DBColumn, __startIndex, __length, ColumnAliasName);
+            return new SubstringDBColumn(((System.ICloneable)InnerColumn).Clone() as DBColumn, __startIndex, __length, ColumnAliasName);
         }
     }
 }

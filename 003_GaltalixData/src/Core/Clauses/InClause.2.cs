@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Data.Common;
 using Galtalix.Common.Utils;
-using Galtalix.Common.Core.Assets;
 using Galtalix.Data.Columns;
 
 namespace Galtalix.Data.Core.Clauses

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Data.Common;
 using Galtalix.Common.Utils;
-using Galtalix.Common.Core.Assets;
 using Galtalix.Data.Columns;
 
 namespace Galtalix.Data.Core.Clauses

@@ -3,10 +3,8 @@ using System.Linq;
 using System.Text;
 using System.Data.Common;
 using Galtalix.Common.Utils;
-using Galtalix.Common.Core.Assets;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Builder;
-using Galtalix.Common.Core.Extensions;
 namespace Galtalix.Data.Core.Clauses
 {
     /// <summary>

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using Galtalix.Data.Core.Assets;
 namespace Galtalix.Data.Definitions.Helper
 {
-    public sealed class DefinitionHelper
+    public static class DefinitionHelper
     {
         private class _T
         {
@@ -44,14 +44,14 @@ namespace Galtalix.Data.Definitions.Helper
             return string.Format( "{0}.{1}", FullTableName( mapper ), MappingObjectID( mapper ) );
         }
 
-        public static string MappingObjectID( ITableMapper mapper )
+        public static string MappingObjectID( this ITableMapper mapper )
         {
             // Throws NullReferenceException when MapTo is null. An instance is identified by its
             // runtime type, so all instances of one class share an ID.
             return Convert.ToString( ( mapper.MapTo is Type ? ( mapper.MapTo as Type ).GUID : mapper.MapTo.GetType().GUID ) );
         }
 
-        public static string FullTableName( ITableMapper mapper )
+        public static string FullTableName( this ITableMapper mapper )
         {
             IList<string> list = new List<string>();
             list.Add( mapper.Source );

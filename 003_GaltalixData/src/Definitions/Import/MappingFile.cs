@@ -13,7 +13,7 @@ namespace Galtalix.Data.Definitions.Import
         /// Parsed mapping files stay cached with a sliding expiry and are shared by every instance.
         /// </summary>
         private static readonly ICache<ORMapping> __cache =
-            Common.Cache.Cache.CreateManager<ORMapping>( 60, 60, CacheExpansion.Sliding );
+            Common.Cache.Cache.CreateManager<ORMapping>( 60, 60, CacheExpansion.Renew );
 
         /// <summary>
         /// Expects path='...'; followed by either id=... or type=..., for example

@@ -118,7 +118,7 @@ namespace Galtalix.Common.Utils
 
         #region ::  IsNotNullOrEmpty : static
 
-        public static bool IsNotNullOrEmpty(string originalValue)
+        public static bool IsNotNullOrEmpty(this string originalValue)
         {
             return !IsNullOrEmpty(originalValue);
         }
@@ -152,7 +152,7 @@ namespace Galtalix.Common.Utils
 
         #region ::  WrapWithSquareBracket : static
 
-        public static string WrapWithSquareBracket(string value, bool checkWhiteSpace)
+        public static string WrapWithSquareBracket(this string value, bool checkWhiteSpace = false)
         {
             if (StringUtils.IsNullOrEmpty(value)) { return string.Empty; }
 
