@@ -161,8 +161,8 @@ namespace Catalog.Domain.Owner
     {
       // "U" (waiting) is the default, so a row whose state was never set reads as not yet sent.
       // The other documented value is "S" (done).
-      get { return this.Storage.Get<string>("SEND_YN", "U"); }
-      set { this.Storage.Set("SEND_YN", value); }
+      get { return this.Storage.Get<string>("PROC_STATUS", "U"); }
+      set { this.Storage.Set("PROC_STATUS", value); }
     }
 
     /// <summary>

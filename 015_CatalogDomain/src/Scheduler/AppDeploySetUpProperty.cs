@@ -49,8 +49,8 @@ namespace Catalog.Domain.Scheduler {
         public int Type
         {
             // 0 is returned when no type has been stored; the documented kinds are 1, 2 and 3.
-            get { return Storage.SetWhenNull("TYPE", 0).Get<int>("TYPE"); }
-            set { SetValue<AppDeploySetUpProperty>("TYPE", value, o => o.Type); }
+            get { return Storage.SetWhenNull("PROP_TYPE", 0).Get<int>("PROP_TYPE"); }
+            set { SetValue<AppDeploySetUpProperty>("PROP_TYPE", value, o => o.Type); }
         }
 
         /// <summary>

@@ -26,31 +26,26 @@ namespace Catalog.Domain.Scheduler
             }
         }
 
-        /// <summary>
-        /// The column is VERSION but the storage key is V_MAP, so any code that goes to storage
-        /// directly must use V_MAP.
-        /// </summary>
         [ColumnDefinition("VERSION", PrimaryKey = true, Ordinal = 2)]
         public int SysMapVersion
         {
-            get { return this.Storage.SetWhenNull("V_MAP", 0).Get<int>("V_MAP"); }
+            get { return this.Storage.SetWhenNull("VERSION", 0).Get<int>("VERSION"); }
             set
             {
-                this.SetValue<CatalogVersionHistory>("V_MAP", value, o => o.SysMapVersion);
+                this.SetValue<CatalogVersionHistory>("VERSION", value, o => o.SysMapVersion);
             }
         }
 
         /// <summary>
-        /// The column is DATE_STAMP but the value sits under V_MAP_ORD in storage. It reads back as
-        /// an empty string until it is set.
+        /// It reads back as an empty string until it is set.
         /// </summary>
         [ColumnDefinition("DATE_STAMP", Ordinal = 3, Optional = false)]
         public string OriginalMapVersion
         {
-            get { return this.Storage.SetWhenNull("V_MAP_ORD", string.Empty).Get<string>("V_MAP_ORD"); }
+            get { return this.Storage.SetWhenNull("DATE_STAMP", string.Empty).Get<string>("DATE_STAMP"); }
             set
             {
-                this.SetValue<CatalogVersionHistory>("V_MAP_ORD", value, o => o.OriginalMapVersion);
+                this.SetValue<CatalogVersionHistory>("DATE_STAMP", value, o => o.OriginalMapVersion);
             }
         }
 
