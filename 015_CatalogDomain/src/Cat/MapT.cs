@@ -18,11 +18,7 @@ namespace Catalog.Domain.Cat
         {
         }
 
-        /// <summary>
-        /// This constructor does not pass obj to the base, so the new object starts empty and
-        /// copies nothing from obj.
-        /// </summary>
-        internal MapT(MapT obj) 
+        internal MapT(MapT obj) : base(obj)
         {
         }
 
