@@ -58,7 +58,7 @@ namespace Feather.Core.SetUp
 		[XmlElement("value", Order = 1)]
 		public CData Value
 		{
-			get { return Storage.SetWhenNull("value",string.Empty).Get<CData>("value"); }
+			get { return Storage.SetWhenNull("value",(CData)string.Empty).Get<CData>("value"); }
 			set { Storage.Set("value",value); }
 		}
 	}

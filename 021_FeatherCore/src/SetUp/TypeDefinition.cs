@@ -29,8 +29,8 @@ namespace Feather.Core.SetUp
             // reload the type later from disk.
             Type = type.FullName;
             File = (CData)Path.GetFileName(type.Assembly.CodeBase);
-            // CodeBase is a file URI; Uri.LocalPath turns its directory back into a local path.
-            ProbingPath = (CData)new Uri(Path.GetDirectoryName(type.Assembly.CodeBase)).LocalPath;
+            // CodeBase is a file URI; Uri.LocalPath turns it back into a local path, then its directory is taken.
+            ProbingPath = (CData)Path.GetDirectoryName(new Uri(type.Assembly.CodeBase).LocalPath);
         }
 
         protected TypeDefinition(CoreObject o)
