@@ -85,7 +85,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.ParameterCollection, value, (o) => o.Parameters); 
+                this.SetValue<InvokerRef>(Key.Property.ParameterCollection, value, (o) => o.Parameters); 
             }
 
             get

@@ -29,7 +29,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.FileCollection, value, (o) => o.Files);
+                this.SetValue<Manifest>(Key.Property.FileCollection, value, (o) => o.Files);
             }
             get
             {
@@ -45,7 +45,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.EntryCollection, value, (o) => o.Entries); 
+                this.SetValue<Manifest>(Key.Property.EntryCollection, value, (o) => o.Entries); 
             }
             get
             {
@@ -59,7 +59,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.InvokerCollection, value, (o) => o.Invokers); 
+                this.SetValue<Manifest>(Key.Property.InvokerCollection, value, (o) => o.Invokers); 
             }
             get
             {
@@ -73,7 +73,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.SequenceCollection, value, (o) => o.Sequences);
+                this.SetValue<Manifest>(Key.Property.SequenceCollection, value, (o) => o.Sequences);
             }
             get
             {

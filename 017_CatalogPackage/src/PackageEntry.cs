@@ -75,7 +75,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.Id, value, (f) => f.Id); 
+                this.SetValue<PackageEntry>(Key.Property.Id, value, (f) => f.Id); 
             }
             get
             {
@@ -91,7 +91,7 @@ namespace Catalog.Package
             {
                 // Stored under "file-refs" while the XML element is "files"; both accessors must
                 // use the same key.
-                this.SetValue(Key.Property.FileRefCollection, value, (f) => f.Files); 
+                this.SetValue<PackageEntry>(Key.Property.FileRefCollection, value, (f) => f.Files); 
             }
 
             get

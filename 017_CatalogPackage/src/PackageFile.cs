@@ -36,7 +36,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.Id, value, (f) => f.Id); 
+                this.SetValue<PackageFile>(Key.Property.Id, value, (f) => f.Id); 
             }
             get
             {
@@ -49,7 +49,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.Name, value, (f) => f.Name); 
+                this.SetValue<PackageFile>(Key.Property.Name, value, (f) => f.Name); 
             }
             get
             {
@@ -62,7 +62,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.Size, value, (f) => f.Size); 
+                this.SetValue<PackageFile>(Key.Property.Size, value, (f) => f.Size); 
             }
             get
             {
@@ -77,7 +77,7 @@ namespace Catalog.Package
             set
             {
                 // A null hash is stored as an empty array, so a set Hash is never null.
-                this.SetValue(Key.Property.Hash, value ?? new byte[0], (f) => f.Hash); 
+                this.SetValue<PackageFile>(Key.Property.Hash, value ?? new byte[0], (f) => f.Hash); 
             }
             get
             {

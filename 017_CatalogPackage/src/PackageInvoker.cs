@@ -59,7 +59,7 @@ namespace Catalog.Package
 
             set
             {
-                this.SetValue(Key.Property.Id, value ?? Guid.NewGuid().ToString(), (o) => o.Id); 
+                this.SetValue<PackageInvoker>(Key.Property.Id, value ?? Guid.NewGuid().ToString(), (o) => o.Id); 
             }
         }
 
@@ -68,7 +68,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.SIN, value, (o) => o.SIN);
+                this.SetValue<PackageInvoker>(Key.Property.SIN, value, (o) => o.SIN);
             }
             get
             {                
@@ -83,7 +83,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.MIN, value, (o) => o.MIN);
+                this.SetValue<PackageInvoker>(Key.Property.MIN, value, (o) => o.MIN);
             }
             get
             {

@@ -43,7 +43,7 @@ namespace Catalog.Package {
         [XmlAttribute(AttributeName = "ref-id")]
         public String Id {
             get { return Storage.Get<String>("id"); }
-            set { SetValue("id", value, o => o.Id); }
+            set { SetValue<Ref>("id", value, o => o.Id); }
         }
 
         #endregion

@@ -36,7 +36,7 @@ namespace Catalog.Package {
                 return Storage.Get<String>("id");
             }
             set {
-                SetValue("id", value, o => o.Id);
+                SetValue<Sequence>("id", value, o => o.Id);
             }
         }
 
@@ -50,7 +50,7 @@ namespace Catalog.Package {
                 return Storage.SetWhenNull("order", 0).Get<Int32>("order");
             }
             set {
-                SetValue("order", value, o => o.Ordinal);
+                SetValue<Sequence>("order", value, o => o.Ordinal);
             }
         }
 
@@ -63,7 +63,7 @@ namespace Catalog.Package {
                 return Storage.Get<InvokerRef>("invoker");
             }
             set {
-                SetValue("invoker", value, o => o.Invoker);
+                SetValue<Sequence>("invoker", value, o => o.Invoker);
             }
         }
 
@@ -76,7 +76,7 @@ namespace Catalog.Package {
                 return Storage.Get<Ref>("entry");
             }
             set {
-                SetValue("entry", value, o => o.Entry);
+                SetValue<Sequence>("entry", value, o => o.Entry);
             }
         }
 

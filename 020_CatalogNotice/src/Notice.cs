@@ -146,7 +146,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.Idx, default(Int32) )
                 .Get<Int32>( Key.Property.Idx );
           }
-          set { SetValue( Key.Property.Idx, value, o => o.Idx ); }
+          set { SetValue<Notice>( Key.Property.Idx, value, o => o.Idx ); }
        }
 
        /// <summary>
@@ -157,7 +157,7 @@ namespace Catalog.Notice
        {
           get { return Storage.Get( Key.Property.Version, default(Int32) ); }
           // Negative versions are clamped to zero; for example, setting -3 stores 0.
-          set { SetValue( Key.Property.Version, Math.Max( 0, value ), o => o.Version ); }
+          set { SetValue<Notice>( Key.Property.Version, Math.Max( 0, value ), o => o.Version ); }
        }
 
        /// <summary>
@@ -171,7 +171,7 @@ namespace Catalog.Notice
        {
           // This is null when no content was given. HasContent relies on that.
           get { return Storage.Get<NoticeContent>( Key.Property.Content ); }
-          set { SetValue( Key.Property.Content, value, o => o.Content ); }
+          set { SetValue<Notice>( Key.Property.Content, value, o => o.Content ); }
        }
 
        /// <summary>
@@ -192,7 +192,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.NoticeFileCollection, new NoticeFileCollection() )
                 .Get<NoticeFileCollection>( Key.Property.NoticeFileCollection );
           }
-          set { SetValue( Key.Property.NoticeFileCollection, value, o => o.Files ); }
+          set { SetValue<Notice>( Key.Property.NoticeFileCollection, value, o => o.Files ); }
        }
 
        /// <summary>

@@ -139,7 +139,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.Metadata, new Metadata() )
                 .Get<Metadata>( Key.Property.Metadata );
           }
-          set { SetValue( Key.Property.Metadata, value, o => o.Metadata ); }
+          set { SetValue<NoticeBundle>( Key.Property.Metadata, value, o => o.Metadata ); }
        }
 
        /// <summary>
@@ -160,7 +160,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.NoticeCollection, new NoticeCollection() )
                 .Get<NoticeCollection>( Key.Property.NoticeCollection );
           }
-          set { SetValue( Key.Property.NoticeCollection, value, o => o.Notices ); }
+          set { SetValue<NoticeBundle>( Key.Property.NoticeCollection, value, o => o.Notices ); }
        }
 
        /// <summary>

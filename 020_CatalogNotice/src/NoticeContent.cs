@@ -53,7 +53,7 @@ namespace Catalog.Notice
           // This property is stored and serialized under the own-code key, not the type-code key,
           // so the XML attribute is "own-code".
           get { return Storage.Get<String>( Key.Property.OwnCode ); }
-          set { SetValue( Key.Property.OwnCode, value, o => o.TypeCode ); }
+          set { SetValue<NoticeContent>( Key.Property.OwnCode, value, o => o.TypeCode ); }
        }
 
        /// <summary>
@@ -63,7 +63,7 @@ namespace Catalog.Notice
        public String CustCode
        {
           get { return Storage.Get<String>( Key.Property.CustCode ); }
-          set { SetValue( Key.Property.CustCode, value, o => o.CustCode ); }
+          set { SetValue<NoticeContent>( Key.Property.CustCode, value, o => o.CustCode ); }
        }
 
        /// <summary>
@@ -75,7 +75,7 @@ namespace Catalog.Notice
           // Subject, body and registrant ID are CData, so free text goes into the XML as character
           // data.
           get { return Storage.Get<CData>( Key.Property.Subject ); }
-          set { SetValue( Key.Property.Subject, value, o => o.Subject ); }
+          set { SetValue<NoticeContent>( Key.Property.Subject, value, o => o.Subject ); }
        }
 
        /// <summary>
@@ -85,7 +85,7 @@ namespace Catalog.Notice
        public CData Body
        {
           get { return Storage.Get<CData>( Key.Property.Body ); }
-          set { SetValue( Key.Property.Body, value, o => o.Body ); }
+          set { SetValue<NoticeContent>( Key.Property.Body, value, o => o.Body ); }
        }
 
        /// <summary>
@@ -95,7 +95,7 @@ namespace Catalog.Notice
        public CData RegId
        {
           get { return Storage.Get<CData>( Key.Property.RegId ); }
-          set { SetValue( Key.Property.RegId, value, o => o.RegId ); }
+          set { SetValue<NoticeContent>( Key.Property.RegId, value, o => o.RegId ); }
        }
 
        /// <summary>
@@ -105,7 +105,7 @@ namespace Catalog.Notice
        public String RegIP
        {
           get { return Storage.Get<String>( Key.Property.RegIP ); }
-          set { SetValue( Key.Property.RegIP, value, o => o.RegIP ); }
+          set { SetValue<NoticeContent>( Key.Property.RegIP, value, o => o.RegIP ); }
        }
 
        /// <summary>
@@ -117,7 +117,7 @@ namespace Catalog.Notice
           // A null date means the registration time is unknown, and the element is left out of the
           // XML.
           get { return Storage.Get<DateTime?>( Key.Property.RegDate ); }
-          set { SetValue( Key.Property.RegDate, value, o => o.RegDate ); }
+          set { SetValue<NoticeContent>( Key.Property.RegDate, value, o => o.RegDate ); }
        }
 
        /// <summary>
@@ -137,7 +137,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.State, default( DataState ) )
                 .Get<DataState>( Key.Property.State );
           }
-          set { SetValue( Key.Property.State, value, o => o.State ); }
+          set { SetValue<NoticeContent>( Key.Property.State, value, o => o.State ); }
        }
     }
 }

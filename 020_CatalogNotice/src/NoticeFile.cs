@@ -59,7 +59,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.Idx, default(Int32) )
                 .Get<Int32>( Key.Property.Idx );
           }
-          set { SetValue( Key.Property.Idx, value, o => o.Idx ); }
+          set { SetValue<NoticeFile>( Key.Property.Idx, value, o => o.Idx ); }
        }
 
        /// <summary>
@@ -72,7 +72,7 @@ namespace Catalog.Notice
        public String RefId
        {
           get { return Storage.Get<String>( Key.Property.RefId ); }
-          set { SetValue( Key.Property.RefId, value, o => o.RefId ); }
+          set { SetValue<NoticeFile>( Key.Property.RefId, value, o => o.RefId ); }
        }
 
        /// <summary>
@@ -82,7 +82,7 @@ namespace Catalog.Notice
        public String Name
        {
           get { return Storage.Get<String>( Key.Property.Name ); }
-          set { SetValue( Key.Property.Name, value, o => o.Name ); }
+          set { SetValue<NoticeFile>( Key.Property.Name, value, o => o.Name ); }
        }
 
        /// <summary>
@@ -92,7 +92,7 @@ namespace Catalog.Notice
        public String MimeType
        {
           get { return Storage.Get<String>( Key.Property.MimeType ); }
-          set { SetValue( Key.Property.MimeType, value, o => o.MimeType ); }
+          set { SetValue<NoticeFile>( Key.Property.MimeType, value, o => o.MimeType ); }
        }
 
        /// <summary>
@@ -103,7 +103,7 @@ namespace Catalog.Notice
        {
           // An unset size reads as 0.
           get { return Storage.Get( Key.Property.FileSize, default(Int32) ); }
-          set { SetValue( Key.Property.FileSize, value, o => o.FileSize ); }
+          set { SetValue<NoticeFile>( Key.Property.FileSize, value, o => o.FileSize ); }
        }
 
        /// <summary>
@@ -122,7 +122,7 @@ namespace Catalog.Notice
                 .SetWhenNull( Key.Property.State, default( DataState ) )
                 .Get<DataState>( Key.Property.State );
           }
-          set { SetValue( Key.Property.State, value, o => o.State ); }
+          set { SetValue<NoticeFile>( Key.Property.State, value, o => o.State ); }
        }
 
        /// <summary>
@@ -132,7 +132,7 @@ namespace Catalog.Notice
        public String FileName
        {
           get { return Storage.Get<String>( Key.Property.FileName ); }
-          set { SetValue( Key.Property.FileName, value, o => o.FileName ); }
+          set { SetValue<NoticeFile>( Key.Property.FileName, value, o => o.FileName ); }
        }
 
        /// <summary>
@@ -142,7 +142,7 @@ namespace Catalog.Notice
        public CData RegId
        {
           get { return Storage.Get<CData>( Key.Property.RegId ); }
-          set { SetValue( Key.Property.RegId, value, o => o.RegId ); }
+          set { SetValue<NoticeFile>( Key.Property.RegId, value, o => o.RegId ); }
        }
 
        /// <summary>
@@ -152,7 +152,7 @@ namespace Catalog.Notice
        public String RegIP
        {
           get { return Storage.Get<String>( Key.Property.RegIP ); }
-          set { SetValue( Key.Property.RegIP, value, o => o.RegIP ); }
+          set { SetValue<NoticeFile>( Key.Property.RegIP, value, o => o.RegIP ); }
        }
 
        /// <summary>
@@ -162,7 +162,7 @@ namespace Catalog.Notice
        public DateTime? RegDate
        {
           get { return Storage.Get<DateTime?>( Key.Property.RegDate ); }
-          set { SetValue( Key.Property.RegDate, value, o => o.RegDate ); }
+          set { SetValue<NoticeFile>( Key.Property.RegDate, value, o => o.RegDate ); }
        }
     }
 }

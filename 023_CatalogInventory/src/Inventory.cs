@@ -35,7 +35,7 @@ namespace Catalog.Inventory
         public String ItemCode
         {
             get { return Storage.Get<String>(Key.Property.ItemCode); }
-            set { SetValue(Key.Property.ItemCode, value, o => o.ItemCode); }
+            set { SetValue<Inventory>(Key.Property.ItemCode, value, o => o.ItemCode); }
         }
 
         [XmlAttribute(Key.Property.Version)]
@@ -43,7 +43,7 @@ namespace Catalog.Inventory
         {
             // A version never set reads as 1, and that default is stored on first read.
             get { return Storage.SetWhenNull(Key.Property.Version, 1).Get<int>(Key.Property.Version); }
-            set { SetValue(Key.Property.Version, value, o => o.Version); }
+            set { SetValue<Inventory>(Key.Property.Version, value, o => o.Version); }
         }
 
         [XmlAttribute(Key.Property.State)]
@@ -51,7 +51,7 @@ namespace Catalog.Inventory
         {
             // An unset state reads as DataState.None and is stored on first read.
             get { return Storage.SetWhenNull(Key.Property.State, DataState.None).Get<DataState>(Key.Property.State); }
-            set { SetValue(Key.Property.State, value, o => o.State); }
+            set { SetValue<Inventory>(Key.Property.State, value, o => o.State); }
         }
 
         [XmlAttribute(Key.Property.UseYN)]
@@ -59,49 +59,49 @@ namespace Catalog.Inventory
         {
             // Use defaults to "Y" when never set, so a null Use is never written by the builder.
             get { return Storage.SetWhenNull(Key.Property.UseYN, "Y").Get<String>(Key.Property.UseYN); }
-            set { SetValue(Key.Property.UseYN, value, o => o.Use); }
+            set { SetValue<Inventory>(Key.Property.UseYN, value, o => o.Use); }
         }
 
         [XmlElement(Key.Property.Scale, Order = 1)]
         public String Scale
         {
             get { return Storage.Get<String>(Key.Property.Scale); }
-            set { SetValue(Key.Property.Scale, value, o => o.Scale); }
+            set { SetValue<Inventory>(Key.Property.Scale, value, o => o.Scale); }
         }
 
         [XmlElement(Key.Property.Name, Order = 2)]
         public CData Name
         {
             get { return Storage.Get<CData>(Key.Property.Name); }
-            set { SetValue(Key.Property.Name, value, o => o.Name); }
+            set { SetValue<Inventory>(Key.Property.Name, value, o => o.Name); }
         }
 
         [XmlElement(Key.Property.Code, Order = 3)]
         public string CategoryCode
         {
             get { return Storage.Get<string>(Key.Property.Code); }
-            set { SetValue(Key.Property.Code, value, o => o.CategoryCode); }
+            set { SetValue<Inventory>(Key.Property.Code, value, o => o.CategoryCode); }
         }
 
         [XmlElement(Key.Property.Value1, Order = 4)]
         public string Value1
         {
             get { return Storage.Get<string>(Key.Property.Value1); }
-            set { SetValue(Key.Property.Value1, value, o => o.Value1); }
+            set { SetValue<Inventory>(Key.Property.Value1, value, o => o.Value1); }
         }
 
         [XmlElement(Key.Property.Value2, Order = 5)]
         public string Value2
         {
             get { return Storage.Get<string>(Key.Property.Value2); }
-            set { SetValue(Key.Property.Value2, value, o => o.Value2); }
+            set { SetValue<Inventory>(Key.Property.Value2, value, o => o.Value2); }
         }
 
         [XmlElement(Key.Property.Value3, Order = 6)]
         public string Value3
         {
             get { return Storage.Get<string>(Key.Property.Value3); }
-            set { SetValue(Key.Property.Value3, value, o => o.Value3); }
+            set { SetValue<Inventory>(Key.Property.Value3, value, o => o.Value3); }
         }
 
         [XmlElement(Key.Property.Edition, Order = 7)]
@@ -110,7 +110,7 @@ namespace Catalog.Inventory
             // Reads as an empty string when unset, unlike the other string fields, which can be
             // null.
             get { return Storage.Get<String>(Key.Property.Edition, String.Empty); }
-            set { SetValue(Key.Property.Edition, value, o => o.Edition); }
+            set { SetValue<Inventory>(Key.Property.Edition, value, o => o.Edition); }
         }
 
         #endregion

@@ -97,7 +97,7 @@ namespace Catalog.Inventory
             }
             set
             {
-                SetValue(Key.Property.ItemCollection, value, o => o.Items);
+                SetValue<InventoryBundle>(Key.Property.ItemCollection, value, o => o.Items);
             }
         }
 

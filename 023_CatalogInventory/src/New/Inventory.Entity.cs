@@ -90,7 +90,7 @@ namespace Catalog.Inventory.New
         public String CustCode
         {
             get { return Storage.Get<String>("cust_code"); }
-            set { SetValue("cust_code", value, o => o.CustCode); }
+            set { SetValue<Inventory>("cust_code", value, o => o.CustCode); }
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace Catalog.Inventory.New
             // Unset name, ship and IMO fields read as empty strings, so the builder can write them
             // directly. CustCode has no such default and can be null.
             get { return Storage.Get<String>("cust_name", String.Empty); }
-            set { SetValue("cust_name", value, o => o.CustName); }
+            set { SetValue<Inventory>("cust_name", value, o => o.CustName); }
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Catalog.Inventory.New
         public String ShipCode
         {
             get { return Storage.Get<String>("ship_code", String.Empty); }
-            set { SetValue("ship_code", value, o => o.ShipCode); }
+            set { SetValue<Inventory>("ship_code", value, o => o.ShipCode); }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Catalog.Inventory.New
         public String ShipName
         {
             get { return Storage.Get<String>("ship_name", String.Empty); }
-            set { SetValue("ship_name", value, o => o.ShipName); }
+            set { SetValue<Inventory>("ship_name", value, o => o.ShipName); }
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace Catalog.Inventory.New
         public String IMO
         {
             get { return Storage.Get<String>("imo", String.Empty); }
-            set { SetValue("imo", value, o => o.IMO); }
+            set { SetValue<Inventory>("imo", value, o => o.IMO); }
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace Catalog.Inventory.New
             // Reads as 0 when unset.
             get { return Storage.Get<int>("version", 0); }
             // Negative values are clamped to 0, for example -3 is stored as 0.
-            set { SetValue("version", Math.Max(0, value), o => o.Version); }
+            set { SetValue<Inventory>("version", Math.Max(0, value), o => o.Version); }
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Catalog.Inventory.New
                 return Storage.SetWhenNull("items", new InventoryItemCollection())
                               .Get<InventoryItemCollection>("items");
             }
-            set { SetValue("items", value, o => o.Items); }
+            set { SetValue<Inventory>("items", value, o => o.Items); }
         }
 
         #endregion

@@ -45,7 +45,7 @@ namespace Catalog.Inventory.New
         public String ItemCode
         {
             get { return Storage.Get<String>(Key.Property.ItemCode, String.Empty); }
-            set { SetValue(Key.Property.ItemCode, value, o => o.ItemCode); }
+            set { SetValue<InventoryItem>(Key.Property.ItemCode, value, o => o.ItemCode); }
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Catalog.Inventory.New
         public String ItemName
         {
             get { return Storage.Get<String>(Key.Property.ItemName, String.Empty); }
-            set { SetValue(Key.Property.ItemName, value, o => o.ItemName); }
+            set { SetValue<InventoryItem>(Key.Property.ItemName, value, o => o.ItemName); }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Catalog.Inventory.New
         public String Edition
         {
             get { return Storage.Get<String>(Key.Property.Edition, String.Empty); }
-            set { SetValue(Key.Property.Edition, value, o => o.Edition); }
+            set { SetValue<InventoryItem>(Key.Property.Edition, value, o => o.Edition); }
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Catalog.Inventory.New
         public String AutoGB
         {
             get { return Storage.Get<String>(Key.Property.AutoGB, String.Empty); }
-            set { SetValue(Key.Property.AutoGB, value, o => o.AutoGB); }
+            set { SetValue<InventoryItem>(Key.Property.AutoGB, value, o => o.AutoGB); }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Catalog.Inventory.New
         {
             // An unset state reads as None.
             get { return Storage.Get<DataState>("state", DataState.None); }
-            set { SetValue("state", value, o => o.State); }
+            set { SetValue<InventoryItem>("state", value, o => o.State); }
         }
 
         #endregion
