@@ -111,7 +111,7 @@ namespace Catalog.Notice
        /// </summary>
        /// <value>
        /// 데이터 상태 <see cref="DataState" />입니다. 기본값은 
-       /// <see cref="DataState.Normal" />입니다.
+       /// <see cref="DataState.Unchanged" />입니다.
        /// </value>
        [XmlAttribute( Key.Property.State )]
        public DataState State

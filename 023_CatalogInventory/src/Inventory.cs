@@ -49,8 +49,8 @@ namespace Catalog.Inventory
         [XmlAttribute(Key.Property.State)]
         public DataState State
         {
-            // An unset state reads as DataState.None and is stored on first read.
-            get { return Storage.SetWhenNull(Key.Property.State, DataState.None).Get<DataState>(Key.Property.State); }
+            // An unset state reads as DataState.Unchanged and is stored on first read.
+            get { return Storage.SetWhenNull(Key.Property.State, DataState.Unchanged).Get<DataState>(Key.Property.State); }
             set { SetValue<Inventory>(Key.Property.State, value, o => o.State); }
         }
 

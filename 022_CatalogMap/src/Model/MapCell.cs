@@ -25,7 +25,7 @@ namespace Catalog.Map.Model
         /// </summary>
         private string __usage = "0";
         private string __se = string.Empty;
-        private DataState __state = DataState.Untouched;
+        private DataState __state = DataState.Unchanged;
         private CellData __data = new CellData();
         private MapHash __hash = new MapHash(0);
 

@@ -103,8 +103,8 @@ namespace Catalog.Map.Model
         [XmlElement("data-state", Order = 10)]
         public DataState State
         {
-            // State starts as Untouched when it was never assigned.
-            get => Storage.SetWhenNull("data-state", DataState.Untouched).Get<DataState>("data-state");
+            // State starts as Unchanged when it was never assigned.
+            get => Storage.SetWhenNull("data-state", DataState.Unchanged).Get<DataState>("data-state");
             set => Storage.Set("data-state", value);
         }
 

@@ -15,7 +15,7 @@ namespace Catalog.Map.Model
 
         private short __no = 0;
         private string __tag;
-        private DataState __state = DataState.Untouched;
+        private DataState __state = DataState.Unchanged;
         private PositionCollection __collection = new PositionCollection();
 
         #endregion

@@ -17,7 +17,7 @@ namespace Catalog.Map.Model
         private decimal __lat;
         private decimal __lon;
         private MapHash __hash = new MapHash(0);
-        private DataState __state = DataState.Untouched;
+        private DataState __state = DataState.Unchanged;
 
         #endregion
 

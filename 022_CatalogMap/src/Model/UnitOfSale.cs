@@ -17,7 +17,7 @@ namespace Catalog.Map.Model
         private string __usage;
         private string __type;
         private string __sale;
-        private DataState __state = DataState.Clean;
+        private DataState __state = DataState.Unchanged;
         private MapHash __hash = new MapHash();
 
         public UnitOfSale()

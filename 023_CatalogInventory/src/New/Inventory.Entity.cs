@@ -30,7 +30,7 @@ namespace Catalog.Inventory.New
         //
         #region 개체 행동
 
-        public Inventory StateAll(DataState state = DataState.None)
+        public Inventory StateAll(DataState state = DataState.Unchanged)
         {
             // Applies one state to every item, for example marking the whole list unchanged after
             // a save.

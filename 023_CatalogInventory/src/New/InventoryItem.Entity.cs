@@ -84,8 +84,8 @@ namespace Catalog.Inventory.New
         [XmlAttribute("state")]
         public DataState State
         {
-            // An unset state reads as None.
-            get { return Storage.Get<DataState>("state", DataState.None); }
+            // An unset state reads as Unchanged.
+            get { return Storage.Get<DataState>("state", DataState.Unchanged); }
             set { SetValue<InventoryItem>("state", value, o => o.State); }
         }
 

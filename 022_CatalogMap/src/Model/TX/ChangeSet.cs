@@ -24,7 +24,7 @@ namespace Catalog.Map.Model.TX
         /// <summary>
         /// Order matters: a missing previous hash with a present next hash means Added, the reverse
         /// means Removed, and only when both sides exist does inequality mean Changed. Both null
-        /// compare equal, so an item with no hashes at all reports None.
+        /// compare equal, so an item with no hashes at all reports Unchanged.
         /// </summary>
         protected virtual DataState GetDateState()
         {
@@ -35,9 +35,9 @@ namespace Catalog.Map.Model.TX
             // Reached only when both hashes have a value or both are null, so nullable inequality
             // here compares the actual hash numbers.
             if (PreviousHash != NextHash)
-                return DataState.Changed;
+                return DataState.Modified;
 
-            return DataState.None;
+            return DataState.Unchanged;
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Catalog.Map.Resolver.Impl
                     // Polygon numbers are narrowed to a byte. A number above 255 gives a different
                     // value, and looking up its positions then fails.
                     var polygonKey = (byte)key;
-                    output.AddPolygon(new Polygon(pPair[(short)polygonKey]) { No = polygonKey, State = DataState.Unknown });
+                    output.AddPolygon(new Polygon(pPair[(short)polygonKey]) { No = polygonKey, State = DataState.Unchanged });
                 }
             }
             finally

@@ -52,9 +52,9 @@ namespace Catalog.Map.Resolver.Impl
             }
             else if (1 == parts.Length)
             {
-                return new Tuple<string, DataState>(parts.ElementAt(0), DataState.Unknown);
+                return new Tuple<string, DataState>(parts.ElementAt(0), DataState.Unchanged);
             }
-            return new Tuple<string, DataState>(string.Empty, DataState.Unknown);
+            return new Tuple<string, DataState>(string.Empty, DataState.Unchanged);
         }
 
         protected override void Dispose(bool disposing)
