@@ -53,9 +53,10 @@ namespace DashBoard
                 else
                 {
                     // A duplicate instance asks its own dispatcher to shut down, then brings the
-                    // running launcher's window forward instead of opening a new one.
+                    // running launcher's window forward instead of opening a new one; the running
+                    // launcher's process is named after the exe the other programs start.
                     Application.Current.Shutdown();
-                    ProcessHandler.ShowExistingWindow(appGetName, 2);
+                    ProcessHandler.ShowExistingWindow(System.Diagnostics.Process.GetCurrentProcess().ProcessName, 2);
                 }
                
             }
