@@ -47,8 +47,9 @@ namespace Galtalix.Data.Definitions.Helper
         public static string MappingObjectID( this ITableMapper mapper )
         {
             // Throws NullReferenceException when MapTo is null. An instance is identified by its
-            // runtime type, so all instances of one class share an ID.
-            return Convert.ToString( ( mapper.MapTo is Type ? ( mapper.MapTo as Type ).GUID : mapper.MapTo.GetType().GUID ) );
+            // runtime type, so all instances of one class share an ID. The type's name is the ID:
+            // Type.GUID is all zeros on Mono for a class without a GuidAttribute.
+            return ( mapper.MapTo is Type ? ( mapper.MapTo as Type ) : mapper.MapTo.GetType() ).AssemblyQualifiedName;
         }
 
         public static string FullTableName( this ITableMapper mapper )
