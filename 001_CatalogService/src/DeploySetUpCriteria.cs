@@ -56,7 +56,7 @@ namespace Catalog.Service
             // the clauses below are combined with the builder's default root.
             if (Or)
             {
-                builder.ChangeWhereRoot(WhereRoot.Or);
+                builder.ChangeWhereRoot(WhereRoot.OR);
             }
 
             if (HasImo)
@@ -72,28 +72,28 @@ namespace Catalog.Service
                 // exact match.
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.CustCode), CustCode, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.CustCode), CustCode, Suffix.Postfix));
             }
 
             if (HasShipCode)
             {
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.ShipCode), ShipCode, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.ShipCode), ShipCode, Suffix.Postfix));
             }
 
             if (HasShipName)
             {
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.ShipName), ShipName, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.ShipName), ShipName, Suffix.Postfix));
             }
 
             if (HasCustName)
             {
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.CustName), CustName, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<DeploySetUp>(o => o.CustName), CustName, Suffix.Postfix));
             }
 
             if (HasInUse)
@@ -108,7 +108,7 @@ namespace Catalog.Service
             if (null != select)
             {
                 select.UseOrderBy = true;
-                select.OrderBy.Add(new SortDBColumn(select.Column<DeploySetUp>(o => o.RegDate), SortDirection.Descending));
+                select.OrderBy.Add(new SortDBColumn(select.Column<DeploySetUp>(o => o.RegDate), SortDirection.DESC));
             }
 
             return base.Assign(builder);

@@ -4,7 +4,6 @@ namespace Catalog.Service
     using Galtalix.Data.Builder;
     using Galtalix.Data.Columns;
     using Galtalix.Data.Columns.Common;
-    using Catalog.Domain.Inventory;
     using Galtalix.Data.Definitions;
     using System.Data.SqlClient;
     using Catalog.Code;

@@ -54,8 +54,8 @@ namespace Catalog.Service
             // OR.
             if (!IsAnd)
             {
-                IT1.Builder.ChangeWhereRoot(WhereRoot.Or);
-                IT2.Builder.ChangeWhereRoot(WhereRoot.Or);
+                IT1.Builder.ChangeWhereRoot(WhereRoot.OR);
+                IT2.Builder.ChangeWhereRoot(WhereRoot.OR);
             }
 
             // Columns are selected from T1 only; T2 serves just to filter by customer and ship
@@ -70,7 +70,7 @@ namespace Catalog.Service
                 IT1.Builder.Where.AddClause(q => q.Equals(b => b.Column<InventoryRelTx>(o => o.CustCode), CustCode));
 
             if (this.HasEmailAddr)
-                IT1.Builder.Where.AddClause(q => q.Like(b => b.Column<InventoryRelTx>(o => o.EmailAddr), EmailAddr, Suffix.Any));
+                IT1.Builder.Where.AddClause(q => q.Like(b => b.Column<InventoryRelTx>(o => o.EmailAddr), EmailAddr, Suffix.Both));
 
             // The range needs its column bound before it writes its own clause into T1.
             if (this.HasRegDate && RegDate is IAssignRepositoryFilter filter)
@@ -81,10 +81,10 @@ namespace Catalog.Service
 
             // Name filters go on the DeploySetUp side because those names live only there.
             if (HasCustName)
-                IT2.Builder.Where.AddClause(q => q.Like(b => b.Column<DeploySetUp>(o => o.CustName), CustName, Suffix.Any));
+                IT2.Builder.Where.AddClause(q => q.Like(b => b.Column<DeploySetUp>(o => o.CustName), CustName, Suffix.Both));
 
             if (HasShipName)
-                IT2.Builder.Where.AddClause(q => q.Like(b => b.Column<DeploySetUp>(o => o.ShipName), ShipName, Suffix.Any));
+                IT2.Builder.Where.AddClause(q => q.Like(b => b.Column<DeploySetUp>(o => o.ShipName), ShipName, Suffix.Both));
 
             return joinBuilder;
         }

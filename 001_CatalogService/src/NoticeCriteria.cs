@@ -55,13 +55,13 @@ namespace Catalog.Service
             if(this.HasSubject) {
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<NoticeT>(o => o.Subject), Subject, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<NoticeT>(o => o.Subject), Subject, Suffix.Postfix));
             }            
 
             if(this.HasBody) {
                 builder
                     .Where
-                    .AddClause(qr => qr.Like(b => b.Column<NoticeT>(o => o.Body), Body, Suffix.Wildcard));
+                    .AddClause(qr => qr.Like(b => b.Column<NoticeT>(o => o.Body), Body, Suffix.Postfix));
             }
 
             return builder;

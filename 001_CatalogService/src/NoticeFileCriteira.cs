@@ -44,7 +44,7 @@ namespace Catalog.Service
             // Newest Idx comes first.
             if(null != select) {
                 select.UseOrderBy = true;
-                select.OrderBy.Add(new SortDBColumn(builder.Column<NoticeFileT>(o => o.Idx), SortDirection.Descending));
+                select.OrderBy.Add(new SortDBColumn(builder.Column<NoticeFileT>(o => o.Idx), SortDirection.DESC));
             }
 
             return base.Assign(builder);

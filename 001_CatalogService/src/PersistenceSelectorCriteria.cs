@@ -36,15 +36,15 @@ namespace Catalog.Service
 
             if (HasName)
             {
-                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Service.SelectorT>(o => o.Name), Name));
+                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Service.SelectorT>(o => o.Name), Name));
             }
 
             if (HasType)
             {
-                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Service.SelectorT>(o => o.Type), Type));
+                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Service.SelectorT>(o => o.Type), Type));
             }
             // Only selectors flagged UseYN = "Y" are returned, whichever filters are set.
-            builder.Where.AddClause(qr => qr.Equals(b=>b.Column<Domain.Service.SelectorT>(o=>o.UseYN),"Y"));
+            builder.Where.AddClause(qr => qr.Equals(b=>b.Column<Catalog.Domain.Service.SelectorT>(o=>o.UseYN),"Y"));
             return builder;
         }
 

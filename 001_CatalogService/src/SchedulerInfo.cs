@@ -17,7 +17,9 @@ namespace Catalog.Service
         /// </summary>
         None = 0,
         Mail = 1,
-        Web = 2
+        Web = 2,
+        Mobile = 3,
+        Satellite = 4
     }
 
     /// <summary>

@@ -101,7 +101,7 @@ namespace Catalog.Service
         {
             // With the root switched to OR, a version matches if any one of the groups below
             // matches.
-            sql.ChangeWhereRoot(WhereRoot.Or);
+            sql.ChangeWhereRoot(WhereRoot.OR);
 
             SetCaluse(sql, __codes.UserTypes.Torvelin.Code, Torvelin, HasTorvelin);
 

@@ -12,7 +12,7 @@ namespace Catalog.Service
     {
         #region 필드
 
-        private static readonly TableSchema __schema = TableSchema.New(typeof(Domain.Scheduler.SendRequest), true);
+        private static readonly TableSchema __schema = TableSchema.New(typeof(Catalog.Domain.Scheduler.SendRequest), true);
 
         #endregion 필드
 
@@ -142,15 +142,15 @@ namespace Catalog.Service
 
             if (isSingle)
             {
-                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Scheduler.SendRequest>(o => o.RequestId), ReqId));
+                builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(o => o.RequestId), ReqId));
 
                 return builder;
             }
 
             // The inner join keeps only requests that have at least one SendRequestShip row, even
             // when no ship-side filter is set.
-            var join = __schema.SelectJoinBuilder("T1", "System.Data.SqlClient").Join<Domain.Scheduler.SendRequestShip>("T2", Galtalix.Data.Builder.Join.JoinType.Inner)
-                                                   .Equals(b => b.Column<Domain.Scheduler.SendRequest>(r => r.RequestId), b => b.Column<Domain.Scheduler.SendRequestShip>(r => r.SendRequestId))
+            var join = __schema.SelectJoinBuilder("T1", "System.Data.SqlClient").Join<Catalog.Domain.Scheduler.SendRequestShip>("T2", Galtalix.Data.Builder.Join.JoinType.InnerJoin)
+                                                   .Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(r => r.RequestId), b => b.Column<Catalog.Domain.Scheduler.SendRequestShip>(r => r.SendRequestId))
                                                    .Complete() as SelectJoinSqlQueryBuilder;
 
             var part1 = join.InPart("T1");
@@ -158,43 +158,41 @@ namespace Catalog.Service
 
             if (HasReqType)
             {
-                part1.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Scheduler.SendRequest>(o => o.RequestType), ReqType));
+                part1.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(o => o.RequestType), ReqType));
             }
 
             if (HasStatus)
             {
-                part1.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Scheduler.SendRequest>(o => o.Status), Status));
+                part1.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(o => o.Status), Status));
             }
 
             if (HasCustCode)
             {
-                part2.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Scheduler.SendRequestShip>(o => o.CustCode), CustCode));
+                part2.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequestShip>(o => o.CustCode), CustCode));
             }
 
             if (HasIMO)
             {
-                part2.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Domain.Scheduler.SendRequestShip>(o => o.IMO), IMO));
+                part2.Builder.Where.AddClause(qr => qr.Equals(b => b.Column<Catalog.Domain.Scheduler.SendRequestShip>(o => o.IMO), IMO));
             }
 
             if (HasEmailAddr)
             {
                 // E-mail matching is a LIKE with wildcards on both sides, so a partial address
                 // matches any address that contains it.
-                part2.Builder.Where.AddClause(qr => qr.Like(b => b.Column<Domain.Scheduler.SendRequestShip>(o => o.EmailAddr), EmailAddr, Galtalix.Data.Core.Clauses.Suffix.Both));
+                part2.Builder.Where.AddClause(qr => qr.Like(b => b.Column<Catalog.Domain.Scheduler.SendRequestShip>(o => o.EmailAddr), EmailAddr, Galtalix.Data.Core.Clauses.Suffix.Both));
             }
 
             if (HasScheduleTime)
             {
-                IAssignRepositoryFilter schedule = ScheduleTime.Column(b => b.Column<Domain.Scheduler.SendRequest>(o => o.ScheduledTime));
+                IAssignRepositoryFilter schedule = ScheduleTime.Column(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(o => o.ScheduledTime));
 
                 if (null != schedule) schedule.Assign(part1.Builder);
             }
 
             if (HasProcessTime)
             {
-                // This range is applied to ScheduledTime, the same column as the schedule range
-                // above, so both ranges restrict that one column.
-                IAssignRepositoryFilter process = ProcessTime.Column(b => b.Column<Domain.Scheduler.SendRequest>(o => o.ScheduledTime));
+                IAssignRepositoryFilter process = ProcessTime.Column(b => b.Column<Catalog.Domain.Scheduler.SendRequest>(o => o.ProcessTime));
 
                 if (null != process) process.Assign(part1.Builder);
             }

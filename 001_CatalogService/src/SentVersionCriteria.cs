@@ -29,7 +29,7 @@ namespace Catalog.Service
         {
             if (HasValues)
             {
-                builder.Where.AddClause(qr => qr.In(b => b.Column<Domain.Scheduler.SentVersion>(c => c.CustCode), Values.ToArray()));
+                builder.Where.AddClause(qr => qr.In(b => b.Column<Catalog.Domain.Scheduler.SentVersion>(c => c.CustCode), Values.ToArray()));
             }
             else builder.Where.AddClause(qr => qr.Equals(builder.Text("1"), builder.Text("2")));
 

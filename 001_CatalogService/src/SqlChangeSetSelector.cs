@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using System.Net.Mail;
-using Core = Feather.Core;
 using Data = Galtalix.Data;
 using XData = Galtalix.Data.Builder;
 using Definitions = Galtalix.Data.Definitions;
@@ -14,6 +13,7 @@ using Galtalix.Data.Builder;
 
 namespace Catalog.Service
 {
+    using Core = Feather.Core;
     /// <summary>
     /// Provides simple routine to retrieve IChangeSet objects from the provided tables.
     /// </summary>

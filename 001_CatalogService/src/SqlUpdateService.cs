@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Net.Mail;
-using Core = Feather.Core;
 
 namespace Catalog.Service
 {
+    using Core = Feather.Core;
     /// <summary>
     /// Provides simple routine to update a catalog database with ISqlUpdate objects.
     /// </summary>

@@ -7,7 +7,6 @@ using Galtalix.Data.Builder.Join;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core.Clauses;
-using Galtalix.Data.Core.Querier;
 using Galtalix.Data.Definitions;
 using Feather.Core;
 using Catalog.External.Domain;
@@ -21,8 +20,8 @@ namespace Catalog.External
     [Serializable]
     public sealed class CustCriteria : Criteria
     {
-        private readonly TableSchema __schema1 = TableSchema.New( typeof(Customer) , saveSchema: true);
-        private readonly TableSchema __schema2 = TableSchema.New( typeof(ShipInfo) , saveSchema: true);
+        private readonly TableSchema __schema1 = TableSchema.New( typeof(Customer) , cache: true);
+        private readonly TableSchema __schema2 = TableSchema.New( typeof(ShipInfo) , cache: true);
 
         public CustCriteria(string custcd, string shipcd)
             : base()
@@ -47,7 +46,7 @@ namespace Catalog.External
             // Left outer join keeps customers that have no ship rows.
             var join = (
                 __schema1.SelectJoinBuilder("T01", "System.Data.SqlClient").Join(__schema2, "T02",
-                    type: JoinType.LeftOuter)as ISqlJoinOnClause)
+                    joinType: JoinType.LeftOuterJoin)as ISqlJoinOnClause)
               .Equals(c1 => c1.Column<Customer>(o => o.CustCode), c2 => c2.Column<ShipInfo>(o => o.CustCode)).Complete() as SelectJoinSqlQueryBuilder;
 
             // Registering only T01 columns means ship columns never appear in the result; DISTINCT

@@ -5,7 +5,6 @@ using Galtalix.Data.Builder;
 using Galtalix.Data.Builder.Join;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
-using Galtalix.Data.Core.Querier;
 using Galtalix.Data.Definitions;
 using Feather.Core;
 using Catalog.External.Domain;
@@ -18,8 +17,8 @@ namespace Catalog.External
     [Serializable]
     public class DiscountRateCriteria : Criteria
     {
-        private readonly TableSchema __schema = TableSchema.New(typeof(Customer), saveSchema: true);
-        private readonly TableSchema __schema2 = TableSchema.New(typeof(CustDiscount), saveSchema: true);
+        private readonly TableSchema __schema = TableSchema.New(typeof(Customer), cache: true);
+        private readonly TableSchema __schema2 = TableSchema.New(typeof(CustDiscount), cache: true);
         
         public DiscountRateCriteria(string custcd)
             : base()
@@ -32,7 +31,7 @@ namespace Catalog.External
         {
             var join = (__schema2
                 .SelectJoinBuilder("T01", "System.Data.SqlClient")
-                .Join(inner as SelectSqlQueryBuilder, "T02", JoinType.LeftOuter)
+                .Join(inner as SelectSqlQueryBuilder, "T02", JoinType.LeftOuterJoin)
                 as ISqlJoinOnClause).Equals(c1 => c1.Column<Customer>(o => o.CustCode),
                     c2 => c2.Column<CustDiscount>(o => o.CustCode))
                     .Complete() as SelectSqlQueryBuilder;

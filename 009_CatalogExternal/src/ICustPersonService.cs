@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Catalog.External.Domain;
-using Galtalix.Data.Query.Operator;
 using Feather;
-using Feather.Data;
-using Feather.Data.Query.Operator;
 
 namespace Catalog.External
 {

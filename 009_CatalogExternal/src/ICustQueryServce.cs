@@ -4,9 +4,6 @@ using Catalog.External.Domain;
 using Galtalix;
 using Feather;
 using Feather.Core;
-using Feather.Data;
-using Galtalix.Data.Query.Operator;
-using Feather.Data.Query.Operator;
 using Galtalix.Data.Repository;
 
 namespace Catalog.External

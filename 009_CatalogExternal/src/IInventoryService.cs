@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Catalog.External.Domain;
-using Galtalix.Data.Query.Operator;
 using Feather;
 using Feather.Core;
-using Feather.Data;
-using Feather.Data.Query.Operator;
 using Galtalix.Data.Repository;
 
 namespace Catalog.External

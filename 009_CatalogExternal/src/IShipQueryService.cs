@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Catalog.External.Domain;
-using Galtalix.Data.Query.Operator;
-using Feather.Data;
-using Feather.Data.Query.Operator;
 using Galtalix.Data.Repository;
 
 namespace Catalog.External

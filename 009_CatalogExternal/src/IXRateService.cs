@@ -1,9 +1,6 @@
 using System;
 using Catalog.External.Domain;
-using Galtalix.Data.Query.Operator;
 using Feather;
-using Feather.Data;
-using Feather.Data.Query.Operator;
 
 namespace Catalog.External
 {

@@ -6,7 +6,6 @@ using Galtalix.Data.Builder.Join;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core.Clauses;
-using Galtalix.Data.Core.Querier;
 using Galtalix.Data.Definitions;
 using Feather.Core;
 using Catalog.External.Domain;
@@ -35,7 +34,7 @@ namespace Catalog.External
         {
             // The left side of the join is the table the incoming builder already targets.
             var schema = TableSchema.Extract(builder);
-            var join = (schema.SelectJoinBuilder("T1", "System.Data.SqlClient").Join<ProductInfo>("T2", JoinType.LeftOuter)
+            var join = (schema.SelectJoinBuilder("T1", "System.Data.SqlClient").Join<ProductInfo>("T2", JoinType.LeftOuterJoin)
                 as ISqlJoinOnClause).Equals(cols => cols.Column<InventoryT>(o => o.ItemCode), cols => cols.Column<ProductInfo>(o => o.ItemCode))
                     .Complete() as SelectJoinSqlQueryBuilder;
 

@@ -4,7 +4,6 @@ using Galtalix.Data.Builder;
 using Galtalix.Data.Builder.Join;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
-using Galtalix.Data.Core.Querier;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Definitions;
 using Feather.Core;

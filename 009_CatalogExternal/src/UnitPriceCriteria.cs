@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
-using Galtalix.Data.Core.Querier;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Definitions;
 using Feather.Core;

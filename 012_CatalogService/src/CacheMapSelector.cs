@@ -31,7 +31,7 @@ namespace Catalog.Service
         {
             // The resolver is disposed only when enumeration ends or the caller disposes the
             // iterator, because this method is lazy.
-            using (IResolver<INetworkTransferSource, IEnumerable<MapObject>> __r2 = CatalogResolverFactory.New(__provider).New(Vendor.Internal, ResolverInput.InternalStreamReader))
+            using (IResolver<INetworkTransferSource, IEnumerable<MapObject>> __r2 = CatalogResolverFactory.New(__provider).New(Vendor.Internal, ResolverInput.Byte))
             {
                 // from.Value throws InvalidOperationException when the caller passes null
                 // explicitly; the default of -1 only applies when the argument is omitted.

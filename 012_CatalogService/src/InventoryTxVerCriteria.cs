@@ -2,7 +2,6 @@ using System;
 using Catalog.Domain.Owner;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Core;
-using Galtalix.Data.Model;
 using Feather.Core;
 using Galtalix.Data.Columns.Common;
 
@@ -29,21 +28,21 @@ namespace Catalog.Service
 
             // The IMO column is read from InventoryTx while the version column is read from
             // TxInventory; both clauses are added to the same builder.
-            if (VersionSelection.Both == range)
+            if (VersionSelection.Range == range)
             {
                 builder.Where.AddClause(qr => qr.Between(b => b.Column<TxInventory>(o => o.Version), from, to));
             }
-            else if (VersionSelection.EqualsOnly == range)
+            else if (VersionSelection.ExactVal == range)
             {
                 builder.Where.AddClause(qr => qr.Equals(b => b.Column<TxInventory>(o => o.Version), from));
             }
-            else if (VersionSelection.Inclusive == range)
+            else if (VersionSelection.GreaterThanEquals == range)
             {
                 // Inclusive means every version from "from" upward; Exclusive means every version
                 // up to and including "to", so both bounds are inclusive.
                 builder.Where.AddClause(qr => qr.GreaterThanEquals(b => b.Column<TxInventory>(o => o.Version), from));
             }
-            else if (VersionSelection.Exclusive == range)
+            else if (VersionSelection.LessThanEquals == range)
             {
                 builder.Where.AddClause(qr => qr.LessThanEquals(b => b.Column<TxInventory>(o => o.Version), to));
             }

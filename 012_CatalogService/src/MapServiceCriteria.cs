@@ -55,7 +55,7 @@ namespace Catalog.Service
         if(scm.HasColumn(column))
         {
           // Title is a prefix match: "North" matches any title beginning with "North".
-          builder.Where.AddClause(qr => qr.Like(column, Title, Suffix.Wild));
+          builder.Where.AddClause(qr => qr.Like(column, Title, Suffix.Postfix));
         }
       }
       if(HasEdition)

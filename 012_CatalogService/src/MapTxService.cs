@@ -70,7 +70,7 @@ namespace Catalog.Service
                 SchemaVersion = metadata.SchemaVersion,
                 DateStamp = metadata.DateStamp,
                 State = ToStateString(metadata.State),
-                HashCode = metadata.Hash ?? 0
+                HashCode = metadata.Hash?.Value ?? 0
             };
         }
 
@@ -87,7 +87,7 @@ namespace Catalog.Service
                 UnitId = cell.UnitId,
                 SysMapVersion = metadata.Version,
                 State = ToStateString(cell.State),
-                HashCode = cell.Hash ?? 0
+                HashCode = cell.Hash?.Value ?? 0
             };
         }
 
@@ -104,7 +104,7 @@ namespace Catalog.Service
                 Usage = uos.Usage,
                 UnitType = uos.UnitType,
                 State = ToStateString(uos.State),
-                HashCode = uos.Hash ?? 0
+                HashCode = uos.Hash?.Value ?? 0
             };
         }
 
@@ -122,7 +122,7 @@ namespace Catalog.Service
                 Latitude = Convert.ToInt32(position.Latitude * 1000000),
                 Longitude = Convert.ToInt32(position.Longitude * 1000000),
                 State = ToStateString(position.State),
-                HashCode = position.Hash ?? 0
+                HashCode = position.Hash?.Value ?? 0
             };
         }
 

@@ -46,16 +46,16 @@ namespace Catalog.Service
 
             if (VersionSelection.Range == range)
                 builder.Where.AddClause(q => q.Between(x => x.Column<Null>(c => c.SysMapVersion), from, to));
-            else if (VersionSelection.Equal == range)
+            else if (VersionSelection.ExactVal == range)
                 builder.Where.AddClause(q => q.Equals(x => x.Column<Null>(c => c.SysMapVersion), from));
-            else if (VersionSelection.From == range)
+            else if (VersionSelection.GreaterThanEquals == range)
                 builder.Where.AddClause(q => q.GreaterThanEquals(x => x.Column<Null>(c => c.SysMapVersion), from));
-            else if (VersionSelection.To == range)
+            else if (VersionSelection.LessThanEquals == range)
                 builder.Where.AddClause(q => q.LessThanEquals(x => x.Column<Null>(c => c.SysMapVersion), to));
 
             b.UseOrderBy = true;
             // Newest version comes first.
-            b.OrderBy.Add(new Galtalix.Data.Columns.SortDBColumn(b.Column<Null>(c => c.SysMapVersion), Galtalix.Data.Columns.SortDirection.Descending));
+            b.OrderBy.Add(new Galtalix.Data.Columns.SortDBColumn(b.Column<Null>(c => c.SysMapVersion), Galtalix.Data.Columns.SortDirection.DESC));
 
             return builder;
         }

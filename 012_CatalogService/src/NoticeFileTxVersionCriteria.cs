@@ -25,7 +25,7 @@ namespace Catalog.Service
         {
             // Joins notice files to their parent notice on file PIdx equal to notice Idx.
             var b = ((Galtalix.Data.Builder.Join.ISqlJoinOnClause)__schema1.SelectJoinBuilder("T1", "System.Data.SqlClient")
-                             .Join(__schema2, "T2", Galtalix.Data.Builder.Join.JoinType.Inner))
+                             .Join(__schema2, "T2", Galtalix.Data.Builder.Join.JoinType.InnerJoin))
                              .Equals(
                                     c => { return c.Column<Catalog.Domain.Owner.TxNoticeFile>(o => o.PIdx); }
                                     , c => { return c.Column<Catalog.Domain.Owner.TxNotice>(o => o.Idx); }

@@ -38,7 +38,7 @@ namespace Catalog.Service
             if (!input.Source.Equals(__scmNtcRelTx.Source, System.StringComparison.InvariantCultureIgnoreCase))
             {
                 var join = ((Galtalix.Data.Builder.Join.ISqlJoinOnClause)input.SelectJoinBuilder("T1", "System.Data.SqlClient")
-                             .Join(__scmNtcRelTx, "T2", Galtalix.Data.Builder.Join.JoinType.Inner))
+                             .Join(__scmNtcRelTx, "T2", Galtalix.Data.Builder.Join.JoinType.InnerJoin))
                              .Equals(
                                     c => { return c.Column<NoticeTxVerCriteria>(o => o.TokenId); }
                                     , c => { return c.Column<NoticeTxVerCriteria>(o => o.TokenId); }
@@ -62,18 +62,18 @@ namespace Catalog.Service
                 var fg = b.Column<Catalog.Domain.Owner.TxNoticeRel>(o => o.Version);
 
                 b.UseOrderBy = true;
-                b.OrderBy.Add(new Galtalix.Data.Columns.SortDBColumn(fg, Galtalix.Data.Columns.SortDirection.Descending));
+                b.OrderBy.Add(new Galtalix.Data.Columns.SortDBColumn(fg, Galtalix.Data.Columns.SortDirection.DESC));
 
                 b.Where.AddClause(qr => qr.Equals(x => x.Column<NoticeTxVerCriteria>(o => o.CustCode), CustCode));
                 // Version clauses go on the outer builder, which after a join is the join itself,
                 // while the customer filter goes on the relation part.
                 if (VersionSelection.Range == rng)
                     builder.Where.AddClause(qr => qr.Between(fg, from, to));
-                else if (VersionSelection.Equal == rng)
+                else if (VersionSelection.ExactVal == rng)
                     builder.Where.AddClause(qr => qr.Equals(fg, from));
-                else if (VersionSelection.From == rng)
+                else if (VersionSelection.GreaterThanEquals == rng)
                     builder.Where.AddClause(qr => qr.GreaterThanEquals(fg, from));
-                else if (VersionSelection.To == rng)
+                else if (VersionSelection.LessThanEquals == rng)
                     builder.Where.AddClause(qr => qr.LessThanEquals(fg, to));
             }
 

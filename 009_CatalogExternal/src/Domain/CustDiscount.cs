@@ -1,17 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using Galtalix.Core.Data;
-using Galtalix.Core.Data.Providers;
-using Galtalix.Core.Data.Resolvers;
-using Galtalix.Core.Object;
 using Galtalix.Data;
-using Galtalix.Data.Collections;
-using Galtalix.Data.Considerations;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Expressions;
-using Galtalix.Data.Security;
-using Galtalix.Data.Serialization;
-using Galtalix.Data.Serialization.Call;
 using SF = Galtalix.Data.StringFormatter;
 using Fea = Feather.Core.Data;
 using Feather.Core.Data;

@@ -9,7 +9,7 @@ namespace Catalog.External.Domain
     /// The InventoryT class is domain class for the inventory table.
     /// </summary>
     [TableMapper(
-         TableName = "BA026T"
+         "BA026T"
         ,Schema    = "dbo"
         ,MapTo     = typeof(InventoryT)
     )]

@@ -8,7 +8,7 @@ namespace Catalog.External.Domain
     /// <summary>
     /// Maps the product table keyed by item code.
     /// </summary>
-    [TableMapper(TableName = "BA030T", MapTo = typeof(ProductInfo))]
+    [TableMapper("BA030T", MapTo = typeof(ProductInfo))]
     [Serializable]
     public sealed class ProductInfo : CoreObject
     {

@@ -5,8 +5,6 @@ using Galtalix;
 using Galtalix.Data.Definitions;
 using Feather;
 using Feather.Core.Data;
-using Feather.Data;
-using Feather.Data.Mapping;
 
 namespace Catalog.External.Domain
 {

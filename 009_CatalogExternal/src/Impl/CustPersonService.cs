@@ -24,7 +24,7 @@ namespace Catalog.External.Impl
         {
             __logger = logger;
 
-            __repository = DataRepository.Create<CustPersonInCharge>(sqlconn, dialect: "System.Data.SqlClient");
+            __repository = DataRepository.Create<CustPersonInCharge>(sqlconn, sqlProviderName: "System.Data.SqlClient");
         }
 
         public static ICustPersonService New(System.Data.IDbConnection sqlconn, ILogger logger = null)

@@ -12,7 +12,7 @@ namespace Catalog.External.Impl
     /// Service that reads customer discount rows and turns each into a rate object with one entry
     /// per product type.
     /// </summary>
-    public sealed class DiscountRateService : IDiscountRateService
+    public sealed class DiscountRateService : IDiscountRateService, IAcceptLogger
     {
         private DiscountRateService(IDbConnection sqlconn, ILogger logger = null)
         {

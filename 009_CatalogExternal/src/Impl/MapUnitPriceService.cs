@@ -12,7 +12,7 @@ namespace Catalog.External.Impl
     /// Service that turns unit price rows into buy and sales prices keyed by subscription month (3,
     /// 6, 9 and 12).
     /// </summary>
-    public sealed class MapUnitPriceService : IMapUnitPriceService
+    public sealed class MapUnitPriceService : IMapUnitPriceService, IAcceptLogger
     {
         private MapUnitPriceService(IDbConnection sqlconn, ILogger logger = null)
         {

@@ -12,7 +12,7 @@ namespace Catalog.External.Impl
     /// <summary>
     /// 出荷情報を操作するサービス実装クラスです。
     /// </summary>
-    public sealed class ShipQueryService : IShipQueryService
+    public sealed class ShipQueryService : IShipQueryService, IAcceptLogger
     {
         /// <summary>
         /// Builds the dictionary key for a ship as "customer:ship", for example "C01:S7".

@@ -13,7 +13,7 @@ namespace Catalog.External.Impl
     /// <summary>
     /// The XRateService class is service class of the exchange rate.
     /// </summary>
-    public sealed class XRateService : IXRateService
+    public sealed class XRateService : IXRateService, IAcceptLogger
     {
         /// <summary>
         /// The logger argument is not stored; logging only works after Accept.

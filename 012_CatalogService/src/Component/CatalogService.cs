@@ -9,6 +9,8 @@ using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Repository;
+using Builder = Galtalix.Data.Builder;
+using Definitions = Galtalix.Data.Definitions;
 using Catalog.Domain.Scheduler;
 
 namespace Catalog.Service.Component {
@@ -247,11 +249,11 @@ namespace Catalog.Service.Component {
 		#region [목록]
 
 		public IEnumerable<CatalogDir> SelectAll() {
-			return __r1.Find(new SortCatalogDirCriteria(SortDirection.Asc, "idx"));
+			return __r1.Find(new SortCatalogDirCriteria(SortDirection.ASC, "idx"));
 		}
 
 		public Block<CatalogDir> SelectAll(int index, int maxRows = 10, int maxBlock = 10) {
-			return __r1.Find(new SortCatalogDirCriteria(SortDirection.Asc, "idx"), index, maxRows, maxBlock);
+			return __r1.Find(new SortCatalogDirCriteria(SortDirection.ASC, "idx"), index, maxRows, maxBlock);
 		}
 
 		public IEnumerable<CatalogDir> SelectByCategoryCode(string catcd) {
@@ -340,7 +342,7 @@ namespace Catalog.Service.Component {
 			}
 
 			string Prop { get { return Storage.Get<string>("A0", "idx"); } }
-			SortDirection Direction { get { return Storage.Get<SortDirection>("A1", SortDirection.Asc); } }
+			SortDirection Direction { get { return Storage.Get<SortDirection>("A1", SortDirection.ASC); } }
 		}
 		
 		private class CatalogDirCriteria : Criteria {
@@ -378,7 +380,7 @@ namespace Catalog.Service.Component {
 				
 				var sql = builder as Builder.SelectSqlQueryBuilder;
 				sql.UseOrderBy = true;
-				sql.OrderBy.Add(new SortDBColumn(builder.Column<CatalogDir>(o => o.Idx), SortDirection.Asc));
+				sql.OrderBy.Add(new SortDBColumn(builder.Column<CatalogDir>(o => o.Idx), SortDirection.ASC));
 				
 				return builder;
 			}
@@ -436,7 +438,7 @@ namespace Catalog.Service.Component {
 
 				sql.UseTop = true;
 				sql.UseOrderBy = true;
-				sql.Top = new Builder.TopSelect(1, Builder.TopMethod.Normal);
+				sql.Top = new Builder.TopSelect(1, Builder.TopMethod.Row);
 				sql.Where.AddClause(qr => qr.Equals(builder.Column<MaxVersionCriteria>(o => o.CategoryCode), CategoryCode));
 				// Matches rows whose VERSION equals the subquery's maximum for the same category;
 				// TOP 1 with ORDER BY keeps only one row when several share that version.

@@ -12,7 +12,6 @@ using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Feather.Core;
 using Catalog.Map.Model.TX;
-using Catalog.Domain.Config;
 
 namespace Catalog.Service.Component 
 {

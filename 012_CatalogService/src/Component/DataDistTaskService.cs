@@ -1,12 +1,10 @@
 using Feather.Core;
-using Feather.Core.Diagnostics;
 using Feather.Core.Net;
 using Galtalix.Data;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Repository;
-using Galtalix.Data.Decoration;
 using System;
 using System.IO;
 using System.Data;
@@ -15,16 +13,11 @@ using System.Text;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using Catalog.Code;
-using Catalog.Servant;
 using Catalog.Core;
-using Catalog.Core.Diagnostics;
-using Catalog.Core.Exchange;
 using Catalog.Domain.Owner;
 using Catalog.Service;
 using Catalog.Order;
-using Catalog.Order.Config;
 using Feather.Messaging;
-using Galtalix.Data.Extensions.Linq.Ordering;
 
 namespace Catalog.Service.Component
 {
@@ -42,8 +35,8 @@ namespace Catalog.Service.Component
 
 		private DataDistTaskService( IDbConnection sqlconn ) : base( sqlconn )
 		{
-			__r1 = DataRepository.Create<AOSRecvData>( sqlconn, "System.Data.SqlClient" );
-			__r2 = DataRepository.Create<AOSDistData>( sqlconn, "System.Data.SqlClient" );
+			__r1 = DataRepository.Create<AOSRecvData>( sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r2 = DataRepository.Create<AOSDistData>( sqlconn, sqlProviderName: "System.Data.SqlClient" );
 		}
 
 		#region IDataDistTaskService 멤버

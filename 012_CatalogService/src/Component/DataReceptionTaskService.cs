@@ -5,9 +5,7 @@ using System.Linq;
 using System.Data;
 using Catalog.Core;
 using Galtalix.Data;
-using Galtalix.Data.Builder.Columns;
 using Galtalix.Data.Columns.Common;
-using Galtalix.Data.Enumerables;
 using Galtalix.Data.Repository;
 using Feather.Core;
 using Catalog.Order;
@@ -24,18 +22,8 @@ using System.Linq.Expressions;
 
 namespace Catalog.Service.Component
 {
-    using Galtalix.Data.Resultset.Error;
     using Feather.Core.Net;
     using System.Diagnostics;
-
-    public interface IDataReceptionTaskService : IDisposable
-    {
-        AOSRecvData Select(int idx);
-        int Accept(string emailAddr, string path);
-        bool ValidData(int idx, string imo);
-        bool ValidData(int idx, ShipRegistration registration);
-        bool InvalidData(int idx);
-    }
 
     public sealed class DataReceptionTaskService : IDataReceptionTaskService, IAcceptLogger
     {

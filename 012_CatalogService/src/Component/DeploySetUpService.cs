@@ -148,7 +148,7 @@ namespace Catalog.Service.Component
         {
             if (null == input)
             {
-                return ValidationResult.Failure();
+                return ValidationResult.Failure(this.Name);
             }
 
             // A single property still goes through UpdateTxAcid, so a failed update or insert is
@@ -159,7 +159,7 @@ namespace Catalog.Service.Component
         public ValidationResult Update(object input)
         {
             // Accepts any object and always reports success without touching the database.
-            return ValidationResult.Success();
+            return ValidationResult.Success(this.Name);
         }
 
         public ValidationResult Update(DeploySetUp input)
@@ -619,7 +619,7 @@ namespace Catalog.Service.Component
                     // Newest registrations come first. This is what makes FirstOrDefault pick the
                     // latest match.
                     sb.UseOrderBy = true;
-                    sb.OrderBy.Add(new SortDBColumn(sb.Column<DeploySetUp>(o => o.RegDate), SortDirection.Descending));
+                    sb.OrderBy.Add(new SortDBColumn(sb.Column<DeploySetUp>(o => o.RegDate), SortDirection.DESC));
                 }
 
                 return builder;

@@ -8,7 +8,6 @@ using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using Galtalix.Data.Repository;
 using Catalog.Domain.Service;
-using Catalog.Protocol.Service;
 using System.Data;
 using System.Data.SqlClient;
 using Feather.Core;

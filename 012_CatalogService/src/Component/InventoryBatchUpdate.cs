@@ -13,7 +13,6 @@ using Catalog.Code;
 
 using Galtalix.Data;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Expressions;
 using Galtalix.Data.Core;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Definitions.Helper;

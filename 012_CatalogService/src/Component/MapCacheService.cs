@@ -5,13 +5,11 @@ using System.IO;
 using System.Linq;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Repository;
-using Galtalix.Core.Extensions;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Feather.Core;
 using Feather.Core.Net;
 using Catalog.Map.Model.TX;
-using Catalog.Domain.Config;
 using Catalog.Domain.Owner;
 
 namespace Catalog.Service.Component 

@@ -12,7 +12,6 @@ namespace Catalog.Service.Component {
 
     using Galtalix.Data.Builder;
     using Galtalix.Data.Definitions;
-    using Galtalix.Data.Definitions.Entity;
     using Galtalix.Data.Definitions.Helper;
     using Galtalix.Data.Repository;
 
@@ -98,7 +97,7 @@ namespace Catalog.Service.Component {
                 using (var copier = __set.Schemata[i].SelectBuilder()) {
                   using (var stmt = copier.NewSqlQuery().ToDbCommand(__sqlconn)) {
                     using (var rdr = stmt.ExecuteReader(CommandBehavior.CloseConnection)) {
-                      dest.DestinationTableName = builder.Table.Schemata[i].FullTableName();
+                      dest.DestinationTableName = DefinitionHelper.FullTableName(builder.Table.Schemata[i]);
                       // The server receives the rows in batches of 1024, and each table gets up to
                       // 3600 seconds (one hour) before the copy times out.
                       dest.BatchSize = 1024;

@@ -12,7 +12,6 @@ using Galtalix.Data.Core;
 using Galtalix.Data.Repository;
 
 using Feather.Core;
-using Feather.Core.ComponentModel;
 using Feather.Core.Net;
 
 using Catalog.Code;

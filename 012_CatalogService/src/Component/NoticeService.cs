@@ -5,8 +5,6 @@ using System.Data;
 using Catalog.Code;
 using Catalog.Core;
 using Catalog.Domain.Owner;
-using Catalog.Domain.Enterprise;
-using Catalog.Domain.Terminal;
 using Catalog.Domain.Scheduler;
 using Catalog.Service.Domain;
 using Galtalix.Data;
@@ -68,13 +66,13 @@ namespace Catalog.Service.Component
             __usrTypes  = __codes.UserTypes;
             __schTypes  = __codes.SchedulerTypes;
 
-            __r1 = DataRepository.Create<NoticeT>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r2 = DataRepository.Create<NoticeFileT>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r3 = DataRepository.Create<TxNotice>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r4 = DataRepository.Create<TxNoticeFile>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r5 = DataRepository.Create<TxNoticeRel>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r6 = DataRepository.Create<CatalogVersion>(__sqlconn, connectionStringName: "System.Data.SqlClient");
-            __r7 = DataRepository.Create<SendRequest>(__sqlconn, connectionStringName: "System.Data.SqlClient");
+            __r1 = DataRepository.Create<NoticeT>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r2 = DataRepository.Create<NoticeFileT>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r3 = DataRepository.Create<TxNotice>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r4 = DataRepository.Create<TxNoticeFile>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r5 = DataRepository.Create<TxNoticeRel>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r6 = DataRepository.Create<CatalogVersion>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
+            __r7 = DataRepository.Create<SendRequest>(__sqlconn, sqlProviderName: "System.Data.SqlClient");
             __txobj = DataRepository.CreateTx(__sqlconn);
 
             __deploy = DeploySetUpService.New(__sqlconn);
@@ -98,7 +96,7 @@ namespace Catalog.Service.Component
 
         public NoticeT Select(int idx)
         {
-            return __r1.Find(new NoticeCriteria(idxs : new int[] { idx })).FirstOrDefault();
+            return __r1.Find(new NoticeCriteria(null, idxs : new int[] { idx })).FirstOrDefault();
         }
 
         public IEnumerable<NoticeT> Select(IEnumerable<int> idxs)
@@ -715,7 +713,7 @@ namespace Catalog.Service.Component
 
         private SchedulerArg NewSchedulerArgs(TxNoticeRel rel)
         {
-            return SchedulerArg.New(__schTypes.ToFlag(rel.RequestType), NetworkType.Global, rel.ScheduledTime);
+            return SchedulerArg.New(__schTypes.ToFlag(rel.RequestType), NetworkType.None, rel.ScheduledTime);
         }
 
         /// <summary>
@@ -994,7 +992,7 @@ namespace Catalog.Service.Component
             {
                 var schema = TableSchema.Extract(builder);
 
-                var joinQuery = (schema.SelectJoinBuilder().Join(__scmNtcRelTx, "T2", JoinType.Left)
+                var joinQuery = (schema.SelectJoinBuilder().Join(__scmNtcRelTx, "T2", JoinType.LeftOuterJoin)
                     .Equals(b => b.Column<ComplexNoticeTxCriteria>(o => o.TokenId),
                         b => b.Column<ComplexNoticeTxCriteria>(o => o.TokenId)).Complete()
                         as SelectJoinSqlQueryBuilder);

@@ -113,7 +113,7 @@ namespace Catalog.Service.Component
                     return valid;
             }           
 
-            return ValidationResult.Success();
+            return ValidationResult.Success(nameof(NoticeTxService));
         }      
 
         public void Dispose()
@@ -146,9 +146,9 @@ namespace Catalog.Service.Component
         /// <summary>
         /// The version comes from the relation row, not from the notice row itself.
         /// </summary>
-        Notice ToNotice(TxNotice n, TxNoticeRel r)
+        Catalog.Notice.Notice ToNotice(TxNotice n, TxNoticeRel r)
         {
-            return new Notice
+            return new Catalog.Notice.Notice
             {
                 Idx = n.Idx,
                 Version = r.Version,

@@ -7,7 +7,6 @@ using Feather.Core;
 using Feather.Core.Net;
 using Feather.Messaging;
 
-using Galtalix.Common.IO;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
@@ -18,9 +17,7 @@ using Catalog.Code;
 using Catalog.Domain;
 using Catalog.Domain.Owner;
 using Catalog.Domain.Trade;
-using Catalog.Messaging.Options;
 using Catalog.Service.Domain;
-using Catalog.Service.Messaging.Options;
 
 namespace Catalog.Service.Component {
     /// <summary>
@@ -144,7 +141,7 @@ namespace Catalog.Service.Component {
 			private Int32 V(SqlQueryBuilder sql) {
 				// A missing row comes back as null and is replaced by the minimum; a DBNull result
 				// would not be replaced.
-				return Convert.ToInt32(sql.NewSqlQuery().Scalar(__sqlconn) ?? SEQ_NO_MIN);
+				return Convert.ToInt32(sql.NewSqlQuery().Scalar<Object>(__sqlconn) ?? SEQ_NO_MIN);
 			}
 		} // OrderSeqNoProvider
 		#region Extensions
@@ -234,7 +231,7 @@ namespace Catalog.Service.Component {
 			Catalog.Order.VslOrder order = vomgr.ToNonAos();
 			// The date key is issued once, so the number and sequence stored below come from the
 			// same request.
-			VersionResult result = __seqNo.Request(new VersionRequestor(__issuer.Issue(null)));
+			VersionResult result = __seqNo.Request(new VersionRequestor(__issuer.Issue(null), null, null));
 			// Item numbers are zero based and follow the order of OrderItems.
 			Int32 i = 0;
 			try {

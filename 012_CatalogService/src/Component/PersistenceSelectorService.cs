@@ -7,11 +7,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using Catalog.Domain.Service;
 using Galtalix.Data;
-using Galtalix.Data.Builder.Columns;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Enumerables;
 using Galtalix.Data.Repository;
-using Galtalix.Data.Resultset.Error;
 using Feather.Core;
 using Feather.Core.Net;
 using Galtalix.Data.Builder;
@@ -20,11 +17,6 @@ using Galtalix.Data.Builder;
 
 namespace Catalog.Service.Component
 {
-    public interface IPersistenceSelector : IUpdate<IEnumerable<PersistenceSelector>>, IDisposable
-    {
-
-    }
-
     public sealed class PersistenceSelectorService : SqlUpdateService<IEnumerable<PersistenceSelector>>, IPersistenceSelector
     {
         private IDataRepository<SelectorT> __repository;

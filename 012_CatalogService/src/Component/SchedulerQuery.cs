@@ -8,23 +8,10 @@ using Catalog.Core;
 using Feather.Core;
 using Galtalix.Data;
 using Galtalix.Data.Repository;
-using Galtalix.Data.Extensions.EntLib;
-using Galtalix.Data.Decoration.Discriminator;
-using Catalog.Domain.Server;
 using Catalog.Domain.Scheduler;
 using Catalog.Code;
-using Catalog.Servant;
 using Feather.Core.Net;
-using Catalog.Domain.User;
-using Galtalix.Data.Decoration.Conditional.Attributes;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Extensions.Linq.Ordering;
-using Galtalix.Data.Decoration.Conditional;
-using Galtalix.Data.Extensions.Linq.Queryset;
-using Galtalix.Data.Decoration;
-using Catalog.Core.Diagnostics;
-using Feather.Core.Diagnostics;
-using Feather.Core.Exchange;
 using Catalog.Domain.Owner;
 
 namespace Catalog.Service.Component
@@ -47,12 +34,12 @@ namespace Catalog.Service.Component
 		{
 			__sqlconn = sqlconn;
 			__codes = codes;
-			__r1 = DataRepository.Create<SendRequest>( __sqlconn, "System.Data.SqlClient" );
-			__r2 = DataRepository.Create<SendRequestPackage>( __sqlconn, "System.Data.SqlClient" );
-			__r3 = DataRepository.Create<SendRequestShip>( __sqlconn, "System.Data.SqlClient" );
-			__r4 = DataRepository.Create<SendRequestVersion>( __sqlconn, "System.Data.SqlClient" );
-			__r5 = DataRepository.Create<SendRequestProcStatus>( __sqlconn, "System.Data.SqlClient" );
-			__r6 = DataRepository.Create<SentVersion>( __sqlconn, "System.Data.SqlClient" );
+			__r1 = DataRepository.Create<SendRequest>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r2 = DataRepository.Create<SendRequestPackage>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r3 = DataRepository.Create<SendRequestShip>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r4 = DataRepository.Create<SendRequestVersion>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r5 = DataRepository.Create<SendRequestProcStatus>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
+			__r6 = DataRepository.Create<SentVersion>( __sqlconn, sqlProviderName: "System.Data.SqlClient" );
 		}
 
 		#endregion

@@ -5,7 +5,7 @@ namespace Catalog.Service.Component {
   public static class ServiceExtensions {
     /// <summary>
     /// The checks run in the order JIT, Scheduled, Periodic. A code that matches none of them maps
-    /// to Unknown.
+    /// to None.
     /// </summary>
     public static SchedulerType ToFlag(this SchedulerTypes types, string code) {
       if (types.IsJIT(code)) {
@@ -15,16 +15,16 @@ namespace Catalog.Service.Component {
       } else if (types.IsPeriodic(code)) {
         return SchedulerType.Periodic;
       } else {
-        return SchedulerType.Unknown;
+        return SchedulerType.None;
       }
     }
 
-    public static string ToString(this SchedulerTypes types, SchedulerType val = SchedulerType.Unknown) {
+    public static string ToString(this SchedulerTypes types, SchedulerType val = SchedulerType.None) {
       switch (val) {
         case SchedulerType.JIT: return types.JIT.Code;
         case SchedulerType.Scheduled: return types.Scheduled.Code;
         case SchedulerType.Periodic: return types.Periodic.Code;
-        // "000" is returned for Unknown and for any value outside the three known types.
+        // "000" is returned for None and for any value outside the three known types.
         default: return "000";
       }
     }

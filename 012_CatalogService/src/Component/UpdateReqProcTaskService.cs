@@ -171,7 +171,7 @@ namespace Catalog.Service.Component
         {
             var arg = (null as SchedulerArg);
 
-            arg = SchedulerArg.New(SchedulerType.Manual, NetworkType.Cryptal, null);
+            arg = SchedulerArg.New(SchedulerType.None, NetworkType.None, null);
             arg.CatalogAllVersions = true; // 전체 목록 조회
             arg.Ranged = false; // 범위 선택 알고리즘 사용하지 않음
             
