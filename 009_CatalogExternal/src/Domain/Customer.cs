@@ -1,7 +1,6 @@
 using System;
 using Galtalix.Data;
 using Galtalix.Data.Definitions;
-using SF = Galtalix.Data.StringFormatter;
 using Fea = Feather.Core.Data;
 using Feather.Core.Data;
 using System.Xml.Serialization;

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using Galtalix.Data;
 using Galtalix.Data.Definitions;
-using SF = Galtalix.Data.StringFormatter;
 using Fea = Feather.Core.Data;
 using Feather.Core.Data;
 
