@@ -90,8 +90,8 @@ namespace Catalog.Service
             item.ItemName = input.ItemName;
             item.Edition = input.Edition;
             item.AutoGB = input.AutoGB;
-            // Read rows are always marked Actived, whatever was stored.
-            item.State = DataState.Actived;
+            // Read rows are always marked Unchanged, whatever was stored.
+            item.State = DataState.Unchanged;
             return item;
         }
 

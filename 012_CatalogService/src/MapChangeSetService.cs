@@ -48,16 +48,16 @@ namespace Catalog.Service
     }
 
     /// <summary>
-    /// Maps a row state to its one-letter code; any state other than New, Deleted or Changed,
-    /// including Updated, becomes "U".
+    /// Maps a row state to its one-letter code; any state other than Added, Removed or Modified,
+    /// including Unchanged, becomes "U".
     /// </summary>
-    private string StateString(Feather.Core.Data.DataState state = Feather.Core.Data.DataState.Updated)
+    private string StateString(Feather.Core.Data.DataState state = Feather.Core.Data.DataState.Unchanged)
     {
       switch(state)
       {
-        case Feather.Core.Data.DataState.New: return "A";
-        case Feather.Core.Data.DataState.Deleted: return "D";
-        case Feather.Core.Data.DataState.Changed: return "M";
+        case Feather.Core.Data.DataState.Added: return "A";
+        case Feather.Core.Data.DataState.Removed: return "D";
+        case Feather.Core.Data.DataState.Modified: return "M";
         default: return "U";
       }
     }

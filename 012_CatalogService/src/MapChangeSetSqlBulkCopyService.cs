@@ -454,7 +454,7 @@ namespace Catalog.Service
             switch (state)
             {
                 case DataState.Added: return "A";
-                case DataState.Deleted: return "D";
+                case DataState.Removed: return "D";
                 case DataState.Modified: return "M";
             }
 

@@ -59,7 +59,7 @@ namespace Catalog.Service
             {
                 case "A": return Feather.Core.Data.DataState.Added;
                 case "M": return Feather.Core.Data.DataState.Modified;
-                case "D": return Feather.Core.Data.DataState.Deleted;
+                case "D": return Feather.Core.Data.DataState.Removed;
                 default: return Feather.Core.Data.DataState.Unchanged;
             }
         }

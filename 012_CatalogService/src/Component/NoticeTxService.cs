@@ -136,7 +136,7 @@ namespace Catalog.Service.Component
                 FileName = f.FileName,
                 FileSize = f.FileSize,
                 MimeType = f.MimeType,
-                State = DataState.None,
+                State = DataState.Unchanged,
                 RegId = f.RegId,
                 RegIP = f.RegIP,
                 RegDate = f.RegDate
@@ -158,7 +158,7 @@ namespace Catalog.Service.Component
                     CustCode = r.IMO,
                     Subject = n.Subject,
                     Body = n.Body,
-                    State = DataState.None,
+                    State = DataState.Unchanged,
                     RegId = n.RegId,
                     RegIP = n.RegIP,
                     RegDate = n.RegDate
