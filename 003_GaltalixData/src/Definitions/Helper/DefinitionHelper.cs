@@ -48,7 +48,7 @@ namespace Galtalix.Data.Definitions.Helper
         {
             // Throws NullReferenceException when MapTo is null. An instance is identified by its
             // runtime type, so all instances of one class share an ID.
-            return Convert.ToString( ( mapper.MapTo is Type ? ( mapper.MapTo as Type ).GUID : mapper.MapTo.GetType().GUID ) );
+            return Convert.ToString( ( mapper.MapTo is Type ? ( mapper.MapTo as Type ).AssemblyQualifiedName : mapper.MapTo.GetType().AssemblyQualifiedName ) );
         }
 
         public static string FullTableName( this ITableMapper mapper )
