@@ -54,15 +54,14 @@ namespace Catalog.External
             join.RegisterAll("T01");
             join.UnregisterAll("T02");
             (join as SelectSqlQueryBuilder).UseDistinct = true;
-            var jpart = join.InPart("T02").Builder as SelectSqlQueryBuilder;
+            var jpart = join.InPart("T01").Builder as SelectSqlQueryBuilder;
 
             // The ship code filter goes on the T02 part of the join.
             if (this.HasShipCode)
             {
                 join.InPart("T02").Builder.Where.AddClause(q => q.Equals(b => b.Column<ShipInfo>(o => o.Code), this.ShipCode));
             }
-            // The customer filters are added through the T02 part builder but name Customer
-            // columns.
+            // The customer filters go on the T01 (customer) part of the join.
             if (this.HasCustCode)
             {
                 jpart.Where.AddClause(q => q.Equals(b => b.Column<Customer>(o => o.CustCode), this.CustCode));
