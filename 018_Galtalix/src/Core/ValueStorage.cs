@@ -63,7 +63,7 @@ namespace Galtalix.Core
 
         public ValueStorage SetWhenNull<T>(string key, T value, T @default)
         {
-            return typeof(T).IsClass
+            return !typeof(T).IsValueType
                           ? this.SetWhenNull(key, (object)value ?? @default)
                           : this.SetWhenNull(key, value.Equals(default(T)) ? @default : value);
         }
