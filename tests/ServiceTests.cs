@@ -1,0 +1,79 @@
+using System.Linq;
+using Catalog.External;
+using Catalog.External.Domain;
+using Galtalix.Data.Builder;
+using Galtalix.Data.Definitions;
+using Galtalix.Data.Repository;
+using Xunit;
+
+namespace Catalog.Tests
+{
+    public class ServiceTests
+    {
+        // The query a 009 repository runs for a criteria: Find applies it to a T_01 select of T.
+        static SqlQuery ErpQuery<T>(IAssignRepositoryFilter criteria)
+        {
+            return criteria.Assign(TableSchema.New(typeof(T)).SelectBuilder("T_01", "System.Data.SqlClient")).NewSqlQuery();
+        }
+
+        static object[] Values(SqlQuery q)
+        {
+            return q.Parameters.Select(p => p.Value).ToArray();
+        }
+
+        [Fact]
+        public void ErpShipLookupByImoSelectsShipsInUse()
+        {
+            var q = ErpQuery<ShipInfo>(new ShipCriteria(imo: "9123456"));
+
+            Assert.StartsWith("SELECT T_01.[ORGDIV],T_01.[CUSTCD]", q.CommandText);
+            Assert.EndsWith("FROM BA025T T_01 WHERE T_01.[CALLSIG] = @CALLSIG_0 AND T_01.[USEYN] = @USEYN_1", q.CommandText);
+            Assert.Equal(new object[] { "9123456", "Y" }, Values(q));
+        }
+
+        [Fact]
+        public void ErpCriteriaWithNothingToMatchSelectNoRows()
+        {
+            var ship = ErpQuery<ShipInfo>(new ShipCriteria());
+            var price = ErpQuery<UnitPrice>(new UnitPriceCriteria(null));
+
+            Assert.EndsWith("WHERE '1' = '2'", ship.CommandText);
+            Assert.EndsWith("WHERE '1' = '2'", price.CommandText);
+            Assert.Empty(ship.Parameters);
+        }
+
+        [Fact]
+        public void ErpUnitPricesMatchAnyOfTheItemCodes()
+        {
+            var q = ErpQuery<UnitPrice>(new UnitPriceCriteria(new[] { "A1", "A2" }));
+
+            Assert.EndsWith("FROM BA500T T_01 WHERE T_01.[ITEMCD] = @ITEMCD_0 OR T_01.[ITEMCD] = @ITEMCD_1", q.CommandText);
+            Assert.Equal(new object[] { "A1", "A2" }, Values(q));
+        }
+
+        [Fact]
+        public void ErpCustomerFiltersStayOnTheCustomerSideOfTheShipJoin()
+        {
+            var byCode = ErpQuery<Customer>(new CustCriteria("C01", "S01"));
+            var byName = ErpQuery<Customer>(new CustCriteria("Acme"));
+            var shipByName = ErpQuery<ShipInfo>(new ShipCriteria(name: "Sea"));
+
+            Assert.Contains("FROM BA020T T01  LEFT OUTER JOIN BA025T T02 ON T01.[CUSTCD] = T02.[CUSTCD]", byCode.CommandText);
+            Assert.EndsWith("WHERE T01.[CUSTCD] = @CUSTCD_0 AND T01.[USEYN] = @USEYN_1 AND (T02.[SHIPCD] = @SHIPCD_2)", byCode.CommandText);
+            Assert.Equal(new object[] { "C01", "Y", "S01" }, Values(byCode));
+            Assert.EndsWith("WHERE T01.[CUSTNM] LIKE @CUSTNM_0 AND T01.[USEYN] = @USEYN_1", byName.CommandText);
+            Assert.Equal(new object[] { "%Acme%", "Y" }, Values(byName));
+            Assert.EndsWith("WHERE T_01.[SHIPNM] LIKE @SHIPNM_0 AND T_01.[USEYN] = @USEYN_1", shipByName.CommandText);
+        }
+
+        [Fact]
+        public void ErpInventoryJoinsProductsAndKeepsAutoItemsOfLevelOne()
+        {
+            var q = ErpQuery<InventoryT>(new InventoryCriteria("C01", "S01"));
+
+            Assert.EndsWith("FROM dbo.BA026T T1  LEFT OUTER JOIN BA030T T2 ON T1.[ITEMCD] = T2.[ITEMCD] "
+                + "WHERE T1.[AUTOGB] = @AUTOGB_0 AND T1.[CUSTCD] = @CUSTCD_1 AND T1.[SHIPCD] = @SHIPCD_2 AND (T2.[ITEMLVL1] = @ITEMLVL1_3)", q.CommandText);
+            Assert.Equal(new object[] { "Y", "C01", "S01", "1" }, Values(q));
+        }
+    }
+}
