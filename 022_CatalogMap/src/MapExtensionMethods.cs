@@ -12,5 +12,10 @@ namespace Catalog.Map
 		{
 			return new MapTransferSource(input, output, metadata);
 		}
+
+		public static string ToInvariantString(this int value)
+		{
+			return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		}
 	}
 }

@@ -7,7 +7,6 @@ using Feather.Messaging;
 
 namespace Catalog.Map.Builder
 {
-    using Exceptions;
     using Model;
 
     /// <summary>

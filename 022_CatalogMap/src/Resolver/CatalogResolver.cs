@@ -95,7 +95,7 @@ namespace Catalog.Map.Resolver
 			// converted to text and trimmed.
 			foreach(var cell in cells)
 			{
-				if(XLCellValues.DateTime == cell.DataType)
+				if(XLDataType.DateTime == cell.DataType)
 					items.Add(string.Format("{0:yyyy-MM-dd}", cell.Value));
 				else
 					items.Add(cell.Value.ToString().Trim());

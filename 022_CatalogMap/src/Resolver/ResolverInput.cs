@@ -12,6 +12,11 @@ namespace Catalog.Map.Resolver
         /// <summary>
         /// The value 15 for Byte breaks the run 0 to 4 and is kept as it stands.
         /// </summary>
-        Byte = 15
+        Byte = 15,
+        // Names the 002, 008 and 012 callers use for the internal map stream; the factory only
+        // finds StreamMapResolver (Input = Byte) through them when they equal Byte.
+        RESOLVER_PRODUCT_MAP_FULL = Byte,
+        ALL = Byte,
+        InternalStreamReader = Byte
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Galtalix.Core;
 using Feather.Core.Data;
-using Feather.Extensions;
 using Feather.Messaging;
 
 namespace Catalog.Map.Model.TX

@@ -217,7 +217,7 @@ namespace Catalog.Map.Resolver.Impl
         protected override IEnumerable<MapObject> Resolve(XLWorkbook workbook, IMapMetadataHeader info, ILogger logger)
         {
             var output = new MapObject();
-            using (var ws = workbook.Worksheet(0x01))
+            var ws = workbook.Worksheet(0x01);
             {
                 MapMetadata(output, info, ws);
                 MapCell(output, ws);

@@ -166,7 +166,7 @@ namespace Catalog.Map.Resolver.Impl
         protected override IEnumerable<MapObject> Resolve(XLWorkbook workbook, IMapMetadataHeader info, ILogger logger)
         {
             MapObject result = new MapObject();
-            using (IXLWorksheet ws = workbook.Worksheet(1))
+            IXLWorksheet ws = workbook.Worksheet(1);
             {
                 MapMetadata(result, info, ws);
                 MapCell(result, ws);

@@ -4,7 +4,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Catalog.Map.Model;
 using NetTopologySuite.IO;
-using GeoAPI.Geometries;
+using NetTopologySuite.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using IPolygon = NetTopologySuite.Geometries.Polygon;
+using Polygon = Catalog.Map.Model.Polygon;
+using Position = Catalog.Map.Model.Position;
 using NetTopologySuite.Geometries.Utilities;
 using NetTopologySuite.Operation.Polygonize;
 

@@ -41,7 +41,7 @@ namespace Catalog.Map.Resolver.Impl
         protected override IEnumerable<MapObject> Resolve(XLWorkbook workbook, IMapMetadataHeader info, ILogger logger)
         {
             var output = new MapObject();
-            using (var ws = workbook.Worksheet(1))
+            var ws = workbook.Worksheet(1);
             {
                 MapMetadata(output, info, ws);
                 MapCell(output, ws);
