@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
+using Catalog.Core;
 using Catalog.External;
+using Catalog.Order;
+using Catalog.Service;
 using Catalog.External.Domain;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Definitions;
@@ -69,11 +73,96 @@ namespace Catalog.Tests
         [Fact]
         public void ErpInventoryJoinsProductsAndKeepsAutoItemsOfLevelOne()
         {
-            var q = ErpQuery<InventoryT>(new InventoryCriteria("C01", "S01"));
+            var q = ErpQuery<InventoryT>(new External.InventoryCriteria("C01", "S01"));
 
             Assert.EndsWith("FROM dbo.BA026T T1  LEFT OUTER JOIN BA030T T2 ON T1.[ITEMCD] = T2.[ITEMCD] "
                 + "WHERE T1.[AUTOGB] = @AUTOGB_0 AND T1.[CUSTCD] = @CUSTCD_1 AND T1.[SHIPCD] = @SHIPCD_2 AND (T2.[ITEMLVL1] = @ITEMLVL1_3)", q.CommandText);
             Assert.Equal(new object[] { "Y", "C01", "S01", "1" }, Values(q));
+        }
+    
+        static readonly SchedulerTarget Ship = new SchedulerTarget("C01", "9123456", "ship@example.org");
+
+        static string[] Versions(Scheduler s)
+        {
+            return s.AllVersions.Select(v => string.Format("{0}@{1} {2}:{3} sent={4} scheduled={5}",
+                v.IMO, v.CustCode, v.Request.Code, v.Request.Version, v.SentVersion, v.Scheduled)).ToArray();
+        }
+
+        [Fact]
+        public void SchedulerWorksOutTheNextVersionOfEachCatalogueToSend()
+        {
+            var s = Scheduler.New(-1, SchedulerArg.AsJIT())
+                .Target(Ship)
+                .Catalog(new IVersionData[] { new DataRequest("A", 7), new DataRequest("B", 3) })
+                .Sent(Ship, new IVersionData[] { new DataRequest("A", 3) })
+                .Schedule(Ship, new IVersionData[] { new DataRequest("A", 7) })
+                .Complete();
+
+            // A goes one past the sent 3; B, never requested nor sent, goes at 1 with no sent row to update.
+            Assert.Equal(new[] { "9123456@C01 A:4 sent=True scheduled=True", "9123456@C01 B:1 sent=False scheduled=True" }, Versions(s));
+            Assert.Equal(2, s.Versions(new SchedulerTarget("c01", "9123456", null)).Count());
+            Assert.True(s.InTime(DateTime.Now));
+        }
+
+        [Fact]
+        public void SchedulerWithoutAllCataloguesSendsOnlyRequestsTheCatalogueCovers()
+        {
+            var arg = SchedulerArg.AsJIT();
+            arg.CatalogAllVersions = false;
+            var s = Scheduler.New(-1, arg)
+                .Catalog(new IVersionData[] { new DataRequest("A", 7), new DataRequest("B", 3) })
+                .Schedule(Ship, new IVersionData[] { new DataRequest("A", 5), new DataRequest("B", 4) })
+                .Complete();
+
+            Assert.Equal(new[] { "9123456@C01 A:2 sent=True scheduled=True" }, Versions(s));
+        }
+
+        [Fact]
+        public void SchedulerForcedSendsTheRequestWithoutSteppingFromTheSentVersion()
+        {
+            var s = Scheduler.New(-1, SchedulerArg.AsJIT())
+                .Catalog(new IVersionData[] { new DataRequest("A", 7) })
+                .Sent(Ship, new IVersionData[] { new DataRequest("A", 3) })
+                .Schedule(Ship, new DataRequest("A", 7))
+                .Complete(true);
+
+            Assert.Equal(new[] { "9123456@C01 A:7 sent=True scheduled=True" }, Versions(s));
+        }
+
+        [Fact]
+        public void SchedulerRangedRequestIsCappedAtTheCatalogueVersion()
+        {
+            var arg = SchedulerArg.AsJIT();
+            arg.Ranged = true;
+            var s = Scheduler.New(-1, arg)
+                .Catalog(new IVersionData[] { new DataRequest("A", 7) })
+                .Sent(Ship, new IVersionData[] { new DataRequest("A", 3) })
+                .Schedule(Ship, new RangedDataRequest("A", 4, 9))
+                .Complete();
+
+            var range = Assert.Single(s.AllVersions).GetRangedVersion();
+            Assert.Equal(new[] { 4, 7 }, new[] { range.FromVersion, range.ToVerion });
+        }
+
+        [Fact]
+        public void SchedulerWithTwoVersionsOfOneCatalogueComputesNothing()
+        {
+            var s = Scheduler.New(-1, SchedulerArg.AsJIT())
+                .Catalog(new IVersionData[] { new DataRequest("A", 7), new DataRequest("A", 8) })
+                .Schedule(Ship, new DataRequest("A", 7))
+                .Complete();
+
+            Assert.Empty(s.AllVersions);
+        }
+
+        [Fact]
+        public void SchedulerIsDueByItsType()
+        {
+            var now = DateTime.Now;
+            Assert.False(Scheduler.New(-1, SchedulerArg.AsScheduled(schTime: now.AddHours(1))).InTime(now));
+            Assert.True(Scheduler.New(-1, SchedulerArg.AsScheduled(schTime: now.AddHours(-1))).InTime(now));
+            Assert.True(Scheduler.New(-1, SchedulerArg.AsPeriodic()).InTime(now));
+            Assert.False(Scheduler.New(-1, SchedulerArg.New()).InTime(now));
         }
     }
 }
