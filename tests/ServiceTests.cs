@@ -4,6 +4,7 @@ using Catalog.Core;
 using Catalog.External;
 using Catalog.Order;
 using Catalog.Service;
+using Catalog.Service.Component;
 using Catalog.External.Domain;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Definitions;
@@ -79,7 +80,7 @@ namespace Catalog.Tests
                 + "WHERE T1.[AUTOGB] = @AUTOGB_0 AND T1.[CUSTCD] = @CUSTCD_1 AND T1.[SHIPCD] = @SHIPCD_2 AND (T2.[ITEMLVL1] = @ITEMLVL1_3)", q.CommandText);
             Assert.Equal(new object[] { "Y", "C01", "S01", "1" }, Values(q));
         }
-    
+
         static readonly SchedulerTarget Ship = new SchedulerTarget("C01", "9123456", "ship@example.org");
 
         static string[] Versions(Scheduler s)
@@ -163,6 +164,21 @@ namespace Catalog.Tests
             Assert.True(Scheduler.New(-1, SchedulerArg.AsScheduled(schTime: now.AddHours(-1))).InTime(now));
             Assert.True(Scheduler.New(-1, SchedulerArg.AsPeriodic()).InTime(now));
             Assert.False(Scheduler.New(-1, SchedulerArg.New()).InTime(now));
+        }
+    
+        [Fact]
+        public void SchedulerArgRoundTripsThroughTheBusPayload()
+        {
+            var uid = Guid.NewGuid();
+            var time = new DateTime(2024, 5, 6, 7, 8, 9);
+            var payload = new SchedulerArgBuilder().Build(Tuple.Create(uid, SchedulerArg.AsScheduled(NetworkType.Satellite, time)));
+            var back = new SchedulerArgResolver().Resolve(payload);
+
+            Assert.Equal(uid, back.Item1);
+            Assert.Equal(SchedulerType.Scheduled, back.Item2.Type);
+            Assert.Equal(NetworkType.Satellite, back.Item2.Network);
+            Assert.Equal(time, back.Item2.RequestTime);
+            Assert.Null(new SchedulerArgResolver().Resolve(new SchedulerArgBuilder().Build(null)));
         }
     }
 }
