@@ -165,7 +165,7 @@ namespace Catalog.Tests
             Assert.True(Scheduler.New(-1, SchedulerArg.AsPeriodic()).InTime(now));
             Assert.False(Scheduler.New(-1, SchedulerArg.New()).InTime(now));
         }
-    
+
         [Fact]
         public void SchedulerArgRoundTripsThroughTheBusPayload()
         {
