@@ -1,7 +1,8 @@
 // A stand-in for SQL Server: turns the T-SQL that the code sends into SQLite's, and nothing more:
 // TOP n (nested too), @@IDENTITY, TRUNCATE TABLE, INFORMATION_SCHEMA.TABLES, IF EXISTS ... DROP TABLE,
 // IF SCHEMA_ID(..) IS NULL EXEC('CREATE SCHEMA ..') (schemas are attached databases), IDENTITY
-// primary keys and (MAX) sizes in DDL, N'..' literals and the dbo schema (the main database).
+// primary keys, (MAX) sizes and GETDATE() defaults in DDL, N'..' literals and the dbo schema (the
+// main database).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,6 +62,10 @@ namespace SqlServer.Stub
                 {
                     case "N":
                         if (i + 1 < t.Count && t[i + 1].StartsWith("'")) continue;
+                        break;
+                    case "GETDATE":
+                        if (Word(t, Next(t, i)) == "(" && Word(t, Next(t, Next(t, i))) == ")")
+                        { output.Append("datetime('now','localtime')"); i = Next(t, Next(t, i)); continue; }
                         break;
                     case "@@IDENTITY":
                         output.Append("last_insert_rowid()");
