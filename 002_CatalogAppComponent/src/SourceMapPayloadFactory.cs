@@ -1,7 +1,5 @@
 using Feather.Core;
-using Galtalix.Messaging;
 using Feather.Messaging;
-using Feather.Messaging.Core;
 using System;
 using System.IO.Compression;
 using System.Text;

@@ -1,6 +1,5 @@
 using Feather.Core.Net;
 using Galtalix.Data.Builder;
-using Galtalix.Data.QueryHandler;
 using Feather.Core;
 using System;
 using System.Data;

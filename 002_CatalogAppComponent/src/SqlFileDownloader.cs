@@ -1,9 +1,7 @@
 using Feather.Core.Net;
 using Galtalix.Data;
 using Galtalix.Data.Builder;
-using Galtalix.Data.QueryHandler.Builder;
 using Feather.Core;
-using Feather.Messaging.Core;
 using System.Data;
 using System.IO;
 using System.IO.Compression;

@@ -6,7 +6,6 @@ using Feather.Core.Net;
 using Catalog.Service;
 using Catalog.Map;
 using Catalog.Map.Model;
-using Catalog.Map.Data;
 using Catalog.Map.Resolver;
 
 namespace Catalog.Client

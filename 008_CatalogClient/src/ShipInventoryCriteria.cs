@@ -8,15 +8,8 @@ using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Executers;
-using Galtalix.Data.Filters;
-using Galtalix.Data.Loaders;
 using Feather.Core;
 using Feather.Core.Data;
-using Feather.Core.Descriptors;
-using Feather.Core.Exceptions;
-using Feather.Core.Runtime;
-using Feather.Core.Service;
 
 namespace Catalog.Client
 {
@@ -71,18 +64,20 @@ namespace Catalog.Client
 			//조건
 			if(__pkCriteria)
 			{
-				// Key mode adds an equality condition on ItemCode only.
+				// Key mode matches the item code, and the customer and ship codes when given.
 				builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.ItemCode), ItemCode));
+				if (!string.IsNullOrEmpty(CustCode)) builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.CustCode), CustCode));
+				if (!string.IsNullOrEmpty(ShipCode)) builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.ShipCode), ShipCode));
 			}
 			else
 			{
-				// ItemCode and ItemName are matched by pattern with Suffix.Any. AutoGB, OnboardYN
+				// ItemCode and ItemName are matched by pattern with Suffix.Both. AutoGB, OnboardYN
 				// and OnboardEdition must match exactly.
 				if(this.HasItemCode)
-					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemCode), ItemCode, Suffix.Any));
+					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemCode), ItemCode, Suffix.Both));
 				
 				if(this.HasItemName)
-					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemName), ItemName, Suffix.Any));
+					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemName), ItemName, Suffix.Both));
 				
 				if(this.HasAutoGB)
 					builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.AutoGB), AutoGB));

@@ -6,7 +6,6 @@ using Galtalix.Data;
 using Galtalix.Data.Core;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Builder.Common;
 
 using Feather.Core.Data;
 

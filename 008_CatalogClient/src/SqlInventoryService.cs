@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Catalog.Inventory.New;
 using Catalog.Service;
-using Galtalix.Data.Builder.Sql;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Definitions.Helper;
 using Galtalix.Data.Repository;

@@ -8,15 +8,8 @@ using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Executers;
-using Galtalix.Data.Filters;
-using Galtalix.Data.Loaders;
 using Feather.Core;
 using Feather.Core.Data;
-using Feather.Core.Descriptors;
-using Feather.Core.Exceptions;
-using Feather.Core.Runtime;
-using Feather.Core.Service;
 
 namespace Catalog.Client
 {
@@ -63,7 +56,7 @@ namespace Catalog.Client
 			}
 
 			//정렬 일정보고 위함.
-			if( -1 < "TB_INFO_POS".IndexOf(c.Source) )
+			if( -1 < c.Source.IndexOf("TB_INFO_POS") )
 				SetOrderByWhenPos(builder);
 
 			return builder;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Catalog.Code;
-using Catalog.Domain.Server;
 using Catalog.Map;
 using Catalog.Map.Model;
 using Catalog.Map.Resolver;
@@ -245,7 +244,7 @@ namespace Catalog.Client
                         rs.Add(t, new List<UnitOfSale>());
                     }
 
-                    rs[t].Add(new UnitOfSale(id, usage, num, title, type, "Y"));
+                    rs[t].Add(new UnitOfSale(id, title, num, usage, type, "Y"));
                 }
             }
 
@@ -619,8 +618,8 @@ namespace Catalog.Client
                 return __empty;
             }
 
-            // Files are read with the internal vendor's format and ResolverInput.ALL.
-            return Import(TransferSource.ReadOnly(fpath), Vendor.Internal, ResolverInput.ALL);
+            // Files are read with the internal vendor's format (the Byte input of its stream resolver).
+            return Import(TransferSource.ReadOnly(fpath), Vendor.Internal, ResolverInput.Byte);
         }
 
         public IEnumerable<MapObject> Import(INetworkTransferSource source, Vendor vendor, ResolverInput input)

@@ -7,11 +7,9 @@ using Feather.Core;
 using Feather.Core.Net;
 using Catalog.Service;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Builder.Sql;
 using Galtalix.Data.Definitions.Helper;
 using Galtalix.Data;
 using Feather.Messaging;
-using Feather.Core.Utility;
 
 namespace Catalog.Client
 {

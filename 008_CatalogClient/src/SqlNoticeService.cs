@@ -13,14 +13,12 @@ using Galtalix.Data.Core;
 using Galtalix.Data.Repository;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Builder.Common;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 
 
 using Feather.Core;
 using Feather.Core.Data;
-using Feather.Core.IO;
 using Feather.Core.Net;
 
 using Catalog.Client.Data.Sqlite;

@@ -8,7 +8,6 @@ using Catalog.Service;
 using Galtalix.Core;
 using Galtalix.Data.Core;
 using Galtalix.Data.Repository;
-using Galtalix.Data.Builder.Common;
 using Galtalix.Data.Columns.Common;
 
 using System.Xml.Serialization;

@@ -242,4 +242,17 @@ namespace Catalog.App.Component.Mail.Impl {
     }
     #endregion
   }
+
+  /// <summary>
+  /// One indexed template type: the type, its template name and its template kind.
+  /// </summary>
+  internal sealed class b<T1, T2, T3> {
+    public readonly T1 Type;
+    public readonly T2 Name;
+    public readonly T3 Template;
+
+    public b(T1 type, T2 name, T3 template) {
+      Type = type; Name = name; Template = template;
+    }
+  }
 }

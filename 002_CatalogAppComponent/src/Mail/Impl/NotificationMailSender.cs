@@ -5,7 +5,6 @@ using System.Net.Mail;
 using System.Text;
 
 using Catalog.App.Component.Mail.Impl;
-using Catalog.App.Service.Mail;
 using Catalog.Code;
 using Catalog.Domain.Trade;
 using Catalog.External.Domain;

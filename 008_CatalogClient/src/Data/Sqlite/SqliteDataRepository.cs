@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using Galtalix.Core.Utility;
 using Galtalix.Data.Repository;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Builder;
@@ -44,7 +43,7 @@ namespace Catalog.Client.Data.Sqlite
             // The offset is only written into the SQL while UseTop is on, so LIMIT must be enabled
             // for OFFSET to take effect.
             builder.UseTop = true;
-            builder.Top = new TopSelect(maxRows, TopMethod.Count);
+            builder.Top = new TopSelect(maxRows, TopMethod.Row);
             builder.UseLimitOffset = true;
             builder.Offset.Offset = offset;
 
@@ -55,7 +54,7 @@ namespace Catalog.Client.Data.Sqlite
                 // added in ascending order; a table with no key stays unordered.
                 var pks = __schema.Columns.Where(col => col.PrimaryKey);
                 foreach (var pk in pks)
-                    builder.OrderBy.Add(new SortDBColumn(builder.Column(pk.ColumnName), SortDirection.Asc));
+                    builder.OrderBy.Add(new SortDBColumn(builder.Column(pk.ColumnName), SortDirection.ASC));
             }
 
             var dataList = builder.NewSqlQuery().ToObject<TData>(__sqlconn).ToList();

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 
-using Galtalix.Core.Utility;
-using Galtalix.Data.Constraints;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Builder;
@@ -45,14 +43,12 @@ namespace Catalog.Client.Data.Sqlite
             if (UseGroupBy && HasGroupBy)
                 OnCreateGroupByClause(query.Append(" ").Append("GROUP BY").Append(" "));
 
+            if (UseGroupBy && HasHaving)
+                OnCreateHavingClause(query.Append(" ").Append("HAVING").Append(" "));
+
             /***** ORDER BY: Attributes order by *****/
             if (UseOrderBy && HasOrderBy)
                 OnCreateOrderByClause(query.Append(" ").Append("ORDER BY").Append(" "));
-
-            // HAVING is appended after ORDER BY here, so both clauses together give that order in
-            // the SQL text.
-            if (UseGroupBy && HasHaving)
-                OnCreateHavingClause(query.Append(" ").Append("HAVING").Append(" "));
 
             // LIMIT comes from Top.TopCount; percentage limits throw because SQLite has no such
             // form.

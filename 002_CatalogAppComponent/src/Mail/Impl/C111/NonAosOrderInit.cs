@@ -7,12 +7,8 @@ using Catalog.Domain.Service;
 using Catalog.Order;
 using Catalog.Service;
 using Catalog.Service.Component;
-using Galtalix.DataSets;
 using Feather.Core;
 using Feather.Core.Net;
-using Feather.Core.Net.Endpoint;
-using Feather.Core.Net.Remote.Connect;
-using Feather.Core.Net.Remote.File;
 
 namespace Catalog.App.Component.Mail.Impl.C111
 {

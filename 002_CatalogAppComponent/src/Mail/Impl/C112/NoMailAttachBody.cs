@@ -7,9 +7,7 @@ using Catalog.Domain.Service;
 using Catalog.Order;
 using Catalog.Service.Component;
 using Feather.Core;
-using Feather.Core.IO;
 using Feather.Core.Net;
-using Feather.Core.Net.Endpoint;
 
 namespace Catalog.App.Component.Mail.Impl.C112
 {

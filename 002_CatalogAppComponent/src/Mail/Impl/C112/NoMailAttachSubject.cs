@@ -4,7 +4,6 @@ using Catalog.Domain.Service;
 using Catalog.Order;
 using Catalog.Service.Component;
 using Feather.Core;
-using Feather.Core.Net.Endpoint;
 
 namespace Catalog.App.Component.Mail.Impl.C112
 {

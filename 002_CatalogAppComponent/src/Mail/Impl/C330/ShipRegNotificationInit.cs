@@ -6,7 +6,6 @@ using Catalog.Domain.Scheduler;
 using Catalog.Domain.Service;
 using Catalog.Service.Component;
 using Feather.Core;
-using Feather.Core.Net.Endpoint;
 
 namespace Catalog.App.Component.Mail.Impl.C330
 {

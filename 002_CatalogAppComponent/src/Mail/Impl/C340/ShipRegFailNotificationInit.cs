@@ -8,7 +8,6 @@ using Catalog.Service.Component;
 using Galtalix.Common.Utils;
 using Feather.Core;
 using Feather.Core.Net;
-using Feather.Core.Net.Endpoint;
 using Feather.Messaging;
 
 namespace Catalog.App.Component.Mail.Impl.C340

@@ -7,9 +7,9 @@ using Feather.Core;
 namespace Catalog.App.Component.Mail.Impl.C410
 {
    /// <summary>
-   /// Subject builder for catalogue updates; it has no Template attribute, unlike the other subject
-   /// classes.
+   /// Subject builder for catalogue updates.
    /// </summary>
+   [Template("410", "{7DAF64EE-5D9D-4753-AAE8-C89B1B27E5FC}", TemplateType.Subject)]
    internal sealed class CatalogUpdateSubject : StringTemplate<NotificationMail>
    {
       public CatalogUpdateSubject(string tempalte) : base(tempalte)

@@ -5,7 +5,6 @@ using Catalog.App.Core;
 using Catalog.Domain.Service;
 using Catalog.Service.Component;
 using Feather.Core;
-using Feather.Core.Net.Endpoint;
 using Feather.Messaging;
 
 namespace Catalog.App.Component.Mail.Impl.C440
