@@ -30,10 +30,10 @@ namespace Catalog.Client
 
         private void Initializer(TableSchema schema, IDbConnection sqlconn)
         {
-            __builders.Add(DataState.None, schema.UniqueSelectBuilder(""));
-            __builders.Add(DataState.Insert, schema.InsertBuilder("System.Data.SqlClient"));
-            __builders.Add(DataState.Clear, schema.DeleteBuilder("System.Data.SqlClient"));
-            __builders.Add(DataState.Update, schema.UpdateBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Unchanged, schema.UniqueSelectBuilder(""));
+            __builders.Add(DataState.Added, schema.InsertBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Removed, schema.DeleteBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Modified, schema.UpdateBuilder("System.Data.SqlClient"));
 
             foreach (KeyValuePair<DataState, SqlQueryBuilder> pair in __builders)
             {

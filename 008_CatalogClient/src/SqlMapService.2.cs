@@ -353,7 +353,7 @@ namespace Catalog.Client
         {
             // For a deleted map the insert command runs first and the Deleted command second, so
             // the map row is written and then the state's own command is applied to it.
-            if (DataState.Deleted == input.Metadata.State)
+            if (DataState.Removed == input.Metadata.State)
             {
                 ExecSqlCommand(__smap.GetCommand(DataState.Added), __set.Map, ToMapVal(input.Metadata));
             }
@@ -369,7 +369,7 @@ namespace Catalog.Client
                     // the Deleted command, the same order used for the map row.
                     if (__forceInsert) 
                     {
-                        if (DataState.Deleted == cell.State)
+                        if (DataState.Removed == cell.State)
                         {
                             ExecSqlCommand(__scell.GetCommand(DataState.Added), __set.Cell, ToMapCellVal(input.Metadata, cell));
                         }
@@ -389,7 +389,7 @@ namespace Catalog.Client
                     {
                         if (__forceInsert) 
                         {
-                            if (DataState.Deleted == p.State)
+                            if (DataState.Removed == p.State)
                             {
                                 ExecSqlCommand(
                                     __spos.GetCommand(DataState.Added), 
@@ -414,7 +414,7 @@ namespace Catalog.Client
             {
                 if (__forceInsert) 
                 {
-                    if (DataState.Deleted == sale.State)
+                    if (DataState.Removed == sale.State)
                     {
                         ExecSqlCommand(
                             __suos.GetCommand(DataState.Added),
@@ -618,8 +618,8 @@ namespace Catalog.Client
                 return __empty;
             }
 
-            // Files are read with the internal vendor's format (the Byte input of its stream resolver).
-            return Import(TransferSource.ReadOnly(fpath), Vendor.Internal, ResolverInput.Byte);
+            // Files are read with the internal vendor's format and ResolverInput.ALL.
+            return Import(TransferSource.ReadOnly(fpath), Vendor.Internal, ResolverInput.ALL);
         }
 
         public IEnumerable<MapObject> Import(INetworkTransferSource source, Vendor vendor, ResolverInput input)

@@ -89,13 +89,13 @@ namespace Catalog.Client
                     // updating it in place.
                     Notice notice = notices[idx];
                     // delete
-                    __setNtc.GetCommand(DataState.Clear)
+                    __setNtc.GetCommand(DataState.Removed)
                         .SingleRow(__schema1, ToNoticeObject(notice.Idx, notice))
                         .ExecuteNonQuery();
 
 
                     // insert
-                    __setNtc.GetCommand(DataState.Insert)
+                    __setNtc.GetCommand(DataState.Added)
                         .SingleRow(__schema1, ToNoticeObject(notice.Idx, notice))
                         .ExecuteNonQuery();
 
@@ -117,7 +117,7 @@ namespace Catalog.Client
                     // insert all files
                     foreach (NoticeFile file in notice.Files)
                     {
-                        int affect = __setNtcFile.GetCommand(DataState.Insert)
+                        int affect = __setNtcFile.GetCommand(DataState.Added)
                             .SingleRow(__schema2, ToNoticeFileObject(notice.Idx, file))
                             .ExecuteNonQuery();
                     }
@@ -247,7 +247,7 @@ namespace Catalog.Client
                     RegId = i.RegId,
                     RegDate = i.RegDate,
                     RegIP = i.RegIP,
-                    State = DataState.None
+                    State = DataState.Unchanged
                 }).ToList());
         }
 
@@ -262,7 +262,7 @@ namespace Catalog.Client
                 RegId = notice.RegId,
                 RegDate = notice.RegDate,
                 RegIP = notice.RegIP,
-                State = DataState.None
+                State = DataState.Unchanged
             };
         }
 
