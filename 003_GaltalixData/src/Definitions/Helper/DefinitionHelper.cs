@@ -47,14 +47,9 @@ namespace Galtalix.Data.Definitions.Helper
         public static string MappingObjectID( this ITableMapper mapper )
         {
             // Throws NullReferenceException when MapTo is null. An instance is identified by its
-<<<<<<< HEAD
             // runtime type, so all instances of one class share an ID. The type's name is the ID:
             // Type.GUID is all zeros on Mono for a class without a GuidAttribute.
             return ( mapper.MapTo is Type ? ( mapper.MapTo as Type ) : mapper.MapTo.GetType() ).AssemblyQualifiedName;
-=======
-            // runtime type, so all instances of one class share an ID.
-            return Convert.ToString( ( mapper.MapTo is Type ? ( mapper.MapTo as Type ).AssemblyQualifiedName : mapper.MapTo.GetType().AssemblyQualifiedName ) );
->>>>>>> service
         }
 
         public static string FullTableName( this ITableMapper mapper )
