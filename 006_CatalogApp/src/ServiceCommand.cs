@@ -7,6 +7,15 @@ namespace Catalog.App
 	public sealed class ServiceCommand
 	{
 		/// <summary>
+		/// Command kinds; the value becomes the invoker's MIN, and 008 PackageManager picks
+		/// SqlMapBatchService for 1 (the MIN the persist invokers declare).
+		/// </summary>
+		public enum ServiceType
+		{
+			Posting = 1
+		}
+
+		/// <summary>
 		/// Set once in the constructor and never changed, so a command keeps the model number it
 		/// was created with.
 		/// </summary>

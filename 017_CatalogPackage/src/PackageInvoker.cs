@@ -1,6 +1,4 @@
 using Feather.Core.Data;
-using Feather.Core.Extension;
-using Feather.Core.Extension.Object;
 using Feather.Core.SetUp;
 
 using System;

@@ -8,7 +8,7 @@ namespace Catalog.Package.Designer
         /// <summary>
         /// A negative ordinal appends; others are clamped into range.
         /// </summary>
-        ISequence BeginSequence(string id, int ordinal);
+        ISequence BeginSequence(string id, int ordinal = -1);
 
         ISequence Invoker(PackageInvoker invoker);
         ISequence Invoker(string id);
