@@ -196,7 +196,7 @@ namespace Catalog.Service.Component
         public ValidationResult SendCompleted(int reqIdx, Holder holder, int vslIdx = -1)
         {
             if (0 < vslIdx)
-                UpdateSentVersion(vslIdx, holder);
+                UpdateSentVersion(reqIdx, vslIdx, holder);
 
             return ChangeState(reqIdx, __schStatusTypes.SendCompleted, holder, vslIdx, string.Empty);
         }
@@ -630,7 +630,7 @@ namespace Catalog.Service.Component
         {
             return __r5.Find(new SchedulerCriteria(reqIdx, -1));
         }
-        void UpdateSentVersion(int vslIdx, Holder holder)
+        void UpdateSentVersion(int reqIdx, int vslIdx, Holder holder)
         {
             var target = SelectTarget(vslIdx);
             if (null != target)
@@ -641,7 +641,7 @@ namespace Catalog.Service.Component
                 var catalogs = CatalogVersion(criteria);
                 var sents = SentVersion(criteria);
 
-                var versions = SelectVersion(vslIdx);
+                var versions = SelectVersion(reqIdx);
                 try
                 {
                     __tx.BeginTransaction();
