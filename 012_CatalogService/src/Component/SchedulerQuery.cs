@@ -197,12 +197,12 @@ namespace Catalog.Service.Component
 			protected override Galtalix.Data.Builder.SqlQueryBuilder Assign( Galtalix.Data.Builder.SqlQueryBuilder builder )
 			{
 				if( HasName ) {
-					builder.Where.AddClause( qr => qr.Equals( b => b.Column<SendRequestPackage>( o => o.FileCount ), Name ) );
+					builder.Where.AddClause( qr => qr.Equals( b => b.Column<SendRequestPackage>( o => o.FileName ), Name ) );
 				}
 				return builder;
 			}
 
-			private Boolean HasName { get { return String.IsNullOrEmpty( Name ); } }
+			private Boolean HasName { get { return !String.IsNullOrEmpty( Name ); } }
 
 			private String Name { get { return Storage.Get<String>( "A01", String.Empty ); } }
 		}
