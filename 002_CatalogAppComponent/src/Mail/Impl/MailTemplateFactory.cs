@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Feather.Core;
+using Catalog.App.Core;
 
 namespace Catalog.App.Component.Mail.Impl {
   /// <summary>

@@ -5,6 +5,7 @@ using Catalog.Domain.Scheduler;
 using Catalog.Domain.Service;
 using Catalog.Order;
 using Catalog.Service.Component;
+using Catalog.Service.Domain;
 using Galtalix.Common.Utils;
 using Feather.Core;
 using Feather.Core.Net;
