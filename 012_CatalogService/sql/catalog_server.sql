@@ -378,7 +378,7 @@ CREATE TABLE TRD.TB_INFO_ORDER (
     [PORT_ROTATION] NVARCHAR(MAX) NULL,
     [STATUS] NVARCHAR(255) NULL,
     [REG_DATE] DATETIME NULL DEFAULT (GETDATE()),
-    PRIMARY KEY ([ORD_NUM])
+    PRIMARY KEY ([ORD_NUM], [ORD_SEQ1])
 );
 
 -- Catalog.Domain.Trade.OrderItem
@@ -392,7 +392,7 @@ CREATE TABLE TRD.TB_INFO_ORDER_DETAIL (
     [PRODUCT_TITLE] NVARCHAR(100) NULL,
     [SCALE] NVARCHAR(50) NULL,
     [LIC_PERIOD] INT NULL,
-    PRIMARY KEY ([ORD_NUM], [ORD_SEQ1])
+    PRIMARY KEY ([ORD_NUM], [ORD_SEQ1], [ORD_SEQ2])
 );
 
 -- Catalog.Domain.Trade.QuotationInfo (its TableMapper names the table as its schema too; nothing reads

@@ -8,7 +8,7 @@ using Feather.Core.SetUp;
 using Feather.Messaging;
 using Galtalix.Data;
 
-namespace Catalog.Server
+namespace CatalogServer
 {
     /// <summary>
     /// Puts into the context what the tasks and the 002 parts read from it: the repository folders

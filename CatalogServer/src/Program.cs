@@ -6,7 +6,7 @@ using Feather.Core;
 using Feather.Core.SetUp;
 using Galtalix.Core;
 
-namespace Catalog.Server
+namespace CatalogServer
 {
     /// <summary>
     /// The catalogue server: loads its setup file, puts into the context what the parts read
@@ -36,7 +36,7 @@ namespace Catalog.Server
             }
             var context = new ServerContext(setup.Name).SetUp(setup);
             context.Init<CatalogServerInitializer>("catalog");
-            var server = Feather.Core.Server.New(context);
+            var server = Server.New(context);
 
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };

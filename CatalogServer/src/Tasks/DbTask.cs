@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using Feather.Core;
 
-namespace Catalog.Server.Tasks
+namespace CatalogServer.Tasks
 {
     /// <summary>
     /// A task on its own connection to the "default" database (opened in OnStart, closed in

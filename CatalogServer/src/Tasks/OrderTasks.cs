@@ -3,7 +3,7 @@ using Catalog.Service;
 using Catalog.Service.Component;
 using Feather.Core;
 
-namespace Catalog.Server.Tasks
+namespace CatalogServer.Tasks
 {
     /// <summary>qe_recv_order_req: a non-AOS order part becomes an order (OrderProcTaskService).</summary>
     public sealed class OrderTask : QueueTask

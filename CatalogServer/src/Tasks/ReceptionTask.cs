@@ -7,7 +7,7 @@ using Catalog.Service.Component;
 using Feather.Core;
 using Galtalix.Common.Utils;
 
-namespace Catalog.Server.Tasks
+namespace CatalogServer.Tasks
 {
     /// <summary>
     /// Takes each order file (VslOrder XML) dropped into the reception folder (repository

@@ -1,0 +1,173 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using SqlServer.Stub;
+using Xunit;
+
+namespace Catalog.Tests
+{
+    /// <summary>
+    /// The catalogue server as the README starts it: a folder with the shipped server.xml and a
+    /// database made by "CatalogServer.exe --schema", then "mono CatalogServer.exe server.xml" run
+    /// there; closing its input stops it.
+    /// </summary>
+    public sealed class CatalogServerRun : IDisposable
+    {
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+        public readonly string Dir = Path.Combine(Path.GetTempPath(), "srv_" + Guid.NewGuid().ToString("N"));
+        readonly StringBuilder __log = new StringBuilder();
+        Process __server;
+
+        public CatalogServerRun(params string[] sql)
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "repository", "recv"));
+            File.Copy(Path.Combine(Bin, "server.xml"), Path.Combine(Dir, "server.xml"));
+            var schema = Run("--schema", Path.Combine(Bin, "catalog_server.sql"));
+            Assert.True(schema.WaitForExit(60000) && 0 == schema.ExitCode, Log);
+            foreach (var s in sql) Execute(s);
+        }
+
+        public string Log { get { lock (__log) return __log.ToString(); } }
+
+        public string Db { get { return "Data Source=" + Path.Combine(Dir, "catalog.db"); } }
+
+        Process Run(params string[] args)
+        {
+            var p = new Process
+            {
+                StartInfo = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "CatalogServer.exe") + "\" \"" + string.Join("\" \"", args) + "\"")
+                {
+                    WorkingDirectory = Dir, UseShellExecute = false,
+                    RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+                }
+            };
+            p.OutputDataReceived += (s, e) => { lock (__log) __log.AppendLine(e.Data); };
+            p.ErrorDataReceived += (s, e) => { lock (__log) __log.AppendLine(e.Data); };
+            p.Start();
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
+            return p;
+        }
+
+        public int Execute(string sql, params object[] values)
+        {
+            using (var conn = new SqlServerConnection(Db))
+            {
+                conn.Open();
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        var p = cmd.CreateParameter();
+                        p.ParameterName = "@p" + i;
+                        p.Value = values[i] ?? DBNull.Value;
+                        cmd.Parameters.Add(p);
+                    }
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+        }
+
+        public object Scalar(string sql, params object[] values)
+        {
+            using (var conn = new SqlServerConnection(Db))
+            {
+                conn.Open();
+                using (var cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        var p = cmd.CreateParameter();
+                        p.ParameterName = "@p" + i;
+                        p.Value = values[i];
+                        cmd.Parameters.Add(p);
+                    }
+                    return cmd.ExecuteScalar();
+                }
+            }
+        }
+
+        public CatalogServerRun Start()
+        {
+            __server = Run("server.xml");
+            return this;
+        }
+
+        /// <summary>Drops a file into the reception folder (written aside, then moved in).</summary>
+        public void Receive(string name, string xml)
+        {
+            var aside = Path.Combine(Dir, name);
+            File.WriteAllText(aside, xml);
+            File.Move(aside, Path.Combine(Dir, "repository", "recv", name));
+        }
+
+        /// <summary>Waits until the probe holds; fails with the server's output otherwise.</summary>
+        public void Until(Func<bool> probe, int seconds = 30)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!probe())
+            {
+                Assert.True(DateTime.Now < end, "timed out; server output:\n" + Log);
+                Thread.Sleep(200);
+            }
+        }
+
+        public void Stop()
+        {
+            __server.StandardInput.Close();
+            Assert.True(__server.WaitForExit(30000), "server did not stop; output:\n" + Log);
+            Assert.Equal(0, __server.ExitCode);
+        }
+
+        public void Dispose()
+        {
+            if (null != __server && !__server.HasExited)
+            {
+                __server.Kill();
+            }
+        }
+    }
+
+    public class ServerTests
+    {
+        const string Order =
+            "<AOS>" +
+            "<VESSEL><IMO>{0}</IMO><VOYAGE>V12</VOYAGE><SHIPNAME>Sea Lark</SHIPNAME>" +
+            "<DEPARTURE><PORT>Busan</PORT><ETDT>2020-01-02</ETDT></DEPARTURE><ARRIVAL><PORT>Kobe</PORT></ARRIVAL><LICENSE>12</LICENSE></VESSEL>" +
+            "{1}" +
+            "<ORDDATE>2020-01-02T10:00:00</ORDDATE>" +
+            "</AOS>";
+
+        const string Items =
+            "<CATALOG>" +
+            "<ITEM><TYPE>121</TYPE><NUMBER>GB100001</NUMBER><TITLE>Approaches</TITLE><SCALE>25000</SCALE><LICENSE>3</LICENSE></ITEM>" +
+            "<ITEM><TYPE>121</TYPE><NUMBER>GB100002</NUMBER><TITLE>Channel</TITLE><SCALE>50000</SCALE><LICENSE>12</LICENSE></ITEM>" +
+            "</CATALOG>";
+
+        /// <summary>The ERP (a selector row pointing at the same database) knows ship 9123456.</summary>
+        static CatalogServerRun WithErp()
+        {
+            var run = new CatalogServerRun();
+            run.Execute("INSERT INTO SVC.TB_CFG_SELECTOR (NAME, TYPE, PRVD_NM, CONN_STR, USE_YN) VALUES ('erp', 'ERP', 'SqlServer.Stub', @p0, 'Y')", run.Db);
+            run.Execute("INSERT INTO BA025T (ORGDIV, CUSTCD, CUSTNM, SHIPCD, SHIPNM, CALLSIG, EMAIL, USEYN) VALUES ('01', 'C001', 'Lark Shipping', 'S001', 'Sea Lark', '9123456', '', 'Y')");
+            return run;
+        }
+
+        [Fact]
+        public void OrderFileDroppedIntoReceptionEndsAsOrderRow()
+        {
+            using (var run = WithErp().Start())
+            {
+                run.Receive("order.xml", string.Format(Order, "9123456", Items));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER WHERE IMO = '9123456'")));
+                Assert.Equal(2L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER_DETAIL")));
+                Assert.Equal("Lark Shipping", run.Scalar("SELECT CUST_NM FROM TRD.TB_INFO_ORDER"));
+                run.Stop();
+            }
+        }
+    }
+}
