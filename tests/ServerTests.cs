@@ -148,10 +148,21 @@ namespace Catalog.Tests
             "<ITEM><TYPE>121</TYPE><NUMBER>GB100002</NUMBER><TITLE>Channel</TITLE><SCALE>50000</SCALE><LICENSE>12</LICENSE></ITEM>" +
             "</CATALOG>";
 
+        /// <summary>User types (101 the catalogue itself, 103 IMO), scheduler types and states.</summary>
+        static readonly string[] Codes =
+        {
+            "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
+            "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
+            "('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
+            "('101', 'C204', 'JIT', '1', 'N'), ('102', 'C204', 'Scheduled', '2', 'N'), ('103', 'C204', 'Periodic', '3', 'N'), " +
+            "('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'), " +
+            "('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N')"
+        };
+
         /// <summary>The ERP (a selector row pointing at the same database) knows ship 9123456.</summary>
         static CatalogServerRun WithErp()
         {
-            var run = new CatalogServerRun();
+            var run = new CatalogServerRun(Codes);
             run.Execute("INSERT INTO SVC.TB_CFG_SELECTOR (NAME, TYPE, PRVD_NM, CONN_STR, USE_YN) VALUES ('erp', 'ERP', 'SqlServer.Stub', @p0, 'Y')", run.Db);
             run.Execute("INSERT INTO BA025T (ORGDIV, CUSTCD, CUSTNM, SHIPCD, SHIPNM, CALLSIG, EMAIL, USEYN) VALUES ('01', 'C001', 'Lark Shipping', 'S001', 'Sea Lark', '9123456', '', 'Y')");
             return run;
@@ -167,6 +178,35 @@ namespace Catalog.Tests
                 Assert.Equal(2L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER_DETAIL")));
                 Assert.Equal("Lark Shipping", run.Scalar("SELECT CUST_NM FROM TRD.TB_INFO_ORDER"));
                 run.Stop();
+            }
+        }
+
+        [Fact]
+        public void UpdateRequestEndsAsRegisteredSend()
+        {
+            using (var run = WithErp())
+            {
+                run.Execute("INSERT INTO SCH.TB_CFG_CAT_VERSION (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('C101', '101', 'TORVELIN', 42)");
+                run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', 'C101', '103', 41)");
+                run.Start().Receive("request.xml", string.Format(Order, "9123456", "<REQ><ITEM CODE=\"C101\" VERSION=\"41\" /></REQ>"));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ_VERSION")));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_REQ_DATA WHERE TYPE = 'C101' AND VERSION = 41")));
+                Assert.Equal(42L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION")));
+                Assert.Equal("101", run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ"));
+                run.Stop();
+            }
+        }
+    
+        [Fact]
+        public void ShipUnknownToErpIsRefused()
+        {
+            using (var run = WithErp().Start())
+            {
+                run.Receive("order.xml", string.Format(Order, "9999999", Items));
+                run.Until(() => "003".Equals(run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1")));
+                Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_DST_DATA")));
+                run.Stop();
+                Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER")));
             }
         }
     }
