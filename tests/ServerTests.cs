@@ -1,13 +1,54 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Catalog.Service;
+using Catalog.Service.Component;
+using Feather.Core;
+using Feather.Messaging;
 using SqlServer.Stub;
 using Xunit;
 
 namespace Catalog.Tests
 {
+    /// <summary>
+    /// A local SMTP (aiosmtpd, mails into a maildir) or FTP (pyftpdlib) server from Debian's
+    /// python3 packages, on the port the shipped server.xml names.
+    /// </summary>
+    public sealed class LocalService : IDisposable
+    {
+        readonly Process __p;
+
+        LocalService(int port, string args)
+        {
+            __p = Process.Start(new ProcessStartInfo("/usr/bin/python3", args) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+            __p.BeginErrorReadLine();
+            __p.BeginOutputReadLine();
+            var end = DateTime.Now.AddSeconds(20);
+            while (true)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) return; }
+                catch (SocketException) { Assert.True(DateTime.Now < end && !__p.HasExited, "python3 " + args + " did not start"); Thread.Sleep(200); }
+            }
+        }
+
+        public static LocalService Smtp(string maildir) { return new LocalService(2525, "-m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox " + maildir); }
+
+        public static LocalService Ftp(string root) { return new LocalService(2121, "-m pyftpdlib -i 127.0.0.1 -p 2121 -u catalog -P catalog -d " + root); }
+
+        public void Dispose()
+        {
+            if (!__p.HasExited) __p.Kill();
+            __p.WaitForExit(10000);
+        }
+    }
+
+    [CollectionDefinition("server", DisableParallelization = true)]
+    public class ServerCollection { }
+
     /// <summary>
     /// The catalogue server as the README starts it: a folder with the shipped server.xml and a
     /// database made by "CatalogServer.exe --schema", then "mono CatalogServer.exe server.xml" run
@@ -97,6 +138,29 @@ namespace Catalog.Tests
             return this;
         }
 
+        /// <summary>The same start in this process (Program.Start), to reach its memory queues.</summary>
+        public ServerContext StartHere()
+        {
+            Environment.CurrentDirectory = Dir;
+            __here = CatalogServer.Program.Start("server.xml", out ServerContext context);
+            return context;
+        }
+
+        Server __here;
+
+        public void StopHere()
+        {
+            __here.Stop();
+            __here = null;
+        }
+
+        public SqlServerConnection Open()
+        {
+            var conn = new SqlServerConnection(Db);
+            conn.Open();
+            return conn;
+        }
+
         /// <summary>Drops a file into the reception folder (written aside, then moved in).</summary>
         public void Receive(string name, string xml)
         {
@@ -125,6 +189,7 @@ namespace Catalog.Tests
 
         public void Dispose()
         {
+            if (null != __here) __here.Stop();
             if (null != __server && !__server.HasExited)
             {
                 __server.Kill();
@@ -132,6 +197,7 @@ namespace Catalog.Tests
         }
     }
 
+    [Collection("server")]
     public class ServerTests
     {
         const string Order =
@@ -207,6 +273,29 @@ namespace Catalog.Tests
                 Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_DST_DATA")));
                 run.Stop();
                 Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER")));
+            }
+        }
+    
+        [Fact]
+        public void NotificationMailIsSent()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
+            {
+                run.Execute("INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('110', 'order_request.xml', 'Y')");
+                Directory.CreateDirectory(Path.Combine(run.Dir, "repository", "template"));
+                File.WriteAllText(Path.Combine(run.Dir, "repository", "template", "order_request.xml"),
+                    "<template><subject><![CDATA[Order request of ${date}]]></subject><body><![CDATA[<p>Your order request is received.</p>]]></body></template>");
+                var context = run.StartHere();
+                int idx;
+                using (var conn = run.Open()) idx = NotificationMailService.New(conn).OrderRequest("ship@localhost", new Holder("catalog", "127.0.0.1"));
+                context.GetVariable<IMessageProvider<byte[]>>("qe_notification_mail").Enqueue(BitConverter.GetBytes(idx));
+
+                run.Until(() => "201".Equals(run.Scalar("SELECT STATUS FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE IDX = @p0", idx)));
+                var mail = File.ReadAllText(Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")).Single());
+                Assert.Contains("ship@localhost", mail);
+                Assert.Contains("Order request of", mail);
+                run.StopHere();
             }
         }
     }

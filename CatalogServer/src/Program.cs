@@ -27,26 +27,33 @@ namespace CatalogServer
                 return 2;
             }
 
-            // A task or logger listed without a <path> is looked up next to this program.
-            var setup = ServerSetUpManager.New(Path.GetFullPath(args[0])).Load();
-            foreach (var type in setup.Tasks.Cast<TypeDefinition>().Concat(setup.LoggerSource.Loggers)
-                .Where(t => string.IsNullOrEmpty((string)t.ProbingPath)))
-            {
-                type.ProbingPath = (CData)AppDomain.CurrentDomain.BaseDirectory;
-            }
-            var context = new ServerContext(setup.Name).SetUp(setup);
-            context.Init<CatalogServerInitializer>("catalog");
-            var server = Server.New(context);
+            var server = Start(args[0], out ServerContext context);
 
             var stop = new ManualResetEvent(false);
             Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
             new Thread(() => { while (null != Console.In.ReadLine()) { } stop.Set(); }) { IsBackground = true }.Start();
 
-            server.Start();
             stop.WaitOne();
             server.Stop();
             Console.WriteLine("[{0}] stopped.", context.Name);
             return 0;
+        }
+
+        /// <summary>Loads the setup, puts the parts' values into the context, starts the tasks it lists.</summary>
+        public static Server Start(string file, out ServerContext context)
+        {
+            // A task or logger listed without a <path> is looked up next to this program.
+            var setup = ServerSetUpManager.New(Path.GetFullPath(file)).Load();
+            foreach (var type in setup.Tasks.Cast<TypeDefinition>().Concat(setup.LoggerSource.Loggers)
+                .Where(t => string.IsNullOrEmpty((string)t.ProbingPath)))
+            {
+                type.ProbingPath = (CData)AppDomain.CurrentDomain.BaseDirectory;
+            }
+            context = new ServerContext(setup.Name).SetUp(setup);
+            context.Init<CatalogServerInitializer>("catalog");
+            var server = Server.New(context);
+            server.Start();
+            return server;
         }
 
         static int CreateDatabase(string file)
