@@ -330,11 +330,15 @@ namespace Telerik.Windows.Controls
     {
         public RadTreeListView()
         {
-            ChildTableDefinitions = new Collection<TreeListViewTableDefinition>();
             __grid.LoadingRowDetails += Grid_LoadingRowDetails;
         }
 
-        public Collection<TreeListViewTableDefinition> ChildTableDefinitions { get; private set; }
+        private readonly TreeListViewTableDefinitionCollection __childTableDefinitions = new TreeListViewTableDefinitionCollection();
+
+        public TreeListViewTableDefinitionCollection ChildTableDefinitions
+        {
+            get { return __childTableDefinitions; }
+        }
 
         public void CollapseAllHierarchyItems()
         {
@@ -374,6 +378,10 @@ namespace Telerik.Windows.Controls
             }
             child.SetBinding(ItemsControl.ItemsSourceProperty, ChildTableDefinitions[0].ItemsSource);
         }
+    }
+
+    public class TreeListViewTableDefinitionCollection : Collection<TreeListViewTableDefinition>
+    {
     }
 
     public class TreeListViewTableDefinition
