@@ -12,7 +12,6 @@ namespace Telerik.Windows.Controls
     public class GridViewColumn : FrameworkContentElement
     {
         private string __uniqueName;
-        private DataGridColumn __dataGridColumn;
 
         public object Header { get; set; }
         public DataGridLength Width { get; set; } = DataGridLength.Auto;
@@ -37,26 +36,20 @@ namespace Telerik.Windows.Controls
             get { return null; }
         }
 
-        /// <summary>The DataGrid column, made once all XAML properties are set.</summary>
-        internal DataGridColumn __column
+        /// <summary>The DataGrid column standing for this one.</summary>
+        internal readonly DataGridColumn __column = new TemplatedTextColumn();
+
+        /// <summary>Hands the column's settings on to the DataGrid column.</summary>
+        internal void Apply()
         {
-            get
-            {
-                if (__dataGridColumn == null)
-                {
-                    __dataGridColumn = new TemplatedTextColumn
-                    {
-                        Binding = CellBinding,
-                        CellTemplate = CellTemplate,
-                        CellEditTemplate = CellEditTemplate,
-                        Header = Header,
-                        Width = Width,
-                        IsReadOnly = IsReadOnly,
-                        SortMemberPath = MemberPath
-                    };
-                }
-                return __dataGridColumn;
-            }
+            TemplatedTextColumn column = (TemplatedTextColumn)__column;
+            column.Binding = CellBinding;
+            column.CellTemplate = CellTemplate;
+            column.CellEditTemplate = CellEditTemplate;
+            column.Header = Header;
+            column.Width = Width;
+            column.IsReadOnly = IsReadOnly;
+            column.SortMemberPath = MemberPath;
         }
 
         /// <summary>A text column that shows the column's templates where they are given.</summary>

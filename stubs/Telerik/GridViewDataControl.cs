@@ -191,8 +191,16 @@ namespace Telerik.Windows.Controls
             __grid.Columns.Clear();
             foreach (GridViewColumn column in Columns)
             {
+                column.Apply();
                 __grid.Columns.Add(column.__column);
             }
+        }
+
+        /// <summary>XAML may add a column before setting its properties, so they are handed on again here.</summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            SyncColumns();
         }
 
         private void ApplySort()
