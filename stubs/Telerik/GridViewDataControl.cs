@@ -191,8 +191,16 @@ namespace Telerik.Windows.Controls
             __grid.Columns.Clear();
             foreach (GridViewColumn column in Columns)
             {
+                column.Apply();
                 __grid.Columns.Add(column.__column);
             }
+        }
+
+        /// <summary>XAML may add a column before setting its properties, so they are handed on again here.</summary>
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            SyncColumns();
         }
 
         private void ApplySort()
@@ -330,11 +338,15 @@ namespace Telerik.Windows.Controls
     {
         public RadTreeListView()
         {
-            ChildTableDefinitions = new Collection<TreeListViewTableDefinition>();
             __grid.LoadingRowDetails += Grid_LoadingRowDetails;
         }
 
-        public Collection<TreeListViewTableDefinition> ChildTableDefinitions { get; private set; }
+        private readonly TreeListViewTableDefinitionCollection __childTableDefinitions = new TreeListViewTableDefinitionCollection();
+
+        public TreeListViewTableDefinitionCollection ChildTableDefinitions
+        {
+            get { return __childTableDefinitions; }
+        }
 
         public void CollapseAllHierarchyItems()
         {
@@ -374,6 +386,10 @@ namespace Telerik.Windows.Controls
             }
             child.SetBinding(ItemsControl.ItemsSourceProperty, ChildTableDefinitions[0].ItemsSource);
         }
+    }
+
+    public class TreeListViewTableDefinitionCollection : Collection<TreeListViewTableDefinition>
+    {
     }
 
     public class TreeListViewTableDefinition
