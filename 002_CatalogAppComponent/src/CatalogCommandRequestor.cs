@@ -103,14 +103,14 @@ namespace Catalog.App.Component
     /// </summary>
     /// <param name="idx">연동 시퀀스</param>
     /// <returns>패키지</returns>
-    public bool PackageBuildingRequest(int idx, SchedulerType type = SchedulerType.Temporal)
+    public bool PackageBuildingRequest(int idx, SchedulerType type = SchedulerType.Periodic)
     {
       // Zero is accepted here; only negative sequences are refused.
       if (0 > idx) { return false; }
 
-     // The default Temporal type goes to the periodic queue; every other type goes to
+     // The default Periodic type goes to the periodic queue; every other type goes to
      // "qe_send_data_cmd".
-     var bus = SchedulerType.Temporal == type ? GetMessageBus("qe_send_data_periodic_cmd") : GetMessageBus("qe_send_data_cmd");
+     var bus = SchedulerType.Periodic == type ? GetMessageBus("qe_send_data_periodic_cmd") : GetMessageBus("qe_send_data_cmd");
       // The payload is the four bytes of idx in machine byte order, so the receiver must read it
       // with the same order (for example 1 becomes 01 00 00 00 on little-endian).
       return null == bus ? true : bus.Send( BitConverter.GetBytes(idx) );

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Catalog.App.Core;
 using Feather.Core;
 
 namespace Catalog.App.Component.Mail.Impl {

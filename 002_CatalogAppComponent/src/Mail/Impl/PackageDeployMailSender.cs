@@ -5,6 +5,7 @@ using System.Net.Mail;
 using System.Text;
 
 using Catalog.App.Component.Mail.Impl;
+using Catalog.App.Core;
 using Catalog.Code;
 using Catalog.Core;
 using Catalog.Domain;

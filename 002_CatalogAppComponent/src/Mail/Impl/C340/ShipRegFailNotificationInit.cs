@@ -4,6 +4,7 @@ using Catalog.App.Core;
 using Catalog.Domain.Scheduler;
 using Catalog.Domain.Service;
 using Catalog.Order;
+using Catalog.Service.Domain;
 using Catalog.Service.Component;
 using Galtalix.Common.Utils;
 using Feather.Core;
