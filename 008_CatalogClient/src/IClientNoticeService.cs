@@ -6,6 +6,8 @@ using Catalog.Notice;
 
 namespace Catalog.Client
 {
+    using Notice = global::Catalog.Notice.Notice;
+
     /// <summary>
     /// Notice access by number, criteria or page; attached files are loaded only on request.
     /// </summary>

@@ -77,12 +77,12 @@ namespace Catalog.Client
 			var seq = builder.Column<SqlMapCriteria>(c => c.SeqNo);
 			// Sort order: category, type, name, scale, group id, then sequence number. The last
 			// key is SEQ_NO, which orders rows within a group.
-			sbuilder.OrderBy.Add(new SortDBColumn(catcd));
-			sbuilder.OrderBy.Add(new SortDBColumn(typecd));
-			sbuilder.OrderBy.Add(new SortDBColumn(name));
-			sbuilder.OrderBy.Add(new SortDBColumn(scale));
-			sbuilder.OrderBy.Add(new SortDBColumn(gid));
-			sbuilder.OrderBy.Add(new SortDBColumn(seq));
+			sbuilder.OrderBy.Add(new SortDBColumn(catcd, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(typecd, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(name, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(scale, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(gid, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(seq, SortDirection.ASC));
 		}
 
 		#endregion //Constructors

@@ -25,6 +25,8 @@ using Catalog.Client.Data.Sqlite;
 
 namespace Catalog.Client
 {
+    using Notice = global::Catalog.Notice.Notice;
+
     /// <summary>
     /// Applies a notice bundle to the local database and answers notice queries from the same
     /// tables through two repositories.

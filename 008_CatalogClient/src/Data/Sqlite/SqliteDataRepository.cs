@@ -179,7 +179,7 @@ namespace Catalog.Client.Data.Sqlite
             // other methods.
             using (var builder = __schema.SelectBuilder("T_01", "System.Data.SqlClient"))
             {
-                builder.Add(builder.Asterisk().Count().As("CNT"));
+                builder.Add(builder.Asterisk().Count("CNT"));
                 return GetDataCount(builder);
             }
         }
@@ -198,7 +198,7 @@ namespace Catalog.Client.Data.Sqlite
             using (var innerBuilder = filter.Assign(__schema.SelectBuilder("i", __sqlProviderName)) as SelectSqlQueryBuilder)
             using (var builder = __schema.SelectBuilder(innerBuilder, "o", __sqlProviderName))
             {
-                builder.Add(innerBuilder.Asterisk().Count().As("CNT"));
+                builder.Add(innerBuilder.Asterisk().Count("CNT"));
                 return GetDataCount(builder);
             }
         }
