@@ -6,7 +6,6 @@ using Galtalix.Data;
 using Galtalix.Data.Core;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Builder.Common;
 
 using Feather.Core.Data;
 
@@ -31,10 +30,10 @@ namespace Catalog.Client
 
         private void Initializer(TableSchema schema, IDbConnection sqlconn)
         {
-            __builders.Add(DataState.None, schema.UniqueSelectBuilder(""));
-            __builders.Add(DataState.Insert, schema.InsertBuilder("System.Data.SqlClient"));
-            __builders.Add(DataState.Clear, schema.DeleteBuilder("System.Data.SqlClient"));
-            __builders.Add(DataState.Update, schema.UpdateBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Unchanged, schema.UniqueSelectBuilder(""));
+            __builders.Add(DataState.Added, schema.InsertBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Removed, schema.DeleteBuilder("System.Data.SqlClient"));
+            __builders.Add(DataState.Modified, schema.UpdateBuilder("System.Data.SqlClient"));
 
             foreach (KeyValuePair<DataState, SqlQueryBuilder> pair in __builders)
             {

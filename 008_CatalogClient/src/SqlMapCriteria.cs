@@ -8,15 +8,8 @@ using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Core;
 using Galtalix.Data.Core.Clauses;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Executers;
-using Galtalix.Data.Filters;
-using Galtalix.Data.Loaders;
 using Feather.Core;
 using Feather.Core.Data;
-using Feather.Core.Descriptors;
-using Feather.Core.Exceptions;
-using Feather.Core.Runtime;
-using Feather.Core.Service;
 
 namespace Catalog.Client
 {
@@ -63,7 +56,7 @@ namespace Catalog.Client
 			}
 
 			//정렬 일정보고 위함.
-			if( -1 < "TB_INFO_POS".IndexOf(c.Source) )
+			if( -1 < c.Source.IndexOf("TB_INFO_POS") )
 				SetOrderByWhenPos(builder);
 
 			return builder;
@@ -84,12 +77,12 @@ namespace Catalog.Client
 			var seq = builder.Column<SqlMapCriteria>(c => c.SeqNo);
 			// Sort order: category, type, name, scale, group id, then sequence number. The last
 			// key is SEQ_NO, which orders rows within a group.
-			sbuilder.OrderBy.Add(new SortDBColumn(catcd));
-			sbuilder.OrderBy.Add(new SortDBColumn(typecd));
-			sbuilder.OrderBy.Add(new SortDBColumn(name));
-			sbuilder.OrderBy.Add(new SortDBColumn(scale));
-			sbuilder.OrderBy.Add(new SortDBColumn(gid));
-			sbuilder.OrderBy.Add(new SortDBColumn(seq));
+			sbuilder.OrderBy.Add(new SortDBColumn(catcd, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(typecd, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(name, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(scale, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(gid, SortDirection.ASC));
+			sbuilder.OrderBy.Add(new SortDBColumn(seq, SortDirection.ASC));
 		}
 
 		#endregion //Constructors

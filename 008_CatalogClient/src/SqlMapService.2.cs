@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Catalog.Code;
-using Catalog.Domain.Server;
 using Catalog.Map;
 using Catalog.Map.Model;
 using Catalog.Map.Resolver;
@@ -245,7 +244,7 @@ namespace Catalog.Client
                         rs.Add(t, new List<UnitOfSale>());
                     }
 
-                    rs[t].Add(new UnitOfSale(id, usage, num, title, type, "Y"));
+                    rs[t].Add(new UnitOfSale(id, title, num, usage, type, "Y"));
                 }
             }
 
@@ -354,7 +353,7 @@ namespace Catalog.Client
         {
             // For a deleted map the insert command runs first and the Deleted command second, so
             // the map row is written and then the state's own command is applied to it.
-            if (DataState.Deleted == input.Metadata.State)
+            if (DataState.Removed == input.Metadata.State)
             {
                 ExecSqlCommand(__smap.GetCommand(DataState.Added), __set.Map, ToMapVal(input.Metadata));
             }
@@ -370,7 +369,7 @@ namespace Catalog.Client
                     // the Deleted command, the same order used for the map row.
                     if (__forceInsert) 
                     {
-                        if (DataState.Deleted == cell.State)
+                        if (DataState.Removed == cell.State)
                         {
                             ExecSqlCommand(__scell.GetCommand(DataState.Added), __set.Cell, ToMapCellVal(input.Metadata, cell));
                         }
@@ -390,7 +389,7 @@ namespace Catalog.Client
                     {
                         if (__forceInsert) 
                         {
-                            if (DataState.Deleted == p.State)
+                            if (DataState.Removed == p.State)
                             {
                                 ExecSqlCommand(
                                     __spos.GetCommand(DataState.Added), 
@@ -415,7 +414,7 @@ namespace Catalog.Client
             {
                 if (__forceInsert) 
                 {
-                    if (DataState.Deleted == sale.State)
+                    if (DataState.Removed == sale.State)
                     {
                         ExecSqlCommand(
                             __suos.GetCommand(DataState.Added),

@@ -4,11 +4,11 @@ using Catalog.App.Core;
 using Catalog.Domain.Scheduler;
 using Catalog.Domain.Service;
 using Catalog.Order;
+using Catalog.Service.Domain;
 using Catalog.Service.Component;
 using Galtalix.Common.Utils;
 using Feather.Core;
 using Feather.Core.Net;
-using Feather.Core.Net.Endpoint;
 using Feather.Messaging;
 
 namespace Catalog.App.Component.Mail.Impl.C340
