@@ -31,8 +31,8 @@ namespace Catalog.Tests
                 using (var cmd = c.CreateCommand())
                 {
                     cmd.CommandText = File.ReadAllText(Path.Combine(dir, "008_CatalogClient", "sql", "client_storage.sql"))
-                        + "INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME) VALUES ('C101', 'MAP TYPE'), ('C201', 'UPDATE');"
-                        + "INSERT INTO TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE) VALUES ('101', 'C101', 'AVCS', '10'), ('101', 'C201', 'UKHO', '101');"
+                        + "INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C101', 'MAP TYPE', 'N'), ('C201', 'UPDATE', 'N');"
+                        + "INSERT INTO TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES ('101', 'C101', 'AVCS', '10', 'N'), ('101', 'C201', 'UKHO', '101', 'N');"
                         + "INSERT INTO TB_INFO_VERSION (CAT_CD, CODE, VERSION) VALUES ('C201', '101', @v);";
                     cmd.Parameters.AddWithValue("@v", installedUkho);
                     cmd.ExecuteNonQuery();
