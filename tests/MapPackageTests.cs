@@ -171,6 +171,33 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void VendorExcelCatalogueResolvesChartsFromTheFirstSheet()
+        {
+            var stream = new MemoryStream();
+            using (var wb = new ClosedXML.Excel.XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("charts");
+                ws.Cell(3, 1).Value = "Polygon ((126.5 37.1, 127 37.1, 127 37.5))";
+                ws.Cell(3, 2).Value = "Incheon";
+                ws.Cell(3, 3).Value = "KR401";
+                ws.Cell(3, 4).Value = "1:50,000";
+                ws.Cell(3, 5).Value = new DateTime(2017, 5, 1);
+                ws.Cell(4, 1).Value = "Polygon ((126 37, 127 37))";
+                ws.Cell(4, 3).Value = "F402";
+                wb.SaveAs(stream);
+            }
+
+            IEnumerable<MapObject> maps;
+            using (var resolver = CatalogResolverFactory.New(new TestHeaders()).New(Vendor.Korea, ResolverInput.Excel))
+                maps = resolver.Resolve(TransferSource.Bytes("korea.xlsx", stream.ToArray()));
+
+            var cell = Assert.Single(Assert.Single(maps).Cells);
+            Assert.Equal(("KR401", "Incheon", "50000", "2017-05-01"), (cell.Name, cell.Title, cell.Scale, cell.Edition));
+            Assert.Equal(new[] { (37.1m, 126.5m), (37.1m, 127m), (37.5m, 127m) },
+                Assert.Single(cell.Data.Polygons).Positions.Select(p => (p.Latitude, p.Longitude)));
+        }
+
+        [Fact]
         public void PolygonAcrossTheDateLineIsSplitInTwo()
         {
             var spliter = PolygonSpliter.New();
