@@ -13,20 +13,20 @@ using Galtalix.Data.Core;
 using Galtalix.Data.Repository;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Builder;
-using Galtalix.Data.Builder.Common;
 using Galtalix.Data.Columns;
 using Galtalix.Data.Columns.Common;
 
 
 using Feather.Core;
 using Feather.Core.Data;
-using Feather.Core.IO;
 using Feather.Core.Net;
 
 using Catalog.Client.Data.Sqlite;
 
 namespace Catalog.Client
 {
+    using Notice = global::Catalog.Notice.Notice;
+
     /// <summary>
     /// Applies a notice bundle to the local database and answers notice queries from the same
     /// tables through two repositories.
@@ -91,13 +91,13 @@ namespace Catalog.Client
                     // updating it in place.
                     Notice notice = notices[idx];
                     // delete
-                    __setNtc.GetCommand(DataState.Clear)
+                    __setNtc.GetCommand(DataState.Removed)
                         .SingleRow(__schema1, ToNoticeObject(notice.Idx, notice))
                         .ExecuteNonQuery();
 
 
                     // insert
-                    __setNtc.GetCommand(DataState.Insert)
+                    __setNtc.GetCommand(DataState.Added)
                         .SingleRow(__schema1, ToNoticeObject(notice.Idx, notice))
                         .ExecuteNonQuery();
 
@@ -119,7 +119,7 @@ namespace Catalog.Client
                     // insert all files
                     foreach (NoticeFile file in notice.Files)
                     {
-                        int affect = __setNtcFile.GetCommand(DataState.Insert)
+                        int affect = __setNtcFile.GetCommand(DataState.Added)
                             .SingleRow(__schema2, ToNoticeFileObject(notice.Idx, file))
                             .ExecuteNonQuery();
                     }
@@ -249,7 +249,7 @@ namespace Catalog.Client
                     RegId = i.RegId,
                     RegDate = i.RegDate,
                     RegIP = i.RegIP,
-                    State = DataState.None
+                    State = DataState.Unchanged
                 }).ToList());
         }
 
@@ -264,7 +264,7 @@ namespace Catalog.Client
                 RegId = notice.RegId,
                 RegDate = notice.RegDate,
                 RegIP = notice.RegIP,
-                State = DataState.None
+                State = DataState.Unchanged
             };
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Catalog.App.Core;
 using Feather.Core;
 
 namespace Catalog.App.Component.Mail.Impl {
@@ -241,5 +242,18 @@ namespace Catalog.App.Component.Mail.Impl {
       return Activator.CreateInstance(lookup[type], args) as TOut;
     }
     #endregion
+  }
+
+  /// <summary>
+  /// One indexed template type: the type, its template name and its template kind.
+  /// </summary>
+  internal sealed class b<T1, T2, T3> {
+    public readonly T1 Type;
+    public readonly T2 Name;
+    public readonly T3 Template;
+
+    public b(T1 type, T2 name, T3 template) {
+      Type = type; Name = name; Template = template;
+    }
   }
 }
