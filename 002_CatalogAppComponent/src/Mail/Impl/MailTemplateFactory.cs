@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Catalog.App.Core;
 using Feather.Core;
-using Catalog.App.Core;
 
 namespace Catalog.App.Component.Mail.Impl {
   /// <summary>

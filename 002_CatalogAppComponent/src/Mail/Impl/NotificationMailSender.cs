@@ -12,7 +12,6 @@ using Catalog.External.Domain;
 using Galtalix.Data;
 using Feather.Core.SetUp;
 using Feather.Core;
-using Catalog.App.Core;
 
 namespace Catalog.App.Component.Mail.Impl
 {

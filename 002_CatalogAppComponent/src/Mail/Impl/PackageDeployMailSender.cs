@@ -17,7 +17,6 @@ using Catalog.Service;
 using Galtalix.Data;
 using Feather.Core.SetUp;
 using Feather.Core;
-using Catalog.App.Core;
 
 namespace Catalog.App.Component.Mail.Impl
 {

@@ -6,7 +6,6 @@ using Catalog.Domain.Service;
 using Catalog.Order;
 using Catalog.Service.Domain;
 using Catalog.Service.Component;
-using Catalog.Service.Domain;
 using Galtalix.Common.Utils;
 using Feather.Core;
 using Feather.Core.Net;
