@@ -217,9 +217,9 @@ namespace Catalog.Tests
         /// <summary>User types (101 the catalogue itself, 103 IMO), scheduler types and states.</summary>
         static readonly string[] Codes =
         {
-            "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
+            "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
             "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
-            "('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
+            "('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
             "('101', 'C204', 'JIT', '1', 'N'), ('102', 'C204', 'Scheduled', '2', 'N'), ('103', 'C204', 'Periodic', '3', 'N'), " +
             "('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'), " +
             "('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N')"
@@ -276,6 +276,48 @@ namespace Catalog.Tests
             }
         }
     
+        /// <summary>
+        /// Ship 9123456 is set up for deploys (mailed to ship@localhost) and a ship notice for it is
+        /// nominated, accepted and scheduled the way the office does it (NoticeService), which
+        /// registers a send.
+        /// </summary>
+        static int ScheduleNotice(CatalogServerRun run)
+        {
+            run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
+            run.Execute("INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('220', 'deploy.xml', 'Y')");
+            Directory.CreateDirectory(Path.Combine(run.Dir, "repository", "template"));
+            File.WriteAllText(Path.Combine(run.Dir, "repository", "template", "deploy.xml"),
+                "<template><subject><![CDATA[Catalogue update for ${imo}]]></subject><body><![CDATA[<p>${ship_name}</p>${deploy_list}]]></body></template>");
+            using (var conn = run.Open())
+            using (var notices = NoticeService.New(conn, Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn))))
+            {
+                var holder = new Holder("catalog", "127.0.0.1");
+                var notice = new Catalog.Domain.Owner.NoticeT { Owner = "TORVELIN", Subject = "Busan port", Body = "Pilot boarding moved.", RegId = "catalog", RegIP = "127.0.0.1", RegDate = DateTime.Now };
+                Assert.True(notices.Register(notice, new Catalog.Domain.Owner.NoticeFileT[0]).Valid);
+                var token = notices.Nominate(new[] { notice.Idx }, new[] { new Catalog.Service.Domain.NoticeTarget("103", "9123456") }, holder);
+                Assert.True(notices.AcceptNominate(token, holder).Valid);
+                return notices.Schedule(token, holder, SchedulerArg.AsJIT()).Single();
+            }
+        }
+
+        [Fact]
+        public void DueSendBuildsPackageAndMailsItToTheShip()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
+            {
+                var reqIdx = ScheduleNotice(run);
+                run.Start();
+                run.Until(() => "201".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
+                var package = (string)run.Scalar("SELECT FILE_NM FROM SCH.TB_INFO_SEND_REQ_PKG WHERE SND_REQ_ID = @p0", reqIdx);
+                Assert.True(File.Exists(Path.Combine(run.Dir, package)), package);
+                var mail = File.ReadAllText(Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")).Single());
+                Assert.Contains("ship@localhost", mail);
+                Assert.Contains("attachment; filename=" + Path.GetFileName(package), mail, StringComparison.OrdinalIgnoreCase);
+                run.Stop();
+            }
+        }
+
         [Fact]
         public void NotificationMailIsSent()
         {

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using Catalog.App;
+using Catalog.App.Component;
+using Catalog.App.Component.Mail;
+using Catalog.App.Component.Mail.Impl;
+using Catalog.Order;
+using Catalog.Package;
+using Catalog.Package.Zip;
+using Catalog.Service;
+using Catalog.Service.Component;
+using Feather.Core;
+using Feather.Core.Net;
+using Feather.Core.SetUp;
+
+namespace CatalogServer.Tasks
+{
+    /// <summary>
+    /// The scheduler, run when its execution trigger (ExecutionTriggerService, one row named as the
+    /// task) is due: a ship whose catalogue versions are ahead of what it was sent
+    /// (SchedulerTriggerService) and has no send waiting gets a periodic send registered
+    /// (SchedulerService); then each waiting send that is due gets, per ship, a package of the
+    /// scheduled versions (notice, inventory and map data from the tx services, built by 002's
+    /// PackageFactory and zipped by IonicPackageZipHandler into the "pkg" repository), registered
+    /// with the send and mailed to the ship by PackageDeployMailSender.
+    /// </summary>
+    public sealed class DeployTask : DbTask
+    {
+        IExecutionTriggerService __trigger;
+        ISchedulerTriggerService __targets;
+        ISchedulerService __scheduler;
+        IDeploySetUpService __setup;
+        ICatalogTxServiceFactory __tx;
+        IPackageFactory __factory;
+        PackageDeployMailSender __sender;
+
+        public DeployTask(string name, ServerContext context) : base(name, context) { }
+
+        protected override void Open(ServerContext context)
+        {
+            __trigger = ExecutionTriggerService.New(Connection).Init(Name, Name);
+            // It closes its connection after each query, so it gets one of its own.
+            __targets = SchedulerTriggerService.New(context.NewSqlConnection("default"));
+            __scheduler = SchedulerService.New(Connection).Use(context.Codes());
+            __setup = DeploySetUpService.New(Connection);
+            __tx = CatalogTxServiceFactory.New(Connection, context.Codes());
+            __factory = PackageFactory.New(MapMetadataHeaderProvider.New(context.Codes()), context);
+            __sender = new PackageDeployMailSender(TaskContext.GetHost<SmtpHostSetUp>(), TaskContext.GetAuthenticatorAll().First(), __scheduler);
+            __sender.Template(MailTemplateFactory<PackageDeployMail>.New(NotificationMailService.New(Connection).SelectTemplate().ToArray()
+                .Select(t => new MailTemplateFile(t.Type, context.RepositorySet().Template.GetPath(t.TemplateName)))));
+            context.Register(__sender);
+        }
+
+        protected override void OnExecute(ServerContext context)
+        {
+            if (!__trigger.InTime(Name)) return;
+            __trigger.BeginExecution(Name);
+            try
+            {
+                var holder = context.DefaultHolder();
+                var wait = context.Codes().SchedulerStatusTypes.Wait.Code;
+                using (var query = __scheduler.Query())
+                {
+                    foreach (var diff in __targets.SelectTargets().Where(d => d.HasItems).ToArray())
+                    {
+                        if (query.SelectRequest(new SendRequestCriteria(-1, status: wait, imo: diff.IMO)).Any()) continue;
+                        var target = new SchedulerTarget(diff.Info.CustCode, diff.IMO, diff.Info.EmailAddr);
+                        __scheduler.Register(Scheduler.New(-1, SchedulerArg.AsPeriodic()).Target(target)
+                            .Catalog(diff.Items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                            .Sent(target, diff.Items.Select(i => new DataRequest(i.CategoryCode, i.SentVer)))
+                            .Schedule(target, diff.Items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                            .Complete(), holder);
+                    }
+
+                    foreach (var request in query.SelectRequest(new SendRequestCriteria(-1, status: wait)).ToArray())
+                    {
+                        var scheduler = __scheduler.Select(request.RequestId, true);
+                        if (null == scheduler || !scheduler.InTime(DateTime.Now)) continue;
+                        foreach (var target in scheduler.Targets.ToArray())
+                        {
+                            Send(context, scheduler, target, holder);
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                __trigger.EndExecution(Name);
+            }
+        }
+
+        void Send(ServerContext context, Scheduler scheduler, SchedulerTarget target, Holder holder)
+        {
+            int reqIdx = scheduler.ReqIdx, vslIdx = Convert.ToInt32(target.RefId);
+            __scheduler.PrepareSending(reqIdx, holder, vslIdx);
+            var name = string.Format("P{0}_{1}", reqIdx, vslIdx);
+            var folder = context.RepositorySet().Package.GetPath(name);
+            Directory.CreateDirectory(folder);
+
+            var package = DataPackage.New(PackageContext.New());
+            package.Context.InputPath = package.Context.OutputPath = package.Context.ProbingPath = folder;
+            var codes = context.Codes().MessageTypes;
+            foreach (var version in scheduler.Versions(target).Select(v => v.GetRangedVersion()))
+            {
+                if (codes.InNotice(version.Code))
+                {
+                    foreach (var bundle in __tx.Notice().Select(target.IMO, version.FromVersion, version.ToVerion)) __factory.NoticeBuilder(package).Build(bundle);
+                }
+                else if (codes.InInventory(version.Code))
+                {
+                    __factory.InventoryBuilder(package).Build(new[] { __tx.Inventory().Select(target.IMO, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null) });
+                }
+                else if (codes.InCatalog(version.Code))
+                {
+                    __factory.MapBuilder(package).Build(__tx.Map(context.Codes()).Select(version.Code, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null));
+                }
+            }
+            package.GetManifestDesigner().Save(TransferSource.Writable(package.Context.GetProbingPath("manifest.xml")));
+
+            var setting = PackageZipSetting.New();
+            setting.InputPath = setting.OutputPath = folder;
+            var zip = new IonicPackageZipHandler(setting, context).Compress(name + ".zip", package);
+            var result = null == zip
+                ? __scheduler.Failed(reqIdx, holder, vslIdx, "package is not built")
+                : __scheduler.RegisterPackage(reqIdx, vslIdx, Path.Combine(folder, name + ".zip"), zip.Files.Count, holder);
+            if (result.Valid)
+            {
+                result = __sender.Send(new PackageDeployMail(reqIdx, vslIdx).SetVariable(context).SetVariable(__scheduler).SetVariable(__setup), new MailSendOption());
+            }
+            context.Trace(string.Format("[{0}] send #{1} to {2}: {3}", Name, reqIdx, target.IMO, result));
+        }
+    }
+}
