@@ -340,5 +340,18 @@ namespace Catalog.Tests
                 run.StopHere();
             }
         }
+    
+        [Fact]
+        public void SendThatCannotBeMailedIsMarkedFailed()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            {
+                var reqIdx = ScheduleNotice(run);   // no SMTP server listens: the ship's send fails (901)
+                run.Start();
+                run.Until(() => "901".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_LOG_SEND_REQ_PROC_STATUS WHERE SND_REQ_ID = @p0 AND PROC_STATUS = '901' AND VSL_IDX = 1", reqIdx)));
+                run.Stop();
+            }
+        }
     }
 }

@@ -99,7 +99,9 @@ namespace CatalogServer.Tasks
             Directory.CreateDirectory(folder);
 
             var package = DataPackage.New(PackageContext.New());
-            package.Context.InputPath = package.Context.OutputPath = package.Context.ProbingPath = folder;
+            // Files the data names (notice files) are looked up under the repository root.
+            package.Context.InputPath = context.RepositorySet().Root.GetPath(string.Empty);
+            package.Context.OutputPath = package.Context.ProbingPath = folder;
             var codes = context.Codes().MessageTypes;
             foreach (var version in scheduler.Versions(target).Select(v => v.GetRangedVersion()))
             {
