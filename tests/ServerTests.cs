@@ -219,7 +219,7 @@ namespace Catalog.Tests
         {
             "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
             "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
-            "('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
+            "('201', 'C201', 'Inventory', '201', 'N'), ('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
             "('101', 'C204', 'JIT', '1', 'N'), ('102', 'C204', 'Scheduled', '2', 'N'), ('103', 'C204', 'Periodic', '3', 'N'), " +
             "('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'), " +
             "('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N')"
@@ -278,10 +278,9 @@ namespace Catalog.Tests
     
         /// <summary>
         /// Ship 9123456 is set up for deploys (mailed to ship@localhost) and a ship notice for it is
-        /// nominated, accepted and scheduled the way the office does it (NoticeService), which
-        /// registers a send.
+        /// nominated and accepted the way the office does it (NoticeService); returns the token.
         /// </summary>
-        static int ScheduleNotice(CatalogServerRun run)
+        static Guid NominateNotice(CatalogServerRun run)
         {
             run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
             run.Execute("INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('220', 'deploy.xml', 'Y')");
@@ -289,14 +288,28 @@ namespace Catalog.Tests
             File.WriteAllText(Path.Combine(run.Dir, "repository", "template", "deploy.xml"),
                 "<template><subject><![CDATA[Catalogue update for ${imo}]]></subject><body><![CDATA[<p>${ship_name}</p>${deploy_list}]]></body></template>");
             using (var conn = run.Open())
-            using (var notices = NoticeService.New(conn, Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn))))
+            using (var notices = Notices(conn))
             {
-                var holder = new Holder("catalog", "127.0.0.1");
                 var notice = new Catalog.Domain.Owner.NoticeT { Owner = "TORVELIN", Subject = "Busan port", Body = "Pilot boarding moved.", RegId = "catalog", RegIP = "127.0.0.1", RegDate = DateTime.Now };
                 Assert.True(notices.Register(notice, new Catalog.Domain.Owner.NoticeFileT[0]).Valid);
-                var token = notices.Nominate(new[] { notice.Idx }, new[] { new Catalog.Service.Domain.NoticeTarget("103", "9123456") }, holder);
-                Assert.True(notices.AcceptNominate(token, holder).Valid);
-                return notices.Schedule(token, holder, SchedulerArg.AsJIT()).Single();
+                var token = notices.Nominate(new[] { notice.Idx }, new[] { new Catalog.Service.Domain.NoticeTarget("103", "9123456") }, Office);
+                Assert.True(notices.AcceptNominate(token, Office).Valid);
+                return token;
+            }
+        }
+
+        static readonly Holder Office = new Holder("catalog", "127.0.0.1");
+
+        static NoticeService Notices(SqlServerConnection conn) { return NoticeService.New(conn, Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn))); }
+
+        /// <summary>The nominated notice scheduled directly, which registers a send.</summary>
+        static int ScheduleNotice(CatalogServerRun run)
+        {
+            var token = NominateNotice(run);
+            using (var conn = run.Open())
+            using (var notices = Notices(conn))
+            {
+                return notices.Schedule(token, Office, SchedulerArg.AsJIT()).Single();
             }
         }
 
@@ -351,6 +364,57 @@ namespace Catalog.Tests
                 run.Until(() => "901".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
                 Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_LOG_SEND_REQ_PROC_STATUS WHERE SND_REQ_ID = @p0 AND PROC_STATUS = '901' AND VSL_IDX = 1", reqIdx)));
                 run.Stop();
+            }
+        }
+    
+        /// <summary>Commands sent the way the office sends them: CatalogCommandRequestor on the server's queues.</summary>
+        static Catalog.App.Component.CatalogCommandRequestor Commands(ServerContext context)
+        {
+            return Catalog.App.Component.CatalogCommandRequestor.New(MessageSource<byte[]>.New(context.GetVariable<Feather.Core.SetUp.ServerSetUp>().Queues, 1024, context));
+        }
+
+        [Fact]
+        public void NoticeCommandEndsAsScheduledSend()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            {
+                var token = NominateNotice(run);
+                var context = run.StartHere();
+                using (var conn = run.Open())
+                using (var notices = Notices(conn))
+                {
+                    Assert.True(Commands(context).NoticeScheduling(token, SchedulerArg.AsJIT(), notices.GetBuilder()));
+                }
+                run.Until(() => 0L < Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_REL_DF_NOTICE WHERE IMO = '9123456' AND SND_REQ_ID > 0")));
+                Assert.Equal("305", run.Scalar("SELECT V.TYPE FROM SCH.TB_INFO_SEND_REQ_VERSION V JOIN dbo.TB_REL_DF_NOTICE R ON R.SND_REQ_ID = V.SND_REQ_ID"));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void InventoryCommandEndsAsScheduledSend()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            {
+                run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
+                run.Execute("INSERT INTO dbo.TB_LOG_DF_INVT (CUST_CD, CUST_NM, SHIP_CD, IMO, SHIP_NM, ITEM_CD, ITEM_NM, EDITION, PROC_STATUS) VALUES ('C001', 'Lark Shipping', 'S001', '9123456', 'Sea Lark', 'GB100001', 'Approaches', '3', 'U')");
+                Guid token;
+                InventoryService inventories;
+                using (var conn = run.Open())
+                using (inventories = InventoryService.New(conn, Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn))))
+                {
+                    token = inventories.Nominate(new[] { 1 });
+                    Assert.True(inventories.AcceptNominate(token, Office).Valid);
+                }
+                var context = run.StartHere();
+                using (var conn = run.Open())
+                using (inventories = InventoryService.New(conn, Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn))))
+                {
+                    Assert.True(Commands(context).InventoryScheduling(token, SchedulerArg.AsJIT(), inventories.GetBuilder()));
+                }
+                run.Until(() => 0L < Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_REL_DF_INVT WHERE IMO = '9123456' AND SND_REQ_ID > 0")));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE IMO = '9123456'")));
+                run.StopHere();
             }
         }
     }

@@ -8,16 +8,20 @@ namespace Feather.Core {
     public sealed class MessageSource<T> : IDisposable where T : class {
         IDictionary<String, QueueSetUp> __indexes;
         MessageProvider<T>              __provider;
-        MessageSource(QueueSetUpCollection queues, int size = 1024) {
+        ServerContext                   __context;
+        MessageSource(QueueSetUpCollection queues, int size = 1024, ServerContext context = null) {
             // Only queues marked Use are indexed. A duplicate Id throws from ToDictionary.
             __indexes = queues.Where(i => i.Use).ToDictionary(i => i.Id, i => i);
             __provider = MessageProviderFactory.New<T>(size);
+            __context = context;
         }
 
         /// <summary>Returns a new message-source.</summary>
         /// <param name="queues">The set-up.</param>
-        public static MessageSource<T> New(QueueSetUpCollection queues, int size = 1024) {
-            return new MessageSource<T>(queues ?? new QueueSetUpCollection(), size);
+        /// <param name="context">The server whose memory queues (registered under their ids) a
+        /// memory queue of the set-up stands for.</param>
+        public static MessageSource<T> New(QueueSetUpCollection queues, int size = 1024, ServerContext context = null) {
+            return new MessageSource<T>(queues ?? new QueueSetUpCollection(), size, context);
         }
 
         /// <summary>
@@ -39,6 +43,9 @@ namespace Feather.Core {
             var on = __indexes[name];
             if (null != on) {
                 try {
+                    if (QueueType.Memory == on.Type && null != __context) {
+                        return __context.GetVariable<IMessageProvider<T>>(on.Id);
+                    }
                     return __provider.MessageQueue(on.Id, (String) on.QueuePath);
                 } catch (Exception) {
                 }

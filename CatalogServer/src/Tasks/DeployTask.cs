@@ -18,7 +18,7 @@ namespace CatalogServer.Tasks
 {
     /// <summary>
     /// The scheduler, run when its execution trigger (ExecutionTriggerService, one row named as the
-    /// task) is due: a ship whose catalogue versions are ahead of what it was sent
+    /// task) is due: a ship whose map catalogue versions are ahead of what it was sent
     /// (SchedulerTriggerService) and has no send waiting gets a periodic send registered
     /// (SchedulerService); then each waiting send that is due gets, per ship, a package of the
     /// scheduled versions (notice, inventory and map data from the tx services, built by 002's
@@ -62,14 +62,17 @@ namespace CatalogServer.Tasks
                 var wait = context.Codes().SchedulerStatusTypes.Wait.Code;
                 using (var query = __scheduler.Query())
                 {
-                    foreach (var diff in __targets.SelectTargets().Where(d => d.HasItems).ToArray())
+                    var types = context.Codes().MessageTypes;
+                    foreach (var diff in __targets.SelectTargets().ToArray())
                     {
-                        if (query.SelectRequest(new SendRequestCriteria(-1, status: wait, imo: diff.IMO)).Any()) continue;
+                        // Map catalogues only: notices and inventories are scheduled by their commands.
+                        var items = diff.Items.Where(i => types.InCatalog(i.CategoryCode)).ToArray();
+                        if (0 == items.Length || query.SelectRequest(new SendRequestCriteria(-1, status: wait, imo: diff.IMO)).Any()) continue;
                         var target = new SchedulerTarget(diff.Info.CustCode, diff.IMO, diff.Info.EmailAddr);
                         __scheduler.Register(Scheduler.New(-1, SchedulerArg.AsPeriodic()).Target(target)
-                            .Catalog(diff.Items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
-                            .Sent(target, diff.Items.Select(i => new DataRequest(i.CategoryCode, i.SentVer)))
-                            .Schedule(target, diff.Items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                            .Catalog(items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                            .Sent(target, items.Select(i => new DataRequest(i.CategoryCode, i.SentVer)))
+                            .Schedule(target, items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
                             .Complete(), holder);
                     }
 
