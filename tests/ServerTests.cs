@@ -417,5 +417,26 @@ namespace Catalog.Tests
                 run.StopHere();
             }
         }
+    
+        [Fact]
+        public void FtpFileDownloaderFetchesAFolderFromTheFtpServer()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "ftp_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "XML Catalogues", "ukho"));
+            File.WriteAllText(Path.Combine(root, "XML Catalogues", "ukho", "catalogue.xml"), "<catalogue />");
+            File.WriteAllBytes(Path.Combine(root, "XML Catalogues", "ukho", "charts.bin"), Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray());
+            var setup = ServerSetUpManager.New(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.xml")).Load();
+            var local = Path.Combine(Path.GetTempPath(), "ftp_" + Guid.NewGuid().ToString("N"));
+            using (LocalService.Ftp(root))
+            using (var downloader = new Catalog.App.Component.Ftp.FtpFileDownloader((Feather.Core.SetUp.FtpHostSetUp)setup.FindHost("ftp"), setup.FindAuthenticator("ftp_user")))
+            {
+                ((IAcceptLogger)downloader).Accept(new Feather.Core.Log.Impl.ConsoleTraceLogger("ftp"));
+                var result = downloader.Execute("ukho", new RepositoryHandler(local));
+                Assert.False(result.AnyFailure);
+                Assert.Equal(new[] { "catalogue.xml", "charts.bin" }, result.Files.Select(f => f.Name).OrderBy(n => n));
+            }
+            Assert.Equal("<catalogue />", File.ReadAllText(Path.Combine(local, "ukho", "catalogue.xml")));
+            Assert.Equal(5000, new FileInfo(Path.Combine(local, "ukho", "charts.bin")).Length);
+        }
     }
 }
