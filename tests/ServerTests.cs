@@ -355,6 +355,24 @@ namespace Catalog.Tests
         }
     
         [Fact]
+        public void SendDataCommandPackagesAndMailsTheSendBeforeTheTriggerIsDue()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
+            {
+                run.Execute("INSERT INTO SVC.TB_CFG_EXEC_TASK (NAME, DISP_NM, TIME_INTVL, PROC_TIME, PROC_STATUS, IN_USE) VALUES ('deploy', 'deploy', 1440, @p0, 'Y', 'Y')", DateTime.Now.AddDays(1));
+                var reqIdx = ScheduleNotice(run);
+                var context = run.StartHere();
+                Thread.Sleep(2000);
+                Assert.Equal("101", run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx));   // still waiting
+                Assert.True(Commands(context).PackageBuildingRequest(reqIdx, SchedulerType.JIT));
+                run.Until(() => "201".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
+                Assert.Single(Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
         public void SendThatCannotBeMailedIsMarkedFailed()
         {
             using (var run = new CatalogServerRun(Codes))

@@ -1,3 +1,4 @@
+using System.Configuration;
 using System.Linq;
 using Catalog.App.Component;
 using Catalog.Code;
@@ -40,6 +41,10 @@ namespace CatalogServer
                 context.SetVariable(ERP_SELECTOR, PersistenceSelectorService.New(conn)
                     .Select(new PersistenceSelectorCriteria(type: type)).FirstOrDefault() ?? PersistenceSelector.New(type));
             }
+
+            // Mono's configuration reader is not safe for a first read from several threads at once:
+            // the mail section (read by each SmtpClient the mail tasks make) is read here first.
+            ConfigurationManager.GetSection("system.net/mailSettings/smtp");
 
             // Registered before the tasks start, so a sender and its receiver share one queue.
             var factory = MessageProviderFactory.New<byte[]>(1024);

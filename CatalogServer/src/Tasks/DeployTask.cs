@@ -34,6 +34,7 @@ namespace CatalogServer.Tasks
         ICatalogTxServiceFactory __tx;
         IPackageFactory __factory;
         PackageDeployMailSender __sender;
+        TaskBus<byte[]> __bus;
 
         public DeployTask(string name, ServerContext context) : base(name, context) { }
 
@@ -50,10 +51,25 @@ namespace CatalogServer.Tasks
             __sender.Template(MailTemplateFactory<PackageDeployMail>.New(NotificationMailService.New(Connection).SelectTemplate().ToArray()
                 .Select(t => new MailTemplateFile(t.Type, context.RepositorySet().Template.GetPath(t.TemplateName)))));
             context.Register(__sender);
+            __bus = TaskContext.NewSource<byte[]>().Bus(Name);
         }
 
         protected override void OnExecute(ServerContext context)
         {
+            // qe_send_data_cmd (CatalogCommandRequestor.PackageBuildingRequest): a send packaged and mailed now.
+            foreach (var payload in __bus.Receive(n => "qe_send_data_cmd" == n))
+            {
+                var scheduler = __scheduler.Select(BitConverter.ToInt32(payload, 0), true);
+                if (null == scheduler) continue;
+                foreach (var target in scheduler.Targets.ToArray()) Send(context, scheduler, target, context.DefaultHolder());
+            }
+            // qe_send_sch_data_mail (DeployMailRequest, "vslIdx@reqIdx"): the registered package mailed.
+            foreach (var payload in __bus.Receive(n => "qe_send_sch_data_mail" == n))
+            {
+                var idx = System.Text.Encoding.UTF8.GetString(payload).Split('@').Select(int.Parse).ToArray();
+                __sender.Send(new PackageDeployMail(idx[1], idx[0]).SetVariable(context).SetVariable(__scheduler).SetVariable(__setup), new MailSendOption());
+            }
+
             if (!__trigger.InTime(Name)) return;
             __trigger.BeginExecution(Name);
             try

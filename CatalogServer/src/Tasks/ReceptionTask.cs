@@ -20,6 +20,7 @@ namespace CatalogServer.Tasks
         DataReceptionTaskService __reception;
         IDataDistTaskService __distribution;
         string __folder;
+        TaskBus<byte[]> __bus;
 
         public ReceptionTask(string name, ServerContext context) : base(name, context) { }
 
@@ -27,12 +28,18 @@ namespace CatalogServer.Tasks
         {
             __folder = context.RepositorySet().Input.GetPath(string.Empty);
             __reception = DataReceptionTaskService.New(Connection, context.Selector(), context);
-            __distribution = DataDistTaskService.New(Connection).Use(context.Codes()).Use(context.RepositorySet())
-                .Use(TaskContext.NewSource<byte[]>().Bus(Name));
+            __bus = TaskContext.NewSource<byte[]>().Bus(Name);
+            __distribution = DataDistTaskService.New(Connection).Use(context.Codes()).Use(context.RepositorySet()).Use(__bus);
         }
 
         protected override void OnExecute(ServerContext context)
         {
+            // qe_validate (CatalogCommandRequestor.DistributingRequest): a received order distributed again.
+            foreach (var payload in __bus.Receive(n => "qe_validate" == n))
+            {
+                var idx = BitConverter.ToInt32(payload, 0);
+                context.Trace(string.Format("[{0}] #{1} distributed: {2}.", Name, idx, __distribution.Update(__reception.Select(idx)).Valid));
+            }
             foreach (var file in Directory.GetFiles(__folder))
             {
                 var target = Path.Combine(__folder, DateTime.Now.ToString("yyyyMMdd"));
