@@ -183,7 +183,8 @@ namespace Catalog.Tests
         public void Stop()
         {
             __server.StandardInput.Close();
-            Assert.True(__server.WaitForExit(30000), "server did not stop; output:\n" + Log);
+            if (!__server.WaitForExit(30000)) { Process.Start("kill", "-QUIT " + __server.Id); Thread.Sleep(3000); }
+            Assert.True(__server.HasExited, "server did not stop; output:\n" + Log);
             Assert.Equal(0, __server.ExitCode);
         }
 
