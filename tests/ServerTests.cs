@@ -249,6 +249,18 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void StockReportEndsAsStockRows()
+        {
+            using (var run = WithErp().Start())
+            {
+                run.Receive("stock.xml", string.Format(Order, "9123456", "<STOCK><ITEM CODE=\"KR3F0001\" OE=\"2\" NE=\"3\"><TITLE>Pusan</TITLE></ITEM></STOCK>"));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_STOCK_DETAIL")));
+                Assert.Equal("3", run.Scalar("SELECT N_EDTN FROM TRD.TB_INFO_STOCK_DETAIL WHERE CODE = 'KR3F0001'"));
+                run.Stop();
+            }
+        }
+
+        [Fact]
         public void UpdateRequestEndsAsRegisteredSend()
         {
             using (var run = WithErp())
