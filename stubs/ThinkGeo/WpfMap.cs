@@ -29,7 +29,8 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
     [Serializable]
     public abstract class Overlay
     {
-        [NonSerialized] internal WpfMap Map;
+        /// <summary>Set by the map that shows the overlay (a delegate, so that the overlay types load without WPF).</summary>
+        [NonSerialized] internal Action<Overlay> RefreshRequested;
 
         public string Name { get; set; } = string.Empty;
         public bool IsVisible { get; set; } = true;
@@ -38,7 +39,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
         public WrappingMode WrappingMode { get; set; }
         public RectangleShape WrappingExtent { get; set; }
 
-        public void Refresh() => Map?.Refresh(this);
+        public void Refresh() => RefreshRequested?.Invoke(this);
     }
 
     public class InteractionArguments
@@ -176,9 +177,9 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
         public WpfMap()
         {
-            Overlays.ItemAdded = overlay => overlay.Map = this;
+            Overlays.ItemAdded = overlay => overlay.RefreshRequested = Refresh;
             TrackOverlay = new TrackInteractiveOverlay();
-            EditOverlay.Map = this;
+            EditOverlay.RefreshRequested = Refresh;
             Background = Brushes.AliceBlue;
             var globe = new Button { Content = "Globe", HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, Margin = new Thickness(4) };
             globe.Click += (s, e) => CurrentExtent = MapTools.PanZoomBar.OnGlobeButtonClick(CurrentExtent);
@@ -198,7 +199,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             set
             {
                 __trackOverlay = value;
-                __trackOverlay.Map = this;
+                __trackOverlay.RefreshRequested = Refresh;
             }
         }
 
