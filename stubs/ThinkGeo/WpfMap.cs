@@ -57,7 +57,6 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
     public class TrackInteractiveOverlay : Overlay
     {
         private const string TrackingKey = "InTrackingFeature";
-        private readonly List<Vertex> __tracking = new List<Vertex>();
 
         public TrackMode TrackMode { get; set; }
         public InMemoryFeatureLayer TrackShapeLayer { get; } = new InMemoryFeatureLayer();
@@ -70,17 +69,18 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             if (interactionArguments.MouseButton != MapMouseButton.Left || (TrackMode != TrackMode.Line && TrackMode != TrackMode.Polygon))
                 return;
             var vertex = new Vertex(interactionArguments.WorldX, interactionArguments.WorldY);
+            var tracking = TrackingVertices();
             // The clicks of a double click land on the same spot: the vertex is taken once.
-            if (__tracking.Count > 0 && __tracking[__tracking.Count - 1].Equals(vertex)) return;
-            __tracking.Add(vertex);
-            TrackShapeLayer.InternalFeatures.Remove(TrackingKey);
-            TrackShapeLayer.InternalFeatures.Add(TrackingKey, new Feature(TrackingShape()));
+            if (tracking.Count > 0 && tracking[tracking.Count - 1].Equals(vertex)) return;
+            tracking.Add(vertex);
+            TrackShapeLayer.InternalFeatures[TrackingKey] = new Feature(TrackingShape(tracking));
             VertexAdded?.Invoke(this, new VertexAddedTrackInteractiveOverlayEventArgs { AddedVertex = vertex });
         }
 
         internal void MouseDoubleClick(InteractionArguments interactionArguments)
         {
-            if (__tracking.Count > 0 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape());
+            var tracking = TrackingVertices();
+            if (tracking.Count > 0 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape(tracking));
         }
 
         internal void RectangleDragged(Vertex from, Vertex to)
@@ -89,12 +89,19 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             EndTrack(new PolygonShape { OuterRing = rectangle.ToRing() });
         }
 
-        private BaseShape TrackingShape() =>
-            TrackMode == TrackMode.Polygon && __tracking.Count > 2 ? new PolygonShape { OuterRing = new RingShape(__tracking) } : (BaseShape)new LineShape(__tracking);
+        /// <summary>The vertices of the shape being drawn, as the layer holds it now.</summary>
+        private List<Vertex> TrackingVertices()
+        {
+            if (!TrackShapeLayer.InternalFeatures.Keys.Contains(TrackingKey)) return new List<Vertex>();
+            var shape = TrackShapeLayer.InternalFeatures[TrackingKey].GetShape();
+            return (shape is PolygonShape polygon ? polygon.OuterRing.Vertices : ((LineShape)shape).Vertices).ToList();
+        }
+
+        private BaseShape TrackingShape(List<Vertex> tracking) =>
+            TrackMode == TrackMode.Polygon && tracking.Count > 2 ? new PolygonShape { OuterRing = new RingShape(tracking) } : (BaseShape)new LineShape(tracking);
 
         private void EndTrack(BaseShape shape)
         {
-            __tracking.Clear();
             TrackShapeLayer.InternalFeatures.Remove(TrackingKey);
             TrackShapeLayer.InternalFeatures.Add(new Feature(shape));
             TrackEnded?.Invoke(this, new TrackEndedTrackInteractiveOverlayEventArgs { TrackShape = shape });
