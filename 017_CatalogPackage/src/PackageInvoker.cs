@@ -1,6 +1,4 @@
 using Feather.Core.Data;
-using Feather.Core.Extension;
-using Feather.Core.Extension.Object;
 using Feather.Core.SetUp;
 
 using System;
@@ -59,7 +57,7 @@ namespace Catalog.Package
 
             set
             {
-                this.SetValue(Key.Property.Id, value ?? Guid.NewGuid().ToString(), (o) => o.Id); 
+                this.SetValue<PackageInvoker>(Key.Property.Id, value ?? Guid.NewGuid().ToString(), (o) => o.Id); 
             }
         }
 
@@ -68,7 +66,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.SIN, value, (o) => o.SIN);
+                this.SetValue<PackageInvoker>(Key.Property.SIN, value, (o) => o.SIN);
             }
             get
             {                
@@ -83,7 +81,7 @@ namespace Catalog.Package
         {
             set
             {
-                this.SetValue(Key.Property.MIN, value, (o) => o.MIN);
+                this.SetValue<PackageInvoker>(Key.Property.MIN, value, (o) => o.MIN);
             }
             get
             {

@@ -1,18 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using Galtalix.Core.Data;
-using Galtalix.Core.Data.Providers;
-using Galtalix.Core.Data.Resolvers;
-using Galtalix.Core.Object;
 using Galtalix.Data;
-using Galtalix.Data.Collections;
-using Galtalix.Data.Considerations;
 using Galtalix.Data.Definitions;
-using Galtalix.Data.Expressions;
-using Galtalix.Data.Security;
-using Galtalix.Data.Serialization;
-using Galtalix.Data.Serialization.Call;
-using SF = Galtalix.Data.StringFormatter;
 using Fea = Feather.Core.Data;
 using Feather.Core.Data;
 
@@ -37,7 +26,7 @@ namespace Catalog.External.Domain
         {
             // MainCode and SubCode together form the key for one rate row.
             get { return Storage.Get<string>("MAINCD", string.Empty); }
-            set { this.SetValue((o) => o.MainCode, value, "MAINCD"); }
+            set { this.SetValue<ExchangeRate>("MAINCD", value, (o) => o.MainCode); }
         }
 
         /// <summary>
@@ -47,7 +36,7 @@ namespace Catalog.External.Domain
         public string SubCode
         {
             get { return Storage.Get<string>("SUBCD", string.Empty); }
-            set { this.SetValue((o) => o.SubCode, value, "SUBCD"); }
+            set { this.SetValue<ExchangeRate>("SUBCD", value, (o) => o.SubCode); }
         }
 
         /// <summary>
@@ -57,7 +46,7 @@ namespace Catalog.External.Domain
         public string UnitName
         {
             get { return Storage.Get<string>("SUBNM", string.Empty); }
-            set { this.SetValue((o) => o.UnitName, value, "SUBNM"); }
+            set { this.SetValue<ExchangeRate>("SUBNM", value, (o) => o.UnitName); }
         }
 
         /// <summary>
@@ -68,7 +57,7 @@ namespace Catalog.External.Domain
         {
             // Unset rates read as zero, so divide by them only after checking they are non-zero.
             get { return Storage.Get<decimal>("NUMREF3", 0.0M); }
-            set { this.SetValue((o) => o.Buy, value, "NUMREF3"); }
+            set { this.SetValue<ExchangeRate>("NUMREF3", value, (o) => o.Buy); }
         }
 
         /// <summary>
@@ -78,7 +67,7 @@ namespace Catalog.External.Domain
         public decimal Sales
         {
             get { return Storage.Get<decimal>("NUMREF1", 0.0M); }
-            set { this.SetValue((o) => o.Sales, value, "NUMREF1"); }
+            set { this.SetValue<ExchangeRate>("NUMREF1", value, (o) => o.Sales); }
         }
 
         /// <summary>
@@ -88,7 +77,7 @@ namespace Catalog.External.Domain
         public decimal Rate
         {
             get { return Storage.Get<decimal>("NUMREF2", 0.0M); }
-            set { this.SetValue((o) => o.Rate, value, "NUMREF2"); }
+            set { this.SetValue<ExchangeRate>("NUMREF2", value, (o) => o.Rate); }
         }
     }
 }
