@@ -51,8 +51,8 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
     /// <summary>
     /// Draws a new shape from the user's clicks: Line and Polygon add a vertex per left click and
-    /// end on a double click; Rectangle follows a left drag. The shape being drawn is the last
-    /// feature of TrackShapeLayer, and stays there when the track ends.
+    /// end on a double click; Rectangle follows a left drag. The shape being drawn is kept in
+    /// TrackShapeLayer, and stays there when the track ends.
     /// </summary>
     public class TrackInteractiveOverlay : Overlay
     {
