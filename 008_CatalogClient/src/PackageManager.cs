@@ -216,7 +216,7 @@ namespace Catalog.Client
             if (0 == invoker.MIN)
             { return SqlMapService.New(__sqlconn, __logger); }
             else if(1 == invoker.MIN) 
-            { return SqlMapBatchService.New(__sqlconn, true); }
+            { return SqlMapBatchService.New(__sqlconn, false); }
 
             return null;
         }
