@@ -120,10 +120,10 @@ namespace Catalog.Tests
         /// folder) the way the shore side does: the 002 builders, the manifest saved beside the
         /// parts, then IonicPackageZipHandler.
         /// </summary>
-        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0)
+        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001")
         {
             var build = Directory.CreateDirectory(Path.Combine(root, "build")).FullName;
-            File.WriteAllText(Path.Combine(build, "list.txt"), "GB100001");
+            File.WriteAllText(Path.Combine(build, "list.txt"), list);
             var context = PackageContext.New();
             context.InputPath = context.OutputPath = context.ProbingPath = build;
             var package = DataPackage.New(context);
@@ -297,6 +297,56 @@ namespace Catalog.Tests
                 Assert.Null(package);
                 Assert.False(manager.Update(package).Valid);
             }
+        }
+
+        const string OrderXml =
+            "<AOS>" +
+            "<VESSEL><IMO>9123456</IMO><SHIPNAME>Sea Lark</SHIPNAME></VESSEL>" +
+            "<CATALOG>" +
+            "<ITEM><TYPE>101</TYPE><NUMBER>GB100001</NUMBER><TITLE>Approaches</TITLE><SCALE>25000</SCALE><LICENSE>3</LICENSE></ITEM>" +
+            "<ITEM><TYPE>ENC Units</TYPE><NUMBER>GB100002</NUMBER><TITLE>Channel</TITLE><SCALE>50000</SCALE><LICENSE>12</LICENSE></ITEM>" +
+            "<ITEM><TYPE>121</TYPE><NUMBER>2182</NUMBER><TITLE>Paper chart</TITLE><SCALE>50000</SCALE><LICENSE>0</LICENSE></ITEM>" +
+            "</CATALOG>" +
+            "<REQ><ITEM CODE=\"C101\" VERSION=\"41\" /></REQ>" +
+            "<STOCK><ITEM CODE=\"KR3F0001\" OE=\"2\" NE=\"3\"><TITLE>Pusan</TITLE></ITEM></STOCK>" +
+            "<REGISTRATION><SHIPNAME>Sea Lark</SHIPNAME><IMO>9123456</IMO></REGISTRATION>" +
+            "</AOS>";
+
+        static OrderManager Orders()
+        {
+            return OrderManager.New(OrderManager.FromXml(OrderXml), CatalogCodes.New(ClientCodeService.New(ShipDatabase.Create())));
+        }
+
+        [Fact]
+        public void OrderAndUpdateRequestXmlCarryTheirOwnSections()
+        {
+            var orders = Orders();
+            var order = OrderManager.FromXml(orders.ToOrderXml());
+            Assert.Equal(new[] { "GB100001", "GB100002", "2182" }, order.OrderItems.Select(i => i.Number));
+            Assert.Empty(order.Requests);
+            Assert.Empty(order.StockItems);
+
+            var request = OrderManager.FromXml(orders.ToRequestXml());
+            Assert.Empty(request.OrderItems);
+            Assert.Empty(request.StockItems);
+            Assert.Equal(41, request.FindRequest("C101").Version);
+            Assert.Equal("9123456", (string)request.Registration.IMO);
+
+            // The written form is the same XML, UTF-8 encoded.
+            var file = Path.Combine(Root(), "request.xml");
+            Assert.True(orders.ToRequestXml(TransferSource.Writable(file)).Valid);
+            Assert.Equal(41, OrderManager.FromXml(File.ReadAllText(file, System.Text.Encoding.UTF8)).FindRequest("C101").Version);
+        }
+
+        [Fact]
+        public void AosAndNonAosSplitByMapTypeCode()
+        {
+            var orders = Orders();
+            Assert.Equal(new[] { "GB100001", "GB100002" }, OrderManager.FromXml(orders.ToAosXml()).OrderItems.Select(i => i.Number));
+            var nonAos = OrderManager.FromXml(orders.ToNonAosXml());
+            Assert.Equal(new[] { "2182" }, nonAos.OrderItems.Select(i => i.Number));
+            Assert.Null(nonAos.Registration);
+            Assert.Null(OrderManager.FromXml("<AOS><CATALOG>"));
         }
     }
 }
