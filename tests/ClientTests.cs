@@ -86,16 +86,16 @@ namespace Catalog.Tests
 
     public class ClientTests
     {
-        internal static MapObject Map(string edition)
+        internal static MapObject Map(string edition, DataState state = DataState.Added)
         {
-            var cell = new MapCell("GB100001", "Approaches") { Scale = "25000", Usage = "5", Edition = edition, UnitId = "U1", State = DataState.Added };
-            var poly = new Polygon(1, new PositionCollection()) { State = DataState.Added };
-            poly.AddPosition(new Position(51.507351M, -0.127758M) { No = 1, State = DataState.Added });
-            poly.AddPosition(new Position(51.6M, -0.2M) { No = 2, State = DataState.Added });
+            var cell = new MapCell("GB100001", "Approaches") { Scale = "25000", Usage = "5", Edition = edition, UnitId = "U1", State = state };
+            var poly = new Polygon(1, new PositionCollection()) { State = state };
+            poly.AddPosition(new Position(51.507351M, -0.127758M) { No = 1, State = state });
+            poly.AddPosition(new Position(51.6M, -0.2M) { No = 2, State = state });
             cell.AddPolygon(poly);
-            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "101", Edition = edition, Version = 7, State = DataState.Added } };
+            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "101", Edition = edition, Version = 7, State = state } };
             map.AddCell(cell);
-            map.AddUnitOfSale(new UnitOfSale("U1", "Unit title", "CAT1", "5", "P") { State = DataState.Added });
+            map.AddUnitOfSale(new UnitOfSale("U1", "Unit title", "CAT1", "5", "P") { State = state });
             return map;
         }
 
@@ -120,7 +120,7 @@ namespace Catalog.Tests
         /// folder) the way the shore side does: the 002 builders, the manifest saved beside the
         /// parts, then IonicPackageZipHandler.
         /// </summary>
-        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001")
+        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001", DataState state = DataState.Added)
         {
             var build = Directory.CreateDirectory(Path.Combine(root, "build")).FullName;
             File.WriteAllText(Path.Combine(build, "list.txt"), list);
@@ -129,7 +129,7 @@ namespace Catalog.Tests
             var package = DataPackage.New(context);
             var conn = ShipDatabase.Create();
             var factory = PackageFactory.New(MapMetadataHeaderProvider.New(CatalogCodes.New(ClientCodeService.New(conn))));
-            factory.MapBuilder(package).Build(new[] { Map(edition) });
+            factory.MapBuilder(package).Build(new[] { Map(edition, state) });
             factory.InventoryBuilder(package).Build(new[] { Inventory(edition) });
             factory.NoticeBuilder(package).Build(Notices(subject));
             if (change != null) change(package);
@@ -234,6 +234,23 @@ namespace Catalog.Tests
             Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 2 }, counts.Select(t => Count(conn, t)));
             Assert.All(SqlInventoryService.New(conn).SelectAll(), i => Assert.Equal("4", i.Edition));
             Assert.Equal("Changed", SqlNoticeService.New(conn).Select(3, false).Content.Subject.ToString());
+        }
+
+        [Fact]
+        public void MapSequenceOfModelZeroIsWrittenByState()
+        {
+            Action<DataPackage> min0 = p => p.Manifest.Invokers.Single(i => i.SIN == 1).MIN = 0;
+            var root = Root();
+            var conn = ShipDatabase.Create();
+            ImportAndUpdate(conn, BuildPackage(root, "3", "Hello", min0), root);
+            var next = Root();
+            ImportAndUpdate(conn, BuildPackage(next, "4", "Hello", min0, state: DataState.Modified), next);
+
+            var map = Assert.Single(SqlMapService.New(conn).SelectAll());
+            Assert.Equal("4", map.Metadata.Edition);
+            Assert.Equal("4", Assert.Single(map.Cells).Edition);
+            Assert.Equal(2L, Count(conn, "TB_INFO_POS"));
+            Assert.Equal(7L, ShipDatabase.Scalar(conn, "SELECT VERSION FROM TB_INFO_VERSION WHERE CAT_CD = 'C201' AND CODE = '101'"));
         }
 
         [Fact]
