@@ -22,9 +22,10 @@ namespace Catalogue {
                 _mutex = new Mutex(true, applicationName, out createdNew);
 
                 if (createdNew) {
-                    // base.OnStartup runs only for the first instance, so the second one never
-                    // opens MainWindow through StartupUri.
+                    // Only the first instance creates the main window. No XAML names it: the
+                    // window builds itself in code and shows itself once its data has loaded.
                     base.OnStartup(e);
+                    MainWindow = new MainWindow();
                 } else {
                     Current.Shutdown();
                     ProcessHandler.ShowExistingWindow(applicationName, 3);

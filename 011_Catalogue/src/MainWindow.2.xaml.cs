@@ -307,9 +307,9 @@ namespace Catalogue
 
         private void TrackOverlay_TrackEnded(object sender, TrackEndedTrackInteractiveOverlayEventArgs e)
         {
-            // Polygon mode means the user is drawing a selection area. Any other mode with
+            // Rectangle mode means the user is drawing a selection area. Any other mode with
             // left-drag enabled means route tracking.
-            if (__mapManager.BaseMap.TrackOverlay.TrackMode.Equals(TrackMode.Polygon))                  // Selected Area 
+            if (__mapManager.BaseMap.TrackOverlay.TrackMode.Equals(TrackMode.Rectangle))                  // Selected Area 
             {
                 PolygonShape shape = new PolygonShape(e.TrackShape.GetWellKnownText());
 

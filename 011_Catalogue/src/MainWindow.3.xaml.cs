@@ -234,7 +234,7 @@ namespace Catalogue
                 {
                     overlay.IsVisible = (bool)check.IsChecked;
                 }
-                this.ShowLayer_Jhcho("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
+                this.ShowLayer_Aldalin("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
                 baseMap.Refresh(overlay);
                 // The checkbox state is only remembered in the Digital and Paper tabs.
                 if (__currentTabMode.Equals(TabMode.Digital) || __currentTabMode.Equals(TabMode.Paper))
@@ -251,7 +251,7 @@ namespace Catalogue
                 }
                 // This call passes "Basket" for both the inventory and basket boxes, so the
                 // inventory box also refreshes the basket layer.
-                this.ShowLayer_Jhcho("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
+                this.ShowLayer_Aldalin("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
                 baseMap.Refresh(overlay);
                 if (__currentTabMode.Equals(TabMode.Digital) || __currentTabMode.Equals(TabMode.Paper))
                     __isBasketChecked = (bool)check.IsChecked;
@@ -429,8 +429,8 @@ namespace Catalogue
                 }
                 InMemoryFeatureLayer layer = (overlay.Layers[LayerHandlerClass.GetScaleLayerName(scaleNum, toScale)]) as InMemoryFeatureLayer;
                 layer.IsVisible = (bool)check.IsChecked;
-                this.ShowLayer_Jhcho("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
-                this.ShowLayer_Jhcho("Inventory", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
+                this.ShowLayer_Aldalin("Basket", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
+                this.ShowLayer_Aldalin("Inventory", CheckBox_CurrentCatalogOnly.IsChecked, CheckBox_ActiveFolioTypeOnly.IsChecked);
                 baseMap.Refresh(overlay);
             }
             #endregion sub

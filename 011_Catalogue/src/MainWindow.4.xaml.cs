@@ -476,7 +476,7 @@ namespace Catalogue
 		}
 		private void LastUpdateCheck()
 		{
-			DateTime _lastUpdateDate = DbHandlerClass.GetLastUpdateDate(Catalogue.Repository.Global.CONN_DB);
+			string _lastUpdateDate = DbHandlerClass.GetLastUpdateDate(Catalogue.Repository.Global.CONN_DB);
 
 			// The prompt appears only when UpdateDateCheck reports the stored date as too old. The
 			// message text says this means more than 7 days.

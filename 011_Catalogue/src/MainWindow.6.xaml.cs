@@ -24,17 +24,6 @@ namespace Catalogue
 {
     public partial class MainWindow : Window
     {
-        #region > Public Enum <
-
-        public enum TabMode
-        {
-            None = -1,
-            Digital = 0,
-            Paper = 1,
-        }
-
-        #endregion
-
         #region ShowLayer
 
         public List<string> ShowLayer_Aldalin2(string layerType, string filePath, bool? bIsShowDigitalProducts, bool? bIsShowPaperProducts)

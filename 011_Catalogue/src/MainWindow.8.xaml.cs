@@ -246,10 +246,12 @@ namespace Catalogue
         /// Builds the whole window in code. The name scope must be set before any Named or
         /// RegisterName call, because RegisterName needs a name scope to register into and would
         /// fail without one. The same Window_MouseDown handler is attached to both MouseDown and
-        /// MouseUp, so it runs on press and again on release.
+        /// MouseUp, so it runs on press and again on release. The build is wrapped in
+        /// BeginInit/EndInit as a XAML load is, so OnInitialized runs at its end.
         /// </summary>
         public void InitializeComponent()
         {
+            BeginInit();
             NameScope.SetNameScope(this, new NameScope());
 
             Loaded += Window_Loaded;
@@ -278,6 +280,7 @@ namespace Catalogue
             root.Children.Add(BuildWorkArea());
 
             Content = root;
+            EndInit();
         }
 
         /// <summary>

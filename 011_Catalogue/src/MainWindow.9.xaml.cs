@@ -31,6 +31,7 @@ namespace Catalogue
 
         public enum TabMode
         {
+            None = -1,
             Basket = 0,
             Inventory = 1,
             PaperProductManagement = 2,

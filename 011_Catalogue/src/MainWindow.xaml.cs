@@ -40,7 +40,7 @@ namespace Catalogue
 
         bool __isInventoryChecked = true;
         bool __isBasketChecked = true;
-        public TabMode __currentTabMode = TabMode.BASKET;
+        public TabMode __currentTabMode = TabMode.Basket;
         public string __currentViewChart;
         public bool __bIsGriphicRouteMode = false;
 

@@ -187,6 +187,12 @@ namespace Catalogue
             this.RemoveData();
         }
 
+        private void ListView_RoutePosition_CellEditEnded(object sender, GridViewCellEditEndedEventArgs e)
+        {
+            // An edited cell ends any graphic edit and redraws the route from the table.
+            this.RouteEditedEnd();
+        }
+
         private void ListView_RoutePosition_CellValidating(object sender, GridViewCellValidatingEventArgs e)
         {                                      
             if (e.Cell.Column.UniqueName == null) return;
@@ -487,7 +493,7 @@ namespace Catalogue
         {
 			// The table is rebuilt into the route first, and then graphic tracking is stopped.
 			AddVertex();
-            ((MainWindow)Owner).__routeManager.TrackOverlayTrackEnded();
+            ((MainWindow)Owner).__routeManager.TrackOverlayTrackEnded(((MainWindow)Owner).__routeManager.GetWellKnownText());
 			((MainWindow)Owner).__routeManager.CanReshape(false);
 			((MainWindow)Owner).__mapManager.BaseMap.TrackOverlay.TrackMode = TrackMode.None;
 			
