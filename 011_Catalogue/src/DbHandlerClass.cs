@@ -5,11 +5,8 @@ using System.Windows;
 using System.Data.SQLite;
 using System.Collections.Generic;
 
-using Catalog.Apps;
 using Catalog.Manager;
-using Catalogue.Module;
 using Catalogue.Repository;
-using Catalogue.ViewModel;
 
 namespace Catalogue {
     public class DbHandlerClass {

@@ -1,5 +1,3 @@
-using Catalogue.ControlLib;
-using Catalogue.Controls;
 using Catalogue.CustomControll;
 using Catalogue.Manager;
 using Catalogue.Repository;
@@ -18,17 +16,13 @@ using System.Windows.Input;
 using ThinkGeo.MapSuite.WpfDesktopEdition;
 using System.Windows.Controls.Primitives;
 using Forms = System.Windows.Forms;
-using Catalogue.Sqlite;
 using System.Xml.Linq;
 using System.Threading;
 using System.Windows.Threading;
 using ThinkGeo.MapSuite.Core;
-using Feather.Helper;
-using Catalogue.Map;
 using Catalogue;
 using System.Reflection;
 
-using pc = Catalogue.ProductCode;
 
 namespace Catalogue
 {

@@ -11,13 +11,9 @@ using ThinkGeo.MapSuite.WpfDesktopEdition;
 using Telerik.Windows.Controls;
 
 using Catalogue.Util;
-using Catalogue.Map;
 using Catalogue.Repository;
-using Catalogue.Client;
 using Catalogue.Manager;
-using Catalogue.GridViewManager;
 using Catalogue.ThinkGeoMap;
-using Catalogue.Print;
 
 using Catalogue.CustomControll;
 

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Catalogue.Manager;
 using Catalogue.Repository;
 using Catalogue.ThinkGeoMap;
-using Catalogue.Tree;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
 using ThinkGeo.MapSuite.Core;

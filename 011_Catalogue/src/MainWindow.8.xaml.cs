@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 using ThinkGeo.MapSuite.Core;
 using ThinkGeo.MapSuite.WpfDesktopEdition;
 
-using Notice;
 using Feather;
 using Symbol = System.Windows.Shapes;
 using Catalog.Client;

@@ -7,7 +7,6 @@ using ThinkGeo.MapSuite.Core;
 using ThinkGeo.MapSuite.WpfDesktopEdition;
 using Catalogue.Repository;
 using System.Collections.ObjectModel;
-using Catalogue.TreeListItemClass;
 using Catalogue.Manager;
 using System.Collections.Generic;
 using System.Text;
@@ -20,9 +19,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using Telerik.Windows.Controls.GridView;
 using Catalogue.CustomControll;
-using Catalog.Package.Manager;
 using System.Windows.Threading;
-using Catalogue.Converter;
 
 namespace Catalogue
 {

@@ -1,4 +1,3 @@
-using Catalog.Map.Tool;
 using Catalogue.CustomControll;
 using Catalogue.Manager;
 using Catalogue.Repository;

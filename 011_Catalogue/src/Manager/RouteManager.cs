@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ThinkGeo.MapSuite.WpfDesktopEdition;
 using ThinkGeo.MapSuite.Core;
-using ThinkGeo.MapSuite.WpfDesktopEdition.EditShared;
 using System.Windows.Forms;
 using Catalogue.Repository;
 using System.Collections.ObjectModel;
