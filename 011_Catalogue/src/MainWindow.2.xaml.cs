@@ -22,6 +22,7 @@ using System.Windows.Threading;
 using ThinkGeo.MapSuite.Core;
 using Catalogue;
 using System.Reflection;
+using Style = System.Windows.Style;
 
 
 namespace Catalogue

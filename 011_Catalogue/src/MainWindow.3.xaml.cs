@@ -16,6 +16,7 @@ using Catalogue.Manager;
 using Catalogue.ThinkGeoMap;
 
 using Catalogue.CustomControll;
+using Style = System.Windows.Style;
 
 namespace Catalogue
 {
