@@ -108,9 +108,8 @@ namespace Catalogue.Manager
 
             if (findItem != null)
             {
-                // Compares the collection with an item, so this check does not detect a unit
-                // already in the group.
-                if (!findItem.UnitItemCollection.Equals(item))
+                // A unit already in the group (same number and scale) is not added twice.
+                if (!findItem.UnitItemCollection.Any(a => a.ProductNo.Equals(item.ProductNo) && a.Scale.Equals(item.Scale)))
                 {
                     findItem.UnitItemCollection.Add(item);
                     return true;
