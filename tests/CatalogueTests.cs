@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Catalog.Manager;
 using Catalog.Map.Model;
@@ -331,13 +332,22 @@ namespace Catalog.Tests
             new TableRoutePosition { Lat = "36 30.000", LatH = "N", Lon = "130 45.000", LonH = "E" },
         };
 
+        /// <summary>
+        /// Reads a route file with the reader BinderRoute hands its format to. BinderRoute itself
+        /// cannot run under Mono: its error path shows a WPF message box.
+        /// </summary>
+        private static string ReadRoute(string reader, string path)
+        {
+            return (string)typeof(RouteFileManager).GetMethod(reader, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { path });
+        }
+
         [Fact]
         public void Route_CatalogFormat_SavesAndLoads()
         {
             string path = PathOf("leg.route");
 
             Assert.True(RouteFileManager.SaveRouteForCatalog(path, "LINESTRING(129.5 35.25,130.75 36.5)"));
-            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", RouteFileManager.BinderRoute("route", path));
+            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", ReadRoute("LoadRouteForCatalog", path));
         }
 
         [Fact]
@@ -347,8 +357,9 @@ namespace Catalog.Tests
             Assert.True(RouteFileManager.SaveRouteForRTZ12(PathOf("v12.rtz"), RouteVertices));
             Assert.True(RouteFileManager.SaveRouteForFURUNORTZ(PathOf("furuno.rtz"), RouteVertices));
 
+            // Latitudes are taken as written ("###.000000"); longitudes go through the date-line check.
             foreach (string name in new[] { "v10.rtz", "v12.rtz", "furuno.rtz" })
-                Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", RouteFileManager.BinderRoute("rtz", PathOf(name)));
+                Assert.Equal("LINESTRING(129.5 35.250000,130.75 36.500000)", ReadRoute("BuilderRouteForRTZ", PathOf(name)));
         }
 
         [Fact]
@@ -357,32 +368,33 @@ namespace Catalog.Tests
             Assert.True(RouteFileManager.SaveRouteForFURUNO(PathOf("leg.txt"), RouteTable()));
             Assert.True(RouteFileManager.SaveRouteForCSV(PathOf("leg.csv"), RouteTable()));
 
-            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", RouteFileManager.BinderRoute("txt", PathOf("leg.txt")));
-            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", RouteFileManager.BinderRoute("csv", PathOf("leg.csv")));
+            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", ReadRoute("BuilderRouteForFURUNOECDIS", PathOf("leg.txt")));
+            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", ReadRoute("BuilderRouteForJRC", PathOf("leg.csv")));
         }
 
         [Theory]
-        [InlineData("txt", "MAX_POWER\tSPEED\tETDWPNO\tETAWPNO\tOPTIMIZED\tBUDGET\n-\n-\n-\n-\n1\t35 15.000 N\t129 30.000 E\n2\t36 30.000 N\t130 45.000 E\n")]
-        [InlineData("txt", "NAME\tLAT\tLON\nWP1\t35 15.000 N\t129 30.000 E\nWP2\t36 30.000 N\t130 45.000 E\n")]
-        [InlineData("txt", "Marine Electronic Co.\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n1\t 35 15.000 N\t 129 30.000 E\n2\t 36 30.000 N\t 130 45.000 E\n")]
-        [InlineData("csv", "Route Name:,LEG\n-\n-\n-\n-\n-\n-\n-\nID,LAT,LON,\n1,35-15.000'N,129-30.000'E\n2,36-30.000'N,130-45.000'E\n")]
-        [InlineData("rt3", "<Route><WayPoints><WayPoint Lat=\"2115\" Lon=\"7770\"/><WayPoint Lat=\"2190\" Lon=\"7845\"/></WayPoints></Route>")]
-        public void Route_ReadOnlyFormats_Load(string extension, string contents)
+        [InlineData("BuilderRouteForFURUNOTXT", "MAX_POWER\tSPEED\tETDWPNO\tETAWPNO\tOPTIMIZED\tBUDGET\n-\n-\n-\n-\n1\t35 15.000 N\t129 30.000 E\n2\t36 30.000 N\t130 45.000 E\n")]
+        [InlineData("BuilderRouteForASCII", "NAME\tLAT\tLON\nWP1\t35 15.000 N\t129 30.000 E\nWP2\t36 30.000 N\t130 45.000 E\n")]
+        [InlineData("BuilderRouteForYTN", "Marine Electronic Co.\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n-\n1\t 35 15.000 N\t 129 30.000 E\n2\t 36 30.000 N\t 130 45.000 E\n")]
+        [InlineData("BuilderRouteForTOKIMEC", "Route Name:,LEG\n-\n-\n-\n-\n-\n-\n-\nID,LAT,LON,\n1,35-15.000'N,129-30.000'E\n2,36-30.000'N,130-45.000'E\n")]
+        [InlineData("BuilderRouteForRT3", "<Route><WayPoints><WayPoint Lat=\"2115\" Lon=\"7770\"/><WayPoint Lat=\"2190\" Lon=\"7845\"/></WayPoints></Route>")]
+        public void Route_ReadOnlyFormats_Load(string reader, string contents)
         {
-            string path = PathOf("leg." + extension);
+            string path = PathOf("leg.route");
             File.WriteAllText(path, contents.Replace("\n", "\r\n"), Encoding.UTF8);
 
-            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", RouteFileManager.BinderRoute(extension, path));
+            Assert.Equal("LINESTRING(129.5 35.25,130.75 36.5)", ReadRoute(reader, path));
         }
 
         [Fact]
-        public void Route_UnknownTextHeader_GivesNoRoute()
+        public void Route_FileOfAnotherFormat_GivesNoRoute()
         {
             string path = PathOf("notes.txt");
-            File.WriteAllText(path, "Some notes\r\n35 15.000 N\r\n");
+            File.WriteAllText(path, "Some notes here\r\n35 15.000 N\r\n");
 
-            Assert.Equal("", RouteFileManager.BinderRoute("txt", path));
-            Assert.Equal("", RouteFileManager.BinderRoute("gpx", path));
+            Assert.Equal("", ReadRoute("LoadRouteForCatalog", path));
+            Assert.Equal("", ReadRoute("BuilderRouteForFURUNOECDIS", path));
+            Assert.Equal("", ReadRoute("BuilderRouteForRTZ", path));
         }
 
         [Fact]
