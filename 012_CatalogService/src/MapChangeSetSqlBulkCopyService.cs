@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
 using Galtalix.Data;
-using Galtalix.Data.Linq;
 using Feather.Core;
 using Feather.Core.Data;
 using Feather.Core.Net;
@@ -18,13 +17,7 @@ using Galtalix.Data.Repository;
 using Catalog.Core;
 using Catalog.Code;
 using Catalog.Domain;
-using Catalog.Domain.WebDesigner;
 using Catalog.Domain.Owner;
-using Catalog.Domain.Developer;
-using Catalog.Domain.Pos;
-using WD = Catalog.Domain.WebDesigner;
-using PC = Catalog.Domain.Pos;
-using DE = Catalog.Domain.Developer;
 using OW = Catalog.Domain.Owner;
 using MAP = Catalog.Map.Model;
 using MAPTX = Catalog.Map.Model.TX;
@@ -458,7 +451,7 @@ namespace Catalog.Service
             switch (state)
             {
                 case DataState.Added: return "A";
-                case DataState.Deleted: return "D";
+                case DataState.Removed: return "D";
                 case DataState.Modified: return "M";
             }
 
