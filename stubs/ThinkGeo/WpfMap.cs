@@ -29,7 +29,8 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
     [Serializable]
     public abstract class Overlay
     {
-        [NonSerialized] internal WpfMap Map;
+        /// <summary>Set by the map that shows the overlay (a delegate, so that the overlay types load without WPF).</summary>
+        [NonSerialized] internal Action<Overlay> RefreshRequested;
 
         public string Name { get; set; } = string.Empty;
         public bool IsVisible { get; set; } = true;
@@ -38,7 +39,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
         public WrappingMode WrappingMode { get; set; }
         public RectangleShape WrappingExtent { get; set; }
 
-        public void Refresh() => Map?.Refresh(this);
+        public void Refresh() => RefreshRequested?.Invoke(this);
     }
 
     public class InteractionArguments
@@ -50,13 +51,12 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
     /// <summary>
     /// Draws a new shape from the user's clicks: Line and Polygon add a vertex per left click and
-    /// end on a double click; Rectangle follows a left drag. The shape being drawn is the last
-    /// feature of TrackShapeLayer, and stays there when the track ends.
+    /// end on a double click; Rectangle follows a left drag. The shape being drawn is kept in
+    /// TrackShapeLayer, and stays there when the track ends.
     /// </summary>
     public class TrackInteractiveOverlay : Overlay
     {
         private const string TrackingKey = "InTrackingFeature";
-        private readonly List<Vertex> __tracking = new List<Vertex>();
 
         public TrackMode TrackMode { get; set; }
         public InMemoryFeatureLayer TrackShapeLayer { get; } = new InMemoryFeatureLayer();
@@ -69,17 +69,18 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             if (interactionArguments.MouseButton != MapMouseButton.Left || (TrackMode != TrackMode.Line && TrackMode != TrackMode.Polygon))
                 return;
             var vertex = new Vertex(interactionArguments.WorldX, interactionArguments.WorldY);
+            var tracking = TrackingVertices();
             // The clicks of a double click land on the same spot: the vertex is taken once.
-            if (__tracking.Count > 0 && __tracking[__tracking.Count - 1].Equals(vertex)) return;
-            __tracking.Add(vertex);
-            TrackShapeLayer.InternalFeatures.Remove(TrackingKey);
-            TrackShapeLayer.InternalFeatures.Add(TrackingKey, new Feature(TrackingShape()));
+            if (tracking.Count > 0 && tracking[tracking.Count - 1].Equals(vertex)) return;
+            tracking.Add(vertex);
+            TrackShapeLayer.InternalFeatures[TrackingKey] = new Feature(TrackingShape(tracking));
             VertexAdded?.Invoke(this, new VertexAddedTrackInteractiveOverlayEventArgs { AddedVertex = vertex });
         }
 
         internal void MouseDoubleClick(InteractionArguments interactionArguments)
         {
-            if (__tracking.Count > 0 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape());
+            var tracking = TrackingVertices();
+            if (tracking.Count > 0 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape(tracking));
         }
 
         internal void RectangleDragged(Vertex from, Vertex to)
@@ -88,12 +89,19 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             EndTrack(new PolygonShape { OuterRing = rectangle.ToRing() });
         }
 
-        private BaseShape TrackingShape() =>
-            TrackMode == TrackMode.Polygon && __tracking.Count > 2 ? new PolygonShape { OuterRing = new RingShape(__tracking) } : (BaseShape)new LineShape(__tracking);
+        /// <summary>The vertices of the shape being drawn, as the layer holds it now.</summary>
+        private List<Vertex> TrackingVertices()
+        {
+            if (!TrackShapeLayer.InternalFeatures.Keys.Contains(TrackingKey)) return new List<Vertex>();
+            var shape = TrackShapeLayer.InternalFeatures[TrackingKey].GetShape();
+            return (shape is PolygonShape polygon ? polygon.OuterRing.Vertices : ((LineShape)shape).Vertices).ToList();
+        }
+
+        private BaseShape TrackingShape(List<Vertex> tracking) =>
+            TrackMode == TrackMode.Polygon && tracking.Count > 2 ? new PolygonShape { OuterRing = new RingShape(tracking) } : (BaseShape)new LineShape(tracking);
 
         private void EndTrack(BaseShape shape)
         {
-            __tracking.Clear();
             TrackShapeLayer.InternalFeatures.Remove(TrackingKey);
             TrackShapeLayer.InternalFeatures.Add(new Feature(shape));
             TrackEnded?.Invoke(this, new TrackEndedTrackInteractiveOverlayEventArgs { TrackShape = shape });
@@ -176,9 +184,9 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
         public WpfMap()
         {
-            Overlays.ItemAdded = overlay => overlay.Map = this;
+            Overlays.ItemAdded = overlay => overlay.RefreshRequested = Refresh;
             TrackOverlay = new TrackInteractiveOverlay();
-            EditOverlay.Map = this;
+            EditOverlay.RefreshRequested = Refresh;
             Background = Brushes.AliceBlue;
             var globe = new Button { Content = "Globe", HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, Margin = new Thickness(4) };
             globe.Click += (s, e) => CurrentExtent = MapTools.PanZoomBar.OnGlobeButtonClick(CurrentExtent);
@@ -198,7 +206,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             set
             {
                 __trackOverlay = value;
-                __trackOverlay.Map = this;
+                __trackOverlay.RefreshRequested = Refresh;
             }
         }
 
