@@ -602,9 +602,9 @@ namespace Catalogue
                 // Reversing the name, splitting on '.' and reversing the first piece back yields
                 // the text after the last dot, e.g. "leg.v2.rtz" gives "rtz". A name with no dot
                 // yields the whole name.
-                string temp_ext = new string(temp.Reverse().ToArray());
+                string temp_ext = new string(temp.ToArray().Reverse().ToArray());
 
-                string extension = new string(temp_ext.Split(Convert.ToChar("."))[0].Reverse().ToArray());
+                string extension = new string(temp_ext.Split(Convert.ToChar("."))[0].ToArray().Reverse().ToArray());
 
                 string routePath = RouteFileManager.BinderRoute(extension, openFileDlg.FileName);
 
@@ -659,9 +659,9 @@ namespace Catalogue
                 if(result == true)
                 {
                     string temp = SaveFileDlg.FileName.ToString();
-                    string temp_ext = new string(temp.Reverse().ToArray());
+                    string temp_ext = new string(temp.ToArray().Reverse().ToArray());
 
-                    string extension = new string(temp_ext.Split(Convert.ToChar("."))[0].Reverse().ToArray());
+                    string extension = new string(temp_ext.Split(Convert.ToChar("."))[0].ToArray().Reverse().ToArray());
 
                     // The route is converted back from the map projection before saving, so the
                     // file holds unprojected coordinates, not map units.
