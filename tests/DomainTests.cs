@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using Catalog.Client;
 using Catalog.Code;
 using Catalog.Domain.Owner;
 using Catalog.Domain.Service;
@@ -17,39 +18,8 @@ using Xunit;
 
 namespace Catalog.Tests
 {
-    /// <summary>
-    /// ICodeService over SQLite the way the ship side reads its code tables (as 008 ClientCodeService
-    /// does: the 005 criteria through the 003 repository, tables without schema prefix).
-    /// </summary>
-    public sealed class SqliteCodeService : ICodeService
-    {
-        private readonly IDataRepository<CodeDetail> __details;
-        private readonly IDataRepository<CodeCategory> __categories;
-
-        public SqliteCodeService(IDbConnection conn)
-        {
-            __details = DataRepository.Create<CodeDetail>(conn, DomainTests.Unqualified<CodeDetail>(), "System.Data.SqlClient");
-            __categories = DataRepository.Create<CodeCategory>(conn, DomainTests.Unqualified<CodeCategory>(), "System.Data.SqlClient");
-        }
-
-        public IEnumerable<CodeDetail> GetCodeDetails(string category) { return __details.Find(new CodeDetailCriteria(category: category)); }
-        public CodeDetail GetCodeDetail(string category, string code) { return __details.Find(new CodeDetailCriteria(code, category)).FirstOrDefault(); }
-        public IEnumerable<CodeCategory> GetCategoryAll() { return __categories.FindAll(); }
-        public IEnumerable<CodeCategory> GetCategories(CodeCategoryCriteria criteria) { return __categories.Find(criteria); }
-        public CodeCategory GetCategory(string category) { return __categories.Find(new CodeCategoryCriteria(category)).FirstOrDefault(); }
-        public IEnumerable<CodeDetail> GetCodeDetails(CodeDetailCriteria criteria) { return __details.Find(criteria); }
-        public void Dispose() { __details.Dispose(); __categories.Dispose(); }
-    }
-
     public class DomainTests
     {
-        internal static TableSchema Unqualified<T>()
-        {
-            var schema = TableSchema.New(typeof(T), false);
-            schema.Schema = string.Empty;
-            return schema;
-        }
-
         static SQLiteConnection Open(params string[] sql)
         {
             var conn = new SQLiteConnection("Data Source=" + Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db"));
@@ -88,7 +58,7 @@ namespace Catalog.Tests
                 Category("C204", "scheduler"), Code("C204", "101", "JIT", "1"), Code("C204", "103", "Periodic", "3"),
                 Category("C205", "status"), Code("C205", "101", "Wait", "1"), Code("C205", "902", "Failed", "9", "Y"),
                 Category("C901", "state"), Code("C901", "103", "Removed", "D")))
-            using (var service = new SqliteCodeService(conn))
+            using (var service = ClientCodeService.New(conn))
             {
                 var codes = CatalogCodes.New(service);
 
@@ -111,7 +81,7 @@ namespace Catalog.Tests
             using (var conn = Codes(Category("C101", "map"),
                 Code("C101", "101", "AVCS", "0"), Code("C101", "121", "BA", "20"), Code("C101", "201", "KHOA", "30"),
                 Code("C101", "130", "UKHO misc", "73"), Code("C101", "199", "Bad", "x")))
-            using (var service = new SqliteCodeService(conn))
+            using (var service = ClientCodeService.New(conn))
             {
                 var types = CatalogCodes.New(service).MapTypes;
 
@@ -131,7 +101,7 @@ namespace Catalog.Tests
         public void CatalogCodesWithoutCodeTablesLeaveTheWrappersUnset()
         {
             using (var conn = Open())
-            using (var service = new SqliteCodeService(conn))
+            using (var service = ClientCodeService.New(conn))
             {
                 var codes = CatalogCodes.New(service);
                 Assert.Null(codes.MapTypes);
