@@ -1,5 +1,3 @@
-using Catalogue.ControlLib;
-using Catalogue.Controls;
 using Catalogue.CustomControll;
 using Catalogue.Manager;
 using Catalogue.Repository;
@@ -18,17 +16,14 @@ using System.Windows.Input;
 using ThinkGeo.MapSuite.WpfDesktopEdition;
 using System.Windows.Controls.Primitives;
 using Forms = System.Windows.Forms;
-using Catalogue.Sqlite;
 using System.Xml.Linq;
 using System.Threading;
 using System.Windows.Threading;
 using ThinkGeo.MapSuite.Core;
-using Feather.Helper;
-using Catalogue.Map;
 using Catalogue;
 using System.Reflection;
+using Style = System.Windows.Style;
 
-using pc = Catalogue.ProductCode;
 
 namespace Catalogue
 {
@@ -307,9 +302,9 @@ namespace Catalogue
 
         private void TrackOverlay_TrackEnded(object sender, TrackEndedTrackInteractiveOverlayEventArgs e)
         {
-            // Polygon mode means the user is drawing a selection area. Any other mode with
+            // Rectangle mode means the user is drawing a selection area. Any other mode with
             // left-drag enabled means route tracking.
-            if (__mapManager.BaseMap.TrackOverlay.TrackMode.Equals(TrackMode.Polygon))                  // Selected Area 
+            if (__mapManager.BaseMap.TrackOverlay.TrackMode.Equals(TrackMode.Rectangle))                  // Selected Area 
             {
                 PolygonShape shape = new PolygonShape(e.TrackShape.GetWellKnownText());
 

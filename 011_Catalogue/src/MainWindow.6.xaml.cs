@@ -19,22 +19,12 @@ using System.Data;
 using System.Threading.Tasks;
 using Catalogue.Util;
 using Catalogue.CustomControll;
+using Style = System.Windows.Style;
 
 namespace Catalogue
 {
     public partial class MainWindow : Window
     {
-        #region > Public Enum <
-
-        public enum TabMode
-        {
-            None = -1,
-            Digital = 0,
-            Paper = 1,
-        }
-
-        #endregion
-
         #region ShowLayer
 
         public List<string> ShowLayer_Aldalin2(string layerType, string filePath, bool? bIsShowDigitalProducts, bool? bIsShowPaperProducts)
