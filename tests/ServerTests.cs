@@ -261,6 +261,20 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void DistributingCommandDistributesAReceivedOrder()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            {
+                var context = run.StartHere();
+                run.Receive("order.xml", string.Format(Order, "9123456", Items));
+                run.Until(() => "003".Equals(run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1")));   // no ERP yet: refused
+                Assert.True(Commands(context).DistributingRequest(1));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER WHERE IMO = '9123456'")));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
         public void UpdateRequestEndsAsRegisteredSend()
         {
             using (var run = WithErp())
@@ -381,6 +395,21 @@ namespace Catalog.Tests
                 Assert.True(Commands(context).PackageBuildingRequest(reqIdx, SchedulerType.JIT));
                 run.Until(() => "201".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
                 Assert.Single(Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void DeployMailCommandMailsTheRegisteredPackageAgain()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
+            {
+                var reqIdx = ScheduleNotice(run);
+                var context = run.StartHere();
+                run.Until(() => "201".Equals(run.Scalar("SELECT STATUS FROM SCH.TB_INFO_SEND_REQ_TARGET WHERE SND_REQ_ID = @p0", reqIdx)));
+                Assert.True(Commands(context).DeployMailRequest(reqIdx, 1));
+                run.Until(() => 2 == Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")).Length);
                 run.StopHere();
             }
         }
