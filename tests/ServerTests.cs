@@ -141,17 +141,20 @@ namespace Catalog.Tests
         /// <summary>The same start in this process (Program.Start), to reach its memory queues.</summary>
         public ServerContext StartHere()
         {
+            __cwd = Environment.CurrentDirectory;
             Environment.CurrentDirectory = Dir;
             __here = CatalogServer.Program.Start("server.xml", out ServerContext context);
             return context;
         }
 
         Server __here;
+        string __cwd;
 
         public void StopHere()
         {
             __here.Stop();
             __here = null;
+            Environment.CurrentDirectory = __cwd;
         }
 
         public SqlServerConnection Open()
@@ -190,7 +193,7 @@ namespace Catalog.Tests
 
         public void Dispose()
         {
-            if (null != __here) __here.Stop();
+            if (null != __here) StopHere();
             if (null != __server && !__server.HasExited)
             {
                 __server.Kill();
