@@ -223,7 +223,7 @@ namespace Catalog.Tests
         {
             "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
             "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
-            "('201', 'C201', 'Inventory', '201', 'N'), ('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
+            "('111', 'C201', 'Charts', '111', 'N'), ('201', 'C201', 'Inventory', '201', 'N'), ('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
             "('101', 'C204', 'JIT', '1', 'N'), ('102', 'C204', 'Scheduled', '2', 'N'), ('103', 'C204', 'Periodic', '3', 'N'), " +
             "('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'), " +
             "('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N')"
@@ -414,6 +414,21 @@ namespace Catalog.Tests
                 Assert.True(Commands(context).DeployMailRequest(reqIdx, 1));
                 run.Until(() => 2 == Directory.GetFiles(Path.Combine(run.Dir, "mail", "new")).Length);
                 run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void ShipBehindTheMapCatalogueGetsAPeriodicSend()
+        {
+            using (var run = new CatalogServerRun(Codes))
+            {
+                run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
+                run.Execute("INSERT INTO SCH.TB_CFG_CAT_VERSION (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('111', '101', 'TORVELIN', 3)");
+                run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', '111', '103', 2)");
+                run.Start();
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ WHERE SND_REQ_TYPE = '103'")));
+                Assert.Equal(3L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION WHERE TYPE = '111' AND CUST_CD = '9123456'")));
+                run.Stop();
             }
         }
 
