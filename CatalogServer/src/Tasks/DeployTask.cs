@@ -113,42 +113,54 @@ namespace CatalogServer.Tasks
         {
             int reqIdx = scheduler.ReqIdx, vslIdx = Convert.ToInt32(target.RefId);
             __scheduler.PrepareSending(reqIdx, holder, vslIdx);
-            var name = string.Format("P{0}_{1}", reqIdx, vslIdx);
-            var folder = context.RepositorySet().Package.GetPath(name);
-            Directory.CreateDirectory(folder);
-
-            var package = DataPackage.New(PackageContext.New());
-            // Files the data names (notice files) are looked up under the repository root.
-            package.Context.InputPath = context.RepositorySet().Root.GetPath(string.Empty);
-            package.Context.OutputPath = package.Context.ProbingPath = folder;
-            var codes = context.Codes().MessageTypes;
-            foreach (var version in scheduler.Versions(target).Select(v => v.GetRangedVersion()))
+            ValidationResult result;
+            try
             {
-                if (codes.InNotice(version.Code))
+                var name = string.Format("P{0}_{1}", reqIdx, vslIdx);
+                var folder = context.RepositorySet().Package.GetPath(name);
+                Directory.CreateDirectory(folder);
+
+                var package = DataPackage.New(PackageContext.New());
+                // Files the data names (notice files) are looked up under the repository root.
+                package.Context.InputPath = context.RepositorySet().Root.GetPath(string.Empty);
+                package.Context.OutputPath = package.Context.ProbingPath = folder;
+                var codes = context.Codes().MessageTypes;
+                foreach (var version in scheduler.Versions(target).Select(v => v.GetRangedVersion()))
                 {
-                    foreach (var bundle in __tx.Notice().Select(target.IMO, version.FromVersion, version.ToVerion)) __factory.NoticeBuilder(package).Build(bundle);
+                    if (codes.InNotice(version.Code))
+                    {
+                        foreach (var bundle in __tx.Notice().Select(target.IMO, version.FromVersion, version.ToVerion)) __factory.NoticeBuilder(package).Build(bundle);
+                    }
+                    else if (codes.InInventory(version.Code))
+                    {
+                        __factory.InventoryBuilder(package).Build(new[] { __tx.Inventory().Select(target.IMO, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null) });
+                    }
+                    else if (codes.InCatalog(version.Code))
+                    {
+                        __factory.MapBuilder(package).Build(__tx.Map(context.Codes()).Select(version.Code, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null));
+                    }
                 }
-                else if (codes.InInventory(version.Code))
+                package.GetManifestDesigner().Save(TransferSource.Writable(package.Context.GetProbingPath("manifest.xml")));
+
+                var setting = PackageZipSetting.New();
+                setting.InputPath = setting.OutputPath = folder;
+                var zip = new IonicPackageZipHandler(setting, context).Compress(name + ".zip", package);
+                result = null == zip
+                    ? ValidationResult.Failure(Name).Append("package is not built")
+                    : __scheduler.RegisterPackage(reqIdx, vslIdx, Path.Combine(folder, name + ".zip"), zip.Files.Count, holder);
+                if (result.Valid)
                 {
-                    __factory.InventoryBuilder(package).Build(new[] { __tx.Inventory().Select(target.IMO, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null) });
-                }
-                else if (codes.InCatalog(version.Code))
-                {
-                    __factory.MapBuilder(package).Build(__tx.Map(context.Codes()).Select(version.Code, version.FromVersion, version.HasToVersion ? version.ToVerion : (int?)null));
+                    result = __sender.Send(new PackageDeployMail(reqIdx, vslIdx).SetVariable(context).SetVariable(__scheduler).SetVariable(__setup), new MailSendOption());
                 }
             }
-            package.GetManifestDesigner().Save(TransferSource.Writable(package.Context.GetProbingPath("manifest.xml")));
-
-            var setting = PackageZipSetting.New();
-            setting.InputPath = setting.OutputPath = folder;
-            var zip = new IonicPackageZipHandler(setting, context).Compress(name + ".zip", package);
-            var result = null == zip
-                ? __scheduler.Failed(reqIdx, holder, vslIdx, "package is not built")
-                : __scheduler.RegisterPackage(reqIdx, vslIdx, Path.Combine(folder, name + ".zip"), zip.Files.Count, holder);
-            if (result.Valid)
+            catch (Exception e)
             {
-                result = __sender.Send(new PackageDeployMail(reqIdx, vslIdx).SetVariable(context).SetVariable(__scheduler).SetVariable(__setup), new MailSendOption());
+                result = ValidationResult.Failure(Name).Append(e.Message);
+                OnException(context, e);
             }
+            // A send the mail sender could not even try (no template, no setup) is failed here;
+            // one the mail server refused was failed by the sender itself.
+            if (!result.Valid) __scheduler.Failed(reqIdx, holder, vslIdx, result.ToString());
             context.Trace(string.Format("[{0}] send #{1} to {2}: {3}", Name, reqIdx, target.IMO, result));
         }
     }
