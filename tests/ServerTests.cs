@@ -294,6 +294,19 @@ namespace Catalog.Tests
         }
     
         [Fact]
+        public void FileThatIsNoOrderIsMarkedInvalid()
+        {
+            using (var run = WithErp().Start())
+            {
+                run.Receive("note.xml", "<note>not an order</note>");
+                run.Receive("order.xml", string.Format(Order, "9123456", Items));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER")));
+                Assert.Equal("002", run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE PATH LIKE '%note.xml'"));
+                run.Stop();
+            }
+        }
+
+        [Fact]
         public void ShipUnknownToErpIsRefused()
         {
             using (var run = WithErp().Start())

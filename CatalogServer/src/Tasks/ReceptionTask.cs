@@ -12,7 +12,7 @@ namespace CatalogServer.Tasks
     /// <summary>
     /// Takes each order file (VslOrder XML) dropped into the reception folder (repository
     /// "data_recv"): moves it into a dated folder there, records it (DataReceptionTaskService),
-    /// validates its ship, and hands a valid one to DataDistTaskService, which splits it and puts
+    /// validates its ship (a file that is no order is marked invalid), and hands a valid one to DataDistTaskService, which splits it and puts
     /// the row indexes on the qe_recv_* queues (the outputs of this task's queue group).
     /// </summary>
     public sealed class ReceptionTask : DbTask
@@ -48,7 +48,17 @@ namespace CatalogServer.Tasks
                 File.Move(file, target);
 
                 var idx = __reception.Accept(string.Empty, target);
-                var order = XmlSerializerUtil<VslOrder>.New().FromXml(File.ReadAllText(target));
+                VslOrder order;
+                try
+                {
+                    order = XmlSerializerUtil<VslOrder>.New().FromXml(File.ReadAllText(target));
+                }
+                catch (Exception e)
+                {
+                    __reception.InvalidData(idx);
+                    context.Trace(string.Format("[{0}] {1} (#{2}) is no order: {3}", Name, file, idx, e.Message));
+                    continue;
+                }
                 var valid = null != order.Registration ? __reception.ValidData(idx, order.Registration) : __reception.ValidData(idx, order.Profile.IMO);
                 var data = __reception.Select(idx);
                 if (valid && "001" == data.ProcStatus)
