@@ -198,6 +198,8 @@ namespace Catalog.Tests
             {
                 __server.Kill();
             }
+            if (null != __server) __server.WaitForExit(10000);
+            try { Directory.Delete(Dir, true); } catch (IOException) { }
         }
     }
 
