@@ -221,7 +221,7 @@ namespace Catalog.Tests
             "</CATALOG>";
 
         /// <summary>User types (101 the catalogue itself, 103 IMO), scheduler types and states.</summary>
-        static readonly string[] Codes =
+        internal static readonly string[] Codes =
         {
             "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
             "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
@@ -461,7 +461,7 @@ namespace Catalog.Tests
         }
     
         /// <summary>Commands sent the way the office sends them: CatalogCommandRequestor on the server's queues.</summary>
-        static Catalog.App.Component.CatalogCommandRequestor Commands(ServerContext context)
+        internal static Catalog.App.Component.CatalogCommandRequestor Commands(ServerContext context)
         {
             return Catalog.App.Component.CatalogCommandRequestor.New(MessageSource<byte[]>.New(context.GetVariable<Feather.Core.SetUp.ServerSetUp>().Queues, 1024, context));
         }

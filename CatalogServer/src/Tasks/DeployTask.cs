@@ -78,19 +78,7 @@ namespace CatalogServer.Tasks
                 var wait = context.Codes().SchedulerStatusTypes.Wait.Code;
                 using (var query = __scheduler.Query())
                 {
-                    var types = context.Codes().MessageTypes;
-                    foreach (var diff in __targets.SelectTargets().ToArray())
-                    {
-                        // Map catalogues only: notices and inventories are scheduled by their commands.
-                        var items = diff.Items.Where(i => types.InCatalog(i.CategoryCode)).ToArray();
-                        if (0 == items.Length || query.SelectRequest(new SendRequestCriteria(-1, status: wait, imo: diff.IMO)).Any()) continue;
-                        var target = new SchedulerTarget(diff.Info.CustCode, diff.IMO, diff.Info.EmailAddr);
-                        __scheduler.Register(Scheduler.New(-1, SchedulerArg.AsPeriodic()).Target(target)
-                            .Catalog(items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
-                            .Sent(target, items.Select(i => new DataRequest(i.CategoryCode, i.SentVer)))
-                            .Schedule(target, items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
-                            .Complete(), holder);
-                    }
+                    RegisterLags(context, __targets, __scheduler, query, c => true);
 
                     foreach (var request in query.SelectRequest(new SendRequestCriteria(-1, status: wait)).ToArray())
                     {
@@ -106,6 +94,28 @@ namespace CatalogServer.Tasks
             finally
             {
                 __trigger.EndExecution(Name);
+            }
+        }
+
+        /// <summary>
+        /// A ship whose map catalogues (those <paramref name="take"/> takes) are ahead of what it was
+        /// sent and has no send waiting gets a periodic send registered.
+        /// </summary>
+        internal static void RegisterLags(ServerContext context, ISchedulerTriggerService targets, ISchedulerService scheduler, ISchedulerQuery query, Func<string, bool> take)
+        {
+            var wait = context.Codes().SchedulerStatusTypes.Wait.Code;
+            var types = context.Codes().MessageTypes;
+            foreach (var diff in targets.SelectTargets().ToArray())
+            {
+                // Map catalogues only: notices and inventories are scheduled by their commands.
+                var items = diff.Items.Where(i => types.InCatalog(i.CategoryCode) && take(i.CategoryCode)).ToArray();
+                if (0 == items.Length || query.SelectRequest(new SendRequestCriteria(-1, status: wait, imo: diff.IMO)).Any()) continue;
+                var target = new SchedulerTarget(diff.Info.CustCode, diff.IMO, diff.Info.EmailAddr);
+                scheduler.Register(Scheduler.New(-1, SchedulerArg.AsPeriodic()).Target(target)
+                    .Catalog(items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                    .Sent(target, items.Select(i => new DataRequest(i.CategoryCode, i.SentVer)))
+                    .Schedule(target, items.Select(i => new DataRequest(i.CategoryCode, i.CatalogVer)))
+                    .Complete(), context.DefaultHolder());
             }
         }
 

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using Catalog.App.Component;
+using Catalog.Domain.Cat;
+using Catalog.Domain.Scheduler;
+using Catalog.Service;
+using Catalog.Service.Component;
+using CatalogServer.Tasks;
+using Xunit;
+
+namespace Catalog.Tests
+{
+    /// <summary>
+    /// The vendor catalogue update as the server runs it, from the FTP directory to the ships' sends,
+    /// each step started by its command (CatalogCommandRequestor) on a catalogue directory row.
+    /// </summary>
+    [Collection("server")]
+    public class CatalogUpdateTests
+    {
+        /// <summary>The UKHO catalogue (message type 101) and a map type of it (C101 value 1).</summary>
+        static CatalogServerRun Run()
+        {
+            var run = new CatalogServerRun(ServerTests.Codes);
+            run.Execute("INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C101', 'map', 'N')");
+            run.Execute("INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES ('101', 'C201', 'UKHO', '101', 'N'), ('101', 'C101', 'AVCS', '1', 'N')");
+            return run;
+        }
+
+        static void Dir(CatalogServerRun run, string dir, int? version, string status)
+        {
+            run.Execute("INSERT INTO SCH.TB_INFO_CAT_DIR (CAT_CD, DIR, VERSION, STATUS) VALUES ('101', @p0, @p1, @p2)", dir, version, status);
+        }
+
+        static object Status(CatalogServerRun run, int idx) { return run.Scalar("SELECT STATUS FROM SCH.TB_INFO_CAT_DIR WHERE IDX = @p0", idx); }
+
+        [Fact]
+        public void NewFtpDirectoryIsRegisteredAndDownloaded()
+        {
+            using (var run = Run())
+            {
+                var ftp = Path.Combine(run.Dir, "ftp", "XML Catalogues", "AVCS_05_20");
+                Directory.CreateDirectory(ftp);
+                File.WriteAllText(Path.Combine(ftp, "catalogue.xml"), "<catalogue />");
+                run.Execute("INSERT INTO SCH.TB_INFO_CAT_W_LIST (CAT_CD, FILE_NM, USE_YN) VALUES ('101', 'catalogue.xml', 'Y')");
+                using (LocalService.Ftp(Path.Combine(run.Dir, "ftp")))
+                {
+                    var context = run.StartHere();
+                    run.Until(() => "100".Equals(Status(run, 1)));
+                    Assert.Equal("AVCS_05_20", run.Scalar("SELECT DIR FROM SCH.TB_INFO_CAT_DIR"));
+                    Assert.Equal("410", run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'"));
+                    Assert.True(ServerTests.Commands(context).DownloadFtpRequest(1));
+                    run.Until(() => "200".Equals(Status(run, 1)));
+                    run.StopHere();
+                }
+                Assert.Equal("<catalogue />", File.ReadAllText(Path.Combine(run.Dir, "repository", "catalog", "ukho", "AVCS_05_20", "catalogue.xml")));
+            }
+        }
+
+        [Fact]
+        public void BatchStepEndsFailedWithItsMailWhereSqlBulkCopyCannotReach()
+        {
+            using (var run = Run())
+            {
+                Dir(run, "AVCS_05_20", null, "200");
+                Directory.CreateDirectory(Path.Combine(run.Dir, "repository", "catalog", "ukho", "AVCS_05_20"));
+                var context = run.StartHere();
+                Assert.True(ServerTests.Commands(context).SourceMapBatchRequest(1, true));
+                run.Until(() => "999".Equals(Status(run, 1)));
+                Assert.Equal("440", run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'"));
+                // The table set of the directory was made; the bulk copy into it is what failed.
+                Assert.Equal(4, (int)run.Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'CAT' AND TABLE_NAME LIKE '%_20200205'"));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void ChangeSetCommandStoresTheChangeSetAndGrantsTheVersion()
+        {
+            using (var run = Run())
+            {
+                Dir(run, "AVCS_04_20", 1, "400");
+                Dir(run, "AVCS_05_20", null, "300");
+                run.Execute("INSERT INTO SCH.TB_INFO_VERSION_TICKET (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('101', '101', 'TORVELIN', 1)");
+                using (var conn = run.Open())
+                {
+                    foreach (var set in new[] { new { Dir = "AVCS_04_20", P = 10 }, new { Dir = "AVCS_05_20", P = 11 } })
+                    using (var batch = MapBatchService.New(new EditionIssuer(new CatalogDir { Dir = set.Dir }), conn))
+                    {
+                        Assert.True(batch.CreateTableSet().Valid);
+                        using (var maps = MapService.New(batch.Table, conn))
+                        {
+                            Assert.True(maps.Register(new MapT { CategoryCode = "101", TypeCode = "P", Edition = "1", DateStamp = "20200101", HashCode = set.P }).Valid);
+                            Assert.True(maps.Register(new MapT { CategoryCode = "101", TypeCode = "Q", Edition = "1", DateStamp = "20200101", HashCode = 20 }).Valid);
+                        }
+                    }
+                }
+                var context = run.StartHere();
+                Assert.True(ServerTests.Commands(context).ChangeSetUpdateRequest(2));
+                run.Until(() => "400".Equals(Status(run, 2)));
+                Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_CAT_DIR WHERE IDX = 2")));
+                Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_CFG_CAT_VERSION WHERE TYPE = '101' AND S_TYPE = '101'")));
+                Assert.Equal("P:11", run.Scalar("SELECT TYPE || ':' || HCODE FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2"));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void CacheCommandRegistersTheCacheOfTheVersion()
+        {
+            using (var run = Run())
+            {
+                Dir(run, "AVCS_05_20", 2, "400");
+                run.Execute("INSERT INTO dbo.TB_LOG_DF_MAP_CAT (CAT_CD, TYPE, V_MAP, V_SCHEMA, V_MAP_ORD, DATE_STAMP, STATE, HCODE) VALUES ('101', 'P', 2, '1', '1', '20200101', 'A', 11)");
+                var context = run.StartHere();
+                Assert.True(ServerTests.Commands(context).ChangeSetCacheUpdateRequest(1));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_MAP_CACHE WHERE CAT_CD = '101' AND VERSION = 2")));
+                using (var conn = run.Open())
+                {
+                    var map = CacheMapSelector.New(conn, MapMetadataHeaderProvider.New(Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn)))).Select("101", 2, 2).Single();
+                    Assert.Equal("101", map.Metadata.CategoryCode);
+                }
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void SchedulerCommandRegistersTheSendOfAShipBehindTheNewVersion()
+        {
+            using (var run = Run())
+            {
+                run.Execute("INSERT INTO SVC.TB_CFG_EXEC_TASK (NAME, DISP_NM, TIME_INTVL, PROC_TIME, PROC_STATUS, IN_USE) VALUES ('deploy', 'deploy', 1440, @p0, 'Y', 'Y')", DateTime.Now.AddDays(1));
+                run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
+                run.Execute("INSERT INTO SCH.TB_CFG_CAT_VERSION (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('101', '101', 'TORVELIN', 2)");
+                run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', '101', '103', 1)");
+                Dir(run, "AVCS_05_20", 2, "400");
+                var context = run.StartHere();
+                Assert.True(ServerTests.Commands(context).SchedulerRequest(1));
+                run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ")));
+                Assert.Equal(2L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION WHERE TYPE = '101' AND CUST_CD = '9123456'")));
+                run.StopHere();
+            }
+        }
+    }
+}
