@@ -100,7 +100,8 @@ namespace Catalog.Tests
                 run.Until(() => "400".Equals(Status(run, 2)));
                 Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_CAT_DIR WHERE IDX = 2")));
                 Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_CFG_CAT_VERSION WHERE TYPE = '101' AND S_TYPE = '101'")));
-                Assert.Equal("P:11", run.Scalar("SELECT TYPE || ':' || HCODE FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2"));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2")));
+                Assert.Equal(11, Convert.ToInt32(run.Scalar("SELECT HCODE FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2 AND TYPE = 'P'")));
                 run.StopHere();
             }
         }
