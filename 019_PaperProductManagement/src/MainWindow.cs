@@ -101,7 +101,6 @@ namespace PaperProductManagement
         {
             // Closing this window starts the parent manager program again.
             Handler.ProcessHandler.ProcessStart(Global.PATH_PARENT, "TORVELIN e-Manager.exe");
-            this.Close();
         }
 
 

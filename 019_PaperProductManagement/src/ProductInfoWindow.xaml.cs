@@ -47,5 +47,10 @@ namespace PaperProductManagement
             TextBox_Title.Clear();
             TextBox_Edition.Clear();
         }
+
+        private void Btn_Close_Click(object sender, RoutedEventArgs e)
+        {
+            Close();
+        }
     }
 }
