@@ -227,11 +227,11 @@ namespace Catalog.Tests
             ImportAndUpdate(conn, first, root);
 
             var counts = new[] { "TB_INFO_MAP", "TB_INFO_CELL", "TB_INFO_POS", "TB_INFO_UOS", "TB_INFO_INVT", "TB_INFO_NOTICE", "TB_INFO_NOTICE_FILE", "TB_INFO_VERSION" };
-            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 2 }, counts.Select(t => Count(conn, t)));
+            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 3 }, counts.Select(t => Count(conn, t)));
 
             var next = Root();
             ImportAndUpdate(conn, BuildPackage(next, "4", "Changed"), next);
-            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 2 }, counts.Select(t => Count(conn, t)));
+            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 3 }, counts.Select(t => Count(conn, t)));
             Assert.All(SqlInventoryService.New(conn).SelectAll(), i => Assert.Equal("4", i.Edition));
             Assert.Equal("Changed", SqlNoticeService.New(conn).Select(3, false).Content.Subject.ToString());
         }

@@ -7,12 +7,13 @@ namespace Catalog.App
 	public sealed class ServiceCommand
 	{
 		/// <summary>
-		/// Command kinds; the value becomes the invoker's MIN, and 008 PackageManager picks
-		/// SqlMapBatchService for 1 (the MIN the persist invokers declare).
+		/// Command kinds; the value becomes the invoker's MIN. Posting is 0: 008 PackageManager
+		/// writes such maps by their state through SqlMapService, which records the versions the
+		/// next weekly package is checked against (1 would pick the insert-only SqlMapBatchService).
 		/// </summary>
 		public enum ServiceType
 		{
-			Posting = 1
+			Posting = 0
 		}
 
 		/// <summary>
