@@ -515,8 +515,8 @@ namespace Catalog.Tests
                 conn.Open();
                 new SQLiteCommand(schema, conn).ExecuteNonQuery();
                 SQLiteCommand insert = new SQLiteCommand(
-                    "INSERT INTO TB_CFG_CODE (CODE, CAT_CD, NAME, TIMESTAMP) VALUES ('101', 'C201', 'UKHO', @ts), ('102', 'C201', 'KOREA', NULL), ('305', 'C201', 'NOTICE BOARD', NULL);" +
-                    "INSERT INTO TB_INFO_VERSION (CAT_CD, CODE, VERSION) VALUES ('C201', '101', 202501), ('C201', '102', 202502), ('C201', '305', 7), ('C201', '999', 1);", conn);
+                    "INSERT OR REPLACE INTO TB_CFG_CODE (CODE, CAT_CD, NAME, TIMESTAMP) VALUES ('101', 'C201', 'UKHO', @ts), ('102', 'C201', 'KOREA', NULL), ('305', 'C201', 'NOTICE BOARD', NULL);" +
+                    "INSERT OR REPLACE INTO TB_INFO_VERSION (CAT_CD, CODE, VERSION) VALUES ('C201', '101', 202501), ('C201', '102', 202502), ('C201', '305', 7), ('C201', '999', 1);", conn);
                 insert.Parameters.AddWithValue("@ts", Encoding.Default.GetBytes("2025-01-06"));
                 insert.ExecuteNonQuery();
             }
@@ -534,7 +534,7 @@ namespace Catalog.Tests
             Assert.Equal("2025-01-06", lastUpdate);
             Assert.True(Catalogue.Util.Utility.UpdateDateCheck(lastUpdate));
             Assert.False(Catalogue.Util.Utility.UpdateDateCheck(DateTime.Now.ToString("yyyy-MM-dd")));
-            Assert.Equal(4, versions.Count);
+            Assert.Equal(15, versions.Count);
             VersionInfo ukho = versions.Single(v => v.Code.Equals("101"));
             Assert.Equal("UKHO", ukho.Name);
             Assert.Equal("202501", ukho.Version);

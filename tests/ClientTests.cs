@@ -21,8 +21,8 @@ using Xunit;
 namespace Catalog.Tests
 {
     /// <summary>
-    /// A ship database made from 008's schema file (sql/client_storage.sql), with the code rows
-    /// the package job reads (map types C101, media types C102, message types C201).
+    /// A ship database made from 008's schema file (sql/client_storage.sql), which carries the code
+    /// rows the package job reads (map types C101, media types C102, message types C201).
     /// </summary>
     public static class ShipDatabase
     {
@@ -42,20 +42,8 @@ namespace Catalog.Tests
             var conn = new SQLiteConnection("Data Source=" + Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db"));
             conn.Open();
             Exec(conn, File.ReadAllText(SchemaFile));
-            foreach (var c in new[] { "C101", "C102", "C201" })
-                Exec(conn, "INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES (@p0, @p1, 'N')", c, c);
-            Code(conn, "C101", "101", "AVCS", "1");
-            Code(conn, "C102", "101", "ENC", "E");
-            Code(conn, "C201", "101", "UKHO", "101");
-            Code(conn, "C201", "201", "Inventory", "201");
-            Code(conn, "C201", "305", "Notice", "305");
             conn.Close();
             return conn;
-        }
-
-        static void Code(IDbConnection conn, string cat, string code, string name, string value)
-        {
-            Exec(conn, "INSERT INTO TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES (@p0, @p1, @p2, @p3, 'N')", code, cat, name, value);
         }
 
         public static void Exec(IDbConnection conn, string sql, params object[] args)
@@ -93,7 +81,7 @@ namespace Catalog.Tests
             poly.AddPosition(new Position(51.507351M, -0.127758M) { No = 1, State = state });
             poly.AddPosition(new Position(51.6M, -0.2M) { No = 2, State = state });
             cell.AddPolygon(poly);
-            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "101", Edition = edition, Version = 7, State = state } };
+            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "102", Edition = edition, Version = 7, State = state } };
             map.AddCell(cell);
             map.AddUnitOfSale(new UnitOfSale("U1", "Unit title", "CAT1", "5", "P") { State = state });
             return map;
@@ -213,8 +201,9 @@ namespace Catalog.Tests
                 Assert.Equal(2, manager.GetInventoryBundles(package).SelectMany(b => b.Items).Count());
                 Assert.Equal("Hello", manager.GetNoticeBundle(package).Notices.Single().Content.Subject.ToString());
             }
-            foreach (var table in new[] { "TB_INFO_MAP", "TB_INFO_CELL", "TB_INFO_INVT", "TB_INFO_NOTICE", "TB_INFO_VERSION" })
+            foreach (var table in new[] { "TB_INFO_MAP", "TB_INFO_CELL", "TB_INFO_INVT", "TB_INFO_NOTICE" })
                 Assert.Equal(0L, Count(conn, table));
+            Assert.Equal(0L, ShipDatabase.Scalar(conn, "SELECT MAX(VERSION) FROM TB_INFO_VERSION"));
         }
 
         [Fact]
@@ -227,11 +216,11 @@ namespace Catalog.Tests
             ImportAndUpdate(conn, first, root);
 
             var counts = new[] { "TB_INFO_MAP", "TB_INFO_CELL", "TB_INFO_POS", "TB_INFO_UOS", "TB_INFO_INVT", "TB_INFO_NOTICE", "TB_INFO_NOTICE_FILE", "TB_INFO_VERSION" };
-            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 3 }, counts.Select(t => Count(conn, t)));
+            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 14 }, counts.Select(t => Count(conn, t)));
 
             var next = Root();
             ImportAndUpdate(conn, BuildPackage(next, "4", "Changed"), next);
-            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 3 }, counts.Select(t => Count(conn, t)));
+            Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 14 }, counts.Select(t => Count(conn, t)));
             Assert.All(SqlInventoryService.New(conn).SelectAll(), i => Assert.Equal("4", i.Edition));
             Assert.Equal("Changed", SqlNoticeService.New(conn).Select(3, false).Content.Subject.ToString());
         }

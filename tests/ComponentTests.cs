@@ -43,7 +43,7 @@ namespace Catalog.Tests
             Func<int, Sequence> sequence = sin => package.Manifest.Sequences.Single(s => package.GetInvoker(s.Invoker.Id).SIN == sin);
 
             var map = Assert.Single(factory.MapResolver(package).Resolve(sequence(1)));
-            Assert.Equal(new[] { "101", "101", "3" }, new[] { map.Metadata.CategoryCode, map.Metadata.TypeCode, map.Metadata.Edition });
+            Assert.Equal(new[] { "101", "102", "3" }, new[] { map.Metadata.CategoryCode, map.Metadata.TypeCode, map.Metadata.Edition });
             var cell = Assert.Single(map.Cells);
             Assert.Equal(new[] { "GB100001", "25000", "U1" }, new[] { cell.Name, cell.Scale, cell.UnitId });
             Assert.Equal(new[] { 51.507351M, 51.6M }, cell.Data.Polygons.Single().Positions.Select(p => p.Latitude));

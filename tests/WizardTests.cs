@@ -18,7 +18,7 @@ namespace Catalog.Tests
 {
     public class WizardTests
     {
-        /// <summary>A ship database made from 008's schema, with the UKHO code, its version and its stamp.</summary>
+        /// <summary>A ship database made from 008's schema file, with the given UKHO version installed.</summary>
         private static string NewShipDb(string installedUkho)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -31,9 +31,7 @@ namespace Catalog.Tests
                 using (var cmd = c.CreateCommand())
                 {
                     cmd.CommandText = File.ReadAllText(Path.Combine(dir, "008_CatalogClient", "sql", "client_storage.sql"))
-                        + "INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C101', 'MAP TYPE', 'N'), ('C201', 'UPDATE', 'N');"
-                        + "INSERT INTO TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES ('101', 'C101', 'AVCS', '10', 'N'), ('101', 'C201', 'UKHO', '101', 'N');"
-                        + "INSERT INTO TB_INFO_VERSION (CAT_CD, CODE, VERSION) VALUES ('C201', '101', @v);";
+                        + "UPDATE TB_INFO_VERSION SET VERSION = @v WHERE CAT_CD = 'C201' AND CODE = '101';";
                     cmd.Parameters.AddWithValue("@v", installedUkho);
                     cmd.ExecuteNonQuery();
                 }
@@ -98,19 +96,19 @@ namespace Catalog.Tests
         {
             var conn = NewShipDb("2352");
             var versions = DbHandlerClass.GetChartVersionInfos(conn);
-            var ukho = Assert.Single(versions);
+            var ukho = versions.Single(v => v.Code == "101");
             Assert.Equal("UKHO", ukho.Name);
             Assert.Equal("2352", ukho.Version);
 
             ukho.DateStamp = "2024-01-08";
             Assert.True(DbHandlerClass.SaveChartTimeStamp(conn, versions));
-            Assert.Equal("2024-01-08", DbHandlerClass.GetChartVersionInfos(conn).Single().DateStamp);
+            Assert.Equal("2024-01-08", DbHandlerClass.GetChartVersionInfos(conn).Single(v => v.Code == "101").DateStamp);
 
             var down = new UpdateWizard.Utility.DbHandler(conn);
             Assert.True(down.Open());
             Assert.True(down.ExecuteNonQuery("Update TB_INFO_VERSION SET VERSION = '202107' Where CODE < 200 "));
             Assert.False(down.ExecuteNonQuery("Update NO_SUCH_TABLE SET X = 1"));
-            Assert.Equal("202107", DbHandlerClass.GetChartVersionInfos(conn).Single().Version);
+            Assert.Equal("202107", DbHandlerClass.GetChartVersionInfos(conn).Single(v => v.Code == "101").Version);
         }
 
         [Fact]

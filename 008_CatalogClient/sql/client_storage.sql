@@ -151,3 +151,33 @@ CREATE TABLE TB_BASKET (
     TYPE        TEXT    NOT NULL,
     CATALOG_NO  TEXT    NOT NULL
 );
+
+-- Code rows the programs read (ClientCodeService; 004's DbHandlerClass joins C201 by NAME).
+-- C101 map types: VALUE places a catalogue in its group (1-19 UKHO digital, 20-29 UKHO paper,
+-- 31-39 Korea, 41-49 Japan, 51-59 Australia, 61-69 US) and is the byte a map file stores.
+-- C102 media types: VALUE is the character a map file stores. C201 message types: one per update
+-- group, named as 004's VersionManager names them.
+INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES
+    ('C101', 'MAP TYPE', 'N'), ('C102', 'MEDIA TYPE', 'N'), ('C201', 'MESSAGE TYPE', 'N');
+
+INSERT INTO TB_CFG_CODE (CAT_CD, CODE, NAME, VALUE, IS_DELETED) VALUES
+    ('C101', '101', 'AVCS', '1', 'N'), ('C101', '102', 'ARCS', '2', 'N'), ('C101', '103', 'E_NP', '3', 'N'),
+    ('C101', '104', 'ADP_TT', '4', 'N'), ('C101', '105', 'ADP_LIGHTS', '5', 'N'), ('C101', '106', 'ADRS2', '6', 'N'),
+    ('C101', '107', 'ADRS1345', '7', 'N'), ('C101', '108', 'ADRS6', '8', 'N'),
+    ('C101', '121', 'ATT', '21', 'N'), ('C101', '122', 'ALL', '22', 'N'), ('C101', '123', 'ALRS', '23', 'N'),
+    ('C101', '124', 'ASD', '24', 'N'), ('C101', '126', 'ADMIRALTY', '26', 'N'),
+    ('C101', '201', 'KOREA', '31', 'N'), ('C101', '301', 'JAPAN', '41', 'N'),
+    ('C101', '401', 'AUSTRALIA', '51', 'N'), ('C101', '501', 'US', '61', 'N'),
+    ('C102', '100', 'UNKNOWN', 'U', 'N'), ('C102', '102', 'DIGITAL', 'D', 'N'), ('C102', '103', 'PAPER', 'P', 'N'),
+    ('C201', '101', 'UKHO', '101', 'N'), ('C201', '102', 'KOREA', '102', 'N'), ('C201', '103', 'JAPAN', '103', 'N'),
+    ('C201', '104', 'AUSTRALIA', '104', 'N'), ('C201', '105', 'US', '105', 'N'),
+    ('C201', '110', 'DOMESTIC PUB', '110', 'N'), ('C201', '120', 'FOREIGN PUB', '120', 'N'),
+    ('C201', '130', 'UKHO MISC', '130', 'N'), ('C201', '140', 'KOREA MISC', '140', 'N'),
+    ('C201', '150', 'JCG MISC', '150', 'N'), ('C201', '160', 'AUS MISC', '160', 'N'),
+    ('C201', '170', 'FAA MISC', '170', 'N'), ('C201', '201', 'INVENTORY', '201', 'N'),
+    ('C201', '305', 'NOTICE', '305', 'N');
+
+-- One version row per update group; 0 is nothing installed, so the first package (version 1)
+-- follows it.
+INSERT INTO TB_INFO_VERSION (CAT_CD, CODE, VERSION)
+    SELECT CAT_CD, CODE, 0 FROM TB_CFG_CODE WHERE CAT_CD = 'C201';
