@@ -74,14 +74,14 @@ namespace Catalog.Tests
 
     public class ClientTests
     {
-        internal static MapObject Map(string edition, DataState state = DataState.Added)
+        internal static MapObject Map(string edition, DataState state = DataState.Added, int version = 7)
         {
             var cell = new MapCell("GB100001", "Approaches") { Scale = "25000", Usage = "5", Edition = edition, UnitId = "U1", State = state };
             var poly = new Polygon(1, new PositionCollection()) { State = state };
             poly.AddPosition(new Position(51.507351M, -0.127758M) { No = 1, State = state });
             poly.AddPosition(new Position(51.6M, -0.2M) { No = 2, State = state });
             cell.AddPolygon(poly);
-            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "102", Edition = edition, Version = 7, State = state } };
+            var map = new MapObject { Metadata = new MapMetadata { CategoryCode = "101", TypeCode = "102", Edition = edition, Version = version, State = state } };
             map.AddCell(cell);
             map.AddUnitOfSale(new UnitOfSale("U1", "Unit title", "CAT1", "5", "P") { State = state });
             return map;
@@ -99,7 +99,7 @@ namespace Catalog.Tests
         {
             var bundle = new NoticeBundle { Version = 9 };
             bundle.AddNotice(new Catalog.Notice.Notice(3, new NoticeContent { CustCode = "C01", Subject = new CData(subject), Body = new CData("Body"), RegId = new CData("admin"), RegIP = "127.0.0.1" })
-                .AddFile(new NoticeFile { Idx = 11, Name = "Chart list", FileName = "list.txt", MimeType = "text/plain" }));
+                .AddFile(new NoticeFile { Idx = 11, Name = "Chart list", FileName = "chartlist.bin", MimeType = "text/plain" }));
             return bundle;
         }
 
@@ -108,16 +108,16 @@ namespace Catalog.Tests
         /// folder) the way the shore side does: the 002 builders, the manifest saved beside the
         /// parts, then IonicPackageZipHandler.
         /// </summary>
-        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001", DataState state = DataState.Added)
+        internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001", DataState state = DataState.Added, int version = 7)
         {
             var build = Directory.CreateDirectory(Path.Combine(root, "build")).FullName;
-            File.WriteAllText(Path.Combine(build, "list.txt"), list);
+            File.WriteAllText(Path.Combine(build, "chartlist.bin"), list);
             var context = PackageContext.New();
             context.InputPath = context.OutputPath = context.ProbingPath = build;
             var package = DataPackage.New(context);
             var conn = ShipDatabase.Create();
             var factory = PackageFactory.New(MapMetadataHeaderProvider.New(CatalogCodes.New(ClientCodeService.New(conn))));
-            factory.MapBuilder(package).Build(new[] { Map(edition, state) });
+            factory.MapBuilder(package).Build(new[] { Map(edition, state, version) });
             factory.InventoryBuilder(package).Build(new[] { Inventory(edition) });
             factory.NoticeBuilder(package).Build(Notices(subject));
             if (change != null) change(package);
@@ -181,8 +181,8 @@ namespace Catalog.Tests
 
             var notice = SqlNoticeService.New(conn).Select(3, true);
             Assert.Equal("Hello", notice.Content.Subject.ToString());
-            Assert.Equal("list.txt", Assert.Single(notice.Files).FileName);
-            Assert.Equal("GB100001", File.ReadAllText(Path.Combine(root, "temp", "list.txt")));
+            Assert.Equal("chartlist.bin", Assert.Single(notice.Files).FileName);
+            Assert.Equal("GB100001", File.ReadAllText(Path.Combine(root, "temp", "chartlist.bin")));
 
             Assert.Equal(4L, ShipDatabase.Scalar(conn, "SELECT VERSION FROM TB_INFO_VERSION WHERE CAT_CD = 'C201' AND CODE = '201'"));
             Assert.Equal(9L, ShipDatabase.Scalar(conn, "SELECT VERSION FROM TB_INFO_VERSION WHERE CAT_CD = 'C201' AND CODE = '305'"));

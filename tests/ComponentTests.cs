@@ -55,7 +55,7 @@ namespace Catalog.Tests
 
             var notices = factory.NoticeResolver(package).Resolve(sequence(3));
             Assert.Equal("Hello", notices.Notices.Single().Content.Subject.ToString());
-            Assert.Equal(list, File.ReadAllText(Path.Combine(context.OutputPath, "list.txt")));
+            Assert.Equal(list, File.ReadAllText(Path.Combine(context.OutputPath, "chartlist.bin")));
         }
 
         static MailTemplateFile TemplateFile(string code, string subject, string body)

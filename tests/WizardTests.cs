@@ -3,11 +3,15 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Catalog.Client;
 using Catalog.Code;
 using Catalog.Map.Model;
+using Feather.Core.Data;
 using UpdateWizard;
 using UpdateWizard.Manager;
 using Xunit;
@@ -48,6 +52,12 @@ namespace Catalog.Tests
         private static bool Check(string installed, ref string message, params int[] versions)
         {
             WizardGlobal.CONN_DB = NewShipDb(installed);
+            return Check(ref message, versions);
+        }
+
+        /// <summary>The same check against the database the wizard's paths point at.</summary>
+        private static bool Check(ref string message, params int[] versions)
+        {
             var manager = new UpdatePackageManager();
             var type = typeof(UpdatePackageManager);
             using (var conn = new SQLiteConnection(WizardGlobal.CONN_DB))
@@ -76,6 +86,99 @@ namespace Catalog.Tests
             message = "";
             Assert.False(Check("2352", ref message, 2352));
             Assert.Contains("same as or older", message);
+        }
+
+        /// <summary>
+        /// An install root laid out as the README says (011's and 004's install folders, the ship
+        /// database made from the shipped SQL), with the wizard's paths pointing into it.
+        /// </summary>
+        private static string NewInstall()
+        {
+            var root = ClientTests.Root();
+            var repo = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(ShipDatabase.SchemaFile)));
+            foreach (var install in new[] { Path.Combine(repo, "011_Catalogue", "install"), Path.Combine(repo, "004_UpdateWizard", "install") })
+                foreach (var file in Directory.GetFiles(install, "*", SearchOption.AllDirectories))
+                {
+                    var to = Path.Combine(root, file.Substring(install.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(to));
+                    File.Copy(file, to);
+                }
+            WizardGlobal.CONN_DB = "Data Source=" + Path.Combine(root, "client_storage.db");
+            using (var conn = new SQLiteConnection(WizardGlobal.CONN_DB))
+            {
+                conn.Open();
+                ShipDatabase.Exec(conn, File.ReadAllText(ShipDatabase.SchemaFile));
+            }
+            WizardGlobal.PATH_DATA = Path.Combine(root, "Data");
+            WizardGlobal.PATH_UPDATE = Path.Combine(root, "Data", "Update");
+            WizardGlobal.PATH_PAPERMANGEMENT = Path.Combine(root, "Data", "AppData", "SaveData", "tempPaperManager.txt");
+            return root;
+        }
+
+        /// <summary>
+        /// Two weekly packages for one catalogue on a fresh install, as UpdatePackageFromDisk takes
+        /// them (its progress bar is WPF): the sequence check, then the load it shares with the
+        /// online path.
+        /// </summary>
+        [Fact]
+        public void FreshInstallTakesTwoWeeklyPackages()
+        {
+            var root = NewInstall();
+            string message = "";
+            foreach (var week in new[] { (1, "3", DataState.Added), (2, "4", DataState.Modified) })
+            {
+                Assert.True(Check(ref message, week.Item1), message);
+                var build = ClientTests.BuildPackage(ClientTests.Root(), week.Item2, "Week " + week.Item1, state: week.Item3, version: week.Item1);
+                Assert.True(new UpdatePackageManager().UpdatePackageFromOnline(build, "update.zip", ref message), message);
+            }
+
+            using (var conn = new SQLiteConnection(WizardGlobal.CONN_DB))
+            {
+                var map = Assert.Single(SqlMapService.New(conn).SelectAll());
+                Assert.Equal(new[] { "4", "4" }, new[] { map.Metadata.Edition, Assert.Single(map.Cells).Edition });
+                var notice = SqlNoticeService.New(conn).Select(3, true);
+                Assert.Equal("Week 2", notice.Content.Subject.ToString());
+                Assert.Equal("chartlist.bin", Assert.Single(notice.Files).FileName);
+            }
+            var versions = DbHandlerClass.GetChartVersionInfos(WizardGlobal.CONN_DB).ToDictionary(v => v.Name, v => v.Version);
+            Assert.Equal(new[] { "2", "4", "9" }, new[] { versions["UKHO"], versions["INVENTORY"], versions["NOTICE"] });
+            Assert.Equal("GB100001", File.ReadAllText(Path.Combine(root, "Data", "Attatchment", "chartlist.bin")));
+        }
+
+        /// <summary>
+        /// The online update fetches the package from the update address (a local HTTP server) and
+        /// loads it; an address that does not answer is reported as the other actions' errors are.
+        /// </summary>
+        [Fact]
+        public void OnlineUpdateFetchesThePackageFromTheUpdateAddress()
+        {
+            NewInstall();
+            var zip = Path.Combine(ClientTests.BuildPackage(ClientTests.Root(), "3", "Hello", version: 1), "update.zip");
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var url = string.Format("http://127.0.0.1:{0}/", ((IPEndPoint)free.LocalEndpoint).Port);
+            free.Stop();
+
+            string message = "";
+            Assert.False(new UpdatePackageManager().UpdatePackageFromUrl(url + "update.zip", ref message));
+            Assert.Contains("WebException", message);
+
+            using (var server = new HttpListener())
+            {
+                server.Prefixes.Add(url);
+                server.Start();
+                var serve = Task.Run(() =>
+                {
+                    var context = server.GetContext();
+                    var bytes = File.ReadAllBytes(zip);
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                });
+                Assert.True(new UpdatePackageManager().UpdatePackageFromUrl(url + "update.zip", ref message), message);
+                serve.Wait();
+            }
+            using (var conn = new SQLiteConnection(WizardGlobal.CONN_DB))
+                Assert.Equal("3", Assert.Single(SqlMapService.New(conn).SelectAll()).Metadata.Edition);
         }
 
         [Fact]

@@ -9,8 +9,9 @@ using UpdateWizard.Repository;
 namespace UpdateWizard
 {
     /// <summary>
-    /// The wizard's main window: update from a package file, request an update by e-mail,
-    /// update history, DB version down, and the last-update check.
+    /// The wizard's main window: update from a package file or from the update address
+    /// (UPDATE_URL in catalog_config.xml), request an update by e-mail, update history, DB version
+    /// down, and the last-update check.
     /// </summary>
     public partial class MainWindow : Window
     {
@@ -54,7 +55,23 @@ namespace UpdateWizard
 
             string message = string.Empty;
             ChangeProgress(0);
-            if (new UpdatePackageManager().UpdatePackageFromDisk(Path.GetDirectoryName(dialog.FileName), Path.GetFileName(dialog.FileName), ref message, this))
+            ShowResult(new UpdatePackageManager().UpdatePackageFromDisk(Path.GetDirectoryName(dialog.FileName), Path.GetFileName(dialog.FileName), ref message, this), message);
+        }
+
+        private void Btn_OnlineUpdate_Click(object sender, RoutedEventArgs e)
+        {
+            SettingInfo settings;
+            using (var stream = File.OpenRead(Global.PATH_SETTING))
+            {
+                settings = (SettingInfo)new XmlSerializer(typeof(SettingInfo)).Deserialize(stream);
+            }
+            string message = string.Empty;
+            ShowResult(new UpdatePackageManager().UpdatePackageFromUrl(settings.updateURL, ref message), message);
+        }
+
+        private void ShowResult(bool updated, string message)
+        {
+            if (updated)
             {
                 MessageBox.Show("The update has completed successfully.", Title);
             }

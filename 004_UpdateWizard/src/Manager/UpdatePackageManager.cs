@@ -332,6 +332,31 @@ namespace UpdateWizard.Manager
             }
         }
 
+        /// <summary>
+        /// Fetches the package the update address (UPDATE_URL) names into the update folder and
+        /// loads it through UpdatePackageFromOnline; an address that cannot be reached is reported
+        /// in returnMessage.
+        /// </summary>
+        public bool UpdatePackageFromUrl( string url, ref string returnMessage )
+        {
+            string fileName;
+            try
+            {
+                fileName = Path.GetFileName( new Uri( url ).LocalPath );
+                using( var client = new System.Net.WebClient() )
+                {
+                    client.DownloadFile( url, Global.PATH_UPDATE + "\\" + fileName );
+                }
+            }
+            catch( Exception ex )
+            {
+                returnMessage = ex.ToString();
+                return false;
+            }
+
+            return UpdatePackageFromOnline( Global.PATH_UPDATE, fileName, ref returnMessage );
+        }
+
         #endregion
 
         #region Private Methods        
@@ -415,7 +440,7 @@ namespace UpdateWizard.Manager
         private void MoveAttatchFile()
         {
             string attachPath = Global.PATH_DATA + "\\Attatchment\\";
-            DirectoryInfo dirInfo = new DirectoryInfo( Global.PATH_UPDATE + "\\Temp\\" );
+            DirectoryInfo dirInfo = new DirectoryInfo( Global.PATH_UPDATE + "\\TEMP\\" );
             FileInfo[] tempFiles = dirInfo.GetFiles( "*.*", SearchOption.AllDirectories );
 
             foreach( FileInfo file in tempFiles )
@@ -615,8 +640,6 @@ namespace UpdateWizard.Manager
             context             = PackageContext.New();
             context.InputPath   = Global.PATH_UPDATE + "\\TARGET";
             context.ProbingPath = Global.PATH_UPDATE +"\\TARGET";            
-            // Written as TEMP while MoveAttatchFile reads Temp; this only matches on a
-            // case-insensitive file system.
             context.OutputPath  = Global.PATH_UPDATE +"\\TEMP";
             
             return context;
