@@ -12,6 +12,7 @@ using Catalogue;
 using Catalogue.Handler;
 using Catalogue.Manager;
 using Catalogue.Repository;
+using Catalogue.Util;
 using ThinkGeo.MapSuite.Core;
 using Xunit;
 
@@ -454,20 +455,28 @@ namespace Catalog.Tests
         }
 
         [Fact]
-        public void Settings_VesselConfig_KeepsTheRegistration()
+        public void Settings_VesselConfig_SaveKeepsWhatTheLauncherWrote()
         {
             string path = PathOf("Registration_config.xml");
-            VesselConfig config = new VesselConfig();
-            config.Registration.SHIPNAME = "SEA STAR";
-            config.Registration.IMO = "9123456";
-            config.Vessel.IMO = "9123456";
+            eManager.VesselConfig launcher = new eManager.VesselConfig();
+            launcher.Vessel.IMO = "9123456";
+            launcher.Vessel.VOYAGE = "V-12";
+            launcher.Vessel.DEPARTURE.PORT = "BUSAN";
+            launcher.Vessel.ROTATION = "LINESTRING(129 35,130 36)";
+            launcher.Registration.SHIPNAME = "SEA STAR";
+            launcher.Registration.IMO = "9123456";
+            Assert.True(new eManager.XmlMangerClass().Save(launcher, path));
             XmlHandlerClass handler = new XmlHandlerClass();
 
+            VesselConfig config = (VesselConfig)handler.LoadConfig(path, typeof(VesselConfig));
+            config.Registration.SHIPNAME = "SEA STAR II";
             Assert.True(handler.Save(config, path));
-            VesselConfig loaded = (VesselConfig)handler.LoadConfig(path, typeof(VesselConfig));
+            eManager.VesselConfig loaded = new eManager.XmlMangerClass().LoadConfig(path);
 
-            Assert.Equal("SEA STAR", loaded.Registration.SHIPNAME);
-            Assert.Equal("9123456", loaded.Vessel.IMO);
+            Assert.Equal("SEA STAR II", loaded.Registration.SHIPNAME);
+            Assert.Equal("V-12", loaded.Vessel.VOYAGE);
+            Assert.Equal("BUSAN", loaded.Vessel.DEPARTURE.PORT);
+            Assert.Equal("LINESTRING(129 35,130 36)", loaded.Vessel.ROTATION);
         }
 
         [Fact]
@@ -500,6 +509,22 @@ namespace Catalog.Tests
 
             File.WriteAllText(path, "#TYPE|BASKET");
             Assert.NotNull(XmlSupportForAOS.GetAOSList_ALDALIN(path, items, ref route));
+        }
+
+        #endregion
+
+        #region Map: scale boxes
+
+        [Theory]
+        [InlineData("CheckBox_Scale_Harbour", "AVCS", 5)]
+        [InlineData("CheckBox_KENC_Scale_Overview", "AVCS", 1)]
+        [InlineData("CheckBox_Paper_Korea_Scale_22000", "KOREA", 50000)]
+        [InlineData("CheckBox_Scale_4000_under", "ARCS", 3000)]
+        public void ScaleCheckBox_CarriesTheLayerItsBandIsFiledIn(string checkBox, string chart, long scale)
+        {
+            // A route or area search reads the ticked boxes' keys as layers of the chart's overlay;
+            // the map puts a chart of that scale (AVCS and KENC: usage band) in this layer.
+            Assert.Equal(UIFindClass.FindLayerNameFormScale(chart, scale), LayerHandlerClass.GetScaleLayerNameOfCheckBox(checkBox));
         }
 
         #endregion

@@ -84,7 +84,7 @@ namespace Catalogue {
 			// external one, so the clicked point is converted first.
 			checkPoint=__mapManager.__proj4Projection.ConvertToExternalProjection(checkPoint) as PointShape;
 			List<Feature> resultValue=new List<Feature>();
-			if(__currentTabMode==TabMode.Catalog) {
+			if(__currentTabMode==TabMode.Basket) {
 				if(baseMap.Overlays["BASKET_OVERLAY"].IsVisible) {
 					// Only visible layers are queried. Each layer is opened just for the query and
 					// closed again before its results are added.

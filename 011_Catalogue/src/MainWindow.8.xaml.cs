@@ -346,22 +346,24 @@ namespace Catalogue
 
             // The combo box must exist before CreatePanel is called. CreatePanel adds its children
             // right away, and a null child would make Children.Add throw.
-            Combo_GotoHarbour = Named(new Catalogue.CustomControll.CustomComboBox(), "Combo_GotoHarbour");
+            Combo_GotoHarbour = Named(new Catalogue.CustomControll.CustomComboBox { IsEditable = true }, "Combo_GotoHarbour");
+            Combo_GotoHarbour.KeyUp += Combo_GotoHarbour_KeyUp;
+            Combo_GotoHarbour.SelectionChanged += Combo_GotoHarbour_SelectionChanged;
             ShortCut_Goto = CreatePanel("ShortCut_Goto", System.Windows.Controls.Orientation.Horizontal, Combo_GotoHarbour);
 
-            Short_Route_Load = CreateShortcutButton("Short_Route_Load", "Load Route");
-            Short_Route_Save = CreateShortcutButton("Short_Route_Save", "Save Route");
-            Short_Route_Clear = CreateShortcutButton("Short_Route_Clear", "Clear Route");
-            Short_Route_Create = CreateShortcutButton("Short_Route_Create", "Create Route");
-            Short_Route_Edit = CreateShortcutButton("Short_Route_Edit", "Edit Route");
-            Short_Route_RouteToBasket = CreateShortcutButton("Short_Route_RouteToBasket", "Route to Basket");
+            Short_Route_Load = CreateShortcutButton("Short_Route_Load", "Load Route", "ButtonStyle_Load_On");
+            Short_Route_Save = CreateShortcutButton("Short_Route_Save", "Save Route", "ButtonStyle_Save_Off");
+            Short_Route_Clear = CreateShortcutButton("Short_Route_Clear", "Clear Route", "ButtonStyle_Clear_Off");
+            Short_Route_Create = CreateShortcutButton("Short_Route_Create", "Create Route", "ButtonStyle_Create_Off");
+            Short_Route_Edit = CreateShortcutButton("Short_Route_Edit", "Edit Route", "ButtonStyle_Edit_Disable");
+            Short_Route_RouteToBasket = CreateShortcutButton("Short_Route_RouteToBasket", "Route to Basket", "ButtonStyle_RouteToBasket_Off");
             // All six route buttons share Click_ShortcutMenuItems, so that handler has to tell
             // them apart by sender or Name.
             StackPanel_RouteOptions = CreatePanel("StackPanel_RouteOptions", System.Windows.Controls.Orientation.Horizontal,
                 Short_Route_Load, Short_Route_Save, Short_Route_Clear, Short_Route_Create, Short_Route_Edit, Short_Route_RouteToBasket);
 
             Short_Search = CreateShortcutButton("Short_Search", "Search");
-            Short_Selected_Area = CreateShortcutButton("Short_Selected_Area", "Selected Area");
+            Short_Selected_Area = CreateShortcutButton("Short_Selected_Area", "Selected Area", "ButtonStyle_SelectedArea");
             Short_Popup_Basket = CreateShortcutButton("Short_Popup_Basket", "Basket");
             Short_Remove_Highlight = CreateShortcutButton("Short_Remove_Highlight", "Remove Highlight");
 
@@ -653,43 +655,44 @@ namespace Catalogue
         /// </summary>
         private System.Windows.Controls.DockPanel BuildCatalogPanel()
         {
-            ComboBox_SearchType = Named(new System.Windows.Controls.ComboBox(), "ComboBox_SearchType");
+            // The search types CatalogFilter compares the box's text with; any other searches titles.
+            ComboBox_SearchType = Named(new System.Windows.Controls.ComboBox { ItemsSource = new[] { "All", "Product Type", "Product Number", "Title" }, SelectedIndex = 0 }, "ComboBox_SearchType");
             TextBox_CatalogSearchKeyWord = Named(new System.Windows.Controls.TextBox(), "TextBox_CatalogSearchKeyWord");
             TextBox_CatalogSearchKeyWord.KeyUp += TextBox_CatalogSearchKeyWord_KeyUp;
 
-            // The columns here get headers only. No cell bindings or templates are set in this
-            // method.
+            // The text columns show the StorageItem properties the filter searches; the check box
+            // columns hold a box per row bound to the item's In* flag (see StorageCheckBoxTemplate).
             var gridView = new System.Windows.Controls.GridView();
 
-            // Both sort headers use OtherProduct_Sorting, so the handler must tell the columns
-            // apart through the clicked header.
-            var firstSortHeader = new System.Windows.Controls.GridViewColumnHeader();
+            // Both sort headers use OtherProduct_Sorting, which sorts by the property named in
+            // the clicked header's Tag.
+            var firstSortHeader = new System.Windows.Controls.GridViewColumnHeader { Content = "Product Number", Tag = "ProductNo" };
             firstSortHeader.Click += OtherProduct_Sorting;
-            gridView.Columns.Add(new System.Windows.Controls.GridViewColumn { Header = firstSortHeader });
+            gridView.Columns.Add(new System.Windows.Controls.GridViewColumn { Header = firstSortHeader, DisplayMemberBinding = new System.Windows.Data.Binding("ProductNo") });
 
-            var secondSortHeader = new System.Windows.Controls.GridViewColumnHeader();
+            var secondSortHeader = new System.Windows.Controls.GridViewColumnHeader { Content = "Title", Tag = "Title" };
             secondSortHeader.Click += OtherProduct_Sorting;
-            gridView.Columns.Add(new System.Windows.Controls.GridViewColumn { Header = secondSortHeader });
+            gridView.Columns.Add(new System.Windows.Controls.GridViewColumn { Header = secondSortHeader, DisplayMemberBinding = new System.Windows.Data.Binding("Title") });
 
             // The three header checkboxes share CheckBox_All_Click, so the handler must identify
             // which column was clicked by sender or Name.
-            CheckBox_BasketAll = Named(new System.Windows.Controls.CheckBox(), "CheckBox_BasketAll");
+            CheckBox_BasketAll = Named(new System.Windows.Controls.CheckBox { Content = "Basket" }, "CheckBox_BasketAll");
             CheckBox_BasketAll.Click += CheckBox_All_Click;
-            AddBasket = new System.Windows.Controls.GridViewColumn { Header = CheckBox_BasketAll };
+            AddBasket = new System.Windows.Controls.GridViewColumn { Header = CheckBox_BasketAll, CellTemplate = StorageCheckBoxTemplate("CheckBox_Basket", "InBasket") };
             // A GridViewColumn is not a FrameworkElement, so Named cannot take it. It is
             // registered directly, and it never gets a Name property set.
             RegisterName("AddBasket", AddBasket);
             gridView.Columns.Add(AddBasket);
 
-            CheckBox_InventorytAll = Named(new System.Windows.Controls.CheckBox(), "CheckBox_InventorytAll");
+            CheckBox_InventorytAll = Named(new System.Windows.Controls.CheckBox { Content = "Inventory" }, "CheckBox_InventorytAll");
             CheckBox_InventorytAll.Click += CheckBox_All_Click;
-            AddInventory = new System.Windows.Controls.GridViewColumn { Header = CheckBox_InventorytAll };
+            AddInventory = new System.Windows.Controls.GridViewColumn { Header = CheckBox_InventorytAll, CellTemplate = StorageCheckBoxTemplate("CheckBox_Inventory", "InInventory") };
             RegisterName("AddInventory", AddInventory);
             gridView.Columns.Add(AddInventory);
 
-            CheckBox_PaperProductManagermentAll = Named(new System.Windows.Controls.CheckBox(), "CheckBox_PaperProductManagermentAll");
+            CheckBox_PaperProductManagermentAll = Named(new System.Windows.Controls.CheckBox { Content = "Paper Product" }, "CheckBox_PaperProductManagermentAll");
             CheckBox_PaperProductManagermentAll.Click += CheckBox_All_Click;
-            AddPaperProductManagerment = new System.Windows.Controls.GridViewColumn { Header = CheckBox_PaperProductManagermentAll };
+            AddPaperProductManagerment = new System.Windows.Controls.GridViewColumn { Header = CheckBox_PaperProductManagermentAll, CellTemplate = StorageCheckBoxTemplate("CheckBox_PaperProductManagement", "InPaperProductManagerment") };
             RegisterName("AddPaperProductManagerment", AddPaperProductManagerment);
             gridView.Columns.Add(AddPaperProductManagerment);
 
@@ -708,6 +711,19 @@ namespace Catalogue
             panel.Children.Add(searchBar);
             panel.Children.Add(ListView_CatalogItem);
             return panel;
+        }
+
+        /// <summary>
+        /// A row's check box: named as CheckBox_StorageChange tells the storages apart, bound to
+        /// the item's flag (which the click has set when the handler runs), the template's root so
+        /// that its templated parent is the cell holding the item.
+        /// </summary>
+        private System.Windows.DataTemplate StorageCheckBoxTemplate(string name, string flag)
+        {
+            var checkBox = new System.Windows.FrameworkElementFactory(typeof(System.Windows.Controls.CheckBox), name);
+            checkBox.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new System.Windows.Data.Binding(flag));
+            checkBox.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler(CheckBox_StorageChange));
+            return new System.Windows.DataTemplate { VisualTree = checkBox };
         }
 
         /// <summary>
@@ -743,16 +759,29 @@ namespace Catalogue
             return item;
         }
 
-        private System.Windows.Controls.Button CreateShortcutButton(string name, string content)
+        /// <summary>
+        /// The route and area buttons start in the App.xaml style (off, no route) that their
+        /// handlers compare a button's Style with.
+        /// </summary>
+        private System.Windows.Controls.Button CreateShortcutButton(string name, string content, string style = null)
         {
-            var button = Named(new System.Windows.Controls.Button { Content = content }, name);
+            var button = Named(new System.Windows.Controls.Button { Content = content, Style = style == null ? null : Application.Current.Resources[style] as System.Windows.Style }, name);
             button.Click += Click_ShortcutMenuItems;
             return button;
         }
 
+        /// <summary>
+        /// A scale box carries the layer key of its band as Tag (the key a search by the ticked
+        /// bands reads) and starts ticked, as every band starts shown.
+        /// </summary>
         private System.Windows.Controls.CheckBox CreateLeftMenuCheckBox(string name, string content)
         {
             var checkBox = Named(new System.Windows.Controls.CheckBox { Content = content }, name);
+            if (name.Contains("_Scale_"))
+            {
+                checkBox.Tag = Manager.LayerHandlerClass.GetScaleLayerNameOfCheckBox(name);
+                checkBox.IsChecked = true;
+            }
             checkBox.Click += Click_LeftMenuCheckbox;
             return checkBox;
         }

@@ -168,6 +168,11 @@ namespace Catalogue
                 ((MainWindow)this.Owner).SaveBasketFile();
             }
 
+            if (btn.Name.Equals("Button_Close"))
+            {// Close (Window_Closed then keeps the window's size and state)
+                Close();
+            }
+
             if (btn.Name.Equals("Button_Import_ChartList"))
             {// Import ChartList
                 ((MainWindow)this.Owner).ImportChartList();

@@ -74,8 +74,11 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
             if (tracking.Count > 0 && tracking[tracking.Count - 1].Equals(vertex)) return;
             tracking.Add(vertex);
             TrackShapeLayer.InternalFeatures[TrackingKey] = new Feature(TrackingShape(tracking));
-            VertexAdded?.Invoke(this, new VertexAddedTrackInteractiveOverlayEventArgs { AddedVertex = vertex });
+            OnVertexAdded(new VertexAddedTrackInteractiveOverlayEventArgs { AddedVertex = vertex });
         }
+
+        /// <summary>Raises VertexAdded for a clicked vertex; a derived overlay may hold it back.</summary>
+        protected virtual void OnVertexAdded(VertexAddedTrackInteractiveOverlayEventArgs e) => VertexAdded?.Invoke(this, e);
 
         internal void MouseDoubleClick(InteractionArguments interactionArguments)
         {

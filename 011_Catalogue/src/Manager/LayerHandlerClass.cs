@@ -177,6 +177,17 @@ namespace Catalogue.Manager
             return "OVERVIEW_OVER";
         }
 
+        /// <summary>
+        /// The layer key of a left-menu scale check box, from its name after "_Scale_": a band
+        /// (Overview ... Berthing) or a scale, "_under" marking the band below it
+        /// ("CheckBox_Paper_Korea_Scale_4000_under" gives BERTHING).
+        /// </summary>
+        public static String GetScaleLayerNameOfCheckBox(String checkBoxName)
+        {
+            string[] scale = checkBoxName.Substring(checkBoxName.IndexOf("_Scale_") + "_Scale_".Length).Split('_');
+            return Char.IsDigit(scale[0][0]) ? GetScaleLayerName(scale[0], scale.Length > 1 ? scale[1] : "") : scale[0].ToUpper();
+        }
+
         public static List<String> GetOverLayNameList()
         {
             List<String> overlayNameList = new List<string>();

@@ -46,6 +46,16 @@ namespace Catalogue.ThinkGeoMap
         }
 
         /// <summary>
+        /// The clicks that draw a new route only make the track, which becomes the route when it
+        /// ends (TrackEnded); a clicked vertex is reported as added to the route (VertexAdded) only
+        /// while the route is edited, as a route exists then.
+        /// </summary>
+        protected override void OnVertexAdded(VertexAddedTrackInteractiveOverlayEventArgs e)
+        {
+            if (__isEditMode) base.OnVertexAdded(e);
+        }
+
+        /// <summary>
         /// Puts the vertex into the segment of the track line it lies closest to.
         /// </summary>
         public void VertexInsert(Vertex vertex)
