@@ -714,13 +714,15 @@ namespace Catalogue
         }
 
         /// <summary>
-        /// A row's check box: named as CheckBox_StorageChange tells the storages apart, bound to
-        /// the item's flag (which the click has set when the handler runs), the template's root so
-        /// that its templated parent is the cell holding the item.
+        /// A row's check box: its Name (set as a value, which a factory's own name is not) tells
+        /// CheckBox_StorageChange the storage, it is bound to the item's flag (which the click has
+        /// set when the handler runs), and as the template's root its templated parent is the
+        /// cell holding the item.
         /// </summary>
         private System.Windows.DataTemplate StorageCheckBoxTemplate(string name, string flag)
         {
-            var checkBox = new System.Windows.FrameworkElementFactory(typeof(System.Windows.Controls.CheckBox), name);
+            var checkBox = new System.Windows.FrameworkElementFactory(typeof(System.Windows.Controls.CheckBox));
+            checkBox.SetValue(FrameworkElement.NameProperty, name);
             checkBox.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new System.Windows.Data.Binding(flag));
             checkBox.AddHandler(System.Windows.Controls.Primitives.ButtonBase.ClickEvent, new RoutedEventHandler(CheckBox_StorageChange));
             return new System.Windows.DataTemplate { VisualTree = checkBox };
