@@ -243,6 +243,60 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void MapServiceMovesAPositionAndUnregistersOneGroup()
+        {
+            MapTableSet previous, next;
+            using (var a = MapBatchService.New(new Issuer("1"), __conn))
+            using (var b = MapBatchService.New(new Issuer("2"), __conn))
+            {
+                a.CreateTableSet();
+                b.CreateTableSet();
+                previous = a.Table;
+                next = b.Table;
+            }
+            foreach (var set in new[] { "1", "2" })
+                foreach (var group in new[] { 1, 2 })
+                    Exec("INSERT INTO CAT.TB_INFO_POS_" + set + " (CAT_CD, TYPE, NAME, SCALE, GRP_ID, SEQ_NO, LATITUDE, LONGITUDE, HCODE) VALUES ('C1', 'T', 'N', '1', @p0, 1, 35000000, 129000000, @p1)", group, 35000000 ^ 129000000);
+
+            using (var map = MapService.New(next, __conn))
+            {
+                Assert.True(map.Update(new Catalog.Domain.Cat.MapPosT { CategoryCode = "C1", TypeCode = "T", Name = "N", Scale = "1", GroupId = 1, SegNo = 1, Latitude = 35100000, Longitude = 129000000 }).Valid);
+                Assert.True(map.UnregisterGroup(new Catalog.Domain.Cat.MapPosT { CategoryCode = "C1", TypeCode = "T", Name = "N", Scale = "1", GroupId = 2 }).Valid);
+            }
+
+            Assert.Equal(new[] { "1:35100000:" + (35100000 ^ 129000000), "2:35000000:" },
+                ChangeSetBundleService.New(__conn).GetChangeSet(previous, next).Positions.Select(p => p.GroupId + ":" + p.Latitude + ":" + p.NextHash).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void StoredCellsKeepTheirEdition()
+        {
+            var cell = new Catalog.Map.Model.MapCell("N1", "Approaches") { Edition = "5" };
+            var maps = new[] { new Catalog.Map.Model.MapObject(new Catalog.Map.Model.MapMetadata { CategoryCode = "C1", TypeCode = "T", Version = 1 }, new Catalog.Map.Model.MapCellCollection { cell }, new Catalog.Map.Model.UnitOfSaleCollection()) };
+            var bundle = new Catalog.Map.Model.TX.ChangeSetBundle(2);
+            bundle.Cells.Add(new Catalog.Map.Model.TX.CellChangeSet { CategoryCode = "C1", TypeCode = "T", Name = "N2", Scale = "1", Edition = "6", UnitId = "U2" });
+
+            Assert.True(MapTxService.New(__conn, null).Update(maps).Valid);
+            Assert.True(MapChangeSetService.New(2, __conn).Update(bundle).Valid);
+
+            Assert.Equal("5", Scalar("SELECT EDITION FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N1'"));
+            Assert.Equal("6", Scalar("SELECT EDITION FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N2'"));
+            Assert.Equal("U2", Scalar("SELECT U_ID FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N2'"));
+        }
+
+        [Fact]
+        public void AllDeploySetUpsAreListed()
+        {
+            Ship("9000001", "OWN1", "Y");
+            Ship("9000002", "OWN1", "N");
+
+            using (var service = DeploySetUpService.New(__conn))
+            {
+                Assert.Equal(new[] { "9000001", "9000002" }, service.SelectSetUpAll().Select(s => s.IMO).OrderBy(s => s));
+            }
+        }
+
+        [Fact]
         public void InventoryBatchTableIsCreatedAndDroppedFromItsTemplates()
         {
             var schema = TableSchema.New(typeof(InventoryObject), false);

@@ -50,9 +50,9 @@ namespace Catalog.Tests
     public class ServerCollection { }
 
     /// <summary>
-    /// The catalogue server as the README starts it: a folder with the shipped server.xml and a
-    /// database made by "CatalogServer.exe --schema", then "mono CatalogServer.exe server.xml" run
-    /// there; closing its input stops it.
+    /// The catalogue server as the README starts it: a folder with the shipped server.xml and deploy
+    /// mail template and a database made by "CatalogServer.exe --schema" from the shipped schema and
+    /// codes, then "mono CatalogServer.exe server.xml" run there; closing its input stops it.
     /// </summary>
     public sealed class CatalogServerRun : IDisposable
     {
@@ -65,8 +65,13 @@ namespace Catalog.Tests
         {
             Directory.CreateDirectory(Path.Combine(Dir, "repository", "recv"));
             File.Copy(Path.Combine(Bin, "server.xml"), Path.Combine(Dir, "server.xml"));
-            var schema = Run("--schema", Path.Combine(Bin, "catalog_server.sql"));
-            Assert.True(schema.WaitForExit(60000) && 0 == schema.ExitCode, Log);
+            Directory.CreateDirectory(Path.Combine(Dir, "repository", "template"));
+            File.Copy(Path.Combine(Bin, "template", "deploy.xml"), Path.Combine(Dir, "repository", "template", "deploy.xml"));
+            foreach (var file in new[] { "catalog_server.sql", "catalog_codes.sql" })
+            {
+                var schema = Run("--schema", Path.Combine(Bin, file));
+                Assert.True(schema.WaitForExit(60000) && 0 == schema.ExitCode, Log);
+            }
             foreach (var s in sql) Execute(s);
         }
 
@@ -220,21 +225,10 @@ namespace Catalog.Tests
             "<ITEM><TYPE>121</TYPE><NUMBER>GB100002</NUMBER><TITLE>Channel</TITLE><SCALE>50000</SCALE><LICENSE>12</LICENSE></ITEM>" +
             "</CATALOG>";
 
-        /// <summary>User types (101 the catalogue itself, 103 IMO), scheduler types and states.</summary>
-        static readonly string[] Codes =
-        {
-            "INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N')",
-            "INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES " +
-            "('111', 'C201', 'Charts', '111', 'N'), ('201', 'C201', 'Inventory', '201', 'N'), ('305', 'C201', 'Ship notice', '305', 'N'), ('101', 'C202', 'Catalogue', '1', 'N'), ('102', 'C202', 'Ship owner', '2', 'N'), ('103', 'C202', 'IMO', '3', 'N'), ('104', 'C202', 'Ship', '4', 'N'), " +
-            "('101', 'C204', 'JIT', '1', 'N'), ('102', 'C204', 'Scheduled', '2', 'N'), ('103', 'C204', 'Periodic', '3', 'N'), " +
-            "('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'), " +
-            "('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N')"
-        };
-
         /// <summary>The ERP (a selector row pointing at the same database) knows ship 9123456.</summary>
         static CatalogServerRun WithErp()
         {
-            var run = new CatalogServerRun(Codes);
+            var run = new CatalogServerRun();
             run.Execute("INSERT INTO SVC.TB_CFG_SELECTOR (NAME, TYPE, PRVD_NM, CONN_STR, USE_YN) VALUES ('erp', 'ERP', 'SqlServer.Stub', @p0, 'Y')", run.Db);
             run.Execute("INSERT INTO BA025T (ORGDIV, CUSTCD, CUSTNM, SHIPCD, SHIPNM, CALLSIG, EMAIL, USEYN) VALUES ('01', 'C001', 'Lark Shipping', 'S001', 'Sea Lark', '9123456', '', 'Y')");
             return run;
@@ -266,15 +260,23 @@ namespace Catalog.Tests
         }
 
         [Fact]
-        public void DistributingCommandDistributesAReceivedOrder()
+        public void ValidateCommandDistributesAReceivedOrderOnceItsShipIsKnown()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             {
                 var context = run.StartHere();
                 run.Receive("order.xml", string.Format(Order, "9123456", Items));
-                run.Until(() => "003".Equals(run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1")));   // no ERP yet: refused
+                run.Until(() => "003".Equals(run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1")));   // no ERP, no setup: refused
+                var refused = run.Scalar("SELECT PROC_DATE FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1");
+                Assert.True(Commands(context).DistributingRequest(1));
+                run.Until(() => !refused.Equals(run.Scalar("SELECT PROC_DATE FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1")));
+                Assert.Equal("003", run.Scalar("SELECT PROC_STATUS FROM dbo.TB_INFO_RCV_DATA WHERE IDX = 1"));
+                Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_DST_DATA")));
+
+                run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
                 Assert.True(Commands(context).DistributingRequest(1));
                 run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER WHERE IMO = '9123456'")));
+                Assert.Equal("Lark Shipping", run.Scalar("SELECT CUST_NM FROM TRD.TB_INFO_ORDER"));
                 run.StopHere();
             }
         }
@@ -328,10 +330,6 @@ namespace Catalog.Tests
         static Guid NominateNotice(CatalogServerRun run)
         {
             run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
-            run.Execute("INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('220', 'deploy.xml', 'Y')");
-            Directory.CreateDirectory(Path.Combine(run.Dir, "repository", "template"));
-            File.WriteAllText(Path.Combine(run.Dir, "repository", "template", "deploy.xml"),
-                "<template><subject><![CDATA[Catalogue update for ${imo}]]></subject><body><![CDATA[<p>${ship_name}</p>${deploy_list}]]></body></template>");
             using (var conn = run.Open())
             using (var notices = Notices(conn))
             {
@@ -361,7 +359,7 @@ namespace Catalog.Tests
         [Fact]
         public void DueSendBuildsPackageAndMailsItToTheShip()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
             {
                 var reqIdx = ScheduleNotice(run);
@@ -379,7 +377,7 @@ namespace Catalog.Tests
         [Fact]
         public void NotificationMailIsSent()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
             {
                 run.Execute("INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('110', 'order_request.xml', 'Y')");
@@ -400,9 +398,36 @@ namespace Catalog.Tests
         }
     
         [Fact]
+        public void NotificationMailThatCannotBeSentIsMarkedFailed()
+        {
+            using (var run = new CatalogServerRun())
+            {
+                var context = run.StartHere();   // no template for the order-request mail (110)
+                int idx;
+                using (var conn = run.Open()) idx = NotificationMailService.New(conn).OrderRequest("ship@localhost", Office);
+                context.GetVariable<IMessageProvider<byte[]>>("qe_notification_mail").Enqueue(BitConverter.GetBytes(idx));
+                run.Until(() => "902".Equals(run.Scalar("SELECT STATUS FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE IDX = @p0", idx)));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_LOG_MAIL_SEND_RESULT WHERE SND_REQ_ID = @p0 AND STATUS = '902'", idx)));
+                run.StopHere();
+            }
+        }
+
+        [Fact]
+        public void TasksRecordTheirStatusAsTheyStartAndStop()
+        {
+            using (var run = new CatalogServerRun().Start())
+            {
+                run.Until(() => "301".Equals(run.Scalar("SELECT STATUS FROM SVC.TB_INFO_SERVICE_STATUS WHERE NAME = 'deploy'")));
+                run.Stop();
+                Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_INFO_SERVICE_STATUS WHERE STATUS <> '202'")));
+                Assert.Equal(3L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_LOG_SERVICE_STATUS WHERE NAME = 'deploy' AND STATUS IN ('102', '301', '202')")));
+            }
+        }
+
+        [Fact]
         public void SendDataCommandPackagesAndMailsTheSendBeforeTheTriggerIsDue()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
             {
                 run.Execute("INSERT INTO SVC.TB_CFG_EXEC_TASK (NAME, DISP_NM, TIME_INTVL, PROC_TIME, PROC_STATUS, IN_USE) VALUES ('deploy', 'deploy', 1440, @p0, 'Y', 'Y')", DateTime.Now.AddDays(1));
@@ -420,7 +445,7 @@ namespace Catalog.Tests
         [Fact]
         public void DeployMailCommandMailsTheRegisteredPackageAgain()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
             {
                 var reqIdx = ScheduleNotice(run);
@@ -435,14 +460,14 @@ namespace Catalog.Tests
         [Fact]
         public void ShipBehindTheMapCatalogueGetsAPeriodicSend()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             {
                 run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
-                run.Execute("INSERT INTO SCH.TB_CFG_CAT_VERSION (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('111', '101', 'TORVELIN', 3)");
-                run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', '111', '103', 2)");
+                run.Execute("INSERT INTO SCH.TB_CFG_CAT_VERSION (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('101', '101', 'TORVELIN', 3)");
+                run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', '101', '103', 2)");
                 run.Start();
                 run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ WHERE SND_REQ_TYPE = '103'")));
-                Assert.Equal(3L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION WHERE TYPE = '111' AND CUST_CD = '9123456'")));
+                Assert.Equal(3L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION WHERE TYPE = '101' AND CUST_CD = '9123456'")));
                 run.Stop();
             }
         }
@@ -450,7 +475,7 @@ namespace Catalog.Tests
         [Fact]
         public void SendThatCannotBeMailedIsMarkedFailed()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             {
                 var reqIdx = ScheduleNotice(run);   // no SMTP server listens: the ship's send fails (901)
                 run.Start();
@@ -469,7 +494,7 @@ namespace Catalog.Tests
         [Fact]
         public void NoticeCommandEndsAsScheduledSend()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             {
                 var token = NominateNotice(run);
                 var context = run.StartHere();
@@ -487,7 +512,7 @@ namespace Catalog.Tests
         [Fact]
         public void InventoryCommandEndsAsScheduledSend()
         {
-            using (var run = new CatalogServerRun(Codes))
+            using (var run = new CatalogServerRun())
             {
                 run.Execute("INSERT INTO SCH.TB_CFG_INST_DEPLOY_SETUP (SHIP_CD, SHIP_NM, IMO, EMAIL_ADDR, CUST_CD, CUST_NM, IN_USE) VALUES ('S001', 'Sea Lark', '9123456', 'ship@localhost', 'C001', 'Lark Shipping', 'Y')");
                 run.Execute("INSERT INTO dbo.TB_LOG_DF_INVT (CUST_CD, CUST_NM, SHIP_CD, IMO, SHIP_NM, ITEM_CD, ITEM_NM, EDITION, PROC_STATUS) VALUES ('C001', 'Lark Shipping', 'S001', '9123456', 'Sea Lark', 'GB100001', 'Approaches', '3', 'U')");

@@ -107,6 +107,8 @@ namespace Catalog.Service
         Title = set.Title,
         Usage = set.Usage,
         Scale = set.Scale,
+        Edition = set.Edition,
+        UnitId = set.UnitId,
         SysMapVersion = ver,
         HashCode = set.NextHash ?? 0,
         State = StateString(set.State)

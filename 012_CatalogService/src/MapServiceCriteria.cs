@@ -10,12 +10,12 @@ namespace Catalog.Service
   public sealed class MapServiceCriteria : Feather.Core.Criteria
   {
     /// <summary>
-    /// Null strings are stored as empty, which the Has checks treat as no filter; groupId and seqNo
-    /// are accepted but never stored or filtered on.
+    /// Null strings are stored as empty, which the Has checks treat as no filter, as they do a
+    /// negative groupId; seqNo is accepted but never stored or filtered on.
     /// </summary>
     public MapServiceCriteria(string catcd = null, string type = null, string name = null, string scale = null, string title = null, string edition = null, int groupId = -1, int seqNo = -1)
     {
-      this.Storage.SetWhenNull("S0", catcd, string.Empty).SetWhenNull("S1", type, string.Empty).SetWhenNull("S2", name, string.Empty).SetWhenNull("S3", scale, string.Empty).SetWhenNull("S4", edition, string.Empty).SetWhenNull("S5", title, string.Empty);
+      this.Storage.SetWhenNull("S0", catcd, string.Empty).SetWhenNull("S1", type, string.Empty).SetWhenNull("S2", name, string.Empty).SetWhenNull("S3", scale, string.Empty).SetWhenNull("S4", edition, string.Empty).SetWhenNull("S5", title, string.Empty).Set("S6", groupId);
     }
 
     protected override Galtalix.Data.Builder.SqlQueryBuilder Assign(Galtalix.Data.Builder.SqlQueryBuilder builder)
@@ -66,6 +66,14 @@ namespace Catalog.Service
           builder.Where.AddClause(qr => qr.Equals(column, Edition));
         }
       }
+      if(HasGroupId)
+      {
+        var column = builder.Column<MapServiceCriteria>(o => o.GroupId);
+        if(scm.HasColumn(column))
+        {
+          builder.Where.AddClause(qr => qr.Equals(column, GroupId));
+        }
+      }
       return builder;
     }
 
@@ -75,6 +83,7 @@ namespace Catalog.Service
     private bool HasScale { get { return !string.IsNullOrEmpty(Scale); } }
     private bool HasEdition { get { return !string.IsNullOrEmpty(Edition); } }
     private bool HasTitle { get { return !string.IsNullOrEmpty(Title); } }
+    private bool HasGroupId { get { return 0 <= GroupId; } }
 
     /// <summary>
     /// Column names that the builder resolves for each property.
@@ -91,5 +100,7 @@ namespace Catalog.Service
     private string Edition { get { return Storage.Get<string>("S4"); } }
     [ColumnDefinition("TITLE")]
     private string Title { get { return Storage.Get<string>("S5"); } }
+    [ColumnDefinition("GRP_ID")]
+    private int GroupId { get { return Storage.Get<int>("S6", -1); } }
   }
 }

@@ -84,6 +84,7 @@ namespace Catalog.Service
                 Title = cell.Title,
                 Scale = cell.Scale,
                 Usage = cell.Usage,
+                Edition = cell.Edition,
                 UnitId = cell.UnitId,
                 SysMapVersion = metadata.Version,
                 State = ToStateString(cell.State),

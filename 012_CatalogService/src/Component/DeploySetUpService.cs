@@ -128,8 +128,8 @@ namespace Catalog.Service.Component
 
         public IEnumerable<DeploySetUp> SelectSetUpAll()
         {
-            // "A" is not "Y", so this criteria carries no IN_USE filter.
-            return this.__r1.Find(new DeploySetUpService._Criteria(null, null, -1, -1, null, "A"));
+            // Criteria(true): every setup, in use or not.
+            return this.__r1.Find(new DeploySetUpService._Criteria(true));
         }
 
         public Block<DeploySetUp> SelectAvaliableSetUpAll(int index, int maxRows, int maxBlock)

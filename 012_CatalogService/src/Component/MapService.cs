@@ -387,11 +387,10 @@ namespace Catalog.Service.Component {
       }
 
       private MapPosT Compute(MapPosT instance) {
-        // The double coordinates are cast to decimal, so the hash is computed from the decimal
-        // values.
+        // The stored coordinates are millionths of a degree; the hash is computed from degrees.
         var dest = new Position {
-          Longitude = (decimal)instance.Longitude,
-          Latitude = (decimal)instance.Latitude,
+          Longitude = instance.Longitude / 1000000M,
+          Latitude = instance.Latitude / 1000000M,
         };
 
         __f3.Compute(dest);

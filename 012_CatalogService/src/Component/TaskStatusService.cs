@@ -98,15 +98,25 @@ namespace Catalog.Service.Component {
     }
 
     /// <summary>
-    /// Always returns true without writing anything. Every status method below therefore reports
-    /// success no matter what the database holds.
+    /// Inserts the task's status row or changes the one it has, and logs the change, in one
+    /// transaction.
     /// </summary>
     private bool UpdateStatusToPersistence(ITaskInfo taskInfo, string status, string desc = null) {
       try {
+        var obj = Select(taskInfo.Name);
+        __tx.BeginTransaction();
+        if (null == obj) {
+          if (0 >= (__tx.Insert(NewTaskStatus(taskInfo, status)) as TaskStatus).Idx) throw new Exception();
+        } else if (!__tx.Update(ChangeStatus(obj, status))) {
+          throw new Exception();
+        }
+        if (0 >= (__tx.Insert(NewTaskStatusLog(taskInfo, status, desc)) as TaskStatusLog).Idx) throw new Exception();
+        __tx.Commit();
         return true;
       } catch (Exception xe) {
         if (null != this.__logger) __logger.Exception(xe.StackTrace);
 
+        __tx.Rollback();
         return false;
       }
     }

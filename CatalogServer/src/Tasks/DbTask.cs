@@ -1,15 +1,19 @@
 using System;
 using System.Data;
+using Catalog.Service.Component;
 using Feather.Core;
 
 namespace CatalogServer.Tasks
 {
     /// <summary>
     /// A task on its own connection to the "default" database (opened in OnStart, closed in
-    /// OnStopped); a failure is written to the server log.
+    /// OnStopped); a failure is written to the server log. Its status (TaskStatusService) is
+    /// recorded as started when it starts, running once its services are built, stopped when it stops.
     /// </summary>
     public abstract class DbTask : AbstractTask
     {
+        TaskStatusService __status;
+
         protected DbTask(string name, ServerContext context) : base(name, context) { }
 
         protected IDbConnection Connection { get; private set; }
@@ -23,7 +27,11 @@ namespace CatalogServer.Tasks
             {
                 Connection = context.NewSqlConnection("default");
                 Connection.Open();
+                __status = TaskStatusService.New(this, Connection);
+                context.Register(__status);
+                __status.Start();
                 Open(context);
+                __status.Running();
             }
             catch (Exception e)
             {
@@ -34,6 +42,11 @@ namespace CatalogServer.Tasks
 
         protected override void OnStopped(ServerContext context)
         {
+            if (null != __status)
+            {
+                __status.Stop();
+                __status.Dispose();
+            }
             if (null != Connection) Connection.Dispose();
         }
 

@@ -16,21 +16,26 @@ namespace CatalogServer.Tasks
     /// </summary>
     public sealed class NotificationMailTask : QueueTask
     {
+        NotificationMailService __service;
         NotificationMailSender __sender;
 
         public NotificationMailTask(string name, ServerContext context) : base(name, context) { }
 
         protected override void Open(ServerContext context)
         {
-            var service = NotificationMailService.New(Connection);
-            __sender = new NotificationMailSender(TaskContext.GetHost<SmtpHostSetUp>(), TaskContext.GetAuthenticatorAll().First(), service);
-            __sender.Template(MailTemplateFactory<NotificationMail>.New(service.SelectTemplate().ToArray()
+            __service = NotificationMailService.New(Connection);
+            __sender = new NotificationMailSender(TaskContext.GetHost<SmtpHostSetUp>(), TaskContext.GetAuthenticatorAll().First(), __service);
+            __sender.Template(MailTemplateFactory<NotificationMail>.New(__service.SelectTemplate().ToArray()
                 .Select(t => new MailTemplateFile(t.Type, context.RepositorySet().Template.GetPath(t.TemplateName)))));
         }
 
         protected override bool Handle(ServerContext context, int idx)
         {
-            return __sender.Send(new NotificationMail(idx).SetVariable(context), new MailSendOption()).Valid;
+            var result = __sender.Send(new NotificationMail(idx).SetVariable(context), new MailSendOption());
+            // A mail the sender could not even try (no template, no request) is failed here; one the
+            // mail server refused was failed by the sender itself.
+            if (!result.Valid) __service.ChangeStatusAsFailed(idx, result.ToString());
+            return result.Valid;
         }
     }
 }

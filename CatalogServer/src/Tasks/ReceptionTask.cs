@@ -13,7 +13,8 @@ namespace CatalogServer.Tasks
     /// Takes each order file (VslOrder XML) dropped into the reception folder (repository
     /// "data_recv"): moves it into a dated folder there, records it (DataReceptionTaskService),
     /// validates its ship (a file that is no order is marked invalid), and hands a valid one to DataDistTaskService, which splits it and puts
-    /// the row indexes on the qe_recv_* queues (the outputs of this task's queue group).
+    /// the row indexes on the qe_recv_* queues (the outputs of this task's queue group). A row sent
+    /// to qe_validate is validated again from its file the same way.
     /// </summary>
     public sealed class ReceptionTask : DbTask
     {
@@ -34,11 +35,12 @@ namespace CatalogServer.Tasks
 
         protected override void OnExecute(ServerContext context)
         {
-            // qe_validate (CatalogCommandRequestor.DistributingRequest): a received order distributed again.
+            // qe_validate (CatalogCommandRequestor.DistributingRequest): a received order validated again, distributed when valid.
             foreach (var payload in __bus.Receive(n => "qe_validate" == n))
             {
                 var idx = BitConverter.ToInt32(payload, 0);
-                context.Trace(string.Format("[{0}] #{1} distributed: {2}.", Name, idx, __distribution.Update(__reception.Select(idx)).Valid));
+                var data = __reception.Select(idx);
+                if (null != data) Validate(context, idx, data.Path);
             }
             foreach (var file in Directory.GetFiles(__folder))
             {
@@ -47,29 +49,33 @@ namespace CatalogServer.Tasks
                 target = Path.Combine(target, Path.GetFileName(file));
                 File.Move(file, target);
 
-                var idx = __reception.Accept(string.Empty, target);
-                VslOrder order;
-                try
-                {
-                    order = XmlSerializerUtil<VslOrder>.New().FromXml(File.ReadAllText(target));
-                }
-                catch (Exception e)
-                {
-                    __reception.InvalidData(idx);
-                    context.Trace(string.Format("[{0}] {1} (#{2}) is no order: {3}", Name, file, idx, e.Message));
-                    continue;
-                }
-                var valid = null != order.Registration ? __reception.ValidData(idx, order.Registration) : __reception.ValidData(idx, order.Profile.IMO);
-                var data = __reception.Select(idx);
-                if (valid && "001" == data.ProcStatus)
-                {
-                    var result = __distribution.Update(data);
-                    context.Trace(string.Format("[{0}] {1} (#{2}) distributed: {3}.", Name, file, idx, result.Valid));
-                }
-                else
-                {
-                    context.Trace(string.Format("[{0}] {1} (#{2}) refused, status {3}.", Name, file, idx, data == null ? null : data.ProcStatus));
-                }
+                Validate(context, __reception.Accept(string.Empty, target), target);
+            }
+        }
+
+        void Validate(ServerContext context, int idx, string file)
+        {
+            VslOrder order;
+            try
+            {
+                order = XmlSerializerUtil<VslOrder>.New().FromXml(File.ReadAllText(file));
+            }
+            catch (Exception e)
+            {
+                __reception.InvalidData(idx);
+                context.Trace(string.Format("[{0}] {1} (#{2}) is no order: {3}", Name, file, idx, e.Message));
+                return;
+            }
+            var valid = null != order.Registration ? __reception.ValidData(idx, order.Registration) : __reception.ValidData(idx, order.Profile.IMO);
+            var data = __reception.Select(idx);
+            if (valid && "001" == data.ProcStatus)
+            {
+                var result = __distribution.Update(data);
+                context.Trace(string.Format("[{0}] {1} (#{2}) distributed: {3}.", Name, file, idx, result.Valid));
+            }
+            else
+            {
+                context.Trace(string.Format("[{0}] {1} (#{2}) refused, status {3}.", Name, file, idx, data == null ? null : data.ProcStatus));
             }
         }
     }
