@@ -8,7 +8,8 @@ namespace CatalogServer.Tasks
     /// <summary>
     /// A task on its own connection to the "default" database (opened in OnStart, closed in
     /// OnStopped); a failure is written to the server log. Its status (TaskStatusService) is
-    /// recorded as started when it starts, running once its services are built, stopped when it stops.
+    /// recorded as started when it starts, running once its services are built and stopped when
+    /// it stops.
     /// </summary>
     public abstract class DbTask : AbstractTask
     {
