@@ -18,14 +18,8 @@ namespace Catalog.Tests
     [Collection("server")]
     public class CatalogUpdateTests
     {
-        /// <summary>The UKHO catalogue (message type 101) and a map type of it (C101 value 1).</summary>
-        static CatalogServerRun Run()
-        {
-            var run = new CatalogServerRun(ServerTests.Codes);
-            run.Execute("INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES ('C101', 'map', 'N')");
-            run.Execute("INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES ('101', 'C201', 'UKHO', '101', 'N'), ('101', 'C101', 'AVCS', '1', 'N')");
-            return run;
-        }
+        /// <summary>The shipped codes: the UKHO catalogue (message type 101) and its map types.</summary>
+        static CatalogServerRun Run() { return new CatalogServerRun(); }
 
         static void Dir(CatalogServerRun run, string dir, int? version, string status)
         {
