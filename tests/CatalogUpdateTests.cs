@@ -40,9 +40,10 @@ namespace Catalog.Tests
                 using (LocalService.Ftp(Path.Combine(run.Dir, "ftp")))
                 {
                     var context = run.StartHere();
-                    run.Until(() => "100".Equals(Status(run, 1)));
+                    // The mail is queued after the row is nominated (100).
+                    run.Until(() => "410".Equals(run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'")));
+                    Assert.Equal("100", Status(run, 1));
                     Assert.Equal("AVCS_05_20", run.Scalar("SELECT DIR FROM SCH.TB_INFO_CAT_DIR"));
-                    Assert.Equal("410", run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'"));
                     Assert.True(ServerTests.Commands(context).DownloadFtpRequest(1));
                     run.Until(() => "200".Equals(Status(run, 1)));
                     run.StopHere();
@@ -60,8 +61,9 @@ namespace Catalog.Tests
                 Directory.CreateDirectory(Path.Combine(run.Dir, "repository", "catalog", "ukho", "AVCS_05_20"));
                 var context = run.StartHere();
                 Assert.True(ServerTests.Commands(context).SourceMapBatchRequest(1, true));
-                run.Until(() => "999".Equals(Status(run, 1)));
-                Assert.Equal("440", run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'"));
+                // The failure mail is queued after the row is marked failed (999).
+                run.Until(() => "440".Equals(run.Scalar("SELECT MAIL_TYPE FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'")));
+                Assert.Equal("999", Status(run, 1));
                 // The table set of the directory was made; the bulk copy into it is what failed.
                 Assert.Equal(4, (int)run.Scalar("SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = 'CAT' AND TABLE_NAME LIKE '%_20200205'"));
                 run.StopHere();

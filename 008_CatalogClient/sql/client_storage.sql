@@ -154,7 +154,8 @@ CREATE TABLE TB_BASKET (
 
 -- Code rows the programs read (ClientCodeService; 004's DbHandlerClass joins C201 by NAME).
 -- C101 map types: VALUE places a catalogue in its group (1-19 UKHO digital, 20-29 UKHO paper,
--- 31-39 Korea, 41-49 Japan, 51-59 Australia, 61-69 US) and is the byte a map file stores.
+-- 31-39 Korea, 41-49 Japan, 51-59 Australia, 61-69 US, 71-77 the misc catalogues 60x) and is the
+-- byte a map file stores; the shore (012 catalog_codes.sql) has the same codes and values.
 -- C102 media types: VALUE is the character a map file stores. C201 message types: one per update
 -- group, named as 004's VersionManager names them.
 INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES
@@ -168,6 +169,9 @@ INSERT INTO TB_CFG_CODE (CAT_CD, CODE, NAME, VALUE, IS_DELETED) VALUES
     ('C101', '124', 'ASD', '24', 'N'), ('C101', '126', 'ADMIRALTY', '26', 'N'),
     ('C101', '201', 'KOREA', '31', 'N'), ('C101', '301', 'JAPAN', '41', 'N'),
     ('C101', '401', 'AUSTRALIA', '51', 'N'), ('C101', '501', 'US', '61', 'N'),
+    ('C101', '601', 'DOMESTIC', '71', 'N'), ('C101', '602', 'FOREIGN', '72', 'N'), ('C101', '603', 'UKHO MISC', '73', 'N'),
+    ('C101', '604', 'KOREA MISC', '74', 'N'), ('C101', '605', 'JCG MISC', '75', 'N'), ('C101', '606', 'AUS MISC', '76', 'N'),
+    ('C101', '607', 'FAA MISC', '77', 'N'),
     ('C102', '100', 'UNKNOWN', 'U', 'N'), ('C102', '102', 'DIGITAL', 'D', 'N'), ('C102', '103', 'PAPER', 'P', 'N'),
     ('C201', '101', 'UKHO', '101', 'N'), ('C201', '102', 'KOREA', '102', 'N'), ('C201', '103', 'JAPAN', '103', 'N'),
     ('C201', '104', 'AUSTRALIA', '104', 'N'), ('C201', '105', 'US', '105', 'N'),

@@ -2,7 +2,8 @@
 -- run like that file (CatalogServer.exe --schema catalog_codes.sql).
 -- Codes (CatalogCodes): map types C101 and media types C102 (VALUE is the byte/char stored in
 -- packages; TAG is what the vendor resolvers give: C102 the type, C101 "Category:TypeChar", UKHO's
--- category being the element after <Digital>/<Paper> in its catalogue file),
+-- category being the element after <Digital>/<Paper> in its catalogue file); codes and values are
+-- the ship's (008 client_storage.sql), as packages carry the value,
 -- message types C201 (VALUE 101-199 map catalogues, 201-299 inventory, 301-399 notices),
 -- user types C202, scheduler types C204 and scheduler states C205.
 -- Mail templates: the deploy mail (220) reads template/deploy.xml in the "template" repository.
@@ -11,7 +12,11 @@ INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES
 ('C101', 'map', 'N'), ('C102', 'media', 'N'), ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N');
 
 INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, TAG, IS_DELETED) VALUES
-('101', 'C101', 'AVCS', '1', 'ENC:D', 'N'), ('102', 'C101', 'ARCS', '21', 'ARCS:P', 'N'),
+('101', 'C101', 'AVCS', '1', 'ENC:D', 'N'), ('102', 'C101', 'ARCS', '2', 'ARCS:D', 'N'), ('103', 'C101', 'E_NP', '3', 'E_NP:D', 'N'),
+('104', 'C101', 'ADP_TT', '4', 'ADP_TT:D', 'N'), ('105', 'C101', 'ADP_LIGHTS', '5', 'ADP_LIGHTS:D', 'N'), ('106', 'C101', 'ADRS2', '6', 'ADRS2:D', 'N'),
+('107', 'C101', 'ADRS1345', '7', 'ADRS1345:D', 'N'), ('108', 'C101', 'ADRS6', '8', 'ADRS6:D', 'N'),
+('121', 'C101', 'ATT', '21', 'ATT:P', 'N'), ('122', 'C101', 'ALL', '22', 'ALL:P', 'N'), ('123', 'C101', 'ALRS', '23', 'ALRS:P', 'N'),
+('124', 'C101', 'ASD', '24', 'ASD:P', 'N'), ('126', 'C101', 'ADMIRALTY', '26', 'ADMIRALTY:P', 'N'),
 ('201', 'C101', 'Korea', '31', 'Korea:P', 'N'), ('301', 'C101', 'Japan', '41', 'Japan:P', 'N'),
 ('401', 'C101', 'Australia', '51', 'Australia:P', 'N'), ('501', 'C101', 'US', '61', 'US:P', 'N'),
 ('601', 'C101', 'Domestic', '71', 'Domestic:P', 'N'), ('602', 'C101', 'Foreign', '72', 'Foreign:P', 'N'),
