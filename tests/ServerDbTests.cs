@@ -211,10 +211,9 @@ namespace Catalog.Tests
             }
         }
 
-        [Fact]
-        public void ChangeSetsBetweenTwoTableSetsHoldAddedRemovedAndChangedRows()
+        /// <summary>The table sets "1" and "2" (CAT.TB_INFO_*_1, _2).</summary>
+        void TableSets(out MapTableSet previous, out MapTableSet next)
         {
-            MapTableSet previous, next;
             using (var a = MapBatchService.New(new Issuer("1"), __conn))
             using (var b = MapBatchService.New(new Issuer("2"), __conn))
             {
@@ -223,6 +222,12 @@ namespace Catalog.Tests
                 previous = a.Table;
                 next = b.Table;
             }
+        }
+
+        [Fact]
+        public void ChangeSetsBetweenTwoTableSetsHoldAddedRemovedAndChangedRows()
+        {
+            TableSets(out MapTableSet previous, out MapTableSet next);
             foreach (var row in new[] { "1:C1:10", "1:C2:20", "1:C3:30", "2:C2:21", "2:C3:30", "2:C4:40" })
             {
                 var v = row.Split(':');
@@ -245,15 +250,7 @@ namespace Catalog.Tests
         [Fact]
         public void MapServiceMovesAPositionAndUnregistersOneGroup()
         {
-            MapTableSet previous, next;
-            using (var a = MapBatchService.New(new Issuer("1"), __conn))
-            using (var b = MapBatchService.New(new Issuer("2"), __conn))
-            {
-                a.CreateTableSet();
-                b.CreateTableSet();
-                previous = a.Table;
-                next = b.Table;
-            }
+            TableSets(out MapTableSet previous, out MapTableSet next);
             foreach (var set in new[] { "1", "2" })
                 foreach (var group in new[] { 1, 2 })
                     Exec("INSERT INTO CAT.TB_INFO_POS_" + set + " (CAT_CD, TYPE, NAME, SCALE, GRP_ID, SEQ_NO, LATITUDE, LONGITUDE, HCODE) VALUES ('C1', 'T', 'N', '1', @p0, 1, 35000000, 129000000, @p1)", group, 35000000 ^ 129000000);
