@@ -7,6 +7,7 @@ using Catalog.Domain.Scheduler;
 using Catalog.Service;
 using Catalog.Service.Component;
 using CatalogServer.Tasks;
+using Feather.Core;
 using Xunit;
 
 namespace Catalog.Tests
@@ -70,34 +71,59 @@ namespace Catalog.Tests
             }
         }
 
+        /// <summary>
+        /// A UKHO catalogue file of ENC charts ("name:edition") in the directory, resolved by the
+        /// source map step (SourceMapTask.Maps) and put into its table set row by row, as
+        /// MapBatchService's SqlBulkCopy cannot reach the stand-in.
+        /// </summary>
+        static void SourceMap(CatalogServerRun run, ServerContext context, string dir, params string[] charts)
+        {
+            var path = Path.Combine(run.Dir, "repository", "catalog", "ukho", dir);
+            Directory.CreateDirectory(path);
+            File.WriteAllText(Path.Combine(path, "catalogue.xml"), "<UKHOCatalogueFile SchemaVersion=\"2.0\"><MD_FileIdentifier>" + dir +
+                "</MD_FileIdentifier><MD_DateStamp>20200101</MD_DateStamp><Products><Digital>" + string.Concat(charts.Select(c => c.Split(':')).Select(c =>
+                "<ENC><ShortName>" + c[0] + "</ShortName><DatasetTitle>Dover</DatasetTitle><EditionNumber>" + c[1] + "</EditionNumber><Scale>50000</Scale></ENC>")) +
+                "</Digital></Products></UKHOCatalogueFile>");
+            var row = new CatalogDir { CategoryCode = "101", Dir = dir };
+            using (var conn = run.Open())
+            using (var batch = MapBatchService.New(new EditionIssuer(row), conn)) Assert.True(batch.CreateTableSet().Valid);
+            foreach (var map in SourceMapTask.Maps(context, row))
+            {
+                var m = map.Metadata;
+                run.Execute("INSERT INTO CAT.TB_INFO_MAP_" + row.GetEdition() + " (CAT_CD, TYPE, EDITION, DATE_STAMP, HCODE) VALUES (@p0, @p1, @p2, @p3, @p4)", m.CategoryCode, m.TypeCode, m.Edition, m.DateStamp, m.Hash.Value);
+                foreach (var c in map.Cells)
+                    run.Execute("INSERT INTO CAT.TB_INFO_CELL_" + row.GetEdition() + " (CAT_CD, TYPE, NAME, SCALE, EDITION, HCODE) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)", m.CategoryCode, m.TypeCode, c.Name, c.Scale, c.Edition, c.Hash.Value);
+            }
+        }
+
         [Fact]
-        public void ChangeSetCommandStoresTheChangeSetAndGrantsTheVersion()
+        public void ChangeSetsCarryTheVendorEditionsAndPassAFailedDirectory()
         {
             using (var run = Run())
+            using (LocalService.Smtp(Path.Combine(run.Dir, "mail")))
             {
-                Dir(run, "AVCS_04_20", 1, "400");
+                Dir(run, "AVCS_03_20", -1, "999");   // failed before a version was granted (Nominate leaves -1)
+                Dir(run, "AVCS_04_20", null, "300");
                 Dir(run, "AVCS_05_20", null, "300");
-                run.Execute("INSERT INTO SCH.TB_INFO_VERSION_TICKET (TYPE, S_TYPE, CUST_CD, VERSION) VALUES ('101', '101', 'TORVELIN', 1)");
-                using (var conn = run.Open())
-                {
-                    foreach (var set in new[] { new { Dir = "AVCS_04_20", P = 10 }, new { Dir = "AVCS_05_20", P = 11 } })
-                    using (var batch = MapBatchService.New(new EditionIssuer(new CatalogDir { Dir = set.Dir }), conn))
-                    {
-                        Assert.True(batch.CreateTableSet().Valid);
-                        using (var maps = MapService.New(batch.Table, conn))
-                        {
-                            Assert.True(maps.Register(new MapT { CategoryCode = "101", TypeCode = "P", Edition = "1", DateStamp = "20200101", HashCode = set.P }).Valid);
-                            Assert.True(maps.Register(new MapT { CategoryCode = "101", TypeCode = "Q", Edition = "1", DateStamp = "20200101", HashCode = 20 }).Valid);
-                        }
-                    }
-                }
                 var context = run.StartHere();
-                Assert.True(ServerTests.Commands(context).ChangeSetUpdateRequest(2));
+                SourceMap(run, context, "AVCS_04_20", "GB100001:4", "GB100002:1");
+                SourceMap(run, context, "AVCS_05_20", "GB100001:5", "GB100003:1");
+                var commands = ServerTests.Commands(context);
+                // The failed row is refused and left as it is, with no mail.
+                Assert.True(commands.ChangeSetUpdateRequest(1) && commands.ChangeSetUpdateRequest(2));
                 run.Until(() => "400".Equals(Status(run, 2)));
-                Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_CAT_DIR WHERE IDX = 2")));
-                Assert.Equal(2, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_CFG_CAT_VERSION WHERE TYPE = '101' AND S_TYPE = '101'")));
-                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2")));
-                Assert.Equal(11, Convert.ToInt32(run.Scalar("SELECT HCODE FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = 2 AND TYPE = 'P'")));
+                Assert.Equal("999", Status(run, 1));
+                Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '1'")));
+                Assert.True(commands.ChangeSetUpdateRequest(3));
+                run.Until(() => "400".Equals(Status(run, 3)));
+                var version = Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_CAT_DIR WHERE IDX = 3"));
+                Assert.Equal(version, Convert.ToInt32(run.Scalar("SELECT VERSION FROM SCH.TB_CFG_CAT_VERSION WHERE TYPE = '101' AND S_TYPE = '101'")));
+                Assert.Equal("M", run.Scalar("SELECT STATE FROM dbo.TB_LOG_DF_MAP_CAT WHERE V_MAP = @p0", version));
+                Assert.Equal(new object[] { "M", "D", "A" }, new[] { "GB100001", "GB100002", "GB100003" }.Select(n =>
+                    run.Scalar("SELECT STATE FROM dbo.TB_LOG_DF_MAP_CELL WHERE V_MAP = @p0 AND NAME = @p1", version, n)));
+                Assert.Equal("5", run.Scalar("SELECT EDITION FROM dbo.TB_LOG_DF_MAP_CELL WHERE V_MAP = @p0 AND NAME = 'GB100001'", version));
+                // Its start and end are mailed (420, 430) with the shipped templates.
+                run.Until(() => 2L == Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE REF_ID = '3' AND MAIL_TYPE IN ('420', '430') AND STATUS = '201'")));
                 run.StopHere();
             }
         }
@@ -107,11 +133,14 @@ namespace Catalog.Tests
         {
             using (var run = Run())
             {
+                Dir(run, "AVCS_04_20", -1, "999");
                 Dir(run, "AVCS_05_20", 2, "400");
                 run.Execute("INSERT INTO dbo.TB_LOG_DF_MAP_CAT (CAT_CD, TYPE, V_MAP, V_SCHEMA, V_MAP_ORD, DATE_STAMP, STATE, HCODE) VALUES ('101', 'P', 2, '1', '1', '20200101', 'A', 11)");
                 var context = run.StartHere();
-                Assert.True(ServerTests.Commands(context).ChangeSetCacheUpdateRequest(1));
+                // A failed row and an index with no row are refused; the next command is still taken.
+                foreach (var idx in new[] { 9, 1, 2 }) Assert.True(ServerTests.Commands(context).ChangeSetCacheUpdateRequest(idx));
                 run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_MAP_CACHE WHERE CAT_CD = '101' AND VERSION = 2")));
+                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM dbo.TB_INFO_MAP_CACHE")));
                 using (var conn = run.Open())
                 {
                     var map = CacheMapSelector.New(conn, MapMetadataHeaderProvider.New(Catalog.Code.CatalogCodes.New(CodeQueryService.New(conn)))).Select("101", 2, 2).Single();
@@ -132,6 +161,7 @@ namespace Catalog.Tests
                 run.Execute("INSERT INTO SCH.TB_INFO_SENT_VERSION (CUST_CD, TYPE, S_TYPE, VERSION) VALUES ('9123456', '101', '103', 1)");
                 Dir(run, "AVCS_05_20", 2, "400");
                 var context = run.StartHere();
+                Assert.True(ServerTests.Commands(context).SchedulerRequest(9));   // no row: refused
                 Assert.True(ServerTests.Commands(context).SchedulerRequest(1));
                 run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SCH.TB_INFO_SEND_REQ")));
                 Assert.Equal(2L, Convert.ToInt64(run.Scalar("SELECT VERSION FROM SCH.TB_INFO_SEND_REQ_VERSION WHERE TYPE = '101' AND CUST_CD = '9123456'")));

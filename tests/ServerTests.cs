@@ -50,8 +50,8 @@ namespace Catalog.Tests
     public class ServerCollection { }
 
     /// <summary>
-    /// The catalogue server as the README starts it: a folder with the shipped server.xml and deploy
-    /// mail template and a database made by "CatalogServer.exe --schema" from the shipped schema and
+    /// The catalogue server as the README starts it: a folder with the shipped server.xml and mail
+    /// templates and a database made by "CatalogServer.exe --schema" from the shipped schema and
     /// codes, then "mono CatalogServer.exe server.xml" run there; closing its input stops it.
     /// </summary>
     public sealed class CatalogServerRun : IDisposable
@@ -66,7 +66,8 @@ namespace Catalog.Tests
             Directory.CreateDirectory(Path.Combine(Dir, "repository", "recv"));
             File.Copy(Path.Combine(Bin, "server.xml"), Path.Combine(Dir, "server.xml"));
             Directory.CreateDirectory(Path.Combine(Dir, "repository", "template"));
-            File.Copy(Path.Combine(Bin, "template", "deploy.xml"), Path.Combine(Dir, "repository", "template", "deploy.xml"));
+            foreach (var file in Directory.GetFiles(Path.Combine(Bin, "template")))
+                File.Copy(file, Path.Combine(Dir, "repository", "template", Path.GetFileName(file)));
             foreach (var file in new[] { "catalog_server.sql", "catalog_codes.sql" })
             {
                 var schema = Run("--schema", Path.Combine(Bin, file));
@@ -417,10 +418,15 @@ namespace Catalog.Tests
         {
             using (var run = new CatalogServerRun().Start())
             {
-                run.Until(() => "301".Equals(run.Scalar("SELECT STATUS FROM SVC.TB_INFO_SERVICE_STATUS WHERE NAME = 'deploy'")));
+                // Every task of the setup running (a task still starting when the server stops is not waited for).
+                var tasks = File.ReadAllText(Path.Combine(run.Dir, "server.xml")).Split(new[] { "<task id=" }, StringSplitOptions.None).Length - 1;
+                run.Until(() => tasks == Convert.ToInt32(run.Scalar("SELECT COUNT(*) FROM SVC.TB_INFO_SERVICE_STATUS WHERE STATUS = '301'")));
                 run.Stop();
                 Assert.Equal(0L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_INFO_SERVICE_STATUS WHERE STATUS <> '202'")));
                 Assert.Equal(3L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_LOG_SERVICE_STATUS WHERE NAME = 'deploy' AND STATUS IN ('102', '301', '202')")));
+                // Types as TaskStatus names them: SCH for the scheduling tasks, SVC for the others.
+                Assert.Equal("SCH", run.Scalar("SELECT TYPE FROM SVC.TB_INFO_SERVICE_STATUS WHERE NAME = 'deploy'"));
+                Assert.Equal("SVC", run.Scalar("SELECT TYPE FROM SVC.TB_INFO_SERVICE_STATUS WHERE NAME = 'order'"));
             }
         }
 

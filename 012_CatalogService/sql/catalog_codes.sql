@@ -6,7 +6,8 @@
 -- the ship's (008 client_storage.sql), as packages carry the value,
 -- message types C201 (VALUE 101-199 map catalogues, 201-299 inventory, 301-399 notices),
 -- user types C202, scheduler types C204 and scheduler states C205.
--- Mail templates: the deploy mail (220) reads template/deploy.xml in the "template" repository.
+-- Mail templates: files in the "template" repository: the deploy mail (220) and the catalogue
+-- update's mails: found (410), change set started (420) and completed (430), failed (440).
 
 INSERT INTO SVC.TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES
 ('C101', 'map', 'N'), ('C102', 'media', 'N'), ('C201', 'message', 'N'), ('C202', 'user', 'N'), ('C204', 'scheduler', 'N'), ('C205', 'status', 'N');
@@ -37,4 +38,6 @@ INSERT INTO SVC.TB_CFG_CODE (CODE, CAT_CD, NAME, VALUE, IS_DELETED) VALUES
 ('100', 'C205', 'None', '0', 'N'), ('101', 'C205', 'Wait', '1', 'N'), ('102', 'C205', 'Prepare', '2', 'N'), ('103', 'C205', 'Sending', '3', 'N'),
 ('201', 'C205', 'Completed', '4', 'N'), ('301', 'C205', 'Merged', '5', 'N'), ('901', 'C205', 'Partly failed', '8', 'N'), ('902', 'C205', 'Failed', '9', 'N');
 
-INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('220', 'deploy.xml', 'Y');
+INSERT INTO SVC.TB_CFG_MAIL_TEMPLATE (MAIL_TYPE, TEMPLATE_NM, IN_USE) VALUES ('220', 'deploy.xml', 'Y'),
+('410', 'catalog_update.xml', 'Y'), ('420', 'catalog_update_start.xml', 'Y'), ('430', 'catalog_update_complete.xml', 'Y'),
+('440', 'catalog_update_failure.xml', 'Y');

@@ -6,6 +6,8 @@ using Catalog.App.Component.Ftp;
 using Catalog.Domain.Owner;
 using Catalog.Domain.Scheduler;
 using Catalog.Map;
+using Catalog.Map.Hash;
+using Catalog.Map.Model;
 using Catalog.Map.Resolver;
 using Catalog.Service;
 using Catalog.Service.Component;
@@ -33,7 +35,8 @@ namespace CatalogServer.Tasks
     /// <summary>
     /// A step of the vendor catalogue update: each command names a catalogue directory row
     /// (CatalogService); a step that fails marks the row failed and queues its failure mail (C440)
-    /// to the person in charge (setup data "default_pic_addr").
+    /// to the person in charge (setup data "default_pic_addr"). A command for a row that is not in
+    /// the state the step takes is refused and changes nothing.
     /// </summary>
     public abstract class CatalogStepTask : DbTask
     {
@@ -46,6 +49,9 @@ namespace CatalogServer.Tasks
 
         /// <summary>The row index and the auto flag a command carries.</summary>
         protected virtual Tuple<int, bool> Resolve(byte[] payload) { return Tuple.Create(BitConverter.ToInt32(payload, 0), false); }
+
+        /// <summary>Whether the row is in the state this step takes (CatalogDir's state properties).</summary>
+        protected abstract bool Takes(CatalogDir dir);
 
         protected abstract ValidationResult Step(ServerContext context, CatalogService catalog, CatalogDir dir, bool auto);
 
@@ -62,10 +68,16 @@ namespace CatalogServer.Tasks
         {
             foreach (var command in Bus.Receive().Select(Resolve))
             {
+                var dir = __catalog.Select(command.Item1);
+                if (null == dir || !Takes(dir))
+                {
+                    context.Trace(string.Format("[{0}] #{1}: refused, the row is {2}.", Name, command.Item1, null == dir ? "missing" : dir.Status));
+                    continue;
+                }
                 ValidationResult result;
                 try
                 {
-                    result = Step(context, __catalog, __catalog.Select(command.Item1), command.Item2);
+                    result = Step(context, __catalog, dir, command.Item2);
                 }
                 catch (Exception e)
                 {
@@ -89,6 +101,7 @@ namespace CatalogServer.Tasks
     /// (DownloadFtpRequest): a directory that holds the files its catalogue needs (CanDownload) is
     /// downloaded into the repository of its category code and accepted.
     /// </summary>
+    [Task("SVC")]
     public sealed class CatalogDownloadTask : CatalogStepTask
     {
         IExecutionTriggerService __trigger;
@@ -129,6 +142,8 @@ namespace CatalogServer.Tasks
             }
         }
 
+        protected override bool Takes(CatalogDir dir) { return dir.IsNominated; }
+
         protected override ValidationResult Step(ServerContext context, CatalogService catalog, CatalogDir dir, bool auto)
         {
             using (var watcher = new FtpWatcher(__host, __auth))
@@ -146,23 +161,34 @@ namespace CatalogServer.Tasks
 
     /// <summary>
     /// Step 2. qe_source_map_update (SourceMapBatchRequest, "idx|auto"): the downloaded files are
-    /// resolved into maps (the UKHO resolver of CatalogResolverFactory) and loaded into the table set
+    /// resolved into maps (the UKHO resolver of CatalogResolverFactory), their hashes computed
+    /// (MapObjectHashCalculator) for the change set to compare, and loaded into the table set
     /// of the directory (MapBatchService); the row is prepared for its change set, which "auto"
     /// requests at once.
     /// </summary>
+    [Task("SVC")]
     public sealed class SourceMapTask : CatalogStepTask
     {
         public SourceMapTask(string name, ServerContext context) : base(name, context) { }
 
         protected override Tuple<int, bool> Resolve(byte[] payload) { return SourceMapPayloadFactory.CreateResolver().Resolve(payload); }
 
+        protected override bool Takes(CatalogDir dir) { return dir.IsAcceptNominated; }
+
+        /// <summary>The maps the directory's downloaded files resolve to, with their hashes.</summary>
+        public static MapObject[] Maps(ServerContext context, CatalogDir dir)
+        {
+            var hash = MapObjectHashCalculator.New();
+            using (var resolver = CatalogResolverFactory.New(MapMetadataHeaderProvider.New(context.Codes()), context).New(Vendor.UKHO, ResolverInput.Xml))
+                return Directory.GetFiles(context.RepositorySet().Get(dir.CategoryCode).GetPath(dir.Dir))
+                    .SelectMany(f => resolver.Resolve(TransferSource.ReadOnly(f))).Select(hash.Compute).ToArray();
+        }
+
         protected override ValidationResult Step(ServerContext context, CatalogService catalog, CatalogDir dir, bool auto)
         {
-            using (var resolver = CatalogResolverFactory.New(MapMetadataHeaderProvider.New(context.Codes()), context).New(Vendor.UKHO, ResolverInput.Xml))
             using (var batch = MapBatchService.New(new EditionIssuer(dir), Connection, context))
             {
-                var result = batch.Update(Directory.GetFiles(context.RepositorySet().Get(dir.CategoryCode).GetPath(dir.Dir))
-                    .SelectMany(f => resolver.Resolve(TransferSource.ReadOnly(f))).ToArray());
+                var result = batch.Update(Maps(context, dir));
                 if (result.Valid && catalog.ChangeSetUpdatePrepared(dir) && auto) Commands.ChangeSetUpdateRequest(dir.Idx);
                 return result;
             }
@@ -172,22 +198,30 @@ namespace CatalogServer.Tasks
     /// <summary>
     /// Step 3. qe_change_set_update (ChangeSetUpdateRequest): the change set from the table set of
     /// the previous version's directory (none for the first) to this one's (ChangeSetBundleService)
-    /// is stored under a new version of the catalogue (MapChangeSetService), granted to the row.
+    /// is stored under a new version of the catalogue (MapChangeSetService), granted to the row. A
+    /// previous row without a granted version (one that failed) counts as none. The start and the
+    /// end are mailed (C420, C430) as the other catalogue mails are.
     /// </summary>
+    [Task("SVC")]
     public sealed class ChangeSetTask : CatalogStepTask
     {
         public ChangeSetTask(string name, ServerContext context) : base(name, context) { }
 
+        protected override bool Takes(CatalogDir dir) { return dir.IsChangeSetUpdatePrepared; }
+
         protected override ValidationResult Step(ServerContext context, CatalogService catalog, CatalogDir dir, bool auto)
         {
-            catalog.ChangeSetUpdating(dir);
+            if (catalog.ChangeSetUpdating(dir)) Mails.StartCatalogUpdate(context.DefaultPicAddr(), context.DefaultHolder(), dir.Idx.ToString());
             var previous = catalog.SelectPrevious(dir.Idx);
+            if (null != previous && 1 > previous.Version) previous = null;
             var bundle = ChangeSetBundleService.New(Connection, context)
                 .GetChangeSet(null == previous ? null : new MapTableSet(new EditionIssuer(previous)), new MapTableSet(new EditionIssuer(dir)));
             bundle.Type = dir.CategoryCode;
             using (var tx = MapTxService.New(Connection, context.Codes())) bundle.Version = tx.NewVersion(dir.CategoryCode, context.DefaultHolder());
             var result = MapChangeSetService.New(bundle.Version, Connection, context).Update(bundle);
-            return result.Valid && catalog.GrantSysVer(dir, bundle.Version) && catalog.ChangeSetUpdated(dir) ? result : ValidationResult.Failure(Name).Append(result.ToString());
+            if (!(result.Valid && catalog.GrantSysVer(dir, bundle.Version) && catalog.ChangeSetUpdated(dir))) return ValidationResult.Failure(Name).Append(result.ToString());
+            Mails.CompleteCatalogUpdate(context.DefaultPicAddr(), context.DefaultHolder(), dir.Idx.ToString());
+            return result;
         }
     }
 
@@ -195,8 +229,9 @@ namespace CatalogServer.Tasks
     /// Step 4. qe_change_set_cache_update (ChangeSetCacheUpdateRequest): the maps of the change set
     /// stored under the directory's version (MapTxService) are written in the internal format to
     /// a cache file in the repository of its category and registered (MapCacheService), where
-    /// CacheMapSelector reads them.
+    /// CacheMapSelector reads them. Only a row whose change set is updated is taken.
     /// </summary>
+    [Task("SVC")]
     public sealed class MapCacheTask : QueueTask
     {
         ICatalogQueryService __catalog;
@@ -214,6 +249,7 @@ namespace CatalogServer.Tasks
         protected override bool Handle(ServerContext context, int idx)
         {
             var dir = __catalog.Select(idx);
+            if (null == dir || !dir.IsChangeSetUpdated) return false;
             var path = context.RepositorySet().Get(dir.CategoryCode).GetPath(__cache.GetMapCacheFileName(dir.CategoryCode, dir.Version));
             using (var tx = MapTxService.New(Connection, context.Codes()))
             using (var builder = CatalogBuilder.New(tx.Select(dir.CategoryCode, dir.Version, dir.Version), MapMetadataHeaderProvider.New(context.Codes()).GetBuilder(Vendor.Internal)))
@@ -225,8 +261,10 @@ namespace CatalogServer.Tasks
 
     /// <summary>
     /// Step 5. qe_sch_send_data_req (SchedulerRequest): the ships behind the directory's catalogue
-    /// get their sends registered now, as the deploy trigger registers them.
+    /// get their sends registered now, as the deploy trigger registers them. Only a row whose change
+    /// set is updated is taken.
     /// </summary>
+    [Task("SCH")]
     public sealed class SchedulerRequestTask : QueueTask
     {
         ICatalogQueryService __catalog;
@@ -245,7 +283,9 @@ namespace CatalogServer.Tasks
 
         protected override bool Handle(ServerContext context, int idx)
         {
-            var code = __catalog.Select(idx).CategoryCode;
+            var dir = __catalog.Select(idx);
+            if (null == dir || !dir.IsChangeSetUpdated) return false;
+            var code = dir.CategoryCode;
             using (var query = __scheduler.Query()) DeployTask.RegisterLags(context, __targets, __scheduler, query, c => code == c);
             return true;
         }

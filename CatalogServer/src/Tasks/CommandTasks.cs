@@ -10,6 +10,7 @@ namespace CatalogServer.Tasks
     /// qe_notice_cmd (CatalogCommandRequestor.NoticeScheduling): the nominated notices of a token
     /// are scheduled for sending (NoticeService.Schedule, with the payload read by its resolver).
     /// </summary>
+    [Task("SCH")]
     public sealed class NoticeCommandTask : DbTask
     {
         NoticeService __service;
@@ -39,6 +40,7 @@ namespace CatalogServer.Tasks
     /// qe_inv_cmd (CatalogCommandRequestor.InventoryScheduling): the nominated inventories of a
     /// token are scheduled for sending (InventoryService.Schedule).
     /// </summary>
+    [Task("SCH")]
     public sealed class InventoryCommandTask : DbTask
     {
         InventoryService __service;

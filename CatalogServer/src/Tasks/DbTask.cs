@@ -9,7 +9,8 @@ namespace CatalogServer.Tasks
     /// A task on its own connection to the "default" database (opened in OnStart, closed in
     /// OnStopped); a failure is written to the server log. Its status (TaskStatusService) is
     /// recorded as started when it starts, running once its services are built and stopped when
-    /// it stops.
+    /// it stops, with the type its Task attribute gives: SVC for a service or downloader, SCH for a
+    /// scheduling task, as TaskStatus names them.
     /// </summary>
     public abstract class DbTask : AbstractTask
     {

@@ -25,6 +25,7 @@ namespace CatalogServer.Tasks
     /// PackageFactory and zipped by IonicPackageZipHandler into the "pkg" repository), registered
     /// with the send and mailed to the ship by PackageDeployMailSender.
     /// </summary>
+    [Task("SCH")]
     public sealed class DeployTask : DbTask
     {
         IExecutionTriggerService __trigger;

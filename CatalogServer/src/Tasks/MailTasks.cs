@@ -14,6 +14,7 @@ namespace CatalogServer.Tasks
     /// NotificationMailSender through the task's SMTP host and authenticator, with the templates
     /// the mail template rows name in the "template" repository.
     /// </summary>
+    [Task("SVC")]
     public sealed class NotificationMailTask : QueueTask
     {
         NotificationMailService __service;

@@ -6,6 +6,7 @@ using Feather.Core;
 namespace CatalogServer.Tasks
 {
     /// <summary>qe_recv_order_req: a non-AOS order part becomes an order (OrderProcTaskService).</summary>
+    [Task("SVC")]
     public sealed class OrderTask : QueueTask
     {
         IOrderProcTaskService __service;
@@ -26,6 +27,7 @@ namespace CatalogServer.Tasks
     /// qe_recv_update_req: an update request is stored and registered with the scheduler
     /// (UpdateReqProcTaskService).
     /// </summary>
+    [Task("SVC")]
     public sealed class UpdateRequestTask : QueueTask
     {
         IUpdateReqProcTaskService __service;
@@ -44,6 +46,7 @@ namespace CatalogServer.Tasks
     }
 
     /// <summary>qe_recv_stock_req: a stock report is stored (StockProcTaskService).</summary>
+    [Task("SVC")]
     public sealed class StockTask : QueueTask
     {
         StockProcTaskService __service;

@@ -16,6 +16,7 @@ namespace CatalogServer.Tasks
     /// the row indexes on the qe_recv_* queues (the outputs of this task's queue group). A row sent
     /// to qe_validate is validated again from its file the same way.
     /// </summary>
+    [Task("SVC")]
     public sealed class ReceptionTask : DbTask
     {
         DataReceptionTaskService __reception;
