@@ -242,6 +242,21 @@ namespace Catalog.Tests
             Assert.Equal(7L, ShipDatabase.Scalar(conn, "SELECT VERSION FROM TB_INFO_VERSION WHERE CAT_CD = 'C201' AND CODE = '101'"));
         }
 
+        /// <summary>A week that withdraws the chart on board (state D) is applied, not rolled back.</summary>
+        [Fact]
+        public void WeekThatWithdrawsAChartIsApplied()
+        {
+            var root = Root();
+            var conn = ShipDatabase.Create();
+            ImportAndUpdate(conn, BuildPackage(root, "3", "Hello", version: 1), root);
+            var next = Root();
+            ImportAndUpdate(conn, BuildPackage(next, "3", "Hello", state: DataState.Removed, version: 2), next);
+
+            Assert.Empty(SqlMapService.New(conn).SelectAll());
+            Assert.Equal(new[] { 0L, 0, 0 }, new[] { "TB_INFO_CELL", "TB_INFO_POS", "TB_INFO_UOS" }.Select(t => Count(conn, t)));
+            Assert.Equal(2L, ShipDatabase.Scalar(conn, "SELECT VERSION FROM TB_INFO_VERSION WHERE CAT_CD = 'C201' AND CODE = '101'"));
+        }
+
         [Fact]
         public void SequenceOfUnknownInvokerIsSkipped()
         {

@@ -55,8 +55,9 @@ namespace Catalog.Client
             : base(sqlconn, logger)
         {
             // While this flag is set, a Deleted state also runs the insert command before its own
-            // command. It is set here and never changed anywhere in this class.
-            __forceInsert = true;
+            // command; that insert breaks the primary key of a row on board and rolls the group
+            // back, so the flag stays clear. It is set here and never changed in this class.
+            __forceInsert = false;
 
             // The schema is built with an empty schema name, so table names are used without a
             // schema prefix.
@@ -351,9 +352,9 @@ namespace Catalog.Client
 
         private void UpdateMap(MapObject input, IDbTransaction tx, ILogger logger)
         {
-            // For a deleted map the insert command runs first and the Deleted command second, so
-            // the map row is written and then the state's own command is applied to it.
-            if (DataState.Removed == input.Metadata.State)
+            // While __forceInsert is set, a deleted map runs the insert command first and the
+            // Deleted command second, the same order used for cells.
+            if (__forceInsert && DataState.Removed == input.Metadata.State)
             {
                 ExecSqlCommand(__smap.GetCommand(DataState.Added), __set.Map, ToMapVal(input.Metadata));
             }
@@ -409,7 +410,8 @@ namespace Catalog.Client
 
             #region usage
             // Units of sale follow the same rule as cells and positions: Unchanged ones are
-            // skipped, and a deleted one is inserted before its Deleted command runs.
+            // skipped, and while __forceInsert is set a deleted one is inserted before its Deleted
+            // command runs.
             foreach (UnitOfSale sale in input.UnitOfSales.Where(p => DataState.Unchanged != p.State).ToArray())
             {
                 if (__forceInsert) 
