@@ -51,8 +51,8 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
     /// <summary>
     /// Draws a new shape from the user's clicks: Line and Polygon add a vertex per left click and
-    /// end on a double click; Rectangle follows a left drag. The shape being drawn is kept in
-    /// TrackShapeLayer, and stays there when the track ends.
+    /// end on a double click once they have two vertices; Rectangle follows a left drag. The shape
+    /// being drawn is kept in TrackShapeLayer, and stays there when the track ends.
     /// </summary>
     public class TrackInteractiveOverlay : Overlay
     {
@@ -60,6 +60,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
 
         public TrackMode TrackMode { get; set; }
         public InMemoryFeatureLayer TrackShapeLayer { get; } = new InMemoryFeatureLayer();
+        private Vertex? __lastClicked;
 
         public event EventHandler<VertexAddedTrackInteractiveOverlayEventArgs> VertexAdded;
         public event EventHandler<TrackEndedTrackInteractiveOverlayEventArgs> TrackEnded;
@@ -70,8 +71,10 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
                 return;
             var vertex = new Vertex(interactionArguments.WorldX, interactionArguments.WorldY);
             var tracking = TrackingVertices();
-            // The clicks of a double click land on the same spot: the vertex is taken once.
-            if (tracking.Count > 0 && tracking[tracking.Count - 1].Equals(vertex)) return;
+            // The clicks of a double click land on the same spot: the vertex is taken once, also
+            // when a VertexAdded handler has cleared the track in between.
+            if (vertex.Equals(__lastClicked)) return;
+            __lastClicked = vertex;
             tracking.Add(vertex);
             TrackShapeLayer.InternalFeatures[TrackingKey] = new Feature(TrackingShape(tracking));
             OnVertexAdded(new VertexAddedTrackInteractiveOverlayEventArgs { AddedVertex = vertex });
@@ -83,7 +86,7 @@ namespace ThinkGeo.MapSuite.WpfDesktopEdition
         internal void MouseDoubleClick(InteractionArguments interactionArguments)
         {
             var tracking = TrackingVertices();
-            if (tracking.Count > 0 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape(tracking));
+            if (tracking.Count > 1 && (TrackMode == TrackMode.Line || TrackMode == TrackMode.Polygon)) EndTrack(TrackingShape(tracking));
         }
 
         internal void RectangleDragged(Vertex from, Vertex to)
