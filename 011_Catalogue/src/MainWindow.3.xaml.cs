@@ -389,11 +389,11 @@ namespace Catalogue
             {
                 string ScaleNumber = check.Name.Split('_')[2];
                 string ScaleNumSub = "";
-                // A sixth name segment holds the upper scale bound when there is one. If it is
-                // missing, the index throws and the empty default is kept.
+                // A fourth name segment ("under" in CheckBox_Scale_4000_under) marks the band below
+                // the scale. If it is missing, the index throws and the empty default is kept.
                 try
                 {
-                    ScaleNumSub = check.Name.Split('_')[5];
+                    ScaleNumSub = check.Name.Split('_')[3];
                 }
                 catch
                 {
