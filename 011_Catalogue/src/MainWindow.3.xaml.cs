@@ -453,9 +453,9 @@ namespace Catalogue
                 // edited. It is closed again before refresh.
                 overlay.Open();
                 InMemoryFeatureLayer layer = (overlay.Layers["PAPER_PRODUCT_MANAGEMENT"]) as InMemoryFeatureLayer;
-                // Matches features whose second tag field equals the scale layer name. Every
-                // feature tag in this layer must therefore have at least two tab-separated fields.
-                var answer = layer.InternalFeatures.Where(feature => (((string)(feature.Tag)).Split('\t')[1]).Equals(ToScaleText));
+                // Matches features whose SCALE_TEXT column (the band MapManager.SetFeature writes)
+                // equals the scale layer name.
+                var answer = layer.InternalFeatures.Where(feature => feature.ColumnValues["SCALE_TEXT"].Equals(ToScaleText));
                 foreach (Feature selectedFeature in answer)
                 {
                     if (check.IsChecked.Value)
