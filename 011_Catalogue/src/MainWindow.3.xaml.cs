@@ -389,11 +389,11 @@ namespace Catalogue
             {
                 string ScaleNumber = check.Name.Split('_')[2];
                 string ScaleNumSub = "";
-                // A sixth name segment holds the upper scale bound when there is one. If it is
-                // missing, the index throws and the empty default is kept.
+                // A fourth name segment ("under" in CheckBox_Scale_4000_under) marks the band below
+                // the scale. If it is missing, the index throws and the empty default is kept.
                 try
                 {
-                    ScaleNumSub = check.Name.Split('_')[5];
+                    ScaleNumSub = check.Name.Split('_')[3];
                 }
                 catch
                 {
@@ -453,9 +453,9 @@ namespace Catalogue
                 // edited. It is closed again before refresh.
                 overlay.Open();
                 InMemoryFeatureLayer layer = (overlay.Layers["PAPER_PRODUCT_MANAGEMENT"]) as InMemoryFeatureLayer;
-                // Matches features whose second tag field equals the scale layer name. Every
-                // feature tag in this layer must therefore have at least two tab-separated fields.
-                var answer = layer.InternalFeatures.Where(feature => (((string)(feature.Tag)).Split('\t')[1]).Equals(ToScaleText));
+                // Matches features whose SCALE_TEXT column (the band MapManager.SetFeature writes)
+                // equals the scale layer name.
+                var answer = layer.InternalFeatures.Where(feature => feature.ColumnValues["SCALE_TEXT"].Equals(ToScaleText));
                 foreach (Feature selectedFeature in answer)
                 {
                     if (check.IsChecked.Value)
