@@ -38,7 +38,7 @@ namespace Catalog.Service
                                    string inUse = null)
         {
             this.Storage
-                .SetWhenNull("A0", imo ?? new string[0])           // IMO      
+                .SetWhenNull("A0", (imo ?? new string[0]).ToArray())           // IMO      
                 .SetWhenNull("A1", shipName)        // ship_name
                 .SetWhenNull("A2", custcd)          // cust_code
                 .SetWhenNull("A3", custName)        // cust_name
