@@ -58,13 +58,16 @@ namespace Catalog.Service
                 IT2.Builder.ChangeWhereRoot(WhereRoot.OR);
             }
 
-            // Columns are selected from T1 only; T2 serves just to filter by customer and ship
-            // name.
+            // Columns are selected from T1 only; T2 serves just to filter by ship code, customer
+            // name and ship name.
             joinBuilder.RegisterAll("T1");
             joinBuilder.UnregisterAll("T2");
 
             if (this.HasIMO)
                 IT1.Builder.Where.AddClause(q => q.Equals(b => b.Column<InventoryRelTx>(o => o.IMO), IMO));
+
+            if (this.HasShipCode)
+                IT2.Builder.Where.AddClause(q => q.Equals(b => b.Column<DeploySetUp>(o => o.ShipCode), ShipCode));
 
             if (this.HasCustCode)
                 IT1.Builder.Where.AddClause(q => q.Equals(b => b.Column<InventoryRelTx>(o => o.CustCode), CustCode));
