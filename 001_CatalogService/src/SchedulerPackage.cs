@@ -30,7 +30,10 @@ namespace Catalog.Service
         {
             // Matches every file named prefix plus any extension, including the package itself,
             // e.g. "upd.zip" and "upd.001"; order follows the file system.
-            var IL = Directory.GetFiles(Path.GetDirectoryName(this.__path), string.Format("{0}.*", this.__prefix));
+            var dir = Path.GetDirectoryName(this.__path);
+            if (dir == string.Empty)
+                dir = ".";
+            var IL = Directory.GetFiles(dir, string.Format("{0}.*", this.__prefix));
             foreach (var elem in IL)
                 yield return elem;
         }
