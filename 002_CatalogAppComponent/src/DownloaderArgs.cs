@@ -40,9 +40,9 @@ namespace Catalog.App.Component
       // "a" are one slot.
       name = string.IsNullOrEmpty(name) ? __default : name.Trim();
 
-      // Values are appended, not replaced: after two sets under one name, a typed read still
-      // returns the first.
-      GetLocalSlot(name).Add(instance);
+      // Values are put in front, not replaced: after two sets under one name, a typed read
+      // returns the latest.
+      GetLocalSlot(name).Insert(0, instance);
       return this;
     }
 

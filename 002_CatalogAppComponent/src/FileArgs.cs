@@ -22,8 +22,8 @@ namespace Catalog.App.Component
       // Path and File each live in their own named slot, so the unnamed Root read never returns
       // them by mistake.
       get { return GetVariable<IIssuer>(PATH); }
-      // Setting null leaves the earlier path in place; setting again appends, and the getter keeps
-      // returning the first value.
+      // Setting null leaves the earlier path in place; setting again puts the new value first, so
+      // the getter returns the latest.
       set { SetVariable<IIssuer>(PATH, value); }
     }
     /// <summary>
