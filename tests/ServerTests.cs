@@ -551,6 +551,9 @@ namespace Catalog.Tests
             File.WriteAllBytes(Path.Combine(root, "XML Catalogues", "ukho", "charts.bin"), Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray());
             var setup = ServerSetUpManager.New(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.xml")).Load();
             var local = Path.Combine(Path.GetTempPath(), "ftp_" + Guid.NewGuid().ToString("N"));
+            // A longer file left from an earlier download is replaced, not overwritten in part.
+            Directory.CreateDirectory(Path.Combine(local, "ukho"));
+            File.WriteAllBytes(Path.Combine(local, "ukho", "charts.bin"), new byte[8000]);
             using (LocalService.Ftp(root))
             using (var downloader = new Catalog.App.Component.Ftp.FtpFileDownloader((Feather.Core.SetUp.FtpHostSetUp)setup.FindHost("ftp"), setup.FindAuthenticator("ftp_user")))
             {

@@ -95,9 +95,9 @@ namespace Catalog.App.Component.Ftp {
                     this.__logger.Trace(string.Format("[+] Request Uri : {0}", request.RequestUri));
                     this.__logger.Trace(string.Format("[*] Begin {0}", fname));
                     // OpenOrCreate keeps the bytes already on disk so a resumed call can continue
-                    // after them. A fresh download over a longer existing file leaves its old tail
-                    // in place.
-                    using(var sw = new FileStream(repository.GetPath(local), FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                    // after them. A fresh download from offset zero truncates any existing file
+                    // first.
+                    using(var sw = new FileStream(repository.GetPath(local), 0 < offset ? FileMode.OpenOrCreate : FileMode.Create, FileAccess.ReadWrite))
                     using(var rs = new BufferedStream(response.GetResponseStream(), FtpFileDownloader.SZ_BUFF)) {
                         try {
                             while((knt = rs.Read(this.__buffer, 0, FtpFileDownloader.SZ_BUFF)) != 0) {
