@@ -22,9 +22,9 @@ namespace Catalog.App.Component.Mail.Impl.C111
       {
          VslOrder order = content.GetVariable<VslOrder>();
 
-         // The order is not checked for null here; only the profile is, so the item list below
+         // A missing order or profile skips the profile values, so the item list below
          // still runs without a profile.
-         if (order.Profile != null)
+         if (order?.Profile != null)
          {
             template.Replace("${imo}", WebUtility.HtmlEncode(order.Profile.IMO));
             template.Replace("${ship_name}", WebUtility.HtmlEncode(order.Profile.VesselName));
@@ -52,6 +52,7 @@ namespace Catalog.App.Component.Mail.Impl.C111
       {
          StringBuilder sb = new StringBuilder();
          var idx = 1;
+         if (order != null)
          foreach (OrderItem item in order.OrderItems)
          {
             sb.Append("<tr style='height: 32px; border-right:1px solid black; ; border-bottom:1px solid black; '>")
