@@ -20,7 +20,7 @@ namespace Catalog.App.Component.Mail.Impl.C410
       {
          CatalogDir dir = content.GetVariable<CatalogDir>();
          ServerContext sc = content.GetVariable<ServerContext>();
-         CatalogCodes codes = sc.Codes();
+         CatalogCodes codes = sc?.Codes();
          
          if (dir != null && sc != null)
          {
