@@ -226,12 +226,16 @@ namespace Catalog.App.Component.Mail
                     // object.
                     __client.SendAsync(message, instance);
 
-                    // After 30 seconds the loop moves on even if the send is still running; a
-                    // completion signalled later sets the event early for the next message's wait.
+                    // After 30 seconds the send is cancelled, and the loop waits up to 30 more
+                    // seconds for its completion before disposing the message and moving on.
                     if (!(__are.WaitOne(30 * 1000))) {
                         try {
                             OnTimeout(instance);
                         } catch { /* INGORE */ }
+                        try {
+                            __client.SendAsyncCancel();
+                        } catch { /* INGORE */ }
+                        __are.WaitOne(30 * 1000);
                     }
 
                     try {
