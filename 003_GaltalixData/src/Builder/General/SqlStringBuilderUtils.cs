@@ -17,9 +17,28 @@ namespace Galtalix.Data.Builder.General {
 		}
 
 		public static string ToWhereText(ConditionalClause clause) {
-			StringBuilder builder = new StringBuilder(clause.Text);
-			foreach (ClauseParameter param in clause.Parameters) {
-				builder.Replace(param.ParameterName, "'" + Normalize(param.Value) + "'");
+			string text = clause.Text ?? string.Empty;
+			StringBuilder builder = new StringBuilder();
+			int i = 0;
+			while (i < text.Length) {
+				string matchName = null;
+				object matchValue = null;
+				foreach (ClauseParameter param in clause.Parameters) {
+					string name = param.ParameterName;
+					if (!string.IsNullOrEmpty(name) && text.Length - i >= name.Length
+						&& string.CompareOrdinal(text, i, name, 0, name.Length) == 0
+						&& (matchName == null || name.Length > matchName.Length)) {
+						matchName = name;
+						matchValue = param.Value;
+					}
+				}
+				if (matchName == null) {
+					builder.Append(text[i]);
+					i++;
+					continue;
+				}
+				builder.Append(matchValue == null ? "NULL" : "'" + Normalize(matchValue) + "'");
+				i += matchName.Length;
 			}
 			return builder.ToString();
 		}
