@@ -146,6 +146,10 @@ namespace Galtalix.Data.Builder.Join {
 			} else {
 				sqljoin = new SqlJoin(SqlJoin.B, SqlJoinBuilder .FindSqlBuilder(tableAliasName), joinType, true);
 			}
+
+			if (sqljoin != null) {
+				SqlJoinBuilder.AddSqlJoin(sqljoin);
+			}
 			return SqlJoinConnector.New(sqljoin, SqlJoinBuilder, new SqlJoinOnClause(sqljoin, SqlJoinBuilder));
 		}
 
