@@ -42,6 +42,8 @@ namespace Galtalix.Data.Builder
                     .References
                     .Where(r => !ReferenceEquals(this, r));
 
+            var needComma = InnerColumns.Any();
+
             foreach (var reference in references)
             {
                 if (!reference.InnerColumns.Any())
@@ -49,9 +51,13 @@ namespace Galtalix.Data.Builder
                     continue;
                 }
 
-                // A leading comma is always added, because the base has already written this
-                // table's columns.
-                query.Append(",");
+                // A leading comma is added only when columns have already been written before
+                // this table's columns.
+                if (needComma)
+                {
+                    query.Append(",");
+                }
+                needComma = true;
                 query.Append(
                     String.Join(",",
                     reference
