@@ -41,12 +41,8 @@ namespace Galtalix.Data.Builder
             __useGroupBy    = UseGroupBy;
             __useDistinct   = UseDistinct;
 
-            if (Where.HasChildClauses)
-            {
-                // An empty filter is not saved, so the restore leaves whatever value the saved
-                // field already held.
-                __cloneWhereClause = Where;
-            }
+            // The caller's filter is saved, empty or not, so the restore puts back this query's own filter.
+            __cloneWhereClause = Where;
 
             Where = Querier.And();
 
@@ -66,7 +62,7 @@ namespace Galtalix.Data.Builder
                     Where.AddClause(
                         Querier.Equals(
                             def.ColumnName,
-                            Activator.CreateInstance(def.Type)));
+                            def.Type.IsValueType ? Activator.CreateInstance(def.Type) : null));
                 }
             }
         }
