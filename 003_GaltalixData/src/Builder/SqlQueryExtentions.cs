@@ -449,7 +449,7 @@ namespace Galtalix.Data.Builder
 		{
 			foreach (var q in query.Parameters) 
 			{
-				if (cmd.Parameters.Contains(q.ColumnName))
+				if (cmd.Parameters.Contains(q.ParameterName))
 				{ 
 					var pmt = cmd.Parameters[q.ParameterName] as IDbDataParameter;
 					if (null != pmt)
