@@ -68,12 +68,12 @@ namespace Galtalix.Data.Builder
             try
             {
                 // The inner query must be built before the FROM clause and parameters are
-                // produced; if it throws, __query stays as it was, and later use of a null query
-                // fails in OnCreateParameters or OnCreateFromClause.
+                // produced; if it throws, the error is passed on to the caller.
                 __query = InnerBuilder.NewSqlQuery(ref uniqueIdx, source, false);
             }
             catch
             {
+                throw;
             }
 
             if (!columns.Any())
