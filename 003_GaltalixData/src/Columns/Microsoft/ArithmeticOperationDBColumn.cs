@@ -31,14 +31,16 @@ namespace Galtalix.Data.Columns.Microsoft
             // left operand is used.
             if ((__column1 != null) && (__column2 != null))
             {
-                // No parentheses are added: (a + b) * c needs the caller to nest so precedence
-                // still holds, since a + b * c is rendered flat.
+                // The expression is parenthesised so that its grouping holds when it is nested
+                // inside another operation.
                 return new StringBuilder()
+                    .Append("(")
                     .Append(__column1.Wrap(column))
                     .Append(" ")
                     .Append(Op(__operator))
                     .Append(" ")
-                    .Append(__column2.Wrap(column)).ToString();
+                    .Append(__column2.Wrap(column))
+                    .Append(")").ToString();
             }
             return base.Wrap(column);
         }

@@ -134,8 +134,7 @@ namespace Galtalix.Data.Columns.Microsoft
         }
 
         /// <summary>
-        /// Operands are joined with no parentheses, so nesting relies on SQL Server operator
-        /// precedence.
+        /// The operation is wrapped in parentheses, so nested operations keep their grouping.
         /// </summary>
         public static DBColumn Add(this DBColumn preDbColumn, DBColumn postDbColumn, string columnAliasName = "")
         {
