@@ -61,7 +61,8 @@ namespace Galtalix.Data.Core
             {
                 var p = new ClauseParameter(this, __column, idx++, uniqueIdx++);
                 parameters.Add(p);
-                InnerParameters.Add(p);
+                if (false == ReferenceEquals(parameters, InnerParameters))
+                    InnerParameters.Add(p);
             }
 
             if (HasChildClauses)
