@@ -81,6 +81,11 @@ namespace Galtalix.Data
                 {
                     // This is a plain unboxing cast, so TValue must match the stored type exactly.
                     // For example, an int cell read as long throws InvalidCastException.
+                    if (dataRow[columnName] is DBNull && !(dataRow[columnName] is TValue))
+                    {
+                        return default(TValue);
+                    }
+
                     return (TValue)dataRow[columnName];
                 }
             }
