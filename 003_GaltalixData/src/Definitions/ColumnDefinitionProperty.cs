@@ -26,9 +26,8 @@ namespace Galtalix.Data.Definitions
 
         public KeyValuePair<PropertyInfo, IColumnDefinition> ByProperty( string propertyName )
         {
-            // Property names are matched case-sensitively here, while HasProperty ignores case. A
-            // name that passes HasProperty can therefore still return the default pair.
-            return __lookup.Where( lookup => lookup.Key.Name.Equals( propertyName ) ).FirstOrDefault();
+            // Property names are matched ignoring case under the current culture, as in HasProperty.
+            return __lookup.Where( lookup => lookup.Key.Name.Equals( propertyName, StringComparison.CurrentCultureIgnoreCase ) ).FirstOrDefault();
         }
 
         public KeyValuePair<PropertyInfo, IColumnDefinition> ByDBColumn( string columnName )
@@ -65,8 +64,7 @@ namespace Galtalix.Data.Definitions
         public T ValueByProperty<T>( string propertyName, object source, T @default = default( T ) )
         {
             var result = @default;
-            // The check ignores case but ByProperty does not. A name differing only in case passes
-            // the check, then reads Key from a default pair, whose Key is null, and throws.
+            // The check and ByProperty both ignore case, so a name that passes the check finds its pair.
             if ( HasProperty( propertyName ) )
                 result = (T)ByProperty( propertyName ).Key.GetValue( source, new object[] { } );
             return result;
