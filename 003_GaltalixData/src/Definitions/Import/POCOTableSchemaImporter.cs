@@ -150,6 +150,11 @@ namespace Galtalix.Data.Definitions.Import
                 source.ColumnName = @override.ColumnName;
             }
 
+            if (@override.OverrideType)
+            {
+                source.Type = @override.Type;
+            }
+
             if (@override.OverridePrimaryKey)
             {
                 source.PrimaryKey = @override.PrimaryKey;
