@@ -289,9 +289,9 @@ namespace Galtalix.Data.Definitions.XmlMap
             if (!string.IsNullOrWhiteSpace(typeof(TObject).Assembly.CodeBase))
             {
                 objectMap.AssemblyFile = Path.GetFileName(codeBase);
-                // CodeBase is a file URI; AbsolutePath gives the folder path with escaped
-                // characters left as is.
-                objectMap.ProbingPath = new Uri(Path.GetDirectoryName(codeBase)).AbsolutePath;
+                // CodeBase is a file URI; LocalPath gives the folder path with escaped
+                // characters restored.
+                objectMap.ProbingPath = new Uri(Path.GetDirectoryName(codeBase)).LocalPath;
             }
 
             return this.AddObjectMap(objectMap);
@@ -431,7 +431,7 @@ namespace Galtalix.Data.Definitions.XmlMap
             if (!string.IsNullOrWhiteSpace(typeof(TObject).Assembly.CodeBase))
             {
                 objectMap.AssemblyFile = Path.GetFileName(codeBase);
-                objectMap.ProbingPath = new Uri(Path.GetDirectoryName(codeBase)).AbsolutePath;
+                objectMap.ProbingPath = new Uri(Path.GetDirectoryName(codeBase)).LocalPath;
             }
 
             var schema = TableSchema.New(typeof(TObject), true);
