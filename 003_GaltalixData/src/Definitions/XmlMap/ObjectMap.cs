@@ -88,6 +88,8 @@ namespace Galtalix.Data.Definitions.XmlMap
                 this.__Val.Set(reader.Name, reader.Value);
             }
 
+            reader.MoveToElement();
+
             // A self-closing map has no children; reading on would consume the following siblings.
             if (reader.IsEmptyElement)
             {
