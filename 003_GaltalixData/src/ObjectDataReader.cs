@@ -192,7 +192,7 @@ namespace Galtalix.Data
         {
             try
             {
-                string columnName = this.GetName(ordinal);
+                string columnName = __cidx.FirstOrDefault(p => p.Value == ordinal).Key;
                 // Unknown or unmapped names, and any failure during lookup, fall back to
                 // typeof(object).
                 if (__tschema.HasColumnName(columnName))
