@@ -39,19 +39,19 @@ namespace Galtalix.Data
                     return 0;
                 }
 
-                if (segment.Count < offset)
+                if (buffer.Length - offset < count)
                 {
                     throw new IndexOutOfRangeException();
                 }
 
                 byte[] array = null;
-                array = segment.Array.Skip<byte>(offset).Take<byte>(count).ToArray<byte>();
-                array.CopyTo(buffer, 0);
+                array = segment.Array.Take<byte>(count).ToArray<byte>();
+                array.CopyTo(buffer, offset);
                 __current = segment.Array;
                 // When the row did not fit in count bytes, the position after this chunk is kept
                 // so the next call continues from it. For example, a 10-byte row read with offset
                 // 0 and count 4 leaves __offset at 4.
-                __offset =  (offset+count >= segment.Count) ? -1 : (offset + count);
+                __offset =  (count >= segment.Count) ? -1 : count;
                 // Length grows by each row's size as rows are fetched, so it counts only rows read
                 // so far.
                 __len = __len + segment.Count;
@@ -60,8 +60,8 @@ namespace Galtalix.Data
             }
             else
             {
-                int initial = (offset + __offset);
-                int last    = (offset + __offset + count - 1);
+                int initial = (__offset);
+                int last    = (__offset + count - 1);
                 if (!(initial < __current.Count()))
                 {
                     throw new IndexOutOfRangeException();
@@ -69,7 +69,7 @@ namespace Galtalix.Data
 
                 byte[] array = null;
                 array = __current.Skip(initial).Take(count).ToArray<byte>();
-                array.CopyTo(buffer, 0);
+                array.CopyTo(buffer, offset);
 
                 if (!(last < __current.Count()))
                 {
