@@ -55,7 +55,7 @@ namespace Galtalix.Data.Repository
             // Outer layer 1 keeps only the last page of the inner result: count2 - maxRows*index
             // rows. With index 2, maxRows 10 and count 25, the inner TOP is 25 and this TOP is 5;
             // with count 40 it is 30 and 10.
-            outer1.Top = new TopSelect(count2 - (maxRows * index), TopMethod.Row);
+            outer1.Top = new TopSelect(Math.Max(0, count2 - (maxRows * index)), TopMethod.Row);
             // ORDER BY 句が設定されていないとき、
             // インナーテーブルを主キーの昇順でソートする。
             if (0 == inner.OrderBy.Count)
@@ -208,7 +208,7 @@ namespace Galtalix.Data.Repository
 
 		List<TData> IDataRepository<TData>.FindAll()
 		{
-			using (SelectSqlQueryBuilder builder = __schema.SelectBuilder("T_01", "System.Data.SqlClient"))
+			using (SelectSqlQueryBuilder builder = __schema.SelectBuilder("T_01", __sqlProviderName))
             {
 				// RegisterAll is called before the query is built.
 				builder.RegisterAll();
@@ -233,7 +233,7 @@ namespace Galtalix.Data.Repository
 		long IDataCount.Count()
 		{
 			// Counts every row by adding COUNT(*) AS CNT to a builder aliased T_01.
-			using (SelectSqlQueryBuilder builder = __schema.SelectBuilder("T_01", "System.Data.SqlClient"))
+			using (SelectSqlQueryBuilder builder = __schema.SelectBuilder("T_01", __sqlProviderName))
             {
 				builder.Add(
                     CommonDBColumnExtension.Count(CommonDBColumnExtension.Asterisk(builder, ""), "CNT")
@@ -365,7 +365,7 @@ namespace Galtalix.Data.Repository
                 throw new ArgumentNullException("instances");
 
             IList<bool> results = new List<bool>();
-            using (SqlQueryBuilder builder = __schema.DeleteBuilder("System.Data.SqlClient"))
+            using (SqlQueryBuilder builder = __schema.DeleteBuilder(__sqlProviderName))
             {
                 try
                 {
@@ -402,7 +402,7 @@ namespace Galtalix.Data.Repository
                 throw new ArgumentNullException("instances");
 
             IList<bool> results = new List<bool>();
-            using (SqlQueryBuilder builder = __schema.UpdateBuilder("System.Data.SqlClient"))
+            using (SqlQueryBuilder builder = __schema.UpdateBuilder(__sqlProviderName))
             {
                 try
                 {
