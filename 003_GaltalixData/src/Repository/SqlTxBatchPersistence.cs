@@ -182,12 +182,13 @@ namespace Galtalix.Data.Repository
 
             try
             {
-                // Errors from the rollback are swallowed, and __beginTx stays true afterwards.
+                // Errors from the rollback are swallowed, and __beginTx is cleared afterwards.
                 __tx.Rollback();
             }
             catch 
             {
             }
+            __beginTx = false;
         }
 
 
