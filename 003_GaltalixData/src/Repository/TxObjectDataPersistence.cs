@@ -166,6 +166,9 @@ namespace Galtalix.Data.Repository
         /// </summary>
         int ITxObjectDataPersistence.Count<TData>(IAssignRepositoryFilter filter)
         {
+            if (null == filter)
+                return 0;
+
             var schema = GetTableSchema(typeof(TData));
             using (var builder = schema.SelectBuilder("T_1", __sqlProviderName))
             {
