@@ -299,7 +299,7 @@ namespace UpdateWizard.Manager
         /// <param name="removeItem"></param>
         public static void RemoveItem(string filePath, string removeItem)
         {
-            List<string> items = GetItemAllList(filePath);
+            List<string> items = GetItemAllList(filePath) ?? new List<string>();
             string remove = removeItem.Split('\t')[0] + "\t" + removeItem.Split('\t')[1] + "\t" + removeItem.Split('\t')[3];
             if (items.RemoveAll(r => r.Split('\t')[0].Equals(removeItem.Split('\t')[0]) && r.Split('\t')[1].Equals(removeItem.Split('\t')[1])  && r.Split('\t')[3].Equals(removeItem.Split('\t')[3])) > 0)
             {
@@ -324,7 +324,7 @@ namespace UpdateWizard.Manager
         {
             List<string> result = new List<string>();
 
-            List<string> basketList = GetItemAllList(basketFilePath);
+            List<string> basketList = GetItemAllList(basketFilePath) ?? new List<string>();
             foreach (string item in basketList)
             {
                 bool isPlus = false;
@@ -341,7 +341,7 @@ namespace UpdateWizard.Manager
                     result.Add(item.Split('\t')[0]);
                 }
             }
-            basketList = GetItemAllList(inventoryFilePath);
+            basketList = GetItemAllList(inventoryFilePath) ?? new List<string>();
             foreach (string item in basketList)
             {
                 bool isPlus = false;

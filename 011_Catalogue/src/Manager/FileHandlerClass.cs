@@ -83,82 +83,79 @@ namespace Catalogue.Manager
                 {
                     if (product.Equals("DIGITAL"))
                     {
-                        // Each Substring throws once a line is shorter than the prefix being
-                        // tested, so a short line can fail before a later, shorter prefix is
-                        // reached.
-                        if (varLine.Substring(0, "AVCS".Length).Equals("AVCS") == true)
+                        if (varLine.StartsWith("AVCS", StringComparison.Ordinal) == true)
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ARCS".Length).Equals("ARCS") == true)
+                        else if (varLine.StartsWith("ARCS", StringComparison.Ordinal) == true)
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "E_NP".Length).Equals("E_NP") == true)
+                        else if (varLine.StartsWith("E_NP", StringComparison.Ordinal) == true)
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADP_TT".Length).Equals("ADP_TT") == true)
+                        else if (varLine.StartsWith("ADP_TT", StringComparison.Ordinal) == true)
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADP_LIGHTS".Length).Equals("ADP_LIGHTS") == true)
+                        else if (varLine.StartsWith("ADP_LIGHTS", StringComparison.Ordinal) == true)
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADRS1345".Length).Equals("ADRS1345"))
+                        else if (varLine.StartsWith("ADRS1345", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADRS2".Length).Equals("ADRS2"))
+                        else if (varLine.StartsWith("ADRS2", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADRS6".Length).Equals("ADRS6"))
+                        else if (varLine.StartsWith("ADRS6", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "KENC".Length).Equals("KENC"))
+                        else if (varLine.StartsWith("KENC", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
                     }
                     else if (product.Equals("PAPER"))
                     {
-                        if (varLine.Substring(0, "KOREA".Length).Equals("KOREA"))
+                        if (varLine.StartsWith("KOREA", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ADMIRALTY".Length).Equals("ADMIRALTY"))
+                        else if (varLine.StartsWith("ADMIRALTY", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "JAPAN".Length).Equals("JAPAN"))
+                        else if (varLine.StartsWith("JAPAN", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "AUSTRALIA".Length).Equals("AUSTRALIA"))
+                        else if (varLine.StartsWith("AUSTRALIA", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "US".Length).Equals("US"))
+                        else if (varLine.StartsWith("US", StringComparison.Ordinal))
                         {
                             // "US" also matches any line beginning with those two letters.
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ASD".Length).Equals("ASD"))
+                        else if (varLine.StartsWith("ASD", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ATT".Length).Equals("ATT"))
+                        else if (varLine.StartsWith("ATT", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ALL".Length).Equals("ALL"))
+                        else if (varLine.StartsWith("ALL", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
-                        else if (varLine.Substring(0, "ALRS".Length).Equals("ALRS"))
+                        else if (varLine.StartsWith("ALRS", StringComparison.Ordinal))
                         {
                             arrLine.Add(varLine);
                         }
