@@ -114,7 +114,7 @@ namespace UpdateWizard.Manager
         public void UpdatePaperManagement( IEnumerable<MapObject> maps )
         {
             List<string> fileNames = FileHandlerClass.GetItemAllList( Global.PATH_PAPERMANGEMENT );
-            if( fileNames.Count == 0 ) return;
+            if( fileNames == null || fileNames.Count == 0 ) return;
             List<PaperProductManagement.Repository.ManageItem> mItems = new List<PaperProductManagement.Repository.ManageItem>();
 
             foreach( string line in fileNames )
@@ -308,10 +308,13 @@ namespace UpdateWizard.Manager
                 {
                     string code = UpdateCode( codes, map.Metadata.CategoryCode, map.Metadata.Category );
                     string strType = VersionManager.MatchCodeToUpdateItem( code );                                                                               
-                        // A code with no matching row leaves strType empty and FirstOrDefault
-                        // null, which throws before the package is loaded.
+                    if( vesselVersions.Any( w => w.Name.Equals( strType ) ) )
+                    {
+                        // A code with no matching row leaves strType empty; such maps are
+                        // still loaded but update no version stamp.
                         vesselVersions.Where( w => w.Name.Equals( strType ) ).FirstOrDefault().Version = map.Metadata.Version.ToString();
                         vesselVersions.Where( w => w.Name.Equals( strType ) ).FirstOrDefault().DateStamp = map.Metadata.DateStamp.Equals( "" ) ? DateTime.Now.ToString( "yyyy-MM-dd" ) : map.Metadata.DateStamp;
+                    }
                 }
 
                 try
@@ -428,8 +431,11 @@ namespace UpdateWizard.Manager
                         // Stores the incremented value, which equals curVersion, as the next
                         // baseline.
                         dicCheckVersion[ obj.Metadata.CategoryCode ] = preVersion;
-                        shipVersion.Where( w => w.Name.Equals( groupType ) ).FirstOrDefault().Version = obj.Metadata.Version.ToString();
-                        shipVersion.Where( w => w.Name.Equals( groupType ) ).FirstOrDefault().DateStamp = obj.Metadata.DateStamp.Equals( "" ) ? DateTime.Now.ToString( "yyyy-MM-dd" ) : obj.Metadata.DateStamp;
+                        if( shipVersion.Any( w => w.Name.Equals( groupType ) ) )
+                        {
+                            shipVersion.Where( w => w.Name.Equals( groupType ) ).FirstOrDefault().Version = obj.Metadata.Version.ToString();
+                            shipVersion.Where( w => w.Name.Equals( groupType ) ).FirstOrDefault().DateStamp = obj.Metadata.DateStamp.Equals( "" ) ? DateTime.Now.ToString( "yyyy-MM-dd" ) : obj.Metadata.DateStamp;
+                        }
                     }
                 }
             }
