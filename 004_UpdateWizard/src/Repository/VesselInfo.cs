@@ -127,7 +127,7 @@ namespace UpdateWizard.Repository
         private string __emailDisplayName;
         /// <summary>
         /// Unlike VesselInfo, this field starts as null, so reading IMO before it is set or loaded
-        /// throws NullReferenceException.
+        /// returns null.
         /// </summary>
         private string __IMO;
         private string __callSign;
@@ -192,7 +192,7 @@ namespace UpdateWizard.Repository
         [XmlElement(ElementName = "IMO", Order = 5)]
         public string IMO
         {
-            get { return __IMO.Replace(" ", ""); }
+            get { return __IMO == null ? null : __IMO.Replace(" ", ""); }
             set { __IMO = value; }
         }
         [XmlElement(ElementName = "VSL_TYPE", Order = 6)]

@@ -87,9 +87,9 @@ namespace Catalogue.Repository
         [XmlElement(ElementName = "IMO", Order = 5)]
         public string IMO 
         { 
-            // A null IMO throws here, so it must be set before export; "IMO 123 4567" is written
+            // A null IMO reads as null and is left out of the export; "IMO 123 4567" is written
             // as "IMO1234567".
-            get { return __IMO.Replace(" ", ""); }
+            get { return __IMO == null ? null : __IMO.Replace(" ", ""); }
             set { __IMO = value; }
         }
 
