@@ -311,9 +311,9 @@ namespace Catalog.Code
         #region > Custom <
 
         /// <summary>
-        /// 400 through 999 overlaps the patch range, so a patch code also counts as custom.
+        /// 500 through 999 follows the patch range, so a patch code does not count as custom.
         /// </summary>
-        public bool InCustom(CodeInfo o) { return IsCategory(o) && ValueInRange<Int16>(o, 400, 999); }
+        public bool InCustom(CodeInfo o) { return IsCategory(o) && ValueInRange<Int16>(o, 500, 999); }
         public bool InCustom(string code) { return String.IsNullOrEmpty(code) ? false : InCustom(ByCode(code)); }
 
         #endregion
