@@ -108,6 +108,10 @@ namespace Feather.Messaging
                 {
                     ;
                 }
+                else
+                {
+                    throw new InvalidOperationException("The item could not be added to the queue.");
+                }
             }
         }
         public T Peek()
@@ -159,6 +163,10 @@ namespace Feather.Messaging
                         { 
                             list.Add(item); 
                             size2++; 
+                        }
+                        else
+                        {
+                            break;
                         }
                     }
                 }
@@ -251,7 +259,7 @@ namespace Feather.Messaging
             {
                 OnInit(__queue = CreateQueueInstance(name, path, size));
             }
-            catch (Exception ex) { Trace.WriteLine(ex.StackTrace); }
+            catch (Exception ex) { Trace.WriteLine(ex.StackTrace); throw; }
         }
         private MessageQueue CreateQueueInstance(string name, string path, int size)
         {
@@ -276,9 +284,6 @@ namespace Feather.Messaging
         private AccessControlList GetAccessControlList()
         {
             var accessControlList = new AccessControlList();
-            accessControlList.Add(new AccessControlEntry(
-                new Trustee("Everyone"), GenericAccessRights.All,
-                StandardAccessRights.All, AccessControlEntryType.Allow));
             accessControlList.Add(new AccessControlEntry(
                 new Trustee("LOCAL SERVICE"), GenericAccessRights.All,
                 StandardAccessRights.All, AccessControlEntryType.Allow));
@@ -310,12 +315,8 @@ namespace Feather.Messaging
         }
         public void Enqueue(T item)
         {
-            try
-            {
-                if (item == null) { return; }
-                __queue.Send(Pack(item));
-            }
-            catch (Exception) { }
+            if (item == null) { return; }
+            __queue.Send(Pack(item));
         }
         public T Dequeue()
         {
@@ -346,8 +347,13 @@ namespace Feather.Messaging
             var list = new List<T>();
             for (int i = 0; i < count; ++i)
             {
-                var item = Unpack(__queue.Receive(
-                    TimeSpan.FromMilliseconds(100)));
+                var item = (T)null;
+                try
+                {
+                    item = Unpack(__queue.Receive(
+                        TimeSpan.FromMilliseconds(100)));
+                }
+                catch (MessageQueueException) { break; }
                 if (item != null)
                 {
                     list.Add(item);
