@@ -105,9 +105,10 @@ namespace Catalog.Client
         public String ToRegistrationXml()
         {
             VslOrder copy = __order.Clone() as VslOrder;            // 불필요한 내용을 삭제하여 Xml 화 한다.
-            // The registration subset keeps Requests, so registration and requests both go out in
-            // this XML.
+            // The registration subset drops Requests, so only the registration goes out in this
+            // XML.
             copy.OrderItems.Clear();
+            copy.Requests.Clear();
             copy.StockItems.Clear();
             return XmlSerializerUtil<VslOrder>.New().ToXml(copy);
         }
