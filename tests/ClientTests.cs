@@ -151,10 +151,10 @@ namespace Catalog.Tests
             return PackageManager.New(context, conn);
         }
 
-        static void ImportAndUpdate(IDbConnection conn, string zipDir, string root)
+        static void ImportAndUpdate(IDbConnection conn, string zipDir, string root, bool valid = true)
         {
             using (var manager = Manager(conn, root))
-                Assert.True(manager.Update(Import(manager, zipDir, root)).Valid);
+                Assert.Equal(valid, manager.Update(Import(manager, zipDir, root)).Valid);
         }
 
         static long Count(IDbConnection conn, string table) { return (long)ShipDatabase.Scalar(conn, "SELECT COUNT(*) FROM " + table); }
@@ -213,13 +213,15 @@ namespace Catalog.Tests
             var conn = ShipDatabase.Create();
             var first = BuildPackage(root, "3", "Hello");
             ImportAndUpdate(conn, first, root);
-            ImportAndUpdate(conn, first, root);
+            // Each later package adds its map again; that sequence is rolled back and the update
+            // reports it.
+            ImportAndUpdate(conn, first, root, false);
 
             var counts = new[] { "TB_INFO_MAP", "TB_INFO_CELL", "TB_INFO_POS", "TB_INFO_UOS", "TB_INFO_INVT", "TB_INFO_NOTICE", "TB_INFO_NOTICE_FILE", "TB_INFO_VERSION" };
             Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 14 }, counts.Select(t => Count(conn, t)));
 
             var next = Root();
-            ImportAndUpdate(conn, BuildPackage(next, "4", "Changed"), next);
+            ImportAndUpdate(conn, BuildPackage(next, "4", "Changed"), next, false);
             Assert.Equal(new[] { 1L, 1, 2, 1, 2, 1, 1, 14 }, counts.Select(t => Count(conn, t)));
             Assert.All(SqlInventoryService.New(conn).SelectAll(), i => Assert.Equal("4", i.Edition));
             Assert.Equal("Changed", SqlNoticeService.New(conn).Select(3, false).Content.Subject.ToString());

@@ -83,6 +83,7 @@ namespace Catalog.Client
             // Validation 검사를 수행해 본다.
             if (null == input)
             { return ValidationResult.Failure(KEY_NM).Append("Argument input must not be null."); }
+            Boolean valid = true;
 
             // 각 아이템을 복원/변환하여 적재한다.
             foreach (Sequence sequence in input.Manifest.Sequences)
@@ -96,9 +97,10 @@ namespace Catalog.Client
                     using (var resolver = __factory1.NoticeResolver(input))
                     {
                         NoticeBundle target = resolver.Resolve(sequence);
-                        // Per-sequence results are ignored. Failures are only traced to the
-                        // logger, and Update still reports success.
+                        // Failures are traced to the logger, and Update then reports failure
+                        // after the remaining sequences are processed.
                         var result = Update<NoticeBundle>(SqlNoticeService.New(__sqlconn), target);
+                        valid &= result;
                     }
                 } 
                 else if (1 == invoker.SIN)         // Map
@@ -109,6 +111,7 @@ namespace Catalog.Client
                         // Hashes are computed lazily while the map service enumerates, not before
                         // the call.
                         var result = Update<IEnumerable<MapObject>>(Selector(invoker), target.Select(map => __calculator.Compute(map)));
+                        valid &= result;
                     }
                 }
                 else if (2 == invoker.SIN)     // Inventory
@@ -118,9 +121,12 @@ namespace Catalog.Client
                         IClientInventoryService service = SqlInventoryService.New(__sqlconn, __logger);
                         IEnumerable<InventoryBundle> target = resolver.Resolve(sequence);
                         var result = Update<IEnumerable<InventoryBundle>>(service, target);
+                        valid &= result;
                     }
                 } 
             }
+            if (!valid)
+            { return ValidationResult.Failure(KEY_NM).Append("One or more sequences failed to update."); }
             return ValidationResult.Success(KEY_NM);
         }
 
