@@ -444,6 +444,7 @@ namespace Catalog.Client
             // one ReadCommitted transaction. If any of them throws, the catch rolls back
             // everything.
             IDbTransaction tx = Connection.BeginTransaction(IsolationLevel.ReadCommitted);
+            bool committed = false;
             
             try
             {
@@ -462,6 +463,7 @@ namespace Catalog.Client
                 // The version records below are written through a separate service after this
                 // commit. A failure there returns Failure, but the map data stays committed.
                 tx.Commit(); 
+                committed = true;
 
                 // One version record is written per message type, holding the highest
                 // Metadata.Version among the maps in that group. For example, maps with versions 3
@@ -493,7 +495,10 @@ namespace Catalog.Client
                     logger.Exception(ex.StackTrace);
                 }
 
-                tx.Rollback();
+                if (!committed)
+                {
+                    tx.Rollback();
+                }
 
                 return ValidationResult.Failure(this.Name).Append(ex.Message);
             }
