@@ -283,7 +283,7 @@ namespace Catalog.Client
 
         private Domain.Owner.NoticeT SelectNoticeT(int idx)
         {
-            // If no row matches, this returns null, and ToNotice is then handed a null notice.
+            // If no row matches, this returns null, and Select then returns null.
             return __r1.Find(new NoticeCriteria("", new int[] { idx }, null, null))
                 .FirstOrDefault();
         }
@@ -298,6 +298,8 @@ namespace Catalog.Client
         public Notice Select(int idx, bool loadFiles = false)
         {
             Domain.Owner.NoticeT notice = SelectNoticeT(idx);
+            if (notice == null)
+                return null;
             // With loadFiles false, an empty array is passed and no query is run for the files.
             IEnumerable<Domain.Owner.NoticeFileT> files = loadFiles ? SelectNoticeFileT(idx) : new Domain.Owner.NoticeFileT[0];
 
