@@ -42,6 +42,7 @@ namespace Catalog.Client
             // The lookup runs outside the try block, so a failure here reaches the caller as an
             // exception and not as a failure result.
             IEnumerable<_VersionInfo> found = __r.Find(new VersionInfoCriteria(input.CategoryCode, input.Code));
+            found = found.Where(o => !string.IsNullOrEmpty(input.Code) || string.IsNullOrEmpty(o.Code));
 
             try
             {
