@@ -686,8 +686,8 @@ CREATE TABLE dbo.TB_LOG_DF_PATCH (
 );
 
 -- ERP tables (009 Catalog.External reads them; the ERP database is dbo). A customer has many
--- ships and contact persons, so BA025T and BA021T_2 are keyed one column further than their
--- classes' primary keys.
+-- ships and contact persons, so BA025T is keyed one column (SHIPCD) further than its class's
+-- primary key; BA021T_2 adds SEQ1, which CustPersonInCharge keys on too.
 
 -- Catalog.External.Domain.CustDiscount
 CREATE TABLE dbo.SA020T (

@@ -47,7 +47,7 @@ namespace Catalog.External.Domain
         /// SEQ1 ( numeric -010 우선순위 3)
         /// 일련번호
         /// </summary>
-        [ColumnDefinition("SEQ1", Ordinal = 3)]
+        [ColumnDefinition("SEQ1", PrimaryKey = true, Ordinal = 3)]
         public decimal SeqNo
         {
             // Unset sequence reads as zero.
