@@ -69,10 +69,10 @@ namespace Catalog.External.Domain
                 }
                 else if (UnitPriceDecision.Less == decision)
                 {
-                    // This takes the first qualifying key in ascending order, meaning the smallest
-                    // earlier month, not the nearest one; with 3, 6 and 9 stored and month 9, it
-                    // returns 3.
-                    var by = Indexes.Where(i => i.Key < month && i.Value.Value > Decimal.Zero).Select(i => i.Value).FirstOrDefault();
+                    // This takes the last qualifying key in ascending order, meaning the nearest
+                    // earlier month; with 3, 6 and 9 stored and month 9, it
+                    // returns 6.
+                    var by = Indexes.Where(i => i.Key < month && i.Value.Value > Decimal.Zero).Select(i => i.Value).LastOrDefault();
                     if (by != null)
                     {
                         return by;
