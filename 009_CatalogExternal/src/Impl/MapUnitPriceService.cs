@@ -64,9 +64,10 @@ namespace Catalog.External.Impl
             }
             catch (Exception ex)
             {
-                // On failure the rows mapped so far are still returned, so the result may be
-                // partial.
+                // On failure the error is logged and an empty list is returned, as the other ERP
+                // services do, so no partial result reaches the caller.
                 if (__logger != null) __logger.Exception(ex.StackTrace);
+                return new List<MapUnitPrice>(0);
             }
             return r;
         }
