@@ -58,7 +58,7 @@ namespace Catalogue.CustomControll
                 this.IsSelected = true;
                 // Raises a selection change with the first item as added and the current item as
                 // removed; either can be null when they are not ComboBoxItem.
-                this.RaiseEvent(new SelectionChangedEventArgs(ComboBox.SelectionChangedEvent, new List<ComboBoxItem> { this.Items[0] as ComboBoxItem }, new List<ComboBoxItem> { this.SelectedItem as ComboBoxItem }));                
+                this.RaiseEvent(new SelectionChangedEventArgs(ComboBox.SelectionChangedEvent, new List<ComboBoxItem> { this.Items.Count > 0 ? this.Items[0] as ComboBoxItem : null }, new List<ComboBoxItem> { this.SelectedItem as ComboBoxItem }));                
             }
             else
                 this.IsSelected = false;
