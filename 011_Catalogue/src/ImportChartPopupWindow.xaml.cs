@@ -26,8 +26,8 @@ namespace Catalogue
         /// </summary>
         private StorageManager __storageManager;
         /// <summary>
-        /// Every line of each opened file is appended here, blank lines included; the list is not
-        /// cleared between opens.
+        /// Every line of the opened file is appended here, blank lines included; the list is
+        /// cleared on each open.
         /// </summary>
         private List<String> __chartList = new List<String>();
 
@@ -141,6 +141,8 @@ namespace Catalogue
                 string fileName = dlg.FileName;
 
                 TextBox_FilePath.Text = fileName;
+
+                __chartList.Clear();
 
                 // The file is read as UTF-8 and split on line breaks; each line is taken as one
                 // identifier, untrimmed.
