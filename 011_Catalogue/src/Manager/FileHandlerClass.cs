@@ -56,7 +56,7 @@ namespace Catalogue.Manager
 
             foreach (string varLine in File.ReadAllLines(filePath, Encoding.UTF8))
             {
-                if (varLine.Substring(0, type.Length).Equals(type))
+                if (varLine.StartsWith(type, StringComparison.Ordinal))
                 {
                     arrLine.Add(varLine);
                 }
