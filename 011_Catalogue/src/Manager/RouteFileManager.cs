@@ -1066,9 +1066,10 @@ namespace Catalogue.Manager
                 currentXmlDocument.AppendChild(currentXmlNode);
 
                 // INIT XmlNode & Attribute
-                XmlNode currentRouteXmlNode = currentXmlDocument.CreateElement("route");
-                XmlAttribute currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("xsi", "xmlns", "http://www.w3.org/2001/XMLSchema-instance");
-                currentRouteXmlAttribute.Value = "http://www.route-schema.example/RTZ/1/0";
+                string rtzNameSpace = "http://www.route-schema.example/RTZ/1/0";
+                XmlNode currentRouteXmlNode = currentXmlDocument.CreateElement("route", rtzNameSpace);
+                XmlAttribute currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("xmlns", "http://www.w3.org/2000/xmlns/");
+                currentRouteXmlAttribute.Value = rtzNameSpace;
                 currentRouteXmlNode.Attributes.Append(currentRouteXmlAttribute);
 
                 currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("version");
@@ -1077,25 +1078,25 @@ namespace Catalogue.Manager
                 currentXmlDocument.AppendChild(currentRouteXmlNode);
 
                 // INIT XmlNode & Atrribute
-                XmlNode currentRouteInfoXmlNode = currentXmlDocument.CreateElement("routeInfo");
+                XmlNode currentRouteInfoXmlNode = currentXmlDocument.CreateElement("routeInfo", rtzNameSpace);
                 currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("routeName");
                 currentRouteXmlAttribute.Value = "TORVELIN-ROUTE";
                 currentRouteInfoXmlNode.Attributes.Append(currentRouteXmlAttribute);
                 currentRouteXmlNode.AppendChild(currentRouteInfoXmlNode);
 
                 // INIT XML Waypoint
-                XmlNode currentWaypointsXmlNode = currentXmlDocument.CreateElement("waypoints");
+                XmlNode currentWaypointsXmlNode = currentXmlDocument.CreateElement("waypoints", rtzNameSpace);
                 currentRouteXmlNode.AppendChild(currentWaypointsXmlNode);
 
                 for (int index = 0; index < vertices.Count; index++)
                 {
-                    XmlNode currentWaypointXmlNode = currentXmlDocument.CreateElement("waypoint");
+                    XmlNode currentWaypointXmlNode = currentXmlDocument.CreateElement("waypoint", rtzNameSpace);
                     currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("id");
                     currentRouteXmlAttribute.Value = (index + 1).ToString();
                     currentWaypointXmlNode.Attributes.Append(currentRouteXmlAttribute);
 
                     // Position
-                    XmlNode currentPositionXmlNode = currentXmlDocument.CreateElement("position");
+                    XmlNode currentPositionXmlNode = currentXmlDocument.CreateElement("position", rtzNameSpace);
                     currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("lon");
                     // The "###.000000" format has no mandatory integer digit, so 0.5 is written as
                     // ".500000" and -0.5 as "-.500000". Unwrapped longitudes outside ±180 are
@@ -1147,9 +1148,10 @@ namespace Catalogue.Manager
                 currentXmlDocument.AppendChild(currentMemberXmlNode);
 
                 // INIT XmlNode & Attribute
-                XmlNode currentRouteXmlNode = currentXmlDocument.CreateElement("route");
-                XmlAttribute currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("xsi", "xmlns", "http://www.w3.org/2001/XMLSchema-instance");
-                currentRouteXmlAttribute.Value = "http://www.cirm.org/RTZ/1/2";
+                string rtzNameSpace = "http://www.cirm.org/RTZ/1/2";
+                XmlNode currentRouteXmlNode = currentXmlDocument.CreateElement("route", rtzNameSpace);
+                XmlAttribute currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("xmlns", "http://www.w3.org/2000/xmlns/");
+                currentRouteXmlAttribute.Value = rtzNameSpace;
                 currentRouteXmlNode.Attributes.Append(currentRouteXmlAttribute);
 
                 currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("version");
@@ -1157,19 +1159,19 @@ namespace Catalogue.Manager
                 currentRouteXmlNode.Attributes.Append(currentRouteXmlAttribute);
                 currentXmlDocument.AppendChild(currentRouteXmlNode);
 
-                XmlNode currentRouteInfoXmlNode = currentXmlDocument.CreateElement("routeInfo");
+                XmlNode currentRouteInfoXmlNode = currentXmlDocument.CreateElement("routeInfo", rtzNameSpace);
                 currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("routeName");
                 currentRouteXmlAttribute.Value = "TORVELIN-ROUTE";
                 currentRouteInfoXmlNode.Attributes.Append(currentRouteXmlAttribute);
                 currentRouteXmlNode.AppendChild(currentRouteInfoXmlNode);
 
                 // INIT XmlNode & Attribute
-                XmlNode currentWaypointsXmlNode = currentXmlDocument.CreateElement("waypoints");
+                XmlNode currentWaypointsXmlNode = currentXmlDocument.CreateElement("waypoints", rtzNameSpace);
                 currentRouteXmlNode.AppendChild(currentWaypointsXmlNode);
 
                 for (int index = 0; index < vertices.Count; index++)
                 {
-                    XmlNode currentWaypointXmlNode = currentXmlDocument.CreateElement("waypoint");
+                    XmlNode currentWaypointXmlNode = currentXmlDocument.CreateElement("waypoint", rtzNameSpace);
                     currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("id");
                     currentRouteXmlAttribute.Value = (index + 1).ToString();
                     currentWaypointXmlNode.Attributes.Append(currentRouteXmlAttribute);
@@ -1181,7 +1183,7 @@ namespace Catalogue.Manager
                     currentWaypointsXmlNode.AppendChild(currentWaypointXmlNode);
 
                     // Position
-                    XmlNode currentPositionXmlNode = currentXmlDocument.CreateElement("position");
+                    XmlNode currentPositionXmlNode = currentXmlDocument.CreateElement("position", rtzNameSpace);
                     currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("lon");
                     currentRouteXmlAttribute.Value = vertices[index].X.ToString("###.000000");
                     currentPositionXmlNode.Attributes.Append(currentRouteXmlAttribute);
