@@ -705,8 +705,8 @@ namespace Catalogue.Manager
             }
             #endregion
             // Metres are rounded to hundredths of a kilometre and then divided by 1.852 to give
-            // nautical miles. A leg that crosses the date line after folding is measured the long
-            // way round.
+            // nautical miles. GetLength in decimal degrees measures each leg along the great circle,
+            // so a leg across the date line is measured the short way.
             return Math.Round((routeShape.GetLength(GeographyUnit.DecimalDegree, DistanceUnit.Meter) / 1000) * 100) / 1.852 / 100;
         }
 
@@ -730,7 +730,7 @@ namespace Catalogue.Manager
             {
                 result = 90.0 - result;
             }
-            else if ((dX < 0.0 && dY > 0.0) || (dX < 0.0 && dY < 0.0))
+            else if (dX < 0.0)
             {
                 result = 270.0 - result;
             }
