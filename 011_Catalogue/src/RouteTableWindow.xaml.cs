@@ -239,7 +239,8 @@ namespace Catalogue
                 // column or later, so tabbing past the last field of the table extends the route.
                 int currentIndex = this.ListView_RoutePosition.Items.IndexOf(this.ListView_RoutePosition.SelectedItem) + 1;
                 if (this.ListView_RoutePosition.Items.Count == currentIndex
-                    && ((RadGridView)(e.Source as RadGridView)).CurrentCell.TabIndex >= 4)
+                    && this.ListView_RoutePosition.CurrentColumn != null
+                    && this.ListView_RoutePosition.CurrentColumn.DisplayIndex >= 4)
                     this.AddNewData();
             }
         }
@@ -278,11 +279,11 @@ namespace Catalogue
             {
                 // Degrees plus minutes/60, for example "127 30.000" gives 127.5. West and south
                 // become negative.
-                lon = double.Parse(item.Lon.Split(' ')[0].ToString()) + double.Parse(item.Lon.Split(' ')[1].ToString()) / 60;
+                lon = double.Parse(SplitDegreeMinute(item.Lon)[0]) + double.Parse(SplitDegreeMinute(item.Lon)[1]) / 60;
                 if (item.LonH.Equals("W"))
                     lon = -lon;
 
-                lat = double.Parse(item.Lat.Split(' ')[0].ToString()) + double.Parse(item.Lat.Split(' ')[1].ToString()) / 60;
+                lat = double.Parse(SplitDegreeMinute(item.Lat)[0]) + double.Parse(SplitDegreeMinute(item.Lat)[1]) / 60;
                 if (item.LatH.Equals("S"))
                     lat = -lat;
 
@@ -446,14 +447,17 @@ namespace Catalogue
 	        double pivot = -9999;
 	        foreach (TableRoutePosition item in __routePosition)
 	        {
-	            // Values must be "deg min" separated by a space. Without the space, [1] throws.
-	            string strPos = item.Lat.Split(' ')[0].ToString();
-	            string strPosMinute = item.Lat.Split(' ')[1].ToString();
+	            // Values are "deg min", normally separated by a space; SplitDegreeMinute also
+	            // handles values where the mask dropped the space.
+	            string[] latParts = SplitDegreeMinute(item.Lat);
+	            string strPos = latParts[0];
+	            string strPosMinute = latParts[1];
 	            string strPosDir = item.LatH;
 	            string positionStr = RouteFileManager.BuildPositionString(strPos, strPosMinute, strPosDir);
 				
-				strPos = item.Lon.Split(' ')[0].ToString();
-	            strPosMinute = item.Lon.Split(' ')[1].ToString();
+				string[] lonParts = SplitDegreeMinute(item.Lon);
+				strPos = lonParts[0];
+	            strPosMinute = lonParts[1];
 	            strPosDir = item.LonH;
 				
 				pivot = RouteFileManager.BuilderLongitude(RouteFileManager.BuildPositionString(strPos, strPosMinute, strPosDir), pivot);
@@ -471,6 +475,17 @@ namespace Catalogue
 			// set distance info
 			SetRouteOtherInfo( ((MainWindow)Owner).__routeManager.RouteOriginalFeature );
         }
+		
+		// Splits "deg min" into degrees and minutes; without a space, the minutes are the two
+		// digits before the decimal point and the rest.
+		private static string[] SplitDegreeMinute(string value)
+		{
+			string[] parts = value.Split(' ');
+			if (parts.Length > 1) return parts;
+			int dot = value.IndexOf('.');
+			int cut = (dot < 0 ? value.Length : dot) - 2;
+			return new string[] { value.Substring(0, cut), value.Substring(cut) };
+		}
 		
 		/// <summary>
 		/// A call from MainWindow skips the mode change, so its own route mode handling is left

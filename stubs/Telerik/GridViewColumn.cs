@@ -26,6 +26,12 @@ namespace Telerik.Windows.Controls
             set { __uniqueName = value; }
         }
 
+        /// <summary>The column's place in the grid as shown.</summary>
+        public int DisplayIndex
+        {
+            get { return __column.DisplayIndex; }
+        }
+
         internal virtual string MemberPath
         {
             get { return null; }
