@@ -488,9 +488,17 @@ namespace Catalogue
             // on.
             this.ListView_CatalogItem.Items.SortDescriptions.Add(new SortDescription("ScaleForSort", ListSortDirection.Ascending));
 
-            // Paper product bulk selection is re-enabled on every call, because an earlier call in
-            // another tab mode may have disabled it.
+            // Bulk and row selection are re-enabled on every call, because an earlier call in
+            // another tab mode may have disabled them.
             this.CheckBox_PaperProductAll.IsEnabled = true;
+            this.CheckBox_BasketAll.IsEnabled = true;
+            this.CheckBox_InventoryAll.IsEnabled = true;
+            foreach (StorageItem item in ListView_CatalogItem.Items)
+            {
+                item.IsBasketEnabled = true;
+                item.IsInventoryEnabled = true;
+                item.IsPaperProductEnabled = true;
+            }
             // In PaperProductManagement mode, basket and inventory cannot be chosen, either in
             // bulk or per row. In any mode other than Paper, paper product cannot be chosen. In
             // Paper mode, all four columns stay enabled.
