@@ -251,7 +251,7 @@ namespace Catalogue.ThinkGeoMap
                                                                                Scale = x.cells.Scale,
                                                                                State = x.cells.State,
                                                                                Usage = x.cells.Usage,
-                                                                               Title = y.Title
+                                                                               Title = y != null ? y.Title : x.cells.Title
                                                                            }
                                                                            );
 
@@ -576,11 +576,11 @@ namespace Catalogue.ThinkGeoMap
             ShapeFileLayerCapital.WrappingExtent = __wrappingExtent;
 
             baseMapOverlay.WrappingMode = WrappingMode.AutoWrap;
-            // Layers draw in the order they are added, so the land fill added last is drawn over
+            // Layers draw in the order they are added, so the land fill added first is drawn under
             // the country labels and capitals.
+            baseMapOverlay.Layers.Add(ShapeFileLayerWorld);
             baseMapOverlay.Layers.Add(ShapeFileLayerCountry02);
             baseMapOverlay.Layers.Add(ShapeFileLayerCapital);
-            baseMapOverlay.Layers.Add(ShapeFileLayerWorld);
             baseMapOverlay.WrappingExtent = __wrappingExtent;
             baseMapOverlay.WrappingExtent = __wrappingExtent;
             baseMapOverlay.TileCache = new FileBitmapTileCache(@".\Cache", "baseMapOverlay");
@@ -627,9 +627,8 @@ namespace Catalogue.ThinkGeoMap
         {
             FileHandlerClass.ClearAllItem(Global.PATH_BASKET);
 
-            // The using block disposes the overlay once it has been added to the map, yet the map
-            // keeps the same instance.
-            using (var basketOverlay = new LayerOverlay())
+            // The overlay is not disposed here, because the map keeps and uses the same instance.
+            var basketOverlay = new LayerOverlay();
             {
                 basketOverlay.DrawingQuality = DrawingQuality.HighSpeed;
                 basketOverlay.Name = ChartOverlay.BASKET_OVERLAY.ToString();
