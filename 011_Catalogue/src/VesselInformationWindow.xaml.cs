@@ -48,8 +48,7 @@ namespace Catalogue {
         }
 
         private void LoadVesselConfig() {
-            // A null result leaves the fields empty, but SaveVesselConfig would then throw on
-            // __vlsConf.
+            // A null result leaves the fields empty, and SaveVesselConfig then has nothing to save.
             __vlsConf = (VesselConfig)__xmlMng.LoadConfig(Global.PATH_REGISTRATION, typeof(VesselConfig));
 
             if (__vlsConf != null) {
@@ -65,6 +64,9 @@ namespace Catalogue {
         }
 
         private void SaveVesselConfig() {
+            if (__vlsConf == null) {
+                return;
+            }
             __vlsConf.Registration.CUSTNAME = TextBox_CustName.Text;
             __vlsConf.Registration.SHIPNAME = TextBox_VesselName.Text;
             __vlsConf.Registration.EMAIL = TextBox_Email.Text;
