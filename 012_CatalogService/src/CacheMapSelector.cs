@@ -33,9 +33,9 @@ namespace Catalog.Service
             // iterator, because this method is lazy.
             using (IResolver<INetworkTransferSource, IEnumerable<MapObject>> __r2 = CatalogResolverFactory.New(__provider).New(Vendor.Internal, ResolverInput.Byte))
             {
-                // from.Value throws InvalidOperationException when the caller passes null
-                // explicitly; the default of -1 only applies when the argument is omitted.
-                foreach (MapCache cache in __service.Select(catcd, from.Value, to))
+                // A null from passed explicitly is treated like the default of -1, which
+                // otherwise only applies when the argument is omitted.
+                foreach (MapCache cache in __service.Select(catcd, from ?? -1, to))
                 {
                     // A cache row whose file has disappeared is skipped silently instead of
                     // failing the whole read.
