@@ -443,6 +443,10 @@ namespace Catalog.Service.Component {
 				// Matches rows whose VERSION equals the subquery's maximum for the same category;
 				// TOP 1 with ORDER BY keeps only one row when several share that version.
 				sql.Where.AddClause(qr => qr.Equals(builder.Column<MaxVersionCriteria>(o => o.Version), Condition(Definitions.TableSchema.Extract(builder))));
+				if (HasIdx) {
+					sql.Where.AddClause(qr => qr.LessThan(builder.Column<MaxVersionCriteria>(o => o.Idx), Idx));
+				}
+				sql.OrderBy.Add(new SortDBColumn(builder.Column<MaxVersionCriteria>(o => o.Idx), SortDirection.DESC));
 				return builder;
 			}
 
