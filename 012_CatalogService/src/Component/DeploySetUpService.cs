@@ -222,8 +222,8 @@ namespace Catalog.Service.Component
 
         public ValidationResult DeleteProperty(int pidx, string propName)
         {
-            // Only -1 is rejected here. Other values go on to the lookup.
-            if (-1 == pidx)
+            // Negative values are rejected here. Other values go on to the lookup.
+            if (0 > pidx)
             {
                 return ValidationResult.Failure(this.Name).Append("Argument Pidx must be greater than zero.");
             }
