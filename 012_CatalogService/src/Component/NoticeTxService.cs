@@ -85,9 +85,12 @@ namespace Catalog.Service.Component
                 }
             }
 
-            // Max throws on an empty sequence, so a range with no matched notices fails here
-            // instead of yielding an empty bundle.
-            bundle.Version = (from n in bundle.Notices select n.Version).Max();
+            // Max throws on an empty sequence, so a range with no matched notices yields an empty
+            // bundle stamped with the end of the requested range (its start when the range is
+            // open), never the metadata default of 1 that would set the ship's version back.
+            bundle.Version = bundle.Notices.Any()
+                ? (from n in bundle.Notices select n.Version).Max()
+                : (-1 < to ? to : from);
 
             yield return bundle;
 
