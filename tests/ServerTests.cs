@@ -240,7 +240,8 @@ namespace Catalog.Tests
         {
             using (var run = WithErp().Start())
             {
-                run.Receive("order.xml", string.Format(Order, "9123456", Items));
+                // An electronic item beside the paper charts leaves the paper part its own order.
+                run.Receive("order.xml", string.Format(Order, "9123456", Items.Replace("<CATALOG>", "<CATALOG><ITEM><TYPE>ENC Units</TYPE><NUMBER>GB100009</NUMBER><TITLE>Cells</TITLE><SCALE>0</SCALE><LICENSE>12</LICENSE></ITEM>")));
                 run.Until(() => 0L != Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER WHERE IMO = '9123456'")));
                 Assert.Equal(2L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM TRD.TB_INFO_ORDER_DETAIL")));
                 Assert.Equal("Lark Shipping", run.Scalar("SELECT CUST_NM FROM TRD.TB_INFO_ORDER"));

@@ -262,16 +262,16 @@ namespace Catalog.Service.Component
 
         public bool HasAos
         {
-            // This comparison is case sensitive, unlike the split filters, so an item typed "enc
-            // units" is split into the electronic document but is not counted here.
-            get { return (this.__order.OrderItems.Any(i => (i.Type.Equals("ENC Units") || this.__codes.MapTypes.IsUKHODigital(i.Type)))); }
+            // This comparison is case insensitive, like the split filters, so an item typed "enc
+            // units" is split into the electronic document and is counted here.
+            get { return (this.__order.OrderItems.Any(i => (i.Type.Equals("ENC Units", StringComparison.InvariantCultureIgnoreCase) || this.__codes.MapTypes.IsUKHODigital(i.Type)))); }
         }
 
         public bool HasNoAos
         {
-            // True only when there are items and none of them is electronic, so a mixed order
-            // reports false here even though ToNonAos would produce items.
-            get { return (this.__order.OrderItems.Any() && !this.HasAos); }
+            // True when at least one item is not electronic, so a mixed order reports true here
+            // just as ToNonAos would produce items.
+            get { return (this.__order.OrderItems.Any(i => !i.Type.Equals("ENC Units", StringComparison.InvariantCultureIgnoreCase) && !this.__codes.MapTypes.IsUKHODigital(i.Type))); }
         }
 
         public bool HasRequest
