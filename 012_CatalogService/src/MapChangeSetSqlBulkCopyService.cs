@@ -94,6 +94,21 @@ namespace Catalog.Service
                         DeleteAll<TxMapUnitOfSale>(txobj, input.UnitOfSalesCategories, input.Version);
                         DeleteAll<TxMap>(txobj, input.MapCategories, input.Version);
 
+                        // 2. 변경정보를 조회하여 서버 데이터를 대체하여 생성
+
+                        var maps = GetTxMaps(input.Maps, input.Version);
+                        var uoss = GetTxUnitOfSales(input.UnitOfSales, input.Version); // 청구단위 추가
+                        var cells = GetTxCells(input.Cells, input.Version);
+                        var poss = GetTxPositions(input.Positions, input.Version);
+
+                        // The bulk copies run in the same transaction as the deletes, so a failure
+                        // in any table rolls back the deletes and every load. The load order runs
+                        // parents first: maps, then units of sale, cells and positions.
+                        CopySqlBulk(new ObjectDataReader<TxMap>(maps.GetEnumerator()), this.__scmMap, txobj);
+                        CopySqlBulk(new ObjectDataReader<TxMapUnitOfSale>(uoss.GetEnumerator()), this.__scmUos, txobj); // 청구단위 추가
+                        CopySqlBulk(new ObjectDataReader<TxMapCell>(cells.GetEnumerator()), this.__scmCell, txobj);
+                        CopySqlBulk(new ObjectDataReader<TxMapPos>(poss.GetEnumerator()), this.__scmPos, txobj);
+
                         txobj.Commit();
                     }
                     catch (Exception oex)
@@ -110,8 +125,8 @@ namespace Catalog.Service
             }
             finally
             {
-                // The connection is closed even on success; the bulk copies below open their own
-                // connections from the connection string, so this one is not needed for step 2.
+                // The connection is closed even on success; the bulk copies have already run on it
+                // inside the transaction above, so it is not needed afterwards.
                 if (null != __sqlconn)
                 {
                     try
@@ -124,22 +139,6 @@ namespace Catalog.Service
 
             try
             {
-                // 2. 변경정보를 조회하여 서버 데이터를 대체하여 생성
-
-                var maps = GetTxMaps(input.Maps, input.Version);
-                var uoss = GetTxUnitOfSales(input.UnitOfSales, input.Version); // 청구단위 추가
-                var cells = GetTxCells(input.Cells, input.Version);
-                var poss = GetTxPositions(input.Positions, input.Version);
-
-                // Each bulk copy commits separately (UseInternalTransaction per batch), so a
-                // failure in a later table leaves earlier tables already loaded while the deletes
-                // are already committed. The load order runs parents first: maps, then units of
-                // sale, cells and positions.
-                CopySqlBulk(new ObjectDataReader<TxMap>(maps.GetEnumerator()), this.__scmMap);
-                CopySqlBulk(new ObjectDataReader<TxMapUnitOfSale>(uoss.GetEnumerator()), this.__scmUos); // 청구단위 추가
-                CopySqlBulk(new ObjectDataReader<TxMapCell>(cells.GetEnumerator()), this.__scmCell);
-                CopySqlBulk(new ObjectDataReader<TxMapPos>(poss.GetEnumerator()), this.__scmPos);
-
                 // SequenceTable 의 version 갱신
                 if (!string.IsNullOrEmpty(input.Type))
                 {
@@ -181,6 +180,18 @@ namespace Catalog.Service
                 // Rows go to the server in batches of 1000; with the internal transaction each
                 // batch commits on its own, so a 2500-row load that fails in the third batch keeps
                 // the first 2000 rows.
+                bulk.BatchSize = 1000;
+                bulk.NotifyAfter = 1000;
+                bulk.DestinationTableName = DefinitionHelper.FullTableName(schema);
+                bulk.WriteToServer(r);
+            }
+        }
+
+        // SqlBulkCopy를 이용하여 주어진 트랜잭션 안에서 서버의 데이터를 대체
+        private void CopySqlBulk(IDataReader r, TableSchema schema, IDbTransaction txobj)
+        {
+            using (var bulk = new SqlBulkCopy((SqlConnection)__sqlconn, SqlBulkCopyOptions.Default, (SqlTransaction)txobj))
+            {
                 bulk.BatchSize = 1000;
                 bulk.NotifyAfter = 1000;
                 bulk.DestinationTableName = DefinitionHelper.FullTableName(schema);
