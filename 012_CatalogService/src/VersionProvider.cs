@@ -20,6 +20,7 @@ namespace Catalog.Service
         private readonly IDbConnection __sqlconn;
         private readonly IDataRepository<VersionTicket> __repository;
         private readonly ILogger __logger;
+        private static readonly object __requestLock = new object();
 
         internal sealed class MaxVersionCriteria : Criteria
         {
@@ -98,28 +99,31 @@ namespace Catalog.Service
         /// </summary>
         public VersionResult Request(VersionRequestor requestor)
         {
-            // GET MAX VERSION
-            var result = __repository.Find(new MaxVersionCriteria(requestor));
-            // With no row for this key, the ticket is null and the sequence starts fresh.
-            var ticket = result.FirstOrDefault();
+            lock (__requestLock)
+            {
+                // GET MAX VERSION
+                var result = __repository.Find(new MaxVersionCriteria(requestor));
+                // With no row for this key, the ticket is null and the sequence starts fresh.
+                var ticket = result.FirstOrDefault();
 
-            var nticket = this.NewTicket(ticket, requestor);
-            var rticket = __repository.Insert(nticket);
-            try
-            {
-                // Only a positive Idx from the insert counts as success; any other value yields a
-                // failure result.
-                if (0 < rticket.Idx)
-                    return new VersionResult() { Version = rticket.Version, Requestor = requestor, Ref = rticket.Idx, Success = true };
-                else
+                var nticket = this.NewTicket(ticket, requestor);
+                var rticket = __repository.Insert(nticket);
+                try
+                {
+                    // Only a positive Idx from the insert counts as success; any other value yields a
+                    // failure result.
+                    if (0 < rticket.Idx)
+                        return new VersionResult() { Version = rticket.Version, Requestor = requestor, Ref = rticket.Idx, Success = true };
+                    else
+                        return VersionResult.Failure(requestor);
+                }
+                catch (Exception e)
+                {
+                    // The logger is optional, so logging is skipped when none was given.
+                    if (__logger != null)
+                        __logger.Exception(e.StackTrace);
                     return VersionResult.Failure(requestor);
-            }
-            catch (Exception e)
-            {
-                // The logger is optional, so logging is skipped when none was given.
-                if (__logger != null)
-                    __logger.Exception(e.StackTrace);
-                return VersionResult.Failure(requestor);
+                }
             }
         }
 
