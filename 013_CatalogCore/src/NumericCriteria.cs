@@ -35,7 +35,7 @@ namespace Catalog.Core
         {
             // Only the digits left after removing trailing zeros count against the limit, so 1200
             // is checked as 12.
-            return int.Parse(value.ToString().Trim('0')) <= __actual;
+            return value == 0 || int.Parse(value.ToString().Trim('0')) <= __actual;
         }
 
         public IEnumerable<byte> ToBytes(int value)
