@@ -19,7 +19,7 @@ namespace Catalog.Domain.Owner
     /// Constructor Initializes a new instance of <seealso cref="InventoryRelTx"/> class
     /// </summary>
     /// <param name="o">Source instance</param>
-    public InventoryRelTx(InventoryRelTx o) { }
+    public InventoryRelTx(InventoryRelTx o) : base(o) { this.Inventories = new List<InventoryTx>(o.Inventories); }
 
     /// <summary>
     /// Displays formatted values of <seealso cref="InventoryRelTx.TokenId"/>, <seealso cref="InventoryRelTx.RequestType"/>, <seealso cref="InventoryRelTx.ScheduledTime"/>
