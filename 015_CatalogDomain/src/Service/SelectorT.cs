@@ -91,7 +91,7 @@ namespace Catalog.Domain.Service
         /// columns.
         /// </summary>
         public override int GetHashCode()
-        { return this.Name.GetHashCode() ^ this.Type.GetHashCode(); }
+        { return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Name) ^ StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Type); }
 
         /// <summary>
         /// Two selectors are equal when Name and Type match, ignoring case. Connection string,
