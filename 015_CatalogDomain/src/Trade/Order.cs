@@ -350,7 +350,7 @@ namespace Catalog.Domain.Trade
     public sealed class OrderItem : NotifierObject
     {
         /// <summary>
-        /// Detail row keyed by OrderNo plus OrderSeqNo. ItemNo is not part of that primary key.
+        /// Detail row keyed by OrderNo plus OrderSeqNo plus ItemNo.
         /// </summary>
         public OrderItem() { }
 
@@ -387,7 +387,7 @@ namespace Catalog.Domain.Trade
         /// <summary>
         /// 항목 순차번호를 구합니다.
         /// </summary>
-        [ColumnDefinition("ORD_SEQ2", Ordinal = 3)]
+        [ColumnDefinition("ORD_SEQ2", PrimaryKey = true, Ordinal = 3)]
         public int ItemNo
         {
             // ItemNo is stored in ORD_SEQ2, the numbering of lines within one OrderSeqNo.
