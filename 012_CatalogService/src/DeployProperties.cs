@@ -120,13 +120,13 @@ namespace Catalog.Service
             if (obj == this) return true;
 
             DeployPropertyType other = obj as DeployPropertyType;
-            // Key comparison ignores case, but GetHashCode uses the case-sensitive string hash.
+            // Key comparison ignores case, and GetHashCode hashes the key ignoring case too.
             if (other != null) return (other.__key.Equals(__key, StringComparison.InvariantCultureIgnoreCase)
                                         && other.__flag.Equals(__flag));
             return false;
         }
 
-        public override int GetHashCode() => __key.GetHashCode() ^ __flag.GetHashCode();
+        public override int GetHashCode() => StringComparer.InvariantCultureIgnoreCase.GetHashCode(__key) ^ __flag.GetHashCode();
 
         public override string ToString() => string.Format("{0} | {1}", __key, __flag);
 

@@ -34,8 +34,8 @@ namespace Catalog.Order
 		#region Methods
 
 		/// <summary>
-		/// Code is compared ignoring case but GetHashCode uses the case-sensitive hash of Code, so
-		/// equal requests may hash differently; both throw on a null code.
+		/// Code is compared ignoring case and GetHashCode hashes Code ignoring case as well;
+		/// both throw on a null code.
 		/// </summary>
 		public override bool Equals (object obj)
 		{
@@ -51,7 +51,7 @@ namespace Catalog.Order
 
 		public override int GetHashCode ()
 		{
-			return Code.GetHashCode () ^ Version.GetHashCode ();
+			return StringComparer.InvariantCultureIgnoreCase.GetHashCode (Code) ^ Version.GetHashCode ();
 		}
 
 		public override string ToString ()

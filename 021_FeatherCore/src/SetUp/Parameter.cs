@@ -42,12 +42,11 @@ namespace Feather.Core.SetUp
         }
 
         /// <summary>
-        /// This hash is case-sensitive while Equals ignores case, so keep the two in step before
-        /// hashing these by name.
+        /// Hashes the name ignoring case, in step with Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.Name.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Name);
         }
 
         /// <summary>
