@@ -32,16 +32,19 @@ namespace Catalog.Package.Designer.Impl
                 int nord = Math.Min(ordinal, Math.Max(0, __manifest.Sequences.Count - 1));
                 __sequence = __manifest.Sequences.Find(seqid);
                 if (null == __sequence) __sequence = new Sequence(seqid, nord);
-                // An existing sequence with this id is inserted again rather than moved, so it can
-                // appear twice.
+                else __manifest.Sequences.Remove(__sequence);
+                // An existing sequence with this id is moved to the new position rather than
+                // inserted again.
                 __manifest.Sequences.Insert(nord, __sequence);
             }
             else
             {
                 var ss = __manifest.Sequences;
-                // A negative ordinal appends at the end and keeps the negative value as the
-                // sequence ordinal.
-                __sequence = new Sequence(seqid, ordinal);
+                // A negative ordinal appends at the end (Add numbers it by its index); an existing
+                // sequence with this id is moved there rather than added a second time.
+                __sequence = ss.Find(seqid);
+                if (null == __sequence) __sequence = new Sequence(seqid, ordinal);
+                else ss.Remove(__sequence);
                 ss.Add(__sequence);
             }
             __sequence.Entry = new Ref() { Id = __entry.Id };
