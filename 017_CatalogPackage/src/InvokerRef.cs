@@ -32,9 +32,9 @@ namespace Catalog.Package
 
         public InvokerRef AddParameter(string name, object value)
         {
-            // A null value or an empty list replaces the parameter collection with a new empty one
+            // An empty list replaces the parameter collection with a new empty one
             // before the add.
-            if (value == null || !HasParameters)
+            if (!HasParameters)
                 this.Storage.Set(Key.Property.ParameterCollection, new ParameterCollection());
 
             RemoveParameter(name);
