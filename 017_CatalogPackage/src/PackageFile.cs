@@ -24,8 +24,8 @@ namespace Catalog.Package
 
         public override string ToString()
         {
-            // Throws when Hash is unset, because Select runs on a null array.
-            return string.Format("Name={0}, Size={1}, Hash={2}", Name, Size, string.Concat(Hash.Select((s) => s.ToString("X2")).ToArray()));
+            // An unset Hash prints as empty text.
+            return string.Format("Name={0}, Size={1}, Hash={2}", Name, Size, string.Concat((Hash ?? new byte[0]).Select((s) => s.ToString("X2")).ToArray()));
         }
         #endregion 
 
