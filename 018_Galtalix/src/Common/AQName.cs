@@ -74,7 +74,7 @@ namespace Galtalix.Common
 
         public override int GetHashCode()
         {
-            return this.AssemblyQualifiedName.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.AssemblyQualifiedName);
         }
 
         #endregion
