@@ -5,7 +5,7 @@ namespace Galtalix.Common
 
     internal static class AQNameParser
     {
-        private static readonly Regex REGEX_ASSEMBLY_NAME = new Regex(@"^(?<type>[a-zA-Z0-9.+_]+),\s+(?<assembly>[a-zA-Z0-9._]+),\s+Version=(?<version>[a-zA-Z0-9.]+),\s+Culture=(?<culture>[a-zA-Z0-9.=]+),\s+PublicKeyToken=(?<token>[a-zA-Z0-9.=]+)$", RegexOptions.Compiled | RegexOptions.Singleline);
+        private static readonly Regex REGEX_ASSEMBLY_NAME = new Regex(@"^(?<type>.+?),\s+(?<assembly>[a-zA-Z0-9._-]+),\s+Version=(?<version>[a-zA-Z0-9.]+),\s+Culture=(?<culture>[a-zA-Z0-9.=-]+),\s+PublicKeyToken=(?<token>[a-zA-Z0-9.=]+)$", RegexOptions.Compiled | RegexOptions.Singleline);
 
         public static bool TryParse(string assemblyQualifiedName, out AQName aqname)
         {
