@@ -11,7 +11,7 @@ namespace Galtalix.Common.Utils
 
         private static readonly Regex REGEX_TAG = new Regex("(<[a-z]+[^>]*>)|(</[a-z\\d]+>)", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
         private static readonly Regex REGEX_BR = new Regex(@"<br\s*/{0,1}>", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
-        private static readonly Regex REGEX_HTML_COMMENT = new Regex(@"<!--\s*.*(//){0,1}-->", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
+        private static readonly Regex REGEX_HTML_COMMENT = new Regex(@"<!--\s*.*?(//){0,1}-->", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
         private static readonly Regex REGEX_WHITE_SPACE = new Regex(@"\s+", RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
         private static readonly Regex REGEX_QUTATION = new Regex("(?<qutation>'|\")", RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline);
 
@@ -268,7 +268,7 @@ namespace Galtalix.Common.Utils
                        .Replace("<", "&lt;");
             if (toBR)
             {
-                html = ToPlainText(html);
+                html = ReplaceNewLineToBr(html);
             }
 
             return html;
