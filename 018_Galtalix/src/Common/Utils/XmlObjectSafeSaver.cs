@@ -105,6 +105,11 @@ namespace Galtalix.Common.Utils
                     //- 保存に失敗した場合はバックアップを元のファイル名にロールバックする -
                     try
                     {
+                        stream.Dispose();
+                        if (File.Exists(backupPath))
+                        {
+                            File.Delete(targetPath);
+                        }
                         File.Move(backupPath, targetPath);
                     }
                     catch (Exception exx)
