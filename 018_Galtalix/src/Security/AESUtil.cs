@@ -30,7 +30,7 @@ namespace Galtalix.Security
         {
             using (var cryptoProvider = new RijndaelManaged())
             using (var encryptor = cryptoProvider.CreateEncryptor(key, IV))
-            using (var stream = new BufferedStream(File.OpenWrite(filePath), 10 * 1024))
+            using (var stream = new BufferedStream(File.Create(filePath), 10 * 1024))
             using (var crypto = new CryptoStream(stream, encryptor, CryptoStreamMode.Write))
             {
                 crypto.Write(data, 0, data.Length);
@@ -41,7 +41,7 @@ namespace Galtalix.Security
         [MethodImpl(MethodImplOptions.Synchronized)]
         public static void EncryptToFile(byte[] key, byte[] IV, Stream input, string filePath)
         {
-            using (var output = new BufferedStream(File.OpenWrite(filePath), 10 * 1024))
+            using (var output = new BufferedStream(File.Create(filePath), 10 * 1024))
                 AESUtil.EncryptToStream(key, IV, input, output);
         }
 

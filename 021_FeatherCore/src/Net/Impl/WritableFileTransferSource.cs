@@ -17,10 +17,10 @@ namespace Feather.Core.Net.Impl
 
         public Stream GetStream()
         {
-            // OpenOrCreate creates an empty file when none exists, which is why Validate does not
-            // check for one.
+            // Create makes an empty file, truncating any existing one, which is why Validate does
+            // not check for one.
             return
-              new BufferedStream(new FileStream(__path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite), 20480);
+              new BufferedStream(new FileStream(__path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite), 20480);
         }
 
         public IEnumerable<Stream >GetStreams()
