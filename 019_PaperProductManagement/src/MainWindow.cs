@@ -529,6 +529,10 @@ namespace PaperProductManagement
                             //합권이거나 본도일 경우
                             if (shipItem != null) // Item이 있는경우 UnitItem에 추가 (합권 또는 본도)
                             {
+                                if (shipItem.UnitItems == null)
+                                {
+                                    shipItem.UnitItems = new List<Repository.ManageItem> { shipItem };
+                                }
                                 shipItem.UnitItems.Add(torvelinItem);
                             }
                             else //Item이 없는경우
