@@ -72,8 +72,8 @@ namespace Catalog.Notice
        /// </remarks>
        public Boolean RemoveNotice( Int32 idx )
        {
-          // This returns false when no notice has the key. With duplicate keys, FindNotice throws
-          // instead.
+          // This returns false when no notice has the key. With duplicate keys only the entry of
+          // the highest version is removed.
           return RemoveNotice( FindNotice( idx ) );
        }
 
@@ -102,10 +102,12 @@ namespace Catalog.Notice
        /// </returns>
        public Notice FindNotice( Int32 idx )
        {
-          // SingleOrDefault throws InvalidOperationException when more than one notice has this
-          // Idx.
+          // A bundle may hold one notice under several versions (one per relation row); the
+          // highest version is returned, as it is the one the ship applies last.
           return Notices
-             .SingleOrDefault( n => n.Idx == idx );
+             .Where( n => n.Idx == idx )
+             .OrderByDescending( n => n.Version )
+             .FirstOrDefault();
        }
 
        /// <summary>
