@@ -44,19 +44,21 @@ namespace Feather.Core.Data
         /// <returns>현재 개체에 대한 복제본</returns>
         public virtual object Clone()
         {
-            // The constructor order of the reflection result is not fixed, so a type with several
-            // non-public constructors may get the wrong one invoked.
+            // The constructor order of the reflection result is not fixed, so the copy constructor
+            // is chosen by its single parameter type.
             try
             {
                 // 미리 정의된 생성자 표현식 클래스를 생성 하기 위한 생성자를 찾아내고,
                 // 이를 호출 하는 형태로 복제본을 생성합니다.
-                return GetType().GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance).ElementAt(0).Invoke(new object[] { this });
+                return GetType().GetConstructors(BindingFlags.NonPublic | BindingFlags.Instance).First(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType.IsAssignableFrom(GetType())).Invoke(new object[] { this });
             }
             catch
             {}
             // 생성자 표현식 클래스이 정의된 생성자를 찾지 못한 경우,
-            // 얕은 복사로 복제본을 생성합니다.
-            return MemberwiseClone();
+            // 얕은 복사로 복제본을 생성하고, 스토리지는 별도로 복제합니다.
+            var copy = (CoreObject)MemberwiseClone();
+            copy.__vs = (__vs as ICloneable).Clone() as ValueStorage;
+            return copy;
         }
         #endregion
 
