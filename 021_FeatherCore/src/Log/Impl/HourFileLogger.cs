@@ -62,6 +62,8 @@ namespace Feather.Core.Log.Impl
             Write(String.Format("[ {0} | {1} ] {2} ]", catagory ?? "GEN" , __name, log), __p.GetEtc(DateTime.Now));
         }
 
+        static readonly object __writeLock = new object();
+
         void Write(string log, string path)
         {
             // An empty path means the level has no folder, and the entry is dropped.
@@ -70,11 +72,13 @@ namespace Feather.Core.Log.Impl
                 return;
             }      
 
-            // The file is opened and closed for every entry; concurrent writers to the same hour
-            // can collide.
-            using (StreamWriter sw = File.AppendText(path))
+            // The file is opened and closed for every entry; writers in this process take turns.
+            lock (__writeLock)
             {
-                sw.WriteLine(log);
+                using (StreamWriter sw = File.AppendText(path))
+                {
+                    sw.WriteLine(log);
+                }
             }
         }
     }
