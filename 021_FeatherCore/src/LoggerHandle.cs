@@ -27,12 +27,14 @@ namespace Feather.Core {
 
         internal void Start() {
             // Passing the token means the task never starts if it is already cancelled. In that
-            // case the source is not disposed and no callback runs.
+            // case the source is not disposed and no callback runs. The worker keeps the source it
+            // started with, so a restart's new source is not drained by the old worker.
+            var src = __srctoken;
             Task.Factory.StartNew(obj => {
                 while (true) {
                     try {
-                        if (__srctoken.Token.IsCancellationRequested) {
-                            __srctoken.Token.ThrowIfCancellationRequested();
+                        if (src.Token.IsCancellationRequested && __queue.IsEmpty) {
+                            src.Token.ThrowIfCancellationRequested();
                         }
                         Tuple<String, Object> arg = null;
                         if (__queue.TryDequeue(out arg)) {
@@ -56,14 +58,14 @@ namespace Feather.Core {
                         // limits throughput to about 500 entries per second.
                         Thread.Sleep(2);
                     } catch (OperationCanceledException) {
-                        // Entries still in the queue when cancellation arrives are never written.
+                        // Cancellation is honoured only once the queue has been drained.
                         break;
                     } catch (Exception ex) {
                         System.Diagnostics.Trace.WriteLine(ex.ToString());
                     }
                 } // @while
                 try {
-                    __srctoken.Dispose();
+                    src.Dispose();
                 } catch { }
 
                 // The callback runs only after the loop has ended and the token source has been
@@ -76,7 +78,7 @@ namespace Feather.Core {
                     }
                     
                 }
-            }, __srctoken);
+            }, src);
         }
 
         /// <summary>Stops the logger handle and frees the instance of the logger source.</summary>
