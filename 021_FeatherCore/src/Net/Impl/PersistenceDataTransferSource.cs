@@ -31,7 +31,7 @@ namespace Feather.Core.Net.Impl
                 return new PersistenceDataStream(cmd.ExecuteReader(CommandBehavior.CloseConnection));
             }
             catch (Exception)
-            { return null; }
+            { throw; }
         }
         public IEnumerable<Stream> GetStreams()
         {
