@@ -238,7 +238,7 @@ namespace Feather.Core
         /// <summary>
         /// 서버의 종료를 명시적으로 알립니다.
         /// </summary>
-        public bool Stopping { get { return ServerStatus.Stopping == __status && !GetStatusAll(true); } }
+        public bool Stopping { get { return ServerStatus.Stopping == __status && !GetStatusAll(false); } }
 
         /// <summary>
         /// 서버의 시작을 확인합니다.
