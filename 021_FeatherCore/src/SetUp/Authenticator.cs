@@ -40,11 +40,11 @@ namespace Feather.Core.SetUp
 		#region Overrides
 
 		/// <summary>
-		/// Prints the user id as Id, not the Id property, and includes the password in plain text.
+		/// Prints the user id as Id, not the Id property, and masks the password.
 		/// </summary>
 		public override string ToString()
 		{
-			return (string.Format("[ Id={0}, Password={1} ]", this.__userid, this.__password));
+			return (string.Format("[ Id={0}, Password=*** ]", this.__userid));
 		}
 		/// <summary>
 		/// Equality and hash use only user id and password; Id, display name and description are
