@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace Feather.Core.SetUp
 {
     [Serializable]
-    [XmlType(TypeName = "log_source", Namespace = "http://www.galtalix.com/lwf/1.0.0.0")]
+    [XmlType(TypeName = "loggers", Namespace = "http://www.galtalix.com/lwf/1.0.0.0")]
     public sealed class LoggerTypeCollection : Collection<LoggerType>, ICloneable
     {
         public LoggerTypeCollection() : base() { }
