@@ -39,7 +39,7 @@ namespace Feather.Core.SetUp
         public LoggerSourceSetUp AddLogger(LoggerType setup)
         {
             if (null == setup) return this;
-            RemoveLogger(setup);
+            RemoveLogger(setup.Id);
             Loggers.Add(setup);
             return this;
         }

@@ -150,7 +150,7 @@ namespace Feather.Core.SetUp
 			if (null == task)
 				return this;
 
-			RemoveTask(task);
+			RemoveTask(task.Id);
 			Tasks.Add(task);
 			return this;
 		}
