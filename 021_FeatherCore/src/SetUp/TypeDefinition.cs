@@ -70,8 +70,9 @@ namespace Feather.Core.SetUp
         /// <returns>식별되는 <see cref="Type"/> 에 대한 절대 파일 경로</returns>
         public string GetAbsoluteFilePath()
         {
-            // A relative ProbingPath is resolved against the current working directory.
-            return Path.Combine(Path.GetFullPath((string)ProbingPath), (string)File);
+            // A relative or empty ProbingPath is resolved against the current working directory.
+            var probingPath = (string)ProbingPath;
+            return Path.Combine(string.IsNullOrEmpty(probingPath) ? Directory.GetCurrentDirectory() : Path.GetFullPath(probingPath), (string)File);
         }
 
         /// <summary>
