@@ -18,6 +18,7 @@ namespace Feather.Core
 		private readonly IEnumerable<IMessageProvider<T>> __input;
 		private readonly IEnumerable<IMessageProvider<T>> __output;
 		private TaskBusOption __option;
+		private readonly object __sync = new object();
 
 		private ILogger __log;
 
@@ -93,9 +94,8 @@ namespace Feather.Core
 			}
 			set
 			{
-				// The lock is taken on the previous option object, so a null current option throws
-				// here.
-				lock (this.__option)
+				// The lock is taken on a dedicated object that never changes.
+				lock (this.__sync)
 				{
 					this.__option = value;
 				}
