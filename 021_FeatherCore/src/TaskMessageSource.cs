@@ -36,14 +36,14 @@ namespace Feather.Core
 
 					if (!__indexes[g.Key].ContainsKey(Direction.Input))
 					{
-						// GetMessageSource is a lazy iterator, so providers are created each time
-						// this stored sequence is enumerated, not here.
-						__indexes[g.Key].Add(Direction.Input, GetMessageSource(this.__context.GetInputs(g.Key)));
+						// GetMessageSource is a lazy iterator, so it is materialised here to create
+						// the providers once.
+						__indexes[g.Key].Add(Direction.Input, GetMessageSource(this.__context.GetInputs(g.Key)).ToArray());
 					}
 
 					if (!__indexes[g.Key].ContainsKey(Direction.Output))
 					{
-						__indexes[g.Key].Add(Direction.Output, GetMessageSource(this.__context.GetOutputs(g.Key)));
+						__indexes[g.Key].Add(Direction.Output, GetMessageSource(this.__context.GetOutputs(g.Key)).ToArray());
 					}
 				}
 			}
