@@ -41,10 +41,10 @@ namespace Catalog.Map.Builder
 
         public Stream Build(Tuple<T, Stream> input)
         {
-            // Any exception from the derived Build is caught and only its stack trace is logged.
-            // The output stream is returned either way, possibly partly written.
+            // Any exception from the derived Build has its stack trace logged and is then rethrown.
+            // The output stream is returned only when writing completes.
             try { Build(input.Item1, input.Item2, __logger); }
-            catch(Exception e) { if (__logger != null) __logger.Exception(e.StackTrace); }
+            catch(Exception e) { if (__logger != null) __logger.Exception(e.StackTrace); throw; }
 
             return input.Item2;
         }
