@@ -115,7 +115,7 @@ namespace Catalog.Map.Model
 
         #region Public Properties
 
-        [XmlElement("metadata", Order = 1)]
+        [XmlElement("metadata", Order = 0)]
         public MapMetadata Metadata
         {
             get => Storage.SetWhenNull("metadata", new MapMetadata()).Get<MapMetadata>("metadata");
@@ -123,7 +123,7 @@ namespace Catalog.Map.Model
         }
 
         /// <summary>
-        /// Cells and metadata both carry Order = 1 in the XML ordering.
+        /// Cells carry Order = 1 in the XML ordering, after metadata.
         /// </summary>
         [XmlArray("cells", Order = 1), XmlArrayItem("cell", Type = typeof(MapCell))]
         public MapCellCollection Cells
