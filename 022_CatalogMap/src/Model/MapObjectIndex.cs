@@ -60,7 +60,7 @@ namespace Catalog.Map.Model
 
         public IEnumerable<MapCell> Cells(string catcd, string unitId) => Index(__indexing1, new Tuple<string, string>(catcd, unitId));
 
-        public IEnumerable<MapCell> Cells(string catcd) => Index(__indexing0, catcd).Cells;
+        public IEnumerable<MapCell> Cells(string catcd) => Map(catcd)?.Cells ?? Enumerable.Empty<MapCell>();
 
         public ILookup<MapObject, List<MapCell>> CellsByName(string name)
         {
@@ -93,7 +93,11 @@ namespace Catalog.Map.Model
 
         public IEnumerable<MapCell> CellByBerthingUsage() => CellByUsage(6);
 
-        public UnitOfSale UnitOfSales(string catcd, string unitId) => Index(__indexing3, new Tuple<string, string>(catcd, unitId));
+        public UnitOfSale UnitOfSales(string catcd, string unitId)
+        {
+            UnitOfSale output;
+            return __indexing3.TryGetValue(new Tuple<string, string>(catcd, unitId), out output) ? output : null;
+        }
 
         /// <summary>
         /// A cell that was never indexed gets a null entry stored under it and null is returned; a
