@@ -2,6 +2,7 @@ namespace Catalog.Map.Model
 {
     using Feather.Core.Data;
     using System;
+    using System.Collections.Generic;
     using System.Xml.Serialization;
 
     /// <summary>
@@ -65,9 +66,31 @@ namespace Catalog.Map.Model
                 return true;
             }
 
-            // Equal hash codes count as equal. Because XOR ignores order, the same points in
-            // another order compare equal, and so can different sets whose hashes collide.
-            return GetHashCode() == obj.GetHashCode();
+            // The same positions, each as often, count as equal; the same points in another
+            // order compare equal.
+            Polygon other = (Polygon)obj;
+
+            if (Positions.Count != other.Positions.Count)
+            {
+                return false;
+            }
+
+            List<Position> remaining = new List<Position>();
+
+            foreach (Position position in other.Positions)
+            {
+                remaining.Add(position);
+            }
+
+            foreach (Position position in Positions)
+            {
+                if (!remaining.Remove(position))
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         public override int GetHashCode()
