@@ -98,7 +98,7 @@ namespace Catalog.Map.Model
             set { __usage = value ?? string.Empty; }
         }
 
-        [XmlElement("usage")]
+        [XmlElement("type")]
         public string UnitType
         {
             get { return __type; }
