@@ -198,6 +198,28 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void AustralianSheetKeepsItsLastChart()
+        {
+            var stream = new MemoryStream();
+            using (var wb = new ClosedXML.Excel.XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("charts");
+                foreach (var (r, code) in new[] { (3, "AUS100"), (4, "AUS200") })
+                {
+                    ws.Cell(r, 1).Value = code; ws.Cell(r, 2).Value = "Title " + code; ws.Cell(r, 3).Value = "1:50,000"; ws.Cell(r, 4).Value = "2";
+                    ws.Cell(r, 5).Value = "10 30 S"; ws.Cell(r, 6).Value = "11 00 S"; ws.Cell(r, 7).Value = "150 00 E"; ws.Cell(r, 8).Value = "149 30 E";
+                }
+                wb.SaveAs(stream);
+            }
+
+            IEnumerable<MapObject> maps;
+            using (var resolver = CatalogResolverFactory.New(new TestHeaders()).New(Vendor.Australia, ResolverInput.Excel))
+                maps = resolver.Resolve(TransferSource.Bytes("aus.xlsx", stream.ToArray()));
+
+            Assert.Equal(new[] { "AUS100", "AUS200" }, Assert.Single(maps).Cells.Select(c => c.Name).OrderBy(n => n));
+        }
+
+        [Fact]
         public void PolygonAcrossTheDateLineIsSplitInTwo()
         {
             var spliter = PolygonSpliter.New();

@@ -56,8 +56,8 @@ namespace Catalog.Map.Resolver.Impl
         {
             var parts = p.Trim().Split(new [] { ' ' });
             // ----------
-            var deg = decimal.Parse(parts.ElementAt(0));
-            var min = decimal.Parse(parts.ElementAt(1)) / 60;
+            var deg = decimal.Parse(parts.ElementAt(0), CultureInfo.InvariantCulture);
+            var min = decimal.Parse(parts.ElementAt(1), CultureInfo.InvariantCulture) / 60;
             var idx = -1 < "NE".IndexOf(parts.ElementAt(2)) ? +1 : -1;
             return (deg + min) * idx;
         };
@@ -174,9 +174,9 @@ namespace Catalog.Map.Resolver.Impl
                 }
                 row = row.RowBelow();
             }
-            // The rows of the last chart are discarded here without being grouped, so the final
-            // code in the sheet never reaches the output.
-            list.Clear();
+            // The rows of the last chart are grouped here, so the final code in the sheet
+            // reaches the output.
+            GroupMapCell(output, list);
         }
 
         /// <summary>
