@@ -112,8 +112,7 @@ namespace Catalog.Map.Resolver.Impl
                     // supply the coverage. A chart with only one row uses that row for both.
                     GroupMapCell(output, list.FirstOrDefault(), 0x01 < list.Count ? list.Skip(0x01).ToList() : list);
                     list = new List<IEnumerable<string>>();
-                    // The rows of the last chart in the sheet are never flushed, so the last chart
-                    // is not added to the output.
+                    // The rows of the last chart in the sheet are flushed after the loop ends.
                     list.Add(values);
                 }
                 else
@@ -123,6 +122,10 @@ namespace Catalog.Map.Resolver.Impl
                     list.Add(values);
                 }
                 row = row.RowBelow();
+            }
+            if (0 < list.Count)
+            {
+                GroupMapCell(output, list.FirstOrDefault(), 0x01 < list.Count ? list.Skip(0x01).ToList() : list);
             }
         }
 
