@@ -150,8 +150,8 @@ namespace Catalog.Map.Resolver.Impl
                 string[] pair = pos.Trim().Split(' ');
                 if (2 != pair.Length)
                     throw new PositionNotPairException(id, row, index);
-                decimal north = decimal.Parse(pair[1]);
-                decimal east = decimal.Parse(pair[0]);
+                decimal north = decimal.Parse(pair[1], CultureInfo.InvariantCulture);
+                decimal east = decimal.Parse(pair[0], CultureInfo.InvariantCulture);
                 result.Add(new Position(north, east));
                 index++;
             }
