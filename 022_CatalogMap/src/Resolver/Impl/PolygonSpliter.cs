@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using Catalog.Map.Model;
@@ -134,10 +135,10 @@ namespace Catalog.Map.Resolver.Impl {
 			var sb = new StringBuilder("POLYGON((");
 			for (int i=0; i<p.Positions.Count - 1; i++) {
 				var position = p.Positions.ElementAt(i);
-				sb.AppendFormat("{0} {1},", position.Longitude, position.Latitude);
+				sb.AppendFormat(CultureInfo.InvariantCulture, "{0} {1},", position.Longitude, position.Latitude);
 			}
 
-			sb.AppendFormat("{0} {1}", p.Positions.Last().Longitude, p.Positions.Last().Latitude);
+			sb.AppendFormat(CultureInfo.InvariantCulture, "{0} {1}", p.Positions.Last().Longitude, p.Positions.Last().Latitude);
 
 			return sb.Append("))").ToString();
 		}
