@@ -204,13 +204,13 @@ namespace Catalog.Map.Resolver.Impl
         {
             decimal north = 0, south = 0, east = 0, west = 0;
             if (SkipToElement(reader, "NorthLimit"))
-                north = Decimal.Parse(Value(reader));
+                north = Decimal.Parse(Value(reader), System.Globalization.CultureInfo.InvariantCulture);
             if (SkipToElement(reader, "SouthLimit"))
-                south = Decimal.Parse(Value(reader));
+                south = Decimal.Parse(Value(reader), System.Globalization.CultureInfo.InvariantCulture);
             if (SkipToElement(reader, "EastLimit"))
-                east  = Decimal.Parse(Value(reader));
+                east  = Decimal.Parse(Value(reader), System.Globalization.CultureInfo.InvariantCulture);
             if (SkipToElement(reader, "WestLimit")) 
-                west = Decimal.Parse(Value(reader));
+                west = Decimal.Parse(Value(reader), System.Globalization.CultureInfo.InvariantCulture);
 
             // Vertualization Polygon
             yield return new Position(north, west);
@@ -361,8 +361,8 @@ namespace Catalog.Map.Resolver.Impl
                                             // A missing latitude or longitude attribute makes
                                             // Decimal.Parse throw.
                                             current.AddPosition(
-                                                Decimal.Parse(reader.GetAttribute("latitude")),
-                                                Decimal.Parse(reader.GetAttribute("longitude")));
+                                                Decimal.Parse(reader.GetAttribute("latitude"), System.Globalization.CultureInfo.InvariantCulture),
+                                                Decimal.Parse(reader.GetAttribute("longitude"), System.Globalization.CultureInfo.InvariantCulture));
                                         }
                                     }
                                 }
