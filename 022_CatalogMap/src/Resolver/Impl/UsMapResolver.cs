@@ -91,9 +91,9 @@ namespace Catalog.Map.Resolver.Impl
             var groupingCells = new List<IEnumerable<string>>();
             while (!row.IsEmpty())
             {
-                // Only the cells in use are read, so a blank cell in the middle can move later
-                // values to lower positions.
-                var cell = GetValuesFromXLCells(row.CellsUsed());
+                // Every cell from column A to the last used one is read, so a blank cell keeps its
+                // position.
+                var cell = GetValuesFromXLCells(row.Cells(1, row.LastCellUsed().Address.ColumnNumber));
                 var cno = GetValue(cell.ElementAt(XLCellIndex.ChartNo), tmpCellNo);
                 var edt = GetValue(cell.ElementAt(XLCellIndex.Edition), tmpEdt);
 
@@ -158,8 +158,10 @@ namespace Catalog.Map.Resolver.Impl
                         if (decimal.TryParse(v.ElementAt(0), out lat) && decimal.TryParse(v.ElementAt(1), out lon))
                             pos.AddPosition(new Position(lat, GetLongitude(lon)));
                     }
-                    // Repeats the first point to close the ring; a row with no parsed points would
-                    // throw here.
+                    // Repeats the first point to close the ring; a row with no parsed points adds
+                    // no polygon.
+                    if (!pos.Positions.Any())
+                        continue;
                     pos.AddPosition(pos.Positions.FirstOrDefault().Clone() as Position);
                     foreach (var t in __spliter.GetPolygons(pos))
                         cell.AddPolygon(t);
