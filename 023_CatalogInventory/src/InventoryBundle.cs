@@ -32,9 +32,9 @@ namespace Catalog.Inventory
                 return this;
             }
 
-            // At most one item per key is kept: an existing match is removed first. The category
+            // At most one item per key is kept: an existing match is removed first. The item
             // code is passed as the item-code filter of Find.
-            var old = Find(item.CategoryCode, item.Scale, item.Version).FirstOrDefault();
+            var old = Find(item.ItemCode, item.Scale, item.Version).FirstOrDefault();
             if (null != old)
             {
                 Remove(old);
