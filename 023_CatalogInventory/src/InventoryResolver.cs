@@ -19,7 +19,7 @@ namespace Catalog.Inventory
         /// <summary>
         /// Each record must end with this byte, or it is rejected and reading stops.
         /// </summary>
-        private static readonly byte TERMINATOR = 13;
+        private static readonly byte TERMINATOR = 1;
 
         #endregion
 
