@@ -81,9 +81,9 @@ namespace Catalog.Inventory.New
             foreach (var i in input)
             {
                 wr.Write(i.Version);
-                // BinaryWriter throws on null strings, so a null CustCode ends the build with
-                // ArgumentNullException.
-                wr.Write(i.CustCode);
+                // BinaryWriter throws on null strings, so a null CustCode is written as an empty
+                // string.
+                wr.Write(i.CustCode ?? string.Empty);
                 wr.Write(i.CustName);
                 wr.Write(i.ShipCode);
                 wr.Write(i.ShipName);
