@@ -79,6 +79,18 @@ namespace Catalog.Inventory.New
             return inv;
         }
 
+        private static Stream ToSeekable(Stream s)
+        {
+            if (s.CanSeek)
+            {
+                return s;
+            }
+            var ms = new MemoryStream();
+            s.CopyTo(ms);
+            ms.Position = 0;
+            return ms;
+        }
+
         private IEnumerable<Inventory> GetInventories(IEnumerable<Stream> input)
         {
             foreach (var stream in input)
@@ -91,7 +103,8 @@ namespace Catalog.Inventory.New
 
                 // Each stream is disposed once it has been read.
                 using (stream)
-                using (var rd = new BinaryReader(stream, System.Text.Encoding.UTF8))
+                using (var src = ToSeekable(stream))
+                using (var rd = new BinaryReader(src, System.Text.Encoding.UTF8))
                 {
                     // PeekChar returns -1 at end of stream. It decodes a UTF-8 character, so it
                     // can throw when the next byte does not start a valid character.
