@@ -32,7 +32,8 @@ namespace Catalog.Map
 		/// </summary>
 		public IEnumerable<Stream> GetStreams()
 		{
-			return new Stream[] { GetStream() };
+			var stream = GetStream();
+			return stream == null ? new Stream[0] : new Stream[] { stream };
 		}
 
 		/// <summary>

@@ -37,8 +37,9 @@ namespace Catalog.Inventory.New
         }
         public IEnumerable<Stream> GetStreams()
         {
-            // Always exactly one stream, which is null when building failed.
-            return new Stream[]{ GetStream() };
+            // Exactly one stream, or none when building failed.
+            var stream = GetStream();
+            return stream == null ? new Stream[0] : new Stream[]{ stream };
         }
 
         public ValidationResult Validate()
