@@ -22,7 +22,7 @@ namespace Catalog.App.Component.Mail.Impl.C440
       {
          CatalogDir dir = content.GetVariable<CatalogDir>();
          ServerContext sc = content.GetVariable<ServerContext>();
-         CatalogCodes codes = sc.Codes();
+         CatalogCodes codes = sc != null ? sc.Codes() : null;
 
          if (dir != null && sc != null)
          {
