@@ -22,7 +22,7 @@ namespace Galtalix.Data.Builder.General {
 					string.Join(
 					",",
 						InnerParameters.Where(p => (p is DataParameter))
-							.Select(p => p.ColumnName + "='" +  SqlStringBuilderUtils.Normalize(p.Value) + "'")
+							.Select(p => p.ColumnName + "=" + (p.Value == null ? "NULL" : "'" + SqlStringBuilderUtils.Normalize(p.Value) + "'"))
 					)
 				);
 			if (HasWhere) {
