@@ -69,6 +69,9 @@ namespace Galtalix.Data.Repository
 
         public int Count<TData>(IAssignRepositoryFilter filter) where TData : class, new()
         {
+            if (null == filter)
+                return 0;
+
             if (__beginTx)
             {
                 using (SelectSqlQueryBuilder builder = filter.Assign(GetSchema(typeof(TData)).SelectBuilder("T01", "System.Data.SqlClient")) as SelectSqlQueryBuilder)
