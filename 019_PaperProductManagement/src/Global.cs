@@ -17,10 +17,10 @@ namespace PaperProductManagement
 
         public static void SetGlobalPath()
         {
-            string _currentPath = AppDomain.CurrentDomain.BaseDirectory.ToString();
+            string _currentPath = AppDomain.CurrentDomain.BaseDirectory;
             // BaseDirectory ends with a separator, so its parent is the executable's own folder
             // and the parent of that is the install root.
-            string _parentPath = System.IO.Directory.GetParent(_currentPath).Parent.FullName.ToString();
+            string _parentPath = System.IO.Directory.GetParent(_currentPath).Parent.FullName;
             StringBuilder _sb = new StringBuilder();
 
             CONN_DB = _sb.AppendFormat(CONN_DB, _parentPath).ToString();

@@ -42,71 +42,70 @@ namespace UpdateWizard.Repository
         /// </summary>
         public static void SetGlobalPath()
         {
-            // Despite the names, these two hold directory paths, not dates.
-            string _currentDate = "";
-            string _parentDate = "";
+            string _currentPath = "";
+            string _parentPath = "";
             StringBuilder _sb = new StringBuilder();
             //현재 경로 - ProductManagerImFree
-            _currentDate = AppDomain.CurrentDomain.BaseDirectory.ToString();
+            _currentPath = AppDomain.CurrentDomain.BaseDirectory;
             //상위 경로 - Catalog
-            _parentDate = System.IO.Directory.GetParent(_currentDate).Parent.FullName.ToString();
+            _parentPath = System.IO.Directory.GetParent(_currentPath).Parent.FullName;
             //현재폴더
-            PATH_CURRENT = _currentDate.Substring(0, _currentDate.Length - 1);
+            PATH_CURRENT = _currentPath.Substring(0, _currentPath.Length - 1);
             //DB
-            CONN_DB = _sb.AppendFormat(CONN_DB, _parentDate).ToString();
+            CONN_DB = _sb.AppendFormat(CONN_DB, _parentPath).ToString();
             // The builder is reused, so it must be cleared after every template or the next path
             // would be appended to the previous one.
             _sb.Clear();
             //CAT
-            CONN_CAT = _sb.AppendFormat(CONN_CAT, _parentDate).ToString();
+            CONN_CAT = _sb.AppendFormat(CONN_CAT, _parentPath).ToString();
             _sb.Clear();
             //장바구니
-            PATH_BASKET = _sb.AppendFormat(PATH_BASKET, _parentDate).ToString();
+            PATH_BASKET = _sb.AppendFormat(PATH_BASKET, _parentPath).ToString();
             _sb.Clear();
             //선박보유정보
-            PATH_INVENTORY = _sb.AppendFormat(PATH_INVENTORY, _parentDate).ToString();
+            PATH_INVENTORY = _sb.AppendFormat(PATH_INVENTORY, _parentPath).ToString();
             _sb.Clear();
             //종이해도관리
-            PATH_PAPERMANGEMENT = _sb.AppendFormat(PATH_PAPERMANGEMENT, _parentDate).ToString();
+            PATH_PAPERMANGEMENT = _sb.AppendFormat(PATH_PAPERMANGEMENT, _parentPath).ToString();
             _sb.Clear();
             //강조표시
-            PATH_HIGHLIGHT = _sb.AppendFormat(PATH_HIGHLIGHT, _parentDate).ToString();
+            PATH_HIGHLIGHT = _sb.AppendFormat(PATH_HIGHLIGHT, _parentPath).ToString();
             _sb.Clear();
             //ADC장바구니
-            PATH_ADCBASKET = _sb.AppendFormat(PATH_ADCBASKET, _parentDate).ToString();
+            PATH_ADCBASKET = _sb.AppendFormat(PATH_ADCBASKET, _parentPath).ToString();
             _sb.Clear();
             //업데이트 히스토리
-            PATH_UPDATE_HISTORY = _sb.AppendFormat(PATH_UPDATE_HISTORY, _parentDate).ToString();
+            PATH_UPDATE_HISTORY = _sb.AppendFormat(PATH_UPDATE_HISTORY, _parentPath).ToString();
             _sb.Clear();
             //업데이트 데이터 경로
-            PATH_UPDATE_CELLINFO = _sb.AppendFormat(PATH_UPDATE_CELLINFO, _parentDate).ToString();
+            PATH_UPDATE_CELLINFO = _sb.AppendFormat(PATH_UPDATE_CELLINFO, _parentPath).ToString();
             _sb.Clear();
             //항구정보
-            PATH_PORT = _sb.AppendFormat(PATH_PORT, _parentDate).ToString();
+            PATH_PORT = _sb.AppendFormat(PATH_PORT, _parentPath).ToString();
             _sb.Clear();
             // 지도 기본 파일들
-            PATH_BASE_MAP = _sb.AppendFormat(PATH_BASE_MAP, _parentDate).ToString();
+            PATH_BASE_MAP = _sb.AppendFormat(PATH_BASE_MAP, _parentPath).ToString();
             _sb.Clear();
             //환경설정 파일
-            PATH_SETTING = _sb.AppendFormat(PATH_SETTING, _parentDate).ToString();
+            PATH_SETTING = _sb.AppendFormat(PATH_SETTING, _parentPath).ToString();
             _sb.Clear();
             //데이터
-            PATH_DATA = _sb.AppendFormat(PATH_DATA, _parentDate).ToString();
+            PATH_DATA = _sb.AppendFormat(PATH_DATA, _parentPath).ToString();
             _sb.Clear();
             //업데이트
-            PATH_UPDATE = _sb.AppendFormat(PATH_UPDATE, _parentDate).ToString();
+            PATH_UPDATE = _sb.AppendFormat(PATH_UPDATE, _parentPath).ToString();
             _sb.Clear();
             //도움말
-            PATH_HELP = _sb.AppendFormat(PATH_HELP, _parentDate).ToString();
+            PATH_HELP = _sb.AppendFormat(PATH_HELP, _parentPath).ToString();
             _sb.Clear();
             //상위 경로
-            PATH_PARENT = _sb.AppendFormat(PATH_PARENT, _parentDate).ToString();
+            PATH_PARENT = _sb.AppendFormat(PATH_PARENT, _parentPath).ToString();
             _sb.Clear();
             //선박등록 경로
-            PATH_REGISTRATION = _sb.AppendFormat(PATH_REGISTRATION, _parentDate).ToString();
+            PATH_REGISTRATION = _sb.AppendFormat(PATH_REGISTRATION, _parentPath).ToString();
             _sb.Clear();
             //에러 로그
-            PATH_ERROR_LOG = _sb.AppendFormat(PATH_ERROR_LOG, _parentDate).ToString();
+            PATH_ERROR_LOG = _sb.AppendFormat(PATH_ERROR_LOG, _parentPath).ToString();
             _sb.Clear();
         }
     }

@@ -91,7 +91,7 @@ namespace DashBoard
         { 
             // BaseDirectory ends with a path separator, so "{0}Application" yields a folder beside
             // the executable.
-            STR_ROOT_PATH = System.AppDomain.CurrentDomain.BaseDirectory.ToString();
+            STR_ROOT_PATH = System.AppDomain.CurrentDomain.BaseDirectory;
 
             StringBuilder stringBuilder = new StringBuilder();
             STR_APP_PATH = stringBuilder.AppendFormat(STR_APP_PATH, STR_ROOT_PATH).ToString();
