@@ -92,10 +92,10 @@ namespace Catalog.External.Domain
         /// 수출차감
         /// </summary>
         [ColumnDefinition("ECDIS", Optional = false, Ordinal = 7)]
-        public decimal ECIDS
+        public decimal ECDIS
         {
             get { return Storage.Get<decimal>("ECDIS", 0.0M); }
-            set { this.SetValue<CustDiscount>("ECDIS", value, (o) => o.ECIDS); }
+            set { this.SetValue<CustDiscount>("ECDIS", value, (o) => o.ECDIS); }
         }
         /// <summary>
         /// USEYN

@@ -28,10 +28,7 @@ namespace Catalog.External.Domain
             public const string CustName = "CUSTNM";
             public const string DeptName = "DPTNM";
 
-            /// <summary>
-            /// The constant is named ECIDS but holds "ECDIS".
-            /// </summary>
-            public const string ECIDS = "ECDIS";
+            public const string ECDIS = "ECDIS";
             public const string Edition = "EDITION";
             /// <summary>
             /// Email maps EMAILADDR, while Email1 maps EMAIL; they are different columns.

@@ -40,9 +40,7 @@ namespace Catalog.External.Impl
             r.Add(new UnitDiscountRate("AVCS", input.AVCS));
             r.Add(new UnitDiscountRate("ADP", input.ADP));
             r.Add(new UnitDiscountRate("ARCS", input.ARCS));
-            // The type key is "ECDIS" while the source property is spelled ECIDS, so lookups must
-            // use "ECDIS".
-            r.Add(new UnitDiscountRate("ECDIS", input.ECIDS));
+            r.Add(new UnitDiscountRate("ECDIS", input.ECDIS));
             return r;
         }
 
