@@ -268,9 +268,9 @@ namespace UpdateWizard.Manager
                 foreach (var item in resultTemp)
                 {
                     VersionInfo versionInfo = new VersionInfo();
-                    versionInfo.Name = item.Split('\t')[0].ToString();
-                    versionInfo.Version = item.Split('\t')[2].ToString();
-                    versionInfo.DateStamp = item.Split('\t')[4].ToString();
+                    versionInfo.Name = item.Split('\t')[0];
+                    versionInfo.Version = item.Split('\t')[2];
+                    versionInfo.DateStamp = item.Split('\t')[4];
                     result.Add(versionInfo);
                 }
 

@@ -543,7 +543,7 @@ namespace UpdateWizard.Manager
                 int insertVersion = 0;
                 int preVersion = 0;;
                 var list = lstString.Where( w => w.StartsWith( obj.Metadata.Type ) ).FirstOrDefault();
-                int.TryParse( list.Split( new char[] { '\t' } )[ 2 ].ToString(), out preVersion );
+                int.TryParse( list.Split( new char[] { '\t' } )[ 2 ], out preVersion );
                 int.TryParse( obj.Metadata.Version.ToString(), out insertVersion );
 
                 if( insertVersion > preVersion )

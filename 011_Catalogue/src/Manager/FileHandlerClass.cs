@@ -195,9 +195,9 @@ namespace Catalogue.Manager
                 foreach (string varLine in arrLine)
                 {
                     VersionInfo version = new VersionInfo();
-                    version.Name = varLine.Split('\t')[0].ToString();
-                    version.Version = varLine.Split('\t')[2].ToString();
-                    version.DateStamp = varLine.Split('\t')[4].ToString();
+                    version.Name = varLine.Split('\t')[0];
+                    version.Version = varLine.Split('\t')[2];
+                    version.DateStamp = varLine.Split('\t')[4];
                     versionList.Add(version);
                 }
                 return versionList;

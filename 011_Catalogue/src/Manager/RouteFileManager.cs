@@ -442,17 +442,17 @@ namespace Catalogue.Manager
                     try
                     {
                         // 첫 좌표 작성
-                        string previousLat = currentLine.Split('\t')[0].ToString();
-                        string previousLatD = previousLat.Split(' ')[0].ToString();
-                        string previousLatM = previousLat.Split(' ')[1].ToString();
-                        string previousLatH = previousLat.Split(' ')[2].ToString();
+                        string previousLat = currentLine.Split('\t')[0];
+                        string previousLatD = previousLat.Split(' ')[0];
+                        string previousLatM = previousLat.Split(' ')[1];
+                        string previousLatH = previousLat.Split(' ')[2];
                         previousLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 둘동 좌표 작성
-                        string currentLat = currentLine.Split('\t')[1].ToString();
-                        string currentLatD = currentLat.Split(' ')[0].ToString();
-                        string currentLatM = currentLat.Split(' ')[1].ToString();
-                        string currentLatH = currentLat.Split(' ')[2].ToString();
+                        string currentLat = currentLine.Split('\t')[1];
+                        string currentLatD = currentLat.Split(' ')[0];
+                        string currentLatM = currentLat.Split(' ')[1];
+                        string currentLatH = currentLat.Split(' ')[2];
                         currentLat = BuildPositionString(currentLatD, currentLatM, currentLatH);
 
                         previousLon = BuilderLongitude(currentLat, previousLon);
@@ -505,17 +505,17 @@ namespace Catalogue.Manager
                     try
                     {
                         // 첫 좌표 작성
-                        string previousLat = currentLine.Split('\t')[1].ToString();
-                        string previousLatD = previousLat.Split(' ')[0].ToString();
-                        string previousLatM = previousLat.Split(' ')[1].ToString();
-                        string previousLatH = previousLat.Split(' ')[2].ToString();
+                        string previousLat = currentLine.Split('\t')[1];
+                        string previousLatD = previousLat.Split(' ')[0];
+                        string previousLatM = previousLat.Split(' ')[1];
+                        string previousLatH = previousLat.Split(' ')[2];
                         previousLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 둘동 좌표 작성
-                        string currentLat = currentLine.Split('\t')[2].ToString();
-                        string currentLatD = currentLat.Split(' ')[0].ToString();
-                        string currentLatM = currentLat.Split(' ')[1].ToString();
-                        string currentLatH = currentLat.Split(' ')[2].ToString();
+                        string currentLat = currentLine.Split('\t')[2];
+                        string currentLatD = currentLat.Split(' ')[0];
+                        string currentLatM = currentLat.Split(' ')[1];
+                        string currentLatH = currentLat.Split(' ')[2];
                         currentLat = BuildPositionString(currentLatD, currentLatM, currentLatH);
                         previousLon = BuilderLongitude(currentLat, previousLon);
 
@@ -570,17 +570,17 @@ namespace Catalogue.Manager
                     try
                     {
                         // 첫 좌표 작성
-                        string previousLat = currentLine.Split('\t')[1].ToString();
-                        string previousLatD = previousLat.Split(' ')[0].ToString();
-                        string previousLatM = previousLat.Split(' ')[1].ToString();
-                        string previousLatH = previousLat.Split(' ')[2].ToString();
+                        string previousLat = currentLine.Split('\t')[1];
+                        string previousLatD = previousLat.Split(' ')[0];
+                        string previousLatM = previousLat.Split(' ')[1];
+                        string previousLatH = previousLat.Split(' ')[2];
                         previousLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 둘동 좌표 작성
-                        string currentLat = currentLine.Split('\t')[2].ToString();
-                        string currentLatD = currentLat.Split(' ')[0].ToString();
-                        string currentLatM = currentLat.Split(' ')[1].ToString();
-                        string currentLatH = currentLat.Split(' ')[2].ToString();
+                        string currentLat = currentLine.Split('\t')[2];
+                        string currentLatD = currentLat.Split(' ')[0];
+                        string currentLatM = currentLat.Split(' ')[1];
+                        string currentLatH = currentLat.Split(' ')[2];
                         currentLat = BuildPositionString(currentLatD, currentLatM, currentLatH);
                         previousLon = BuilderLongitude(currentLat, previousLon);
 
@@ -632,19 +632,19 @@ namespace Catalogue.Manager
                     try
                     {
                         // 첫 좌표 작성
-                        string previousLat = currentLine.Split('\t')[1].ToString();
+                        string previousLat = currentLine.Split('\t')[1];
                         // Space-separated parts 1 to 3 are used, so each position field must begin
                         // with one token, or a leading space, before the degrees.
-                        string previousLatD = previousLat.Split(' ')[1].ToString();
-                        string previousLatM = previousLat.Split(' ')[2].ToString();
-                        string previousLatH = previousLat.Split(' ')[3].ToString();
+                        string previousLatD = previousLat.Split(' ')[1];
+                        string previousLatM = previousLat.Split(' ')[2];
+                        string previousLatH = previousLat.Split(' ')[3];
                         previousLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 둘동 좌표 작성
-                        string currentLat = currentLine.Split('\t')[2].ToString();
-                        string currentLatD = currentLat.Split(' ')[1].ToString();
-                        string currentLatM = currentLat.Split(' ')[2].ToString();
-                        string currentLatH = currentLat.Split(' ')[3].ToString();
+                        string currentLat = currentLine.Split('\t')[2];
+                        string currentLatD = currentLat.Split(' ')[1];
+                        string currentLatM = currentLat.Split(' ')[2];
+                        string currentLatH = currentLat.Split(' ')[3];
                         currentLat = BuildPositionString(currentLatD, currentLatM, currentLatH);
 
                         previousLon = BuilderLongitude(currentLat, previousLon);
@@ -710,17 +710,17 @@ namespace Catalogue.Manager
                         string currentLat = string.Empty;
 
                         // 첫좌표 연산
-                        string previousLat = currentLine.Split(',')[1].ToString();
+                        string previousLat = currentLine.Split(',')[1];
                         string previousLatD = previousLat;
-                        string previousLatM = currentLine.Split(',')[2].ToString();
-                        string previousLatH = currentLine.Split(',')[3].ToString();
+                        string previousLatM = currentLine.Split(',')[2];
+                        string previousLatH = currentLine.Split(',')[3];
                         currentLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 경도 연산
-                        previousLat = currentLine.Split(',')[4].ToString();
+                        previousLat = currentLine.Split(',')[4];
                         previousLatD = previousLat;
-                        previousLatM = currentLine.Split(',')[5].ToString();
-                        previousLatH = currentLine.Split(',')[6].ToString();
+                        previousLatM = currentLine.Split(',')[5];
+                        previousLatH = currentLine.Split(',')[6];
                         previousLon = BuilderLongitude(BuildPositionString(previousLatD, previousLatM, previousLatH), previousLon);
 
                         routeRadiansBuilder.AppendFormat("{0} {1},", previousLon, currentLat);
@@ -784,18 +784,18 @@ namespace Catalogue.Manager
 
                         // 첫좌표 연산
                         string previousLat = currentLine.Split(',')[1].Trim().ToString();
-                        string previousLatD = previousLat.Split('-')[0].ToString();
+                        string previousLatD = previousLat.Split('-')[0];
                         // The text after '-' is split at the apostrophe: the part before it is the
                         // minutes and the part after it is the hemisphere letter.
-                        string previousLatM = previousLat.Split('-')[1].ToString().Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
-                        string previousLatH = previousLat.Split('-')[1].ToString().Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
+                        string previousLatM = previousLat.Split('-')[1].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
+                        string previousLatH = previousLat.Split('-')[1].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
                         currentLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 경도 연산
                         previousLat = currentLine.Split(',')[2].Trim().ToString();
-                        previousLatD = previousLat.Split('-')[0].ToString();
-                        previousLatM = previousLat.Split('-')[1].ToString().Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
-                        previousLatH = previousLat.Split('-')[1].ToString().Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
+                        previousLatD = previousLat.Split('-')[0];
+                        previousLatM = previousLat.Split('-')[1].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
+                        previousLatH = previousLat.Split('-')[1].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
 
                         previousLon = BuilderLongitude(BuildPositionString(previousLatD, previousLatM, previousLatH), previousLon);
 
@@ -855,7 +855,7 @@ namespace Catalogue.Manager
 
                         // 첫좌표 연산
                         string previousLatLon = currentLine.Split(',')[3].Trim().ToString();
-                        string previousLat = previousLatLon.Split('/')[0].ToString();
+                        string previousLat = previousLatLon.Split('/')[0];
                         string previousLatD;
                         string previousLatM;
                         string previousLatH;
@@ -865,13 +865,13 @@ namespace Catalogue.Manager
                         // and the row is skipped.
                         if (previousLatLon.Contains("°"))
                         {
-                            previousLatD = previousLat.Split('°', '′')[0].ToString();
+                            previousLatD = previousLat.Split('°', '′')[0];
                             previousLatM = previousLat.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
                             previousLatH = previousLat.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
                         }
                         else
                         {
-                            previousLatD = previousLat.Split('°', '′')[0].ToString();
+                            previousLatD = previousLat.Split('°', '′')[0];
                             previousLatM = previousLat.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
                             previousLatH = previousLat.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
                         }
@@ -879,17 +879,17 @@ namespace Catalogue.Manager
                         currentLat = BuildPositionString(previousLatD, previousLatM, previousLatH);
 
                         // 경도 연산
-                        string currentLatLon = previousLatLon.Split('/')[1].ToString();
+                        string currentLatLon = previousLatLon.Split('/')[1];
 
                         if (currentLatLon.Contains("°"))
                         {
-                            previousLatD = currentLatLon.Split('°', '′')[0].ToString();
+                            previousLatD = currentLatLon.Split('°', '′')[0];
                             previousLatM = currentLatLon.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
                             previousLatH = currentLatLon.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
                         }
                         else
                         {
-                            previousLatD = currentLatLon.Split('°', '′')[0].ToString();
+                            previousLatD = currentLatLon.Split('°', '′')[0];
                             previousLatM = currentLatLon.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[0].Trim().ToString();
                             previousLatH = currentLatLon.Split('°', '′')[2].Split(new string[] { "'" }, StringSplitOptions.None)[1].Trim().ToString();
                         }

@@ -120,21 +120,21 @@ namespace PaperProductManagement.Repository
         /// </summary>
         public ManageItem(string item)
         {
-            this.ProductType = item.Split('\t')[0].ToString();
-            this.ProductNo = item.Split('\t')[1].ToString();
-            this.Title = item.Split('\t')[2].ToString();
-            this.Scale = item.Split('\t')[3].ToString();
+            this.ProductType = item.Split('\t')[0];
+            this.ProductNo = item.Split('\t')[1];
+            this.Title = item.Split('\t')[2];
+            this.Scale = item.Split('\t')[3];
             // A blank unit id falls back to the product number, e.g. "C\t1234\tT\t\t\t..." gives
             // UnitId "1234".
-            this.UnitId = item.Split('\t')[4].ToString().Equals("") ? item.Split('\t')[1].ToString() : item.Split('\t')[4].ToString();
-            this.Edition = item.Split('\t')[5].ToString();
-            this.State = item.Split('\t')[6].ToString();
-            this.ExpiryDt = item.Split('\t')[7] == null ? "" : item.Split('\t')[7].ToString();
+            this.UnitId = item.Split('\t')[4].Equals("") ? item.Split('\t')[1] : item.Split('\t')[4];
+            this.Edition = item.Split('\t')[5];
+            this.State = item.Split('\t')[6];
+            this.ExpiryDt = item.Split('\t')[7] == null ? "" : item.Split('\t')[7];
 
             // Fields 8 and 9 are optional; a shorter line leaves them empty instead of failing.
             try
             {
-                this.AutoGB = item.Split('\t')[8] == null ? "" : item.Split('\t')[8].ToString();
+                this.AutoGB = item.Split('\t')[8] == null ? "" : item.Split('\t')[8];
             }
             catch
             {
@@ -144,7 +144,7 @@ namespace PaperProductManagement.Repository
 
             try
             {
-                this.OnboardEdition = item.Split('\t')[9] == null ? "" : item.Split('\t')[9].ToString();
+                this.OnboardEdition = item.Split('\t')[9] == null ? "" : item.Split('\t')[9];
             }
             catch
             {
