@@ -1066,7 +1066,7 @@ namespace Catalogue.Manager
                 currentXmlDocument.AppendChild(currentXmlNode);
 
                 // INIT XmlNode & Attribute
-                string rtzNameSpace = "http://www.route-schema.example/RTZ/1/0";
+                string rtzNameSpace = "http://www.cirm.org/RTZ/1/0";
                 XmlNode currentRouteXmlNode = currentXmlDocument.CreateElement("route", rtzNameSpace);
                 XmlAttribute currentRouteXmlAttribute = currentXmlDocument.CreateAttribute("xmlns", "http://www.w3.org/2000/xmlns/");
                 currentRouteXmlAttribute.Value = rtzNameSpace;
