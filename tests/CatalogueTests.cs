@@ -115,6 +115,8 @@ namespace Catalog.Tests
             Assert.Equal(new[] { "GB100001", "GB100002" }, parent.UnitItemCollection.Select(s => s.ProductNo));
             Assert.True(Assert.Single(storage.PaperProductStorage).InPaperProductManagerment);
             Assert.Empty(storage.BasketStorage);
+            // The layer lookup by type passes over the blank line.
+            Assert.Equal(new[] { AvcsLine, AvcsLine2 }, FileHandlerClass.GetItemListForType(Global.PATH_INVENTORY, "AVCS"));
         }
 
         [Fact]
