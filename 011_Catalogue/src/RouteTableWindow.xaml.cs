@@ -448,7 +448,7 @@ namespace Catalogue
 	        foreach (TableRoutePosition item in __routePosition)
 	        {
 	            // Values are "deg min", normally separated by a space; SplitDegreeMinute also
-	            // handles values where the mask dropped the space.
+	            // handles values typed without the space, which CellValidating accepts.
 	            string[] latParts = SplitDegreeMinute(item.Lat);
 	            string strPos = latParts[0];
 	            string strPosMinute = latParts[1];

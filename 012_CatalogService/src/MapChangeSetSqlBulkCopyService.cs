@@ -171,27 +171,13 @@ namespace Catalog.Service
         //
         // SqlBulkCopy를 이용하여 서버의 데이터를 대체
         //
-        private void CopySqlBulk(IDataReader r, TableSchema schema)
-        {
-            // Passing the connection string rather than the shared connection gives each copy its
-            // own connection, independent of the closed __sqlconn.
-            using (var bulk = new SqlBulkCopy(__sqlconn.ConnectionString, SqlBulkCopyOptions.UseInternalTransaction))
-            {
-                // Rows go to the server in batches of 1000; with the internal transaction each
-                // batch commits on its own, so a 2500-row load that fails in the third batch keeps
-                // the first 2000 rows.
-                bulk.BatchSize = 1000;
-                bulk.NotifyAfter = 1000;
-                bulk.DestinationTableName = DefinitionHelper.FullTableName(schema);
-                bulk.WriteToServer(r);
-            }
-        }
-
-        // SqlBulkCopy를 이용하여 주어진 트랜잭션 안에서 서버의 데이터를 대체
         private void CopySqlBulk(IDataReader r, TableSchema schema, IDbTransaction txobj)
         {
+            // The copy runs on the shared connection inside the caller's transaction.
             using (var bulk = new SqlBulkCopy((SqlConnection)__sqlconn, SqlBulkCopyOptions.Default, (SqlTransaction)txobj))
             {
+                // Rows go to the server in batches of 1000; they commit only with the caller's
+                // transaction.
                 bulk.BatchSize = 1000;
                 bulk.NotifyAfter = 1000;
                 bulk.DestinationTableName = DefinitionHelper.FullTableName(schema);

@@ -110,8 +110,8 @@ namespace Catalog.Service
                 var rticket = __repository.Insert(nticket);
                 try
                 {
-                    // Only a positive Idx from the insert counts as success; any other value yields a
-                    // failure result.
+                    // Only a positive Idx from the insert counts as success; any other value
+                    // yields a failure result.
                     if (0 < rticket.Idx)
                         return new VersionResult() { Version = rticket.Version, Requestor = requestor, Ref = rticket.Idx, Success = true };
                     else

@@ -41,7 +41,8 @@ namespace Galtalix.Data.Builder
             __useGroupBy    = UseGroupBy;
             __useDistinct   = UseDistinct;
 
-            // The caller's filter is saved, empty or not, so the restore puts back this query's own filter.
+            // The caller's filter is saved, empty or not, so the restore puts back this query's
+            // own filter.
             __cloneWhereClause = Where;
 
             Where = Querier.And();

@@ -308,10 +308,10 @@ namespace UpdateWizard.Manager
                 {
                     string code = UpdateCode( codes, map.Metadata.CategoryCode, map.Metadata.Category );
                     string strType = VersionManager.MatchCodeToUpdateItem( code );                                                                               
+                    // A code with no matching row leaves strType empty; such maps are still
+                    // loaded but update no version stamp.
                     if( vesselVersions.Any( w => w.Name.Equals( strType ) ) )
                     {
-                        // A code with no matching row leaves strType empty; such maps are
-                        // still loaded but update no version stamp.
                         vesselVersions.Where( w => w.Name.Equals( strType ) ).FirstOrDefault().Version = map.Metadata.Version.ToString();
                         vesselVersions.Where( w => w.Name.Equals( strType ) ).FirstOrDefault().DateStamp = map.Metadata.DateStamp.Equals( "" ) ? DateTime.Now.ToString( "yyyy-MM-dd" ) : map.Metadata.DateStamp;
                     }

@@ -70,8 +70,7 @@ namespace Catalog.External.Domain
                 else if (UnitPriceDecision.Less == decision)
                 {
                     // This takes the last qualifying key in ascending order, meaning the nearest
-                    // earlier month; with 3, 6 and 9 stored and month 9, it
-                    // returns 6.
+                    // earlier month; with 3, 6 and 9 stored and month 9, it returns 6.
                     var by = Indexes.Where(i => i.Key < month && i.Value.Value > Decimal.Zero).Select(i => i.Value).LastOrDefault();
                     if (by != null)
                     {

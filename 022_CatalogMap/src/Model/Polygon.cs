@@ -75,12 +75,7 @@ namespace Catalog.Map.Model
                 return false;
             }
 
-            List<Position> remaining = new List<Position>();
-
-            foreach (Position position in other.Positions)
-            {
-                remaining.Add(position);
-            }
+            List<Position> remaining = new List<Position>(other.Positions);
 
             foreach (Position position in Positions)
             {
