@@ -52,9 +52,9 @@ namespace Catalog.Tests
         private static string InstallFile(params string[] parts)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "011_Catalogue")))
+            while (!Directory.Exists(Path.Combine(dir, "Catalogue")))
                 dir = Directory.GetParent(dir).FullName;
-            return Path.Combine(new[] { dir, "011_Catalogue", "install" }.Concat(parts).ToArray());
+            return Path.Combine(new[] { dir, "Catalogue", "install" }.Concat(parts).ToArray());
         }
 
         #region StorageItem line

@@ -31,9 +31,9 @@ namespace Catalog.Tests
             get
             {
                 var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (dir != null && !File.Exists(Path.Combine(dir.FullName, "008_CatalogClient", "sql", "client_storage.sql")))
+                while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Catalog.Client", "sql", "client_storage.sql")))
                     dir = dir.Parent;
-                return Path.Combine(dir.FullName, "008_CatalogClient", "sql", "client_storage.sql");
+                return Path.Combine(dir.FullName, "Catalog.Client", "sql", "client_storage.sql");
             }
         }
 

@@ -16,7 +16,7 @@ using Xunit;
 namespace Catalog.Tests
 {
     /// <summary>
-    /// The server services on the catalogue database (012_CatalogService/sql/catalog_server.sql),
+    /// The server services on the catalogue database (Catalog.Service.Component/sql/catalog_server.sql),
     /// reached through the SQL Server stand-in.
     /// </summary>
     public sealed class ServerDbTests : IDisposable

@@ -26,7 +26,7 @@ namespace Catalog.Tests
         private static string NewShipDb(string installedUkho)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "008_CatalogClient", "sql", "client_storage.sql"))) dir = Path.GetDirectoryName(dir);
+            while (!File.Exists(Path.Combine(dir, "Catalog.Client", "sql", "client_storage.sql"))) dir = Path.GetDirectoryName(dir);
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".db");
             var conn = "Data Source=" + path;
             using (var c = new SQLiteConnection(conn))
@@ -34,7 +34,7 @@ namespace Catalog.Tests
                 c.Open();
                 using (var cmd = c.CreateCommand())
                 {
-                    cmd.CommandText = File.ReadAllText(Path.Combine(dir, "008_CatalogClient", "sql", "client_storage.sql"))
+                    cmd.CommandText = File.ReadAllText(Path.Combine(dir, "Catalog.Client", "sql", "client_storage.sql"))
                         + "UPDATE TB_INFO_VERSION SET VERSION = @v WHERE CAT_CD = 'C201' AND CODE = '101';";
                     cmd.Parameters.AddWithValue("@v", installedUkho);
                     cmd.ExecuteNonQuery();
@@ -96,7 +96,7 @@ namespace Catalog.Tests
         {
             var root = ClientTests.Root();
             var repo = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(ShipDatabase.SchemaFile)));
-            foreach (var install in new[] { Path.Combine(repo, "011_Catalogue", "install"), Path.Combine(repo, "004_UpdateWizard", "install") })
+            foreach (var install in new[] { Path.Combine(repo, "Catalogue", "install"), Path.Combine(repo, "UpdateWizard", "install") })
                 foreach (var file in Directory.GetFiles(install, "*", SearchOption.AllDirectories))
                 {
                     var to = Path.Combine(root, file.Substring(install.Length + 1));

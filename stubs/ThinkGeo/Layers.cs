@@ -1,5 +1,5 @@
 // A stand-in for the map engine (ThinkGeo.MapSuite.Core): keyed collections, layers, feature
-// sources and queries, projections and zoom levels as 011_Catalogue calls them. Written from the
+// sources and queries, projections and zoom levels as Catalogue calls them. Written from the
 // callers. In-memory layers hold and query their features; a shapefile layer only keeps its path,
 // because the stand-in renders nothing.
 using System;

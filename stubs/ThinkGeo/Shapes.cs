@@ -1,5 +1,5 @@
 // A stand-in for the map engine (ThinkGeo.MapSuite.Core): vertices, shapes and features as
-// 011_Catalogue calls them. Written from the callers. Shapes keep their own vertices and write WKT
+// Catalogue calls them. Written from the callers. Shapes keep their own vertices and write WKT
 // in the form the callers splice by hand ("LINESTRING(x y,x y)"); WKT reading, buffers,
 // intersection and distances go through NetTopologySuite.
 using System;

@@ -1,5 +1,5 @@
 // A stand-in for the map engine (ThinkGeo.MapSuite.Core): colours, pens, brushes, fonts and the
-// drawing styles 011_Catalogue sets up. Written from the callers. The stand-in draws nothing, so
+// drawing styles Catalogue sets up. Written from the callers. The stand-in draws nothing, so
 // styles only hold what they are given; a new style holds transparent pens and brushes.
 using System;
 using System.Collections.ObjectModel;

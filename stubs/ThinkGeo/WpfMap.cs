@@ -1,6 +1,6 @@
 // A stand-in for the map engine's WPF control (ThinkGeo.MapSuite.WpfDesktopEdition): the map,
 // its overlays, the track/edit/extent interactive overlays, the map tools and the event
-// arguments as 011_Catalogue calls them. Written from the callers. The map keeps its extent and
+// arguments as Catalogue calls them. Written from the callers. The map keeps its extent and
 // scale, turns mouse input into map clicks, pans, wheel zooms, tracks lines, polygons and
 // rectangles, and raises the events; it renders no map content (only a plain background).
 using System;
