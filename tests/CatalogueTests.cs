@@ -19,7 +19,7 @@ using Xunit;
 namespace Catalog.Tests
 {
     /// <summary>
-    /// 011: the Catalogue's storage lines and storages, basket/inventory/permit files, route files,
+    /// Catalogue: the Catalogue's storage lines and storages, basket/inventory/permit files, route files,
     /// settings and the ship database. Global's paths are static, so every test sits in this one
     /// class and points them at its own folder.
     /// </summary>

@@ -21,7 +21,7 @@ using Xunit;
 namespace Catalog.Tests
 {
     /// <summary>
-    /// A ship database made from 008's schema file (sql/client_storage.sql), which carries the code
+    /// A ship database made from Catalog.Client's schema file (sql/client_storage.sql), which carries the code
     /// rows the package job reads (map types C101, media types C102, message types C201).
     /// </summary>
     public static class ShipDatabase
@@ -105,7 +105,7 @@ namespace Catalog.Tests
 
         /// <summary>
         /// Builds maps, inventory and notices into one package zip (update.zip in the returned
-        /// folder) the way the shore side does: the 002 builders, the manifest saved beside the
+        /// folder) the way the shore side does: the Catalog.App.Component builders, the manifest saved beside the
         /// parts, then IonicPackageZipHandler.
         /// </summary>
         internal static string BuildPackage(string root, string edition, string subject, Action<DataPackage> change = null, int segmentSize = 0, string list = "GB100001", DataState state = DataState.Added, int version = 7)
@@ -134,7 +134,7 @@ namespace Catalog.Tests
 
         internal static string Root() { return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName; }
 
-        /// <summary>Unzips into root/target and loads the package, as 004's UpdatePackageManager does.</summary>
+        /// <summary>Unzips into root/target and loads the package, as UpdateWizard's UpdatePackageManager does.</summary>
         static DataPackage Import(PackageManager manager, string zipDir, string root)
         {
             var setting = PackageZipSetting.New();

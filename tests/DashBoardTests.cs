@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Catalog.Tests
 {
-    /// <summary>010: the launcher's registration gate and its config file.</summary>
+    /// <summary>DashBoard: the launcher's registration gate and its config file.</summary>
     public class DashBoardTests : IDisposable
     {
         private readonly string __dir = Path.Combine(Path.GetTempPath(), "DashBoardTests_" + Guid.NewGuid().ToString("N"));

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Catalog.Tests
 {
-    /// <summary>019: the on-board list file and the ship database queries.</summary>
+    /// <summary>PaperProductManagement: the on-board list file and the ship database queries.</summary>
     public class PaperTests : IDisposable
     {
         private readonly string __dir = Path.Combine(Path.GetTempPath(), "PaperTests_" + Guid.NewGuid().ToString("N"));

@@ -15,7 +15,7 @@ namespace Catalog.Tests
 {
     public class ServiceTests
     {
-        // The query a 009 repository runs for a criteria: Find applies it to a T_01 select of T.
+        // The query a Catalog.External repository runs for a criteria: Find applies it to a T_01 select of T.
         static SqlQuery ErpQuery<T>(IAssignRepositoryFilter criteria)
         {
             return criteria.Assign(TableSchema.New(typeof(T)).SelectBuilder("T_01", "System.Data.SqlClient")).NewSqlQuery();

@@ -22,7 +22,7 @@ namespace Catalog.Tests
 {
     public class WizardTests
     {
-        /// <summary>A ship database made from 008's schema file, with the given UKHO version installed.</summary>
+        /// <summary>A ship database made from Catalog.Client's schema file, with the given UKHO version installed.</summary>
         private static string NewShipDb(string installedUkho)
         {
             var dir = AppDomain.CurrentDomain.BaseDirectory;
@@ -89,7 +89,7 @@ namespace Catalog.Tests
         }
 
         /// <summary>
-        /// An install root laid out as the README says (011's and 004's install folders, the ship
+        /// An install root laid out as the README says (Catalogue's and UpdateWizard's install folders, the ship
         /// database made from the shipped SQL), with the wizard's paths pointing into it.
         /// </summary>
         private static string NewInstall()

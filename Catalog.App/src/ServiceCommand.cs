@@ -7,7 +7,7 @@ namespace Catalog.App
 	public sealed class ServiceCommand
 	{
 		/// <summary>
-		/// Command kinds; the value becomes the invoker's MIN. Posting is 0: 008 PackageManager
+		/// Command kinds; the value becomes the invoker's MIN. Posting is 0: Catalog.Client PackageManager
 		/// writes such maps by their state through SqlMapService, which records the versions the
 		/// next weekly package is checked against (1 would pick the insert-only SqlMapBatchService).
 		/// </summary>

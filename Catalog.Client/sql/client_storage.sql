@@ -1,5 +1,5 @@
--- Ship database (client_storage.db): the tables 008's stores write and read, and the ones
--- 004, 011 and 019 query directly. Make it with:  sqlite3 client_storage.db < client_storage.sql
+-- Ship database (client_storage.db): the tables Catalog.Client's stores write and read, and the ones
+-- UpdateWizard, Catalogue and PaperProductManagement query directly. Make it with:  sqlite3 client_storage.db < client_storage.sql
 -- Integers are INTEGER (read back as Int64); the map stores and SqlNoticeService fill rows by
 -- column position, so the column order below is the order their value arrays use.
 
@@ -139,7 +139,7 @@ CREATE TABLE TB_CFG_CODE_CATEGORY (
     REG_DATE     DATETIME
 );
 
--- Read by 011 (DbHandlerClass.GetPortList, DeleteBasketItem).
+-- Read by Catalogue (DbHandlerClass.GetPortList, DeleteBasketItem).
 CREATE TABLE PORT_INFO (
     COUNTRY     TEXT,
     PORT_NAME   TEXT,
@@ -152,12 +152,12 @@ CREATE TABLE TB_BASKET (
     CATALOG_NO  TEXT    NOT NULL
 );
 
--- Code rows the programs read (ClientCodeService; 004's DbHandlerClass joins C201 by NAME).
+-- Code rows the programs read (ClientCodeService; UpdateWizard's DbHandlerClass joins C201 by NAME).
 -- C101 map types: VALUE places a catalogue in its group (1-19 UKHO digital, 20-29 UKHO paper,
 -- 31-39 Korea, 41-49 Japan, 51-59 Australia, 61-69 US, 71-77 the misc catalogues 60x) and is the
--- byte a map file stores; the shore (012 catalog_codes.sql) has the same codes and values.
+-- byte a map file stores; the shore (Catalog.Service.Component catalog_codes.sql) has the same codes and values.
 -- C102 media types: VALUE is the character a map file stores. C201 message types: one per update
--- group, named as 004's VersionManager names them.
+-- group, named as UpdateWizard's VersionManager names them.
 INSERT INTO TB_CFG_CODE_CATEGORY (CAT_CD, NAME, IS_DELETED) VALUES
     ('C101', 'MAP TYPE', 'N'), ('C102', 'MEDIA TYPE', 'N'), ('C201', 'MESSAGE TYPE', 'N');
 

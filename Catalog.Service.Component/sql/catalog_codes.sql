@@ -3,7 +3,7 @@
 -- Codes (CatalogCodes): map types C101 and media types C102 (VALUE is the byte/char stored in
 -- packages; TAG is what the vendor resolvers give: C102 the type, C101 "Category:TypeChar", UKHO's
 -- category being the element after <Digital>/<Paper> in its catalogue file); codes and values are
--- the ship's (008 client_storage.sql), as packages carry the value,
+-- the ship's (Catalog.Client client_storage.sql), as packages carry the value,
 -- message types C201 (VALUE 101-199 map catalogues, 201-299 inventory, 301-399 notices),
 -- user types C202, scheduler types C204 and scheduler states C205.
 -- Mail templates: files in the "template" repository: the deploy mail (220) and the catalogue

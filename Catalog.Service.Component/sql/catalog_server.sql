@@ -1,5 +1,5 @@
--- Catalogue server database (SQL Server). Every table the 015 entities ([TableMapper]/
--- [ColumnDefinition]), the 009 ERP classes and the service criteria and SQL templates of 001/012
+-- Catalogue server database (SQL Server). Every table the Catalog.Domain entities ([TableMapper]/
+-- [ColumnDefinition]), the Catalog.External ERP classes and the service criteria and SQL templates of Catalog.Service/Catalog.Service.Component
 -- use, in their schemas. One batch: run it as it is on SQL Server (sqlcmd -i catalog_server.sql)
 -- or through the SQL Server stand-in (stubs/SqlServer) with one ExecuteNonQuery.
 -- Columns marked auto-generated in the classes are IDENTITY keys or have a default; the ORM
@@ -685,7 +685,7 @@ CREATE TABLE dbo.TB_LOG_DF_PATCH (
     [REG_DATE] DATETIME NULL DEFAULT (GETDATE())
 );
 
--- ERP tables (009 Catalog.External reads them; the ERP database is dbo). A customer has many
+-- ERP tables (Catalog.External reads them; the ERP database is dbo). A customer has many
 -- ships and contact persons, so BA025T is keyed one column (SHIPCD) further than its class's
 -- primary key; BA021T_2 adds SEQ1, which CustPersonInCharge keys on too.
 

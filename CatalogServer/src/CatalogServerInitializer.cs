@@ -12,7 +12,7 @@ using Galtalix.Data;
 namespace CatalogServer
 {
     /// <summary>
-    /// Puts into the context what the tasks and the 002 parts read from it: the repository folders
+    /// Puts into the context what the tasks and the Catalog.App.Component parts read from it: the repository folders
     /// (setup data "repository_root" and "repository:&lt;key&gt;"), the holder ("holder_id",
     /// "holder_ip"), the codes and the ERP selector (SelectorT rows of type "erp_selector_type")
     /// from the "default" database, and one shared in-memory provider for each memory queue.

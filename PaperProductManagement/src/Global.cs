@@ -4,7 +4,7 @@ using System.Text;
 namespace PaperProductManagement
 {
     /// <summary>
-    /// The install paths this program uses, in the layout of the other programs (004 and 011
+    /// The install paths this program uses, in the layout of the other programs (UpdateWizard and Catalogue
     /// Repository.Global): path templates with a "{0}" slot that SetGlobalPath fills once at
     /// startup with the folder one level above the executable's folder.
     /// </summary>

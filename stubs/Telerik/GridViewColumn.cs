@@ -1,5 +1,5 @@
 // A stand-in for Telerik's grid columns: each one hands a WPF DataGridColumn to the DataGrid
-// inside GridViewDataControl. Only the members 011 and 019 use.
+// inside GridViewDataControl. Only the members Catalogue and PaperProductManagement use.
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;

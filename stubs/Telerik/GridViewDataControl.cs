@@ -1,6 +1,6 @@
 // A stand-in for Telerik's GridViewDataControl, RadGridView and RadTreeListView: a WPF
 // ContentControl holding a WPF DataGrid, which does the real work (items, selection, columns,
-// editing, sorting, filtering). Only the members 011 and 019 use.
+// editing, sorting, filtering). Only the members Catalogue and PaperProductManagement use.
 using System;
 using System.Collections;
 using System.Collections.Generic;

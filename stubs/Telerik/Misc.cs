@@ -1,4 +1,4 @@
-// A stand-in for the smaller Telerik WPF types 011 uses: the progress bar, the masked input's
+// A stand-in for the smaller Telerik WPF types Catalogue uses: the progress bar, the masked input's
 // text box, and the ParentOfType helper, each handed on to WPF's own types.
 using System.Windows;
 using System.Windows.Controls;

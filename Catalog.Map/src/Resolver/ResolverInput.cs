@@ -13,7 +13,7 @@ namespace Catalog.Map.Resolver
         /// The value 15 for Byte breaks the run 0 to 4 and is kept as it stands.
         /// </summary>
         Byte = 15,
-        // Names the 002, 008 and 012 callers use for the internal map stream; the factory only
+        // Names the Catalog.App.Component, Catalog.Client and Catalog.Service.Component callers use for the internal map stream; the factory only
         // finds StreamMapResolver (Input = Byte) through them when they equal Byte.
         RESOLVER_PRODUCT_MAP_FULL = Byte,
         ALL = Byte,

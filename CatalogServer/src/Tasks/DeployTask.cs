@@ -21,7 +21,7 @@ namespace CatalogServer.Tasks
     /// task) is due: a ship whose map catalogue versions are ahead of what it was sent
     /// (SchedulerTriggerService) and has no send waiting gets a periodic send registered
     /// (SchedulerService); then each waiting send that is due gets, per ship, a package of the
-    /// scheduled versions (notice, inventory and map data from the tx services, built by 002's
+    /// scheduled versions (notice, inventory and map data from the tx services, built by Catalog.App.Component's
     /// PackageFactory and zipped by IonicPackageZipHandler into the "pkg" repository), registered
     /// with the send and mailed to the ship by PackageDeployMailSender.
     /// </summary>

@@ -2,7 +2,7 @@ namespace PaperProductManagement.Repository
 {
     /// <summary>
     /// Product names of the catalogue codes (TB_INFO_CELL.CAT_CD), as the catalogue program pairs
-    /// them (011 MapManager.Match_CatalogtCode); the names are those of 004's ChartType.
+    /// them (Catalogue MapManager.Match_CatalogtCode); the names are those of UpdateWizard's ChartType.
     /// </summary>
     public static class ChartType
     {

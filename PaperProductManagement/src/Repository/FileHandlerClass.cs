@@ -9,7 +9,7 @@ namespace PaperProductManagement.Repository
     /// <summary>
     /// The tab-separated UTF-8 list files (on-board list, basket): one item a line, matched by
     /// fields 0, 1 and 3 (type, product number, scale). The same rules as the other programs'
-    /// FileHandlerClass (004, 011).
+    /// FileHandlerClass (UpdateWizard, Catalogue).
     /// </summary>
     public class FileHandlerClass
     {
