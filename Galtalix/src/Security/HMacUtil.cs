@@ -43,7 +43,11 @@ namespace Galtalix.Security
             var current = mac;
             var second = HMacUtil.CreateMac(key, data);
 
-            return current.SequenceEqual(second);
+            // Every byte is compared, so the time taken does not tell how many leading bytes match.
+            if (current.Length != second.Length) return false;
+            int diff = 0;
+            for (int i = 0; i < second.Length; i++) diff |= current[i] ^ second[i];
+            return 0 == diff;
         }
     }
 }

@@ -106,19 +106,16 @@ namespace Galtalix.Common.Cache
             if (string.IsNullOrWhiteSpace(name)) return;
 
             int hashkey = name.GetHashCode();
-            if (__caches.ContainsKey(hashkey))
+            lock (this)
             {
-                lock (this)
+                if (__caches.ContainsKey(hashkey))
                 {
-                    if (__caches.ContainsKey(hashkey))
-                    {
-                        CType cache = __caches[hashkey];
+                    CType cache = __caches[hashkey];
 
-                        __caches.Remove(hashkey);
-                        __ticks.Remove(hashkey);
+                    __caches.Remove(hashkey);
+                    __ticks.Remove(hashkey);
 
-                        if (Action != null) { Action(this, new CacheEventArgs<CType>(CacheAction.Remove, cache)); }
-                    }
+                    if (Action != null) { Action(this, new CacheEventArgs<CType>(CacheAction.Remove, cache)); }
                 }
             }
         }
@@ -141,15 +138,12 @@ namespace Galtalix.Common.Cache
             if (string.IsNullOrWhiteSpace(name)) return default(CType);
 
             int hashkey = name.GetHashCode();
-            if (__caches.ContainsKey(hashkey))
+            lock (this)
             {
-                lock (this)
+                if (__caches.ContainsKey(hashkey))
                 {
-                    if (__caches.ContainsKey(hashkey))
-                    {
-                        __ticks[hashkey] = DateTime.Now.Ticks;
-                        return __caches[hashkey];
-                    }
+                    __ticks[hashkey] = DateTime.Now.Ticks;
+                    return __caches[hashkey];
                 }
             }
 
