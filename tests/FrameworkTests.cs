@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
@@ -9,6 +11,7 @@ using Feather.Core.Data;
 using Feather.Core.SetUp;
 using Feather.Messaging;
 using Galtalix.Common.Utils;
+using Galtalix.Data;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Columns.Common;
 using Galtalix.Data.Definitions;
@@ -129,8 +132,7 @@ namespace Catalog.Tests
             Assert.False(string.IsNullOrEmpty(e.Message.Replace("connStrName", "").Trim()));
         }
 
-        [Fact]
-        public void ServerLoadsSetUpFileRunsTaskAndStops()
+        static ServerContext CounterContext()
         {
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -138,14 +140,37 @@ namespace Catalog.Tests
             var setup = new ServerSetUp("test");
             setup.AddTask<CountingTask>("counter");
             Assert.True(ServerSetUpManager.New(file, setup).Save());
+            return new ServerContext("test").SetUp(file);
+        }
 
-            var context = new ServerContext("test").SetUp(file);
-            var server = Server.New(context);
+        [Fact]
+        public void ServerLoadsSetUpFileRunsTaskAndStops()
+        {
+            var server = Server.New(CounterContext());
             server.Start();
             Assert.True(CountingTask.Ran.Wait(10000));
             server.Stop();
             Assert.True(CountingTask.Stopped.Wait(10000));
             Assert.NotNull(server.GetTask("counter"));
+        }
+
+        [Fact]
+        public void TaskStoppedRightAfterStartStops()
+        {
+            CountingTask.Stopped.Reset();
+            var context = CounterContext();
+            context.Start();
+            var task = new CountingTask("counter", context);
+            task.Start();
+            task.Stop();
+            Assert.True(CountingTask.Stopped.Wait(10000));
+        }
+
+        [Fact]
+        public void ObjectDataReaderDescribesEachColumnInItsSchemaTable()
+        {
+            using (var reader = new ObjectDataReader<TestItem>(new List<TestItem>().GetEnumerator()))
+                Assert.Equal(new[] { "IDX", "NAME" }, reader.GetSchemaTable().Rows.Cast<DataRow>().Select(r => (string)r["ColumnName"]));
         }
     }
 }

@@ -62,9 +62,10 @@ namespace Feather.Core {
         /// <summary>Starts this task instance.</summary>
         public void Start() {
             // LongRunning asks the scheduler for a dedicated thread, because this loop never
-            // returns while the task is alive and would otherwise hold a pool thread.
+            // returns while the task is alive and would otherwise hold a pool thread. The source is
+            // registered before the worker starts, so a Stop right after Start still cancels it.
+            __ctokensrc = __cxt.RegisterCancellation(this);
             Task t = Task.Factory.StartNew(() => {
-                __ctokensrc = __cxt.RegisterCancellation(this);
                 var ct      = __ctokensrc.Token;
                 //
                 // NOTE: used by TaskContext.
@@ -131,7 +132,7 @@ namespace Feather.Core {
 
         /// <summary>Stops this task instance.</summary>
         public void Stop() {
-            // Throws if called before the worker thread has assigned the source.
+            // Throws if called before Start has assigned the source.
             __ctokensrc.Cancel();
         }
 

@@ -64,15 +64,17 @@ namespace Galtalix.Data
             // accessor. Ordinals at or beyond FieldCount hold null entries.
             __func = new Func<T, object>[PropInfos.Length];
 
-            // The schema table lists every schema column, which can differ from the mapped columns
-            // read by ordinal.
+            // The schema table has one row per schema column, which can differ from the mapped
+            // columns read by ordinal.
             __schema = new DataTable();
+            __schema.Columns.Add("ColumnName", typeof(string));
+            __schema.Columns.Add("DataType", typeof(Type));
             if (null != __tschema)
             {
                 foreach (IColumnDefinition col in __tschema.Columns)
                 {
                     __schema.TableName = __tschema.Source;
-                    __schema.Columns.Add(new DataColumn(col.ColumnName, col.Type));
+                    __schema.Rows.Add(col.ColumnName, col.Type);
                 }
             }
 
