@@ -99,7 +99,11 @@ namespace Catalog.Tests
         [Fact]
         public void MapsBuiltToBinaryStreamResolveBackEqual()
         {
-            var path = WriteMaps(TempDir(), NewMap("KR101", DataState.Added), NewMap("KR102", DataState.Modified));
+            var second = NewMap("KR102", DataState.Modified);
+            second.Cells[0].Data.Polygons[1].No = 300;
+            var path = WriteMaps(TempDir(), NewMap("KR101", DataState.Added), second);
+            // The header's length byte counts the 25 fixed bytes after it plus Edition and DateStamp.
+            Assert.Equal(25 + "E-17".Length + "2017-05-01".Length, File.ReadAllBytes(path)[0]);
 
             var maps = ReadMaps(path, ResolverInput.RESOLVER_PRODUCT_MAP_FULL).ToList();
 
@@ -112,7 +116,7 @@ namespace Catalog.Tests
             var cell = Assert.Single(maps[1].Cells);
             Assert.Equal(("KR102", "Approaches to KR102", "50000", "2", "4", "U-KR102", DataState.Modified),
                 (cell.Name, cell.Title, cell.Scale, cell.Usage, cell.Edition, cell.UnitId, cell.State));
-            var expected = NewMap("KR102", DataState.Modified).Cells[0].Data.Polygons;
+            var expected = second.Cells[0].Data.Polygons;
             Assert.Equal(2, cell.Data.Polygons.Count);
             for (int i = 0; i < 2; i++)
             {
@@ -125,6 +129,25 @@ namespace Catalog.Tests
             var uos = Assert.Single(maps[1].UnitOfSales);
             Assert.Equal(("U-KR102", "Unit KR102", "C-1", "2", "ENC", DataState.Removed),
                 (uos.Id, uos.Title, uos.CatalogueNumber, uos.Usage, uos.UnitType, uos.State));
+        }
+
+        [Fact]
+        public void IndexGivesTheUnitOfAnIndexedCellAndNoneForAnother()
+        {
+            var map = NewMap("KR101", DataState.Added);
+            var index = MapObjectIndex.New(new[] { map }).Indexing();
+
+            Assert.Equal("U-KR101", index.UnitOfSales(map.Cells[0]).Id);
+            Assert.Null(index.UnitOfSales(new MapCell("KR999", "Not indexed")));
+        }
+
+        [Fact]
+        public void ClonedCellKeepsItsOwnPanels()
+        {
+            var cell = NewMap("KR101", DataState.Added).Cells[0];
+            (cell.Clone() as MapCell).Data.AddPanel(new Panel("P1", "A", "Inset", "10000"));
+
+            Assert.Empty(cell.Data.Panels);
         }
 
         [Fact]

@@ -82,10 +82,9 @@ namespace Catalog.Map.Model
         {
             CellData clone = null;
 
-            // Only the polygon list is deep-copied; the panel collection reference is shared
-            // between the original and the clone.
             clone = MemberwiseClone() as CellData;
             clone.__polygons = __polygons.Clone() as PolygonCollection;
+            clone.__panels = __panels.Clone() as PanelCollection;
 
             return clone;
         }

@@ -100,10 +100,9 @@ namespace Catalog.Map.Model
         }
 
         /// <summary>
-        /// A cell that was never indexed gets a null entry stored under it and null is returned; a
-        /// null key tuple makes the dictionary throw.
+        /// A cell that was never indexed gives null.
         /// </summary>
-        public UnitOfSale UnitOfSales(MapCell cell) => this.IndexNot(__indexing3, this.IndexNot(__rindexing, cell));
+        public UnitOfSale UnitOfSales(MapCell cell) => __rindexing.ContainsKey(cell) ? this.IndexNot(__indexing3, __rindexing[cell]) : null;
 
         public MapObjectIndex Indexing()
         {

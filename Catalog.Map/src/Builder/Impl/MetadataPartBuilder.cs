@@ -19,7 +19,7 @@ namespace Catalog.Map.Builder.Impl
         /// This covers the fixed-size fields: 4 single bytes, two 4-byte length prefixes, three
         /// 4-byte integers, and the terminator.
         /// </summary>
-        private static readonly int SZ_PAYLOAD = 22;
+        private static readonly int SZ_PAYLOAD = 25;
 
         private static readonly byte TERMINATOR = 13;
 
@@ -42,8 +42,8 @@ namespace Catalog.Map.Builder.Impl
                 var b = GetStringTuple(a.Edition);
                 var c = GetStringTuple(a.DateStamp);
                
-                // The header length must fit in one byte. With 22 fixed bytes, Edition and
-                // DateStamp together may take up to 233 bytes, and Convert.ToByte throws for
+                // The header length must fit in one byte. With 25 fixed bytes, Edition and
+                // DateStamp together may take up to 230 bytes, and Convert.ToByte throws for
                 // either one above 255.
                 output.WriteByte((byte)(SZ_PAYLOAD + Convert.ToByte(b.Item2) + Convert.ToByte(c.Item2)));
                 output.WriteByte(Convert.ToByte('M'));

@@ -71,10 +71,8 @@ namespace Catalog.Map.Resolver.Impl
 
                 foreach (var key in pPair.Keys)
                 {
-                    // Polygon numbers are narrowed to a byte. A number above 255 gives a different
-                    // value, and looking up its positions then fails.
-                    var polygonKey = (byte)key;
-                    output.AddPolygon(new Polygon(pPair[(short)polygonKey]) { No = polygonKey, State = DataState.Unchanged });
+                    var polygonKey = key;
+                    output.AddPolygon(new Polygon(pPair[polygonKey]) { No = polygonKey, State = DataState.Unchanged });
                 }
             }
             finally
