@@ -178,6 +178,8 @@ namespace Catalog.Tests
             var items = SqlInventoryService.New(conn).SelectAll().OrderBy(i => i.ShipCode).ToArray();
             Assert.Equal(new[] { "S01", "S02" }, items.Select(i => i.ShipCode));
             Assert.All(items, i => Assert.Equal("GB100001|3|A", i.ItemCode + "|" + i.Edition + "|" + i.AutoGB));
+            Assert.Equal(2, SqlInventoryService.New(conn).Select(new ShipInventoryCriteria("GB1", edition: "3")).Count());
+            Assert.Empty(SqlInventoryService.New(conn).Select(new ShipInventoryCriteria("GB1", edition: "2")));
 
             var notice = SqlNoticeService.New(conn).Select(3, true);
             Assert.Equal("Hello", notice.Content.Subject.ToString());

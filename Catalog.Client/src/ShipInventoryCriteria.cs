@@ -71,13 +71,16 @@ namespace Catalog.Client
 			}
 			else
 			{
-				// ItemCode and ItemName are matched by pattern with Suffix.Both. AutoGB, OnboardYN
-				// and OnboardEdition must match exactly.
+				// ItemCode and ItemName are matched by pattern with Suffix.Both. Edition, AutoGB,
+				// OnboardYN and OnboardEdition must match exactly.
 				if(this.HasItemCode)
 					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemCode), ItemCode, Suffix.Both));
 				
 				if(this.HasItemName)
 					builder.Where.AddClause(qr => qr.Like(b => b.Column<ShipInventory>(o => o.ItemName), ItemName, Suffix.Both));
+				
+				if(this.HasEdition)
+					builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.Edition), Edition));
 				
 				if(this.HasAutoGB)
 					builder.Where.AddClause(qr => qr.Equals(b => b.Column<ShipInventory>(o => o.AutoGB), AutoGB));
