@@ -4,12 +4,16 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Catalog.Code;
+using Catalog.Core;
+using Catalog.Order;
 using Catalog.Domain.Scheduler;
 using Catalog.Service;
 using Catalog.Service.Component;
 using Feather.Messaging;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Definitions;
+using Galtalix.Data.Repository;
+using Catalog.Domain.Owner;
 using SqlServer.Stub;
 using Xunit;
 
@@ -279,6 +283,41 @@ namespace Catalog.Tests
             Assert.Equal("5", Scalar("SELECT EDITION FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N1'"));
             Assert.Equal("6", Scalar("SELECT EDITION FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N2'"));
             Assert.Equal("U2", Scalar("SELECT U_ID FROM dbo.TB_LOG_DF_MAP_CELL WHERE NAME = 'N2'"));
+        }
+
+        [Fact]
+        public void RegisteredSendGivesItsVersionsByTheirOwnIndexWithTheirCatalogueCode()
+        {
+            Exec(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalog_codes.sql")));
+            using (var codes = (IDisposable)CodeQueryService.New(__conn))
+            using (var service = SchedulerService.New(__conn).Use(CatalogCodes.New((ICodeService)codes)))
+            {
+                var target = new SchedulerTarget("OWN1", "9000001", "ship@example.org");
+                var requests = new IVersionData[] { new DataRequest("101", 5), new DataRequest("102", 6) };
+                var scheduler = Scheduler.New(-1, SchedulerArg.AsJIT()).Target(target).Catalog(requests).Schedule(target, requests).Complete();
+                Assert.True(service.Register(scheduler, new Holder("admin", "127.0.0.1")).Valid);
+
+                Assert.Equal(new[] { "101", "102" }, service.SelectSchedulerVersion(Convert.ToInt32(target.RefId)).Select(v => v.Request.Code).OrderBy(c => c));
+                using (var query = service.Query())
+                {
+                    var second = query.SelectReqVersionByReqIdx(scheduler.ReqIdx).Select(v => v.Idx).Max();
+                    Assert.Equal(second, Assert.Single(query.SelectReqVersionByIdx(second)).Idx);
+                }
+            }
+        }
+
+        [Fact]
+        public void NoticeFilesAreSelectedForTheShipAndVersionOfTheirNotice()
+        {
+            foreach (var n in new[] { new { Idx = 1, Token = Guid.NewGuid(), Imo = "9000001" }, new { Idx = 2, Token = Guid.NewGuid(), Imo = "9000002" } })
+            {
+                Exec("INSERT INTO dbo.TB_LOG_DF_NOTICE (TKN_ID, IDX, SUBJECT) VALUES (@p0, @p1, 'Notice')", n.Token, n.Idx);
+                Exec("INSERT INTO dbo.TB_LOG_DF_NOTICE_FILE (IDX, PIDX, TKN_ID, FILE_NM) VALUES (@p0, @p1, @p2, 'list.txt')", 10 + n.Idx, n.Idx, n.Token);
+                Exec("INSERT INTO dbo.TB_REL_DF_NOTICE (TKN_ID, CUST_CD, IMO, VERSION) VALUES (@p0, 'OWN1', @p1, 3)", n.Token, n.Imo);
+            }
+
+            using (var files = DataRepository.Create<TxNoticeFile>(__conn, sqlProviderName: "System.Data.SqlClient"))
+                Assert.Equal(11, Assert.Single(files.Find(new NoticeFileTxVersionCriteria("9000001", 3, 3))).Idx);
         }
 
         [Fact]

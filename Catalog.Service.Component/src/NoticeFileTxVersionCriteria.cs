@@ -20,6 +20,7 @@ namespace Catalog.Service
 
         Galtalix.Data.Definitions.TableSchema __schema1 = Galtalix.Data.Definitions.TableSchema.New(typeof(Catalog.Domain.Owner.TxNoticeFile), true);
         Galtalix.Data.Definitions.TableSchema __schema2 = Galtalix.Data.Definitions.TableSchema.New(typeof(Catalog.Domain.Owner.TxNotice), true);
+        Galtalix.Data.Definitions.TableSchema __schema3 = Galtalix.Data.Definitions.TableSchema.New(typeof(Catalog.Domain.Owner.TxNoticeRel), true);
 
         protected override Galtalix.Data.Builder.SqlQueryBuilder Assign(Galtalix.Data.Builder.SqlQueryBuilder builder, int from, int to, VersionSelection range)
         {
@@ -35,9 +36,13 @@ namespace Catalog.Service
             b.InPart("T1").Builder.RegisterAll();
             b.InPart("T2").Builder.UnregisterAll();
 
-            // The notice criteria applies its customer and version filter to the notice side of
-            // the join.
-            __subcriteria.Assign(b.InPart("T2").Builder);
+            // The notice relation joins on the file's token; the notice criteria applies its
+            // customer and version filter to that side, and DISTINCT keeps one row per file.
+            ((Galtalix.Data.Builder.Join.ISqlJoinOnClause)b.Join(__schema3, "T3", Galtalix.Data.Builder.Join.JoinType.InnerJoin))
+                .Equals(c => c.Column<Catalog.Domain.Owner.TxNoticeFile>(o => o.TokenId), c => c.Column<Catalog.Domain.Owner.TxNoticeRel>(o => o.TokenId)).Complete();
+            b.InPart("T3").Builder.UnregisterAll();
+            b.UseDistinct = true;
+            __subcriteria.Assign(b.InPart("T3").Builder);
 
             return b;
         }

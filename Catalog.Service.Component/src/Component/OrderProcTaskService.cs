@@ -112,8 +112,8 @@ namespace Catalog.Service.Component {
 							Success = true
 						};
 					} catch(Exception) {
-						// Any query error yields Success false and Version -1; Update does not
-						// check Success and stores whatever Version holds.
+						// Any query error yields Success false and Version -1; Update then stores
+						// nothing and fails.
 						return new VersionResult {
 							Ref = -1,
 							Requestor = requestor,
@@ -232,6 +232,9 @@ namespace Catalog.Service.Component {
 			// The date key is issued once, so the number and sequence stored below come from the
 			// same request.
 			VersionResult result = __seqNo.Request(new VersionRequestor(__issuer.Issue(null), null, null));
+			if (!result.Success) {
+				return ValidationResult.Failure(Name);
+			}
 			// Item numbers are zero based and follow the order of OrderItems.
 			Int32 i = 0;
 			try {

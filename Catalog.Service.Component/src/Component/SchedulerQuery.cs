@@ -131,7 +131,7 @@ namespace Catalog.Service.Component
 		public IEnumerable<SendRequestVersion> SelectReqVersionByIdx( Int32 idx )
 		{
 			if( 0 >= idx ) return new SendRequestVersion[ 0 ];
-			return __r4.Find( new SchedulerCriteria( idx, -1 ) );
+			return __r4.Find( new SendVersionCriteria( idx ) );
 		}
 
 		public IEnumerable<SendRequestVersion> SelectReqVersionByReqIdx( Int32 reqIdx )
@@ -205,6 +205,18 @@ namespace Catalog.Service.Component
 			private Boolean HasName { get { return !String.IsNullOrEmpty( Name ); } }
 
 			private String Name { get { return Storage.Get<String>( "A01", String.Empty ); } }
+		}
+
+		[Serializable]
+		class SendVersionCriteria : Criteria
+		{
+			public SendVersionCriteria( Int32 idx ) { Storage.Set( "A01", idx ); }
+
+			protected override Galtalix.Data.Builder.SqlQueryBuilder Assign( Galtalix.Data.Builder.SqlQueryBuilder builder )
+			{
+				builder.Where.AddClause( qr => qr.Equals( b => b.Column<SendRequestVersion>( o => o.Idx ), Storage.Get<Int32>( "A01" ) ) );
+				return builder;
+			}
 		}
 
 		#endregion

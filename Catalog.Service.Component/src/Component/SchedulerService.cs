@@ -358,7 +358,7 @@ namespace Catalog.Service.Component
             if (null != target)
             {
                 return __r5.Find(new SchedulerCriteria(-1, vslIdx))
-                           .Select(i => new SchedulerVersion(target.CustCode, target.IMO, new DataRequest(i.CustCode, i.Version)))
+                           .Select(i => new SchedulerVersion(target.CustCode, target.IMO, new DataRequest(i.Type, i.Version)))
                            .ToArray();
             }
             return new SchedulerVersion[0];
