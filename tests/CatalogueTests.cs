@@ -179,6 +179,11 @@ namespace Catalog.Tests
             Assert.Same(parent, Assert.Single(storage.BasketStorage));
             Assert.Equal("", parent.ExpiryDt);
             Assert.Equal(2, File.ReadAllLines(Global.PATH_BASKET).Length);
+
+            // The list overload without the save flag keeps the file as it is.
+            storage.AddRange(StorageManager.STORAGE_TYPE.HIGHLIGHT, new List<StorageItem>(found));
+            Assert.Single(storage.HighlightStorage);
+            Assert.False(File.Exists(Global.PATH_HIGHLIGHT));
         }
 
         [Fact]

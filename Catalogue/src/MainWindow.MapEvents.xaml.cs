@@ -592,7 +592,7 @@ namespace Catalogue
                     else
                     {
                         __storageManager.Remove(StorageManager.STORAGE_TYPE.HIGHLIGHT, item, true);
-                        AddHighlightItem(item.ToItemBuilder().ToString());
+                        RemoveHighlightItem(item.ToItemBuilder().ToString());
                     }
                 }
                 else if (actionBox.Name.Equals("CheckBox_Basket"))

@@ -42,10 +42,11 @@ namespace Catalogue {
             // Toggles the stored flag instead of reading IsChecked, so the flag and the checkbox
             // stay in step only while every click passes through here.
             __mainWindow.__settingInfo.UseXTD = !__mainWindow.__settingInfo.UseXTD;
-            // An empty box becomes "0.0" so the Parse below has a number; a lone "." or other
-            // unparsable text still makes double.Parse throw.
+            // An empty box becomes "0.0" so the parse below has a number; a lone "." or other
+            // unparsable text leaves the stored buffer as it was.
             TextBox_XTDBuffer.Text = string.IsNullOrWhiteSpace(TextBox_XTDBuffer.Text.Trim()) ? "0.0" : TextBox_XTDBuffer.Text;
-            __mainWindow.__settingInfo.BufferXTD = double.Parse(TextBox_XTDBuffer.Text);
+            double buffer;
+            if (double.TryParse(TextBox_XTDBuffer.Text, out buffer)) __mainWindow.__settingInfo.BufferXTD = buffer;
             TextBox_XTDBuffer.IsEnabled = __mainWindow.__settingInfo.UseXTD;
 
             // Each toggle saves the whole settings object at once, so the file reflects the change

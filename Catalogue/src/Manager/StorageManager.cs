@@ -218,14 +218,12 @@ namespace Catalogue.Manager
                     this.StoreRange(STORAGE_TYPE, item);
         }
 
-        /// <summary>
-        /// Unlike the other overloads, this one writes to file whatever isSave says.
-        /// </summary>
         public void AddRange(STORAGE_TYPE STORAGE_TYPE, List<StorageItem> items, bool isSave = false)
         {
             foreach (var item in items)
                 if (AddRange(STORAGE_TYPE, item))
-                    this.StoreRange(STORAGE_TYPE, item);
+                    if (isSave)
+                        this.StoreRange(STORAGE_TYPE, item);
         }
 
         public void Remove(STORAGE_TYPE STORAGE_TYPE, StorageItem item, bool isDelete=false)
