@@ -408,8 +408,9 @@ namespace Catalog.Tests
                 int idx;
                 using (var conn = run.Open()) idx = NotificationMailService.New(conn).OrderRequest("ship@localhost", Office);
                 context.GetVariable<IMessageProvider<byte[]>>("qe_notification_mail").Enqueue(BitConverter.GetBytes(idx));
-                run.Until(() => "902".Equals(run.Scalar("SELECT STATUS FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE IDX = @p0", idx)));
-                Assert.Equal(1L, Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_LOG_MAIL_SEND_RESULT WHERE SND_REQ_ID = @p0 AND STATUS = '902'", idx)));
+                // The status is updated before its log row is written, so the wait is on the log row.
+                run.Until(() => 1L == Convert.ToInt64(run.Scalar("SELECT COUNT(*) FROM SVC.TB_LOG_MAIL_SEND_RESULT WHERE SND_REQ_ID = @p0 AND STATUS = '902'", idx)));
+                Assert.Equal("902", run.Scalar("SELECT STATUS FROM SVC.TB_INFO_MAIL_SEND_REQ WHERE IDX = @p0", idx));
                 run.StopHere();
             }
         }
