@@ -296,6 +296,8 @@ namespace Catalog.Tests
                 var requests = new IVersionData[] { new DataRequest("101", 5), new DataRequest("102", 6) };
                 var scheduler = Scheduler.New(-1, SchedulerArg.AsJIT()).Target(target).Catalog(requests).Schedule(target, requests).Complete();
                 Assert.True(service.Register(scheduler, new Holder("admin", "127.0.0.1")).Valid);
+                var other = new SchedulerTarget("OWN2", "9000002", "other@example.org");
+                Assert.True(service.Register(Scheduler.New(-1, SchedulerArg.AsJIT()).Target(other).Catalog(requests).Schedule(other, requests).Complete(), new Holder("admin", "127.0.0.1")).Valid);
 
                 Assert.Equal(new[] { "101", "102" }, service.SelectSchedulerVersion(Convert.ToInt32(target.RefId)).Select(v => v.Request.Code).OrderBy(c => c));
                 using (var query = service.Query())

@@ -350,14 +350,16 @@ namespace Catalog.Service.Component
                        .FirstOrDefault();
         }
         /// <summary>
-        /// With an unknown vslIdx, an empty array is returned instead of null.
+        /// With an unknown vslIdx, an empty array is returned instead of null. The version rows
+        /// have no ship index, so they are those of the ship row's request kept in its IMO.
         /// </summary>
         public IEnumerable<SchedulerVersion> SelectSchedulerVersion(int vslIdx)
         {
             var target = SelectTarget(vslIdx);
             if (null != target)
             {
-                return __r5.Find(new SchedulerCriteria(-1, vslIdx))
+                return __r5.Find(new SchedulerCriteria(__r4.Find(new SchedulerCriteria(-1, vslIdx)).First().SendRequestId, -1))
+                           .Where(i => target.IMO.Equals(i.CustCode))
                            .Select(i => new SchedulerVersion(target.CustCode, target.IMO, new DataRequest(i.Type, i.Version)))
                            .ToArray();
             }
