@@ -71,8 +71,7 @@ namespace Catalog.Map.Resolver.Impl
 
                 foreach (var key in pPair.Keys)
                 {
-                    var polygonKey = key;
-                    output.AddPolygon(new Polygon(pPair[polygonKey]) { No = polygonKey, State = DataState.Unchanged });
+                    output.AddPolygon(new Polygon(pPair[key]) { No = key, State = DataState.Unchanged });
                 }
             }
             finally
