@@ -5,15 +5,15 @@ using System.IO;
 using System.Linq;
 using Catalog.Code;
 using Catalog.Core;
-using Catalog.Order;
+using Catalog.Domain.Owner;
 using Catalog.Domain.Scheduler;
+using Catalog.Order;
 using Catalog.Service;
 using Catalog.Service.Component;
 using Feather.Messaging;
 using Galtalix.Data.Builder;
 using Galtalix.Data.Definitions;
 using Galtalix.Data.Repository;
-using Catalog.Domain.Owner;
 using SqlServer.Stub;
 using Xunit;
 
