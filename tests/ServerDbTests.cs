@@ -304,6 +304,7 @@ namespace Catalog.Tests
                 {
                     var second = query.SelectReqVersionByReqIdx(scheduler.ReqIdx).Select(v => v.Idx).Max();
                     Assert.Equal(second, Assert.Single(query.SelectReqVersionByIdx(second)).Idx);
+                    Assert.Equal(scheduler.ReqIdx, Assert.Single(query.SelectReqProcByBlock(scheduler.ReqIdx).Items).RequestId);
                 }
             }
         }

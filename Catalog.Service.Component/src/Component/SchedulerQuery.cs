@@ -110,9 +110,9 @@ namespace Catalog.Service.Component
 
 		public Block<SendRequestProcStatus> SelectReqProcByBlock( Int32 reqIdx, Int32 vslIdx = -1, Int32 index = 0, Int32 maxRows = 10, Int32 maxBlock = 10 )
 		{
-			// The paged form needs both indexes to be positive. Otherwise it returns an empty
-			// block with zero counts.
-			if( 0 >= reqIdx || 0 >= vslIdx ) return new Block<SendRequestProcStatus>( 0, 0, new SendRequestProcStatus[0] );
+			// Returns an empty block with zero counts only when neither index is positive, as the
+			// non-paged form does.
+			if( 0 >= reqIdx && 0 >= vslIdx ) return new Block<SendRequestProcStatus>( 0, 0, new SendRequestProcStatus[0] );
 			return __r5.Find( new SchedulerCriteria( reqIdx, vslIdx ), index, maxRows, maxBlock );
 		}
 
