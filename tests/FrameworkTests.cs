@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Catalog.Core;
 using Feather.Core;
@@ -164,6 +165,14 @@ namespace Catalog.Tests
             task.Start();
             task.Stop();
             Assert.True(CountingTask.Stopped.Wait(10000));
+        }
+
+        [Fact]
+        public void InvokerWithANullParameterGivesNull()
+        {
+            var invoker = new Invoker("append", typeof(StringBuilder)) { Method = "Append" };
+            invoker.Parameters.Add(new Parameter("text", null));
+            Assert.Null(InvokerHandler.New(new ServerContext("test")).Execute(invoker));
         }
 
         [Fact]

@@ -43,13 +43,13 @@ namespace Feather.Core {
             if (String.IsNullOrEmpty(obj.Method)) {
                 return o;
             }
-            var values = GetValues(obj.Parameters);
-            var method = GetMethod(o == null ? obj.GetObjectType(): o.GetType(), obj.Method, values);
-
-            if (null == method) {
-                return null;
-            }
             try {
+                var values = GetValues(obj.Parameters);
+                var method = GetMethod(o == null ? obj.GetObjectType(): o.GetType(), obj.Method, values);
+
+                if (null == method) {
+                    return null;
+                }
                 // The parameters are resolved a second time here, so the values passed to Invoke
                 // are fresh and not the ones used for the lookup.
                 return method.Invoke(o, GetValues(obj.Parameters));
@@ -87,8 +87,8 @@ namespace Feather.Core {
         /// <param name="values">The values used to search invoked method.</param>
         /// <returns>MethodInfo or null.</returns>
         private MethodInfo GetMethod(Type type, String method, Object[] values) {
-            // Lookup is by the exact runtime types of the values, so a null value throws and a
-            // subtype does not match a base-type parameter.
+            // Lookup is by the exact runtime types of the values, so a null value throws (Execute
+            // logs it) and a subtype does not match a base-type parameter.
             var m = type.GetMethod(method, BND_DEFAULT, binder: null, types: values.Select(t => t.GetType()).ToArray(), modifiers: new ParameterModifier[0]);
             return m;
         }
