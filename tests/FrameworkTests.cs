@@ -168,6 +168,20 @@ namespace Catalog.Tests
         }
 
         [Fact]
+        public void TaskDisposedWhileRunningStops()
+        {
+            CountingTask.Ran.Reset();
+            CountingTask.Stopped.Reset();
+            var context = CounterContext();
+            context.Start();
+            var task = new CountingTask("counter", context);
+            task.Start();
+            Assert.True(CountingTask.Ran.Wait(10000));
+            task.Dispose();
+            Assert.True(CountingTask.Stopped.Wait(10000));
+        }
+
+        [Fact]
         public void InvokerWithANullParameterGivesNull()
         {
             var invoker = new Invoker("append", typeof(StringBuilder)) { Method = "Append" };

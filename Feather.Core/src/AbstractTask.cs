@@ -11,8 +11,8 @@ namespace Feather.Core {
     /// <seealso cref="System.IDisposable" />
     public abstract class AbstractTask : IDisposable, ITaskInfo {
         /// <summary>
-        /// Assigned on the worker thread inside Start, so Stop and Dispose see null until that
-        /// thread has run its first statement.
+        /// Assigned by Start before the worker starts, so Stop and Dispose see null until Start
+        /// has run.
         /// </summary>
         private CancellationTokenSource __ctokensrc; // NOTE: Thread == OnStart
         private PollingPeriod           __polling;
@@ -140,7 +140,9 @@ namespace Feather.Core {
         /// <param name="disposing"><c>true</c> to release both managed and unmanaged resources; <c>false</c> to release only unmanaged resources.</param>
         protected virtual void Dispose(Boolean disposing) {
             if (disposing) {
-                // Throws when Start never ran. The public Dispose swallows that exception.
+                // Throws when Start never ran. The public Dispose swallows that exception. A running
+                // task is cancelled first, so its loop ends instead of waiting on a disposed token.
+                __ctokensrc.Cancel();
                 __ctokensrc.Dispose();
             }
         }
