@@ -31,6 +31,13 @@ namespace Catalog.Tests
         public string Name { get { return Storage.SetWhenNull("NAME", string.Empty).Get<string>("NAME"); } set { SetValue<TestItem>("NAME", value, o => o.Name); } }
     }
 
+    [TableMapper("TB_TEST_ITEM", MapTo = typeof(TestNote))]
+    public sealed class TestNote : NotifierObject
+    {
+        [ColumnDefinition("NAME", Ordinal = 1)]
+        public string Name { get { return Storage.Get<string>("NAME"); } set { SetValue<TestNote>("NAME", value, o => o.Name); } }
+    }
+
     public sealed class TestItemCriteria : Criteria
     {
         private readonly string __name;
@@ -120,6 +127,11 @@ namespace Catalog.Tests
                     Assert.Single(repo.Find(new TestItemCriteria("gamma")));
 
                     Assert.True(repo.Delete(item));
+                    Assert.Equal(1L, repo.Count());
+                }
+                using (var repo = DataRepository.Create<TestNote>(conn, null, "System.Data.SQLite"))
+                {
+                    Assert.False(repo.Delete(new TestNote { Name = "beta" }));
                     Assert.Equal(1L, repo.Count());
                 }
             }

@@ -26,7 +26,8 @@ namespace Galtalix.Data.Builder
                                                    ref int uniqueIdx)
         {
             // With no explicit filter, the filter becomes key = value for each primary key read
-            // from source. A type without primary keys leaves the WHERE empty.
+            // from source. A type without primary keys fails the build instead of deleting every
+            // row of the table.
             if (!Where.HasChildClauses)
             {
                 foreach (var clause in
@@ -38,6 +39,8 @@ namespace Galtalix.Data.Builder
                 {
                     Where.AddClause(clause);
                 }
+                if (!Where.HasChildClauses)
+                    throw new InvalidOperationException("No primary key or filter selects the rows to delete.");
             }
 
             // Prepare advances uniqueIdx, so parameter names stay unique across the whole
