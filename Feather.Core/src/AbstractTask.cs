@@ -14,7 +14,7 @@ namespace Feather.Core {
         /// Assigned by Start before the worker starts, so Stop and Dispose see null until Start
         /// has run.
         /// </summary>
-        private CancellationTokenSource __ctokensrc; // NOTE: Thread == OnStart
+        private CancellationTokenSource __ctokensrc;
         private PollingPeriod           __polling;
         private String                  __name;
         private String                  __typeId;
